@@ -1,0 +1,9 @@
+using Enums.Pirate.Skill;
+using UnityEngine;
+
+/// <summary>
+/// Behaves exactly like the base Bullet.
+/// </summary>
+public class BulletSpark : Bullet {
+
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LanvaVex
+{
+	[RequireComponent( typeof( MeshFilter))]
+	[RequireComponent( typeof( MeshRenderer))]
+	public class SpriteCombiner : MonoBehaviour
+	{
+	    public Mesh CombinedMesh;
+	}		
+}

@@ -1,0 +1,60 @@
+using UnityEngine;
+using Enums;
+using Metadata;
+using UI;
+using Util;
+
+namespace StageEvent
+{
+    public class DialGRP : StageEvent
+    {
+        UISpeechBubble speechBubble;
+        Text metadata;
+        int characterId;
+        string bubbleImageName;
+
+        public DialGRP()
+        {
+        }
+
+        public override void Init(string[] paramStrins)
+        {
+            characterId = int.Parse(paramStrins[1]);
+
+            bubbleImageName = paramStrins[2];
+
+            int textId = int.Parse(paramStrins[3]);
+            string file = paramStrins[4];
+
+            metadata = TableDataManager.GetMetadata<Text>(new Text.Key((TextCategory)TextCategory.Dial, textId));
+        }
+
+        /// <summary>
+        /// Creates a bubble for every character with the id, but keeps only the last one. Check
+        /// therefore waits only on that bubble.
+        /// </summary>
+        public override void Start()
+        {
+            foreach (Character character in CharacterManager.Instance.CharacterList)
+            {
+                if (character.metadata.Id == characterId)
+                {
+                    speechBubble = UIManager.Instance.Create<UISpeechBubble>();
+
+                    SyncPosition syncPos = speechBubble.gameObject.GetComponent<SyncPosition>();
+                    syncPos.Init(character.gameObject, false);
+                    speechBubble.Init(UISpeechBubble.BubbleType.Normal, bubbleImageName, metadata);
+                }
+            }
+        }
+
+        public override bool Check()
+        {
+            if (speechBubble != null)
+            {
+                return false;
+            }
+            return true;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+namespace StatusEffect
+{
+    /// <summary>
+    /// 폴리모프용 독감염 방어 상태이상
+    /// </summary>
+    public class RegisterPoision : global::StatusEffect.StatusEffect
+    {
+        public RegisterPoision() : base() { }
+
+		public override void Init(Character owner, float duration, int[] values, Character caster, Skill.BaseSkill castSkill)
+        {
+            base.Init(owner, duration, values, caster, castSkill);
+
+            // Marks the owner as resisting Poison.
+            owner.AddStatusEffectRegist(typeof(Poison));
+        }
+    }
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace UI
+{
+    [UIManager.UIAtt("NetworkPreWaitPanel")]
+    public class NetworkPreWaitPanel : UI
+    {
+        private void Awake()
+        {
+        }
+
+        private void Update()
+        {
+
+            // Kept on top of its siblings every frame.
+            transform.SetSiblingIndex(transform.parent.childCount);
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+namespace UI
+{
+    [UIManager.UIAtt("NetworkWaitPanel")]
+    public class NetworkWaitPanel : UI
+    {
+        private void Awake()
+        {
+        }
+
+        private void Update()
+        {
+            // Kept on top of its siblings every frame.
+            transform.SetSiblingIndex(transform.parent.childCount);
+        }
+    }
+}

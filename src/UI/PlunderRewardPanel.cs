@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace UI
+{
+   /// <summary>
+   /// Empty; it adds no behaviour to MonoBehaviour.
+   /// </summary>
+   public class PlunderRewardPanel : MonoBehaviour
+   {
+   }
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+using Scene;
+using Network.Connector;
+using Network.Object;
+using Message.Game.Client.Challenge;
+using Message.Game.Client.Stage;
+using Message.Game.Client.Extension;
+using Message.Game.Client.Ingame;
+using Message.Game.Server.Ingame;
+using Enums.Ingame;
+using Config;
+using Util;
+using Message.Game.Client.Module;
+
+public class _DebugLoadMap : MonoBehaviour
+{
+    public enum EnemyType
+    {
+        Region,
+        Extension,
+    }
+
+	public bool active;
+	public EnemyType Enemy;
+	public int Id;
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (!active)
+            return;
+
+        active = false;
+        switch (Enemy)
+        {
+            case EnemyType.Region :
+                {
+                    Metadata.RegionEnemy regionEnemyData = TableDataManager.GetMetadata<Metadata.RegionEnemy>(Id);
+                    if (regionEnemyData == null)
+                        return;
+
+                    InGameScene.SceneOption = new InGameScene.Option();
+                    InGameScene.SceneOption.RegionBattleNormal = new InGameScene.Option.RegionBattleOption();
+                    InGameScene.SceneOption.RegionBattleNormal.CurrentRegionEnemy = regionEnemyData;
+                    InGameScene.SceneOption.Mode = GameMode.RegionBattleNormal;
+                    InGameScene.SceneOption.IniterType = typeof(InGameScene.RegionEnemyIniter);
+
+                    SceneManager.Instance.LoadScene<InGameScene>();
+                }
+                break;
+
+            case EnemyType.Extension :
+                {
+                    Metadata.Extension extensionEnemyData = TableDataManager.GetMetadata<Metadata.Extension>(Id);
+                    if (extensionEnemyData == null)
+                        return;
+
+                    InGameScene.SceneOption = new InGameScene.Option();
+                    InGameScene.SceneOption.RegionBattleExtension = new InGameScene.Option.RegionBattleExtensionOption();
+                    InGameScene.SceneOption.RegionBattleExtension.CurrentExtension = extensionEnemyData;
+                    InGameScene.SceneOption.Mode = GameMode.RegionBattleExtension;
+                    InGameScene.SceneOption.IniterType = typeof(InGameScene.RegionExtensionIniter);
+
+                    SceneManager.Instance.LoadScene<InGameScene>();
+                }
+                break;
+        }
+
+    }
+}
