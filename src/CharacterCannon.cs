@@ -1,7 +1,7 @@
 using UnityEngine;
 using Effect;
 using Enums.CannonEvent;
-using Enums.Ingame;
+using static Enums.Ingame;
 using System;
 using System.Collections.Generic;
 using Scene;

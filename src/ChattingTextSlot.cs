@@ -2,7 +2,7 @@ using System;
 using Table;
 using UnityEngine;
 using UnityEngine.UI;
-using UIManager;
+using static UIManager;
 
     /// <summary>
     /// One chat line: nickname, guild-grade icon, and filtered message text.

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using DG.Tweening;
 using Metadata;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Enums;
 
 

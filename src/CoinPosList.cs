@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UIManager;
+using static UIManager;
 
     /// <summary>
     /// Holds the scene objects that mark coin positions.

@@ -1,4 +1,4 @@
-using Enums.Pirate;
+using static Enums.Pirate;
 using System.Collections.Generic;
 using Effect;
 using UnityEngine;

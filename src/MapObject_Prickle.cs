@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Scene;
-using Enums.CardMeta;
+using static Enums.CardMeta;
 using UnityEngine;
-using Enums.Pirate;
+using static Enums.Pirate;
 
 /// <summary>
 /// Spike trap that, every Period, damages and pushes characters within radius in neighbouring

@@ -1,10 +1,10 @@
-using Enums.CardMeta;
+using static Enums.CardMeta;
 using UnityEngine;
 using Metadata;
 using Effect;
 using CardState;
 using Spine.Unity;
-using Enums.Pirate;
+using static Enums.Pirate;
 
 /// <summary>
 /// Breakable trap whose stone drops onto a character near the sector below, holds it while down and

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UIManager;
+using static UIManager;
 using UnityEngine.UI;
 
 

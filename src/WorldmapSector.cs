@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Message.Data.Character;
 using Message.Module.Play;
 using Metadata;

@@ -1,4 +1,4 @@
-using Enums.Ingame;
+using static Enums.Ingame;
 using Metadata;
 using Schema.Data;
 using UnityEngine;

@@ -8,7 +8,7 @@ using Message.Game.Client.Stage;
 using Message.Game.Client.Extension;
 using Message.Game.Client.Ingame;
 using Message.Game.Server.Ingame;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Config;
 using Util;
 using Message.Game.Client.Module;

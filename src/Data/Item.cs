@@ -1,9 +1,9 @@
 using Enums;
-using Enums.CardMeta;
+using static Enums.CardMeta;
 using Schema.Data;
 using System.Collections.Generic;
 using Schema.Enums;
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using UI;
 using ICore;
 using Metadata;

@@ -4,11 +4,10 @@ namespace Data
     using Schema.Data;
     using System.Collections.Generic;
     using System.Xml.Serialization;
-    using Enums.CardMeta;
-    using Data;
+    using static Enums.CardMeta;
     using Core;
     using UnityEngine;
-    using ResourceManagerNew;
+    using static ResourceManagerNew;
 
     [SerializeField]
     public class Logbook : Data

@@ -3,7 +3,7 @@ namespace Data
     using Core;
     using Schema.Data;
     using UnityEngine;
-    using ResourceManagerNew;
+    using static ResourceManagerNew;
     using System.Collections.Generic;
 
     [SerializeField]

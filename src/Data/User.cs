@@ -1,6 +1,6 @@
 using Message.Module.Colosseum;
 using Message.Module.Plunder;
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using Schema.Data;
 using Schema.Enums;
 using System.Collections.Generic;

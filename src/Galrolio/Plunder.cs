@@ -1,6 +1,6 @@
 using Client.Framework;
 using Engine.Framework;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Message.Client.Base;
 using Message.Framework;
 using Message.Module.Plunder;

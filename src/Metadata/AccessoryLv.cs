@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using UI;
 using Core;
-using Enums.CardMeta;
+using static Enums.CardMeta;
 using Schema.Data;
 using System.Xml;
 

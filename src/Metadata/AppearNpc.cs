@@ -1,7 +1,7 @@
 using UnityEngine;
 using UI;
 using Core;
-using Enums.CardMeta;
+using static Enums.CardMeta;
 
 
 namespace Metadata

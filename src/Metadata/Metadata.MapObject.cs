@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Enums;
-using Enums.MapObj;
-using ResourceManagerNew;
+using static Enums.MapObj;
+using static ResourceManagerNew;
 using Spine.Unity;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Enums.ShipObj;
+using static Enums.ShipObj;
 using SimpleJSON;
 using System;
 using UnityEngine;

@@ -1,4 +1,4 @@
-using Enums.Common;
+using static Enums.Common;
 using System;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Enums.Pirate;
+using static Enums.Pirate;
 
 namespace Metadata
 {

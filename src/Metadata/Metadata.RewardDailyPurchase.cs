@@ -1,4 +1,4 @@
-using ResourceManagerNew;
+using static ResourceManagerNew;
 
 namespace Metadata
 {

@@ -1,5 +1,5 @@
-using Enums.Common;
-using Enums.MapObj;
+using static Enums.Common;
+using static Enums.MapObj;
 using UnityEngine;
 
 namespace Metadata

@@ -1,5 +1,5 @@
-using Enums.Common;
-using ResourceManagerNew;
+using static Enums.Common;
+using static ResourceManagerNew;
 using System.Collections.Generic;
 
 namespace Metadata

@@ -1,5 +1,5 @@
 using Enums.Skill;
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using UnityEngine;
 
 namespace Metadata

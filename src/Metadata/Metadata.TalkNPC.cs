@@ -1,5 +1,5 @@
 using Enums;
-using Enums.Pirate;
+using static Enums.Pirate;
 using System;
 
 namespace Metadata

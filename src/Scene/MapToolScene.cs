@@ -1,6 +1,6 @@
 namespace Scene
 {
-    using Enums.Ingame;
+    using static Enums.Ingame;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using UnityEngine;
 using UI;
 using System.Collections.Generic;

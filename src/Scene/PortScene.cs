@@ -1,4 +1,4 @@
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using Spine.Unity;
 using UI;
 using UnityEngine;

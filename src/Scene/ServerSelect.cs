@@ -1,4 +1,4 @@
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using Schema;
 using UI;
 using Unity.Linq;

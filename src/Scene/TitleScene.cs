@@ -2,7 +2,7 @@ using AssetBundles;
 using Code.MiniGame.Module;
 using Message.Module.Synchronize;
 using Metadata;
-using ResourceManagerNew;
+using static ResourceManagerNew;
 using Schema;
 using Spine;
 using Spine.Unity;

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Data;
-using Enums.Pirate;
-using Enums.Ingame;
+using static Enums.Pirate;
+using static Enums.Ingame;
 using Util;
 
 namespace Skill

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Util;
 using Scene;
 using Enums.UI;
-using Enums.Pirate;
-using Enums.Ingame;
+using static Enums.Pirate;
+using static Enums.Ingame;
 
 
 namespace Skill

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using Util;
 using Scene;
-using Enums.Ingame;
-using Enums.Pirate;
+using static Enums.Ingame;
+using static Enums.Pirate;
 
 namespace Skill
 {

@@ -1,6 +1,6 @@
 using Boomlagoon.JSON;
 using Enums.Skill;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Enums.Skill.Target;
 using Enums.Effect;
 using Effect;

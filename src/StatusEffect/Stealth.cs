@@ -4,7 +4,7 @@ using Enums.Effect;
 using Enums.Skill;
 using Metadata;
 using Skill;
-using Stage;
+using static Stage;
 using UnityEngine;
 
 namespace StatusEffect

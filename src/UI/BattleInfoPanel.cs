@@ -3,7 +3,7 @@ using Override;
 using Schema;
 using System.Collections;
 using System.Linq;
-using UIManager;
+using static UIManager;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

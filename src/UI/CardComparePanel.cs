@@ -1,6 +1,6 @@
 using Message.Module.Port;
 using UnityEngine;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

@@ -7,7 +7,7 @@ using Table;
 using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

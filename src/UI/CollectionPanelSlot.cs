@@ -3,7 +3,7 @@ using Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Enums;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

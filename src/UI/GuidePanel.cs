@@ -10,7 +10,7 @@ using UI.Ranking;
 using UI.Item;
 using Data;
 using Enums;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Override.Achievements;
 using Ingame;
 

@@ -6,7 +6,7 @@ using Schema;
 using Text = Metadata.Text;
 using EnumTextCategory = Enums.TextCategory;
 using Schema.Data;
-using Enums.Ingame;
+using static Enums.Ingame;
 using UI;
 using Galrolio;
 using Enums.Culture;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Enums;
-using Enums.CardMeta;
-using Enums.Common;
+using static Enums.CardMeta;
+using static Enums.Common;
 using Schema.Enums;
 using UI.Popup;
 using UnityEngine.UI;

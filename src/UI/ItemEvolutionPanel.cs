@@ -1,5 +1,5 @@
-using Enums.CardMeta;
-using Enums.Common;
+using static Enums.CardMeta;
+using static Enums.Common;
 using Message.Module.Port;
 using System.Collections.Generic;
 using UI.Popup;

@@ -4,7 +4,7 @@ using UI.Item;
 using Effect;
 using Data;
 using Enums;
-using Enums.CardMeta;
+using static Enums.CardMeta;
 
 namespace UI
 {

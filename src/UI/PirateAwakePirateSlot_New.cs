@@ -1,5 +1,5 @@
 using Data;
-using UIManager;
+using static UIManager;
 using UnityEngine;
 
 namespace UI

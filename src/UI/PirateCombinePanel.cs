@@ -1,7 +1,7 @@
 using Galrolio;
 using Data;
 using Effect;
-using Enums.Common;
+using static Enums.Common;
 using Metadata;
 using System.Collections;
 using System.Collections.Generic;

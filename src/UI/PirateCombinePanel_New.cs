@@ -1,4 +1,4 @@
-using UIManager;
+using static UIManager;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

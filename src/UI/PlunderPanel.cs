@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using Data;
-using Scene.InGameScene;
+using static Scene.InGameScene;
 using Message.Module.Plunder;
 
 namespace UI

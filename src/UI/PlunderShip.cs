@@ -3,7 +3,7 @@ using Data;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using PVP;
-using Scene.InGameScene;
+using static Scene.InGameScene;
 using EasyMotion2D;
 
 namespace UI

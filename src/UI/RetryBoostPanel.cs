@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UIManager;
+using static UIManager;
 using Client.Unity.Serializers;
 using Message.Module;
 using Enums;

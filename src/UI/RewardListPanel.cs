@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UI
 {
 	[UIManager.UIAtt("StarTotalPanel")]
-	public class StarTotalPanel : global::UI
+	public class StarTotalPanel : UI
 	{
 		[SerializeField] private StarTotalInfo	infoPrefab		= null;
 		[SerializeField] GameObject				listParent		= null;	

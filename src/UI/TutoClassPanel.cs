@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace UI {
 	[UIManager.UIAtt("TutoClassPanel")]
-	public class TutoClassPanel : global::UI 
+	public class TutoClassPanel : UI 
 	{
 		[SerializeField] private GameObject[] classList = null;
 

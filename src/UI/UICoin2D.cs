@@ -6,7 +6,7 @@ using SkillDetails = Metadata.Battle.SkillDetails;
 namespace UI
 {
     [UIManager.UIAtt("UICoin2D")]
-    public class UICoin2D : global::UI
+    public class UICoin2D : UI
     {
         [SerializeField] private Color[] maskColors = null;
         [SerializeField] private Sprite[] weaponTypeSprits = null;

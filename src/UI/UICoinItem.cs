@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace UI
 {
     [UIManager.UIAtt("UICoinItem")]
-    public class UICoinItem : global::UI
+    public class UICoinItem : UI
     {
         [SerializeField] private Material offMaterial = null;
         [SerializeField] private Sprite[] rankBordSprites = null;

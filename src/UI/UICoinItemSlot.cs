@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace UI
 {
     [UIManager.UIAtt("UICoinItemSlot")]
-    public class UICoinItemSlot : global::UI
+    public class UICoinItemSlot : UI
     {
         public UICoinItem Coin;
 

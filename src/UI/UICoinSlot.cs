@@ -6,7 +6,7 @@ using System.Collections;
 namespace UI
 {
     [UIManager.UIAtt("UICoinSlot")]
-    public class UICoinSlot : global::UI
+    public class UICoinSlot : UI
     {
         public UICoin2D Coin;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace UI {
 	[UIManager.UIAtt("UICoinSpell")]
-	public class UICoinSpell : global::UI {
+	public class UICoinSpell : UI {
 
 		[SerializeField] private UnityEngine.UI.Image SpellImg;
 		[SerializeField] private UIImageText MpImgTex;

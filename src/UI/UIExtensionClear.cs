@@ -10,7 +10,7 @@ namespace UI
     /// 본편/ 팝업 보상 팝업
     /// </summary>
     [UIManager.UIAtt("UIExtensionClear")]
-    public class UIExtensionClear : global::UI
+    public class UIExtensionClear : UI
     {
         [SerializeField]
         private Effect.BaseEffect ClearEffect;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Enums.Ingame;
+using static Enums.Ingame;
 using Effect;
 using UnityEngine.UI;
 

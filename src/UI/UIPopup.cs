@@ -1,6 +1,6 @@
 using UI.Popup;
 using UnityEngine;
-using UIManager;
+using static UIManager;
 
 namespace UI
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace UI
 {
-	public class UISpell : global::UI
+	public class UISpell : UI
 	{
 		[SerializeField] private UnityEngine.UI.Image spellIcon = null;
 	}

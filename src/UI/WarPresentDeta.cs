@@ -7,7 +7,7 @@ using UI;
 namespace UI
 {
     [UIManager.UIAtt("WarPresentDeta")]
-    public class WarPresentDeta : global::UI
+    public class WarPresentDeta : UI
     {
         [SerializeField]
         private GameObject listParent;

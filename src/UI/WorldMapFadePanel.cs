@@ -8,7 +8,7 @@ using Kakera;
 namespace UI
 {
     [UIManager.UIAtt("WorldMapFadePanel")]
-    public class WorldMapFadePanel : global::UI
+    public class WorldMapFadePanel : UI
     {
         /// <summary>
         /// True while a fade is playing or was just started. Each Play call sets it at once, and

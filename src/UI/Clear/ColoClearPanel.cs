@@ -3,9 +3,9 @@ using UnityEngine.UI;
 
 using Effect;
 using Data;
-using UIManager;
+using static UIManager;
 using Metadata;
-using Scene.InGameScene;
+using static Scene.InGameScene;
 
 using Enums = Collections.Enums;
 

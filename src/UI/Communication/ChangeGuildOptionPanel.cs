@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace UI.Communication
 {
     [UIManager.UIAtt("ChangeGuildOptionPanel")]
-    public class ChangeGuildOptionPanel : global::UI
+    public class ChangeGuildOptionPanel : UI
     {
         [SerializeField] private UIImageText guildLevelImageText = null;
         [SerializeField] private Text guildNameText = null;

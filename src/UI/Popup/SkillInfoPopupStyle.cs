@@ -4,7 +4,7 @@ using Table;
 using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;
-using UIManager;
+using static UIManager;
 using UI;
 
 // SkillInfoPopupStyle

@@ -1,0 +1,256 @@
+// Engine stand-in: UnityEngine.Application, Screen, SystemInfo and the enums they use. The
+// device's answers come from settings: GAME_LANGUAGE, GAME_OS, GAME_DEVICE_ID, GAME_DATA.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch,
+        English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic,
+        Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
+        Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
+        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown,
+        Hungarian = 18
+    }
+
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+
+        internal static readonly List<string> s_OpenedUrls = new List<string>();
+        internal static bool s_QuitRequested;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            LogCallback threaded = logMessageReceivedThreaded;
+            if (threaded != null)
+                threaded(condition, stackTrace, type);
+            LogCallback main = logMessageReceived;
+            if (main != null)
+                main(condition, stackTrace, type);
+        }
+
+        internal static void ResetEvents()
+        {
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            s_QuitRequested = false;
+            s_OpenedUrls.Clear();
+        }
+
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.Android; }
+        }
+
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        public static bool isMobilePlatform
+        {
+            get { return true; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static string version
+        {
+            get { return Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0.0"; }
+        }
+
+        public static string bundleIdentifier
+        {
+            get { return "com.standin.game"; }
+        }
+
+        public static string identifier
+        {
+            get { return bundleIdentifier; }
+        }
+
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                string setting = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
+                SystemLanguage language;
+                if (!string.IsNullOrEmpty(setting) && Enum.TryParse(setting, true, out language))
+                    return language;
+                return SystemLanguage.English;
+            }
+        }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("GAME_DATA");
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(Path.GetTempPath(), "game-data");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string temporaryCachePath
+        {
+            get
+            {
+                string path = Path.Combine(persistentDataPath, "cache");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string dataPath
+        {
+            get { return Assets.Root; }
+        }
+
+        public static string streamingAssetsPath
+        {
+            get { return Path.Combine(Assets.Root, "StreamingAssets"); }
+        }
+
+        public static int targetFrameRate { get; set; }
+
+        public static bool runInBackground { get; set; }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
+        public static void OpenURL(string url)
+        {
+            s_OpenedUrls.Add(url);
+            Debug.Log("[Application] OpenURL " + url);
+        }
+
+        public static void Quit()
+        {
+            s_QuitRequested = true;
+            Debug.Log("[Application] Quit");
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width
+        {
+            get { return 1280; }
+        }
+
+        public static int height
+        {
+            get { return 720; }
+        }
+
+        public static float dpi
+        {
+            get { return 320f; }
+        }
+
+        public static int sleepTimeout { get; set; }
+
+        public static bool fullScreen { get; set; }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static string operatingSystem
+        {
+            get { return Environment.GetEnvironmentVariable("GAME_OS") ?? "Android OS 8.0.0 / API-26 (stand-in)"; }
+        }
+
+        public static string deviceUniqueIdentifier
+        {
+            get { return Environment.GetEnvironmentVariable("GAME_DEVICE_ID") ?? "stand-in-device"; }
+        }
+
+        public static string deviceModel
+        {
+            get { return "stand-in"; }
+        }
+
+        public static string deviceName
+        {
+            get { return "stand-in"; }
+        }
+
+        public static string graphicsDeviceVersion
+        {
+            get { return "OpenGL ES 3.0 (stand-in)"; }
+        }
+
+        public static int systemMemorySize
+        {
+            get { return 4096; }
+        }
+    }
+
+    public static class Caching
+    {
+        public static long maximumAvailableDiskSpace { get; set; }
+
+        public static bool ClearCache()
+        {
+            return true;
+        }
+    }
+
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1f;
+        public static bool pause { get; set; }
+    }
+}

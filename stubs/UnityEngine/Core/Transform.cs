@@ -1,0 +1,555 @@
+// Engine stand-in: UnityEngine.Transform and RectTransform, the hierarchy and placement of objects.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+
+        [SerializeField]
+        internal Vector3 m_LocalPosition = Vector3.zero;
+        [SerializeField]
+        internal Quaternion m_LocalRotation = Quaternion.identity;
+        [SerializeField]
+        internal Vector3 m_LocalScale = Vector3.one;
+
+        internal void ReplaceWith(Transform other)
+        {
+            other.m_GameObject = m_GameObject;
+            other.m_Parent = m_Parent;
+            other.m_Children.AddRange(m_Children);
+            other.m_LocalPosition = m_LocalPosition;
+            other.m_LocalRotation = m_LocalRotation;
+            other.m_LocalScale = m_LocalScale;
+            foreach (Transform child in m_Children)
+                child.m_Parent = other;
+            if (m_Parent != null)
+                m_Parent.m_Children[m_Parent.m_Children.IndexOf(this)] = other;
+            m_GameObject.m_Components[m_GameObject.m_Components.IndexOf(this)] = other;
+            m_GameObject.m_Transform = other;
+            m_Destroyed = true;
+        }
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == m_Parent)
+                return;
+            for (Transform t = p; t != null; t = t.m_Parent)
+            {
+                if (t == this)
+                    return;
+            }
+            Vector3 worldPos = position;
+            Quaternion worldRot = rotation;
+            Vector3 worldScale = lossyScale;
+            if (m_Parent != null)
+                m_Parent.m_Children.Remove(this);
+            else
+                Player.RemoveRoot(m_GameObject);
+            m_Parent = p;
+            if (p != null)
+                p.m_Children.Add(this);
+            else
+                Player.AddRoot(m_GameObject);
+            if (worldPositionStays)
+            {
+                position = worldPos;
+                rotation = worldRot;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
+            }
+            if (p != null && p.m_GameObject.m_IsAsset)
+                MarkAsset(true);
+            Player.Propagate(m_GameObject);
+        }
+
+        internal void MarkAsset(bool asset)
+        {
+            m_GameObject.m_IsAsset = asset;
+            foreach (Transform child in m_Children)
+                child.MarkAsset(asset);
+        }
+
+        private static float Div(float a, float b)
+        {
+            return b == 0f ? a : a / b;
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (t.m_Parent != null)
+                    t = t.m_Parent;
+                return t;
+            }
+        }
+
+        public int childCount
+        {
+            get { return m_Children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= m_Children.Count)
+                throw new UnityException("Transform child out of bounds");
+            return m_Children[index];
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_Children.ToArray().GetEnumerator();
+        }
+
+        public Transform Find(string n)
+        {
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0)
+                    continue;
+                Transform found = null;
+                foreach (Transform child in current.m_Children)
+                {
+                    if (child.m_GameObject.name == part)
+                    {
+                        found = child;
+                        break;
+                    }
+                }
+                if (found == null)
+                    return null;
+                current = found;
+            }
+            return current;
+        }
+
+        public Transform FindChild(string n)
+        {
+            return Find(n);
+        }
+
+        public bool IsChildOf(Transform parent)
+        {
+            for (Transform t = this; t != null; t = t.m_Parent)
+            {
+                if (t == parent)
+                    return true;
+            }
+            return false;
+        }
+
+        public int GetSiblingIndex()
+        {
+            return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Player.RootIndex(m_GameObject);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (m_Parent == null)
+                return;
+            List<Transform> list = m_Parent.m_Children;
+            list.Remove(this);
+            if (index < 0)
+                index = 0;
+            if (index > list.Count)
+                index = list.Count;
+            list.Insert(index, this);
+        }
+
+        public void SetAsFirstSibling()
+        {
+            SetSiblingIndex(0);
+        }
+
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in m_Children.ToArray())
+                child.SetParent(null);
+        }
+
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { m_LocalRotation = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { m_LocalScale = value; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { m_LocalRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 position
+        {
+            get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+            set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
+        }
+
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+            set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        }
+
+        public Vector3 forward
+        {
+            get { return rotation * Vector3.forward; }
+            set { rotation = Quaternion.LookRotation(value); }
+        }
+
+        public bool hasChanged { get; set; }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            return position + rotation * Vector3.Scale(lossyScale, p);
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z)
+        {
+            return TransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 s = lossyScale;
+            Vector3 v = Quaternion.Inverse(rotation) * (p - position);
+            return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 d)
+        {
+            return rotation * d;
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 d)
+        {
+            return Quaternion.Inverse(rotation) * d;
+        }
+
+        public Vector3 TransformVector(Vector3 v)
+        {
+            return rotation * Vector3.Scale(lossyScale, v);
+        }
+
+        public Vector3 InverseTransformVector(Vector3 v)
+        {
+            Vector3 s = lossyScale;
+            Vector3 r = Quaternion.Inverse(rotation) * v;
+            return new Vector3(Div(r.x, s.x), Div(r.y, s.y), Div(r.z, s.z));
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            Translate(translation, Space.Self);
+        }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            if (relativeTo == Space.World)
+                position += translation;
+            else
+                position += TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z)
+        {
+            Translate(new Vector3(x, y, z), Space.Self);
+        }
+
+        public void Translate(float x, float y, float z, Space relativeTo)
+        {
+            Translate(new Vector3(x, y, z), relativeTo);
+        }
+
+        public void Translate(Vector3 translation, Transform relativeTo)
+        {
+            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            Rotate(eulers, Space.Self);
+        }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self)
+                m_LocalRotation = m_LocalRotation * q;
+            else
+                rotation = q * rotation;
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
+        {
+            Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
+        }
+
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Rotate(axis, angle, Space.Self);
+        }
+
+        public void Rotate(Vector3 axis, float angle, Space relativeTo)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            if (relativeTo == Space.Self)
+                m_LocalRotation = m_LocalRotation * q;
+            else
+                rotation = q * rotation;
+        }
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
+        public void LookAt(Transform target)
+        {
+            LookAt(target.position, Vector3.up);
+        }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            LookAt(worldPosition, Vector3.up);
+        }
+
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 dir = worldPosition - position;
+            if (dir != Vector3.zero)
+                rotation = Quaternion.LookRotation(dir, worldUp);
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+
+        public enum Edge
+        {
+            Left,
+            Right,
+            Top,
+            Bottom
+        }
+
+        [SerializeField]
+        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField]
+        internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField]
+        internal Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField]
+        internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin
+        {
+            get { return m_AnchorMin; }
+            set { m_AnchorMin = value; }
+        }
+
+        public Vector2 anchorMax
+        {
+            get { return m_AnchorMax; }
+            set { m_AnchorMax = value; }
+        }
+
+        public Vector2 sizeDelta
+        {
+            get { return m_SizeDelta; }
+            set { m_SizeDelta = value; }
+        }
+
+        public Vector2 pivot
+        {
+            get { return m_Pivot; }
+            set { m_Pivot = value; }
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(m_LocalPosition.x, m_LocalPosition.y); }
+            set { m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z); }
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; }
+        }
+
+        private Vector2 ParentSize
+        {
+            get
+            {
+                RectTransform p = m_Parent as RectTransform;
+                if (p != null)
+                    return p.rect.size;
+                return new Vector2(Screen.width, Screen.height);
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                Vector2 parentSize = ParentSize;
+                Vector2 size = new Vector2(
+                    parentSize.x * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x,
+                    parentSize.y * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y);
+                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                m_SizeDelta -= offset;
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                anchoredPosition += Vector2.Scale(offset, m_Pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            Vector2 parentSize = ParentSize;
+            if (axis == Axis.Horizontal)
+                m_SizeDelta.x = size - parentSize.x * (m_AnchorMax.x - m_AnchorMin.x);
+            else
+                m_SizeDelta.y = size - parentSize.y * (m_AnchorMax.y - m_AnchorMin.y);
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            Vector2 anchor = m_AnchorMin;
+            anchor[axis] = end ? 1f : 0f;
+            m_AnchorMin = anchor;
+            anchor = m_AnchorMax;
+            anchor[axis] = end ? 1f : 0f;
+            m_AnchorMax = anchor;
+            Vector2 sd = m_SizeDelta;
+            sd[axis] = size;
+            m_SizeDelta = sd;
+            Vector2 ap = anchoredPosition;
+            ap[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
+            anchoredPosition = ap;
+        }
+
+        public void GetLocalCorners(Vector3[] fourCornersArray)
+        {
+            Rect r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
+        }
+
+        public void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            GetLocalCorners(fourCornersArray);
+            for (int i = 0; i < 4; i++)
+                fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+    }
+}

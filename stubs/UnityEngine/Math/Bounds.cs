@@ -1,0 +1,221 @@
+// Engine stand-in: UnityEngine.Bounds, a plain replacement for Unity's type of that name.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds : IEquatable<Bounds>, IFormattable
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5F;
+        }
+
+        public Vector3 center
+        {
+            get { return m_Center; }
+            set { m_Center = value; }
+        }
+
+        public Vector3 size
+        {
+            get { return m_Extents * 2.0F; }
+            set { m_Extents = value * 0.5F; }
+        }
+
+        public Vector3 extents
+        {
+            get { return m_Extents; }
+            set { m_Extents = value; }
+        }
+
+        public Vector3 min
+        {
+            get { return center - extents; }
+            set { SetMinMax(value, max); }
+        }
+
+        public Vector3 max
+        {
+            get { return center + extents; }
+            set { SetMinMax(min, value); }
+        }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            extents = (max - min) * 0.5F;
+            center = min + extents;
+        }
+
+        public void Encapsulate(Vector3 point)
+        {
+            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.center - bounds.extents);
+            Encapsulate(bounds.center + bounds.extents);
+        }
+
+        public void Expand(float amount)
+        {
+            amount *= .5f;
+            extents += new Vector3(amount, amount, amount);
+        }
+
+        public void Expand(Vector3 amount)
+        {
+            extents += amount * .5f;
+        }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min;
+            Vector3 aMax = max;
+            Vector3 bMin = bounds.min;
+            Vector3 bMax = bounds.max;
+            return (aMin.x <= bMax.x) && (aMax.x >= bMin.x) &&
+                (aMin.y <= bMax.y) && (aMax.y >= bMin.y) &&
+                (aMin.z <= bMax.z) && (aMax.z >= bMin.z);
+        }
+
+        public bool IntersectRay(Ray ray)
+        {
+            float distance;
+            return IntersectRay(ray, out distance);
+        }
+
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            Vector3 origin = ray.origin;
+            Vector3 direction = ray.direction;
+            Vector3 bMin = min;
+            Vector3 bMax = max;
+            float tMin = float.NegativeInfinity;
+            float tMax = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = origin[i];
+                float d = direction[i];
+                if (Math.Abs(d) < Mathf.Epsilon)
+                {
+                    if (o < bMin[i] || o > bMax[i])
+                    {
+                        distance = 0F;
+                        return false;
+                    }
+                }
+                else
+                {
+                    float inv = 1F / d;
+                    float t1 = (bMin[i] - o) * inv;
+                    float t2 = (bMax[i] - o) * inv;
+                    if (t1 > t2)
+                    {
+                        float temp = t1;
+                        t1 = t2;
+                        t2 = temp;
+                    }
+                    if (t1 > tMin)
+                    {
+                        tMin = t1;
+                    }
+                    if (t2 < tMax)
+                    {
+                        tMax = t2;
+                    }
+                    if (tMin > tMax)
+                    {
+                        distance = 0F;
+                        return false;
+                    }
+                }
+            }
+            if (tMax < 0F)
+            {
+                distance = 0F;
+                return false;
+            }
+            distance = tMin;
+            return true;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 bMin = min;
+            Vector3 bMax = max;
+            return point.x >= bMin.x && point.x <= bMax.x &&
+                point.y >= bMin.y && point.y <= bMax.y &&
+                point.z >= bMin.z && point.z <= bMax.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 bMin = min;
+            Vector3 bMax = max;
+            return new Vector3(
+                Mathf.Clamp(point.x, bMin.x, bMax.x),
+                Mathf.Clamp(point.y, bMin.y, bMax.y),
+                Mathf.Clamp(point.z, bMin.z, bMax.z));
+        }
+
+        public float SqrDistance(Vector3 point)
+        {
+            return (ClosestPoint(point) - point).sqrMagnitude;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs)
+        {
+            return lhs.center == rhs.center && lhs.extents == rhs.extents;
+        }
+
+        public static bool operator !=(Bounds lhs, Bounds rhs)
+        {
+            return !(lhs == rhs);
+        }
+
+        public override bool Equals(object other)
+        {
+            if (!(other is Bounds))
+            {
+                return false;
+            }
+            return Equals((Bounds)other);
+        }
+
+        public bool Equals(Bounds other)
+        {
+            return center.Equals(other.center) && extents.Equals(other.extents);
+        }
+
+        public override int GetHashCode()
+        {
+            return center.GetHashCode() ^ (extents.GetHashCode() << 2);
+        }
+
+        public override string ToString()
+        {
+            return ToString(null, null);
+        }
+
+        public string ToString(string format)
+        {
+            return ToString(format, null);
+        }
+
+        public string ToString(string format, IFormatProvider formatProvider)
+        {
+            if (formatProvider == null)
+            {
+                formatProvider = CultureInfo.InvariantCulture.NumberFormat;
+            }
+            return string.Format("Center: {0}, Extents: {1}", m_Center.ToString(format, formatProvider), m_Extents.ToString(format, formatProvider));
+        }
+    }
+}

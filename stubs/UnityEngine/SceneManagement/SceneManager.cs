@@ -1,0 +1,166 @@
+// Engine stand-in: UnityEngine.SceneManagement. Scene files are not written: loading a level by
+// name makes a root object holding the scene class of that name (Scene.<Name>), as the saved
+// scene would.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        internal string m_Name;
+
+        public string name
+        {
+            get { return m_Name; }
+        }
+
+        public string path
+        {
+            get { return "Assets/Scenes/" + m_Name + ".unity"; }
+        }
+
+        public int buildIndex
+        {
+            get { return -1; }
+        }
+
+        public bool isLoaded
+        {
+            get { return m_Name != null; }
+        }
+
+        public bool IsValid()
+        {
+            return m_Name != null;
+        }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            return Player.s_Roots.ToArray();
+        }
+    }
+
+    public static class SceneManager
+    {
+        private class Pending
+        {
+            public string Name;
+            public LoadSceneMode Mode;
+            public AsyncOperation Operation;
+            public bool Done;
+        }
+
+        private static readonly List<Pending> s_Pending = new List<Pending>();
+        private static string s_Active;
+        internal static float s_LoadTime;
+
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        internal static void Reset()
+        {
+            s_Pending.Clear();
+            s_Active = null;
+            s_LoadTime = 0f;
+            sceneLoaded = null;
+        }
+
+        public static int sceneCount
+        {
+            get { return s_Active == null ? 0 : 1; }
+        }
+
+        public static Scene GetActiveScene()
+        {
+            Scene scene = new Scene();
+            scene.m_Name = s_Active;
+            return scene;
+        }
+
+        public static void LoadScene(string sceneName)
+        {
+            LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            Queue(sceneName, mode);
+        }
+
+        public static void LoadScene(int sceneBuildIndex)
+        {
+            Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded: scenes are loaded by name.");
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            return Queue(sceneName, mode).Operation;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(string sceneName)
+        {
+            return new AsyncOperation();
+        }
+
+        private static Pending Queue(string sceneName, LoadSceneMode mode)
+        {
+            Pending pending = new Pending();
+            pending.Name = sceneName;
+            pending.Mode = mode;
+            pending.Operation = new AsyncOperation();
+            pending.Operation.m_IsDone = () => pending.Done;
+            s_Pending.Add(pending);
+            return pending;
+        }
+
+        /// <summary>Loads the scenes asked for during the last frame.</summary>
+        internal static void LoadPending()
+        {
+            while (s_Pending.Count > 0)
+            {
+                Pending pending = s_Pending[0];
+                s_Pending.RemoveAt(0);
+                Load(pending.Name, pending.Mode);
+                pending.Done = true;
+            }
+        }
+
+        internal static void Load(string sceneName, LoadSceneMode mode, Action build = null)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (GameObject root in Player.s_Roots.ToArray())
+                {
+                    if (!root.m_DontDestroyOnLoad)
+                        Player.DestroyNow(root);
+                }
+                s_Active = sceneName;
+                s_LoadTime = Time.time;
+            }
+            Type sceneType = Assets.FindType("Scene." + sceneName);
+            Player.BuildSaved(delegate
+            {
+                GameObject root = new GameObject(sceneName);
+                if (sceneType != null && typeof(Component).IsAssignableFrom(sceneType))
+                    root.AddComponent(sceneType);
+                if (build != null)
+                    build();
+            });
+            Debug.Log("[SceneManager] loaded " + sceneName);
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
+            if (handler != null)
+                handler(GetActiveScene(), mode);
+        }
+    }
+}
