@@ -28,13 +28,13 @@ namespace UI
         {
             if(curPirateData == null)
             {
-                UIManager.UIManager.Instance.Hide<CardComparePanel>();
+                UIManager.Instance.Hide<CardComparePanel>();
                 return;
             }
 
             if(itemData == null)
             {
-                UIManager.UIManager.Instance.Hide<CardComparePanel>();
+                UIManager.Instance.Hide<CardComparePanel>();
                 return;
             }
 
@@ -60,7 +60,7 @@ namespace UI
 
             if (equipedItemData == null)
             {
-                UIManager.UIManager.Instance.Hide<CardComparePanel>();
+                UIManager.Instance.Hide<CardComparePanel>();
                 return;
             }
 
@@ -70,7 +70,7 @@ namespace UI
 
         public void OnClickCloseButton()
         {
-            UIManager.UIManager.Instance.Hide<CardComparePanel>();
+            UIManager.Instance.Hide<CardComparePanel>();
         }
 
         public void OnClickEquipButton()

@@ -50,7 +50,7 @@ namespace UI
 
         public override void OnClickEscape()
         {
-            UIManager.UIManager.Instance.Hide<ChattingPanel>();
+            UIManager.Instance.Hide<ChattingPanel>();
         }
 
         private void Start()
@@ -107,7 +107,7 @@ namespace UI
                 });
 
                 ChattingPanel panel = null;
-                if (UIManager.UIManager.Instance.TryGetPanel(out panel))
+                if (UIManager.Instance.TryGetPanel(out panel))
                 {
                     panel.AddChatting(chat.Nick, chat.Message, chat.Grade);
                 }

@@ -292,7 +292,7 @@ namespace UI
 
         public void OnClickCloseButton()
         {
-            UIManager.UIManager.Instance.Hide<CollectionPanel>();
+            UIManager.Instance.Hide<CollectionPanel>();
             // Releases the card and skill table bindings when the panel closes.
             Metadata.Card.Unbind();
             Metadata.Skill.Unbind();
@@ -441,7 +441,7 @@ namespace UI
         public static void RefreshCoin(int id)
         {
             CollectionPanel panel;
-            if (!UIManager.UIManager.Instance.TryGetPanel(out panel))
+            if (!UIManager.Instance.TryGetPanel(out panel))
             {
                 return;
             }

@@ -58,7 +58,7 @@ namespace UI
 
                 // Creates a new coin under pivot on every call; earlier coins are not removed
                 // here.
-                PirateCoin = UIManager.UIManager.Instance.Create<UICoin2D>(pivot);
+                PirateCoin = UIManager.Instance.Create<UICoin2D>(pivot);
                 PirateCoin.Init(pirateData, true);
 
                 if (!IsCollected)
@@ -68,7 +68,7 @@ namespace UI
             {
                 ItemData = Data.Item.GenerateDataWithSchemaData(Metadata.Id, -1, -1, null);
 
-                ItemCoin = UIManager.UIManager.Instance.Create<UICoinItem>(pivot);
+                ItemCoin = UIManager.Instance.Create<UICoinItem>(pivot);
                 ItemCoin.Init(ItemData, true);
 
                 if (!IsCollected)
@@ -85,7 +85,7 @@ namespace UI
         {
             if (pirateData != null)
             {
-                PirateCoin = UIManager.UIManager.Instance.Create<UICoin2D>(pivot);
+                PirateCoin = UIManager.Instance.Create<UICoin2D>(pivot);
                 PirateCoin.Init(pirateData, true);
 
                 if (!IsCollected)
@@ -93,7 +93,7 @@ namespace UI
             }
             else if (ItemData != null)
             {
-                ItemCoin = UIManager.UIManager.Instance.Create<UICoinItem>(pivot);
+                ItemCoin = UIManager.Instance.Create<UICoinItem>(pivot);
                 ItemCoin.Init(ItemData, true);
 
                 if (!IsCollected)
@@ -107,11 +107,11 @@ namespace UI
             // without the revive button.
             if (ItemCoin != null)
             {
-                UIManager.UIManager.Instance.Show<SimpleCardInfoPanel>().Init(ItemCoin.Data, SimpleCardInfoPanel.CloseTypeEnum.All, SimpleCardInfoPanel.PosType.Center);
+                UIManager.Instance.Show<SimpleCardInfoPanel>().Init(ItemCoin.Data, SimpleCardInfoPanel.CloseTypeEnum.All, SimpleCardInfoPanel.PosType.Center);
             }
             else if (PirateCoin != null)
             {
-                var panel = UIManager.UIManager.Instance.Show<SimpleCardInfoPanel>();
+                var panel = UIManager.Instance.Show<SimpleCardInfoPanel>();
                 panel.InitClientPirate(PirateCoin.Data, SimpleCardInfoPanel.CloseTypeEnum.All, SimpleCardInfoPanel.PosType.Center);
 
                 if (!IsCollected)

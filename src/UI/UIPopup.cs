@@ -79,7 +79,7 @@ namespace UI
 
 		public void DestroySelf()
 		{
-			UIManager.UIManager.Instance.Destory(this);
+			UIManager.Instance.Destory(this);
 		}
 	}
 

@@ -79,7 +79,7 @@ namespace UI.Clear
             ushort rank;
             UserDataManager.ScoreInfo.Parse(total, out destScore, out grade, out rank);
 
-            UIManager.UIManager.Instance.Hide<SimpleCardInfoPanel>();
+            UIManager.Instance.Hide<SimpleCardInfoPanel>();
             BaseEffect.CreateEffectFromPrefab(effectPrefap.gameObject, this.gameObject, effPos.gameObject, null);
 
             // This is the score stored before the match result, so the counter animates from the
@@ -102,7 +102,7 @@ namespace UI.Clear
             ushort rank;
             UserDataManager.ScoreInfo.Parse(total, out destScore, out grade, out rank);
 
-            UIManager.UIManager.Instance.Hide<SimpleCardInfoPanel>();
+            UIManager.Instance.Hide<SimpleCardInfoPanel>();
             var eff = BaseEffect.CreateEffectFromPrefab(LoseEffectPrefap.gameObject, this.gameObject, gameObject, null);
             eff.transform.position += new Vector3(0, -0.03f, 2f);
 
@@ -225,7 +225,7 @@ namespace UI.Clear
                 var card = new Card();
                 card.Init(item);
 
-                var coin = UIManager.UIManager.Instance.Create<UICoin2D>(null);
+                var coin = UIManager.Instance.Create<UICoin2D>(null);
                 coin.transform.SetParent(coinPos.transform, false);
                 // Spaces the coins 100 units apart, centred on coinPos. With 3 cards the offsets
                 // are -100, 0 and 100.

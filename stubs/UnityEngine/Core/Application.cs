@@ -238,12 +238,32 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The download cache: a bundle downloaded through WWW.LoadFromCacheOrDownload is
+    /// marked in the data folder's cache, so a later run takes it from there.</summary>
     public static class Caching
     {
         public static long maximumAvailableDiskSpace { get; set; }
 
+        internal static string Marker(string url, string version)
+        {
+            string name = Path.GetFileName(url.Split('?')[0]);
+            return Path.Combine(Application.temporaryCachePath, name + "." + version);
+        }
+
+        public static bool IsVersionCached(string url, Hash128 hash)
+        {
+            return File.Exists(Marker(url, hash.ToString()));
+        }
+
+        public static bool IsVersionCached(string url, int version)
+        {
+            return File.Exists(Marker(url, version.ToString()));
+        }
+
         public static bool ClearCache()
         {
+            foreach (string file in Directory.GetFiles(Application.temporaryCachePath))
+                File.Delete(file);
             return true;
         }
     }

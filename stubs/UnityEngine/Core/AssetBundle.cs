@@ -181,9 +181,27 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>A manifest is a text asset: one bundle a line, its name and then its hash.</summary>
     public class AssetBundleManifest : Object
     {
         internal string[] m_Bundles = new string[0];
+        internal Dictionary<string, string> m_Hashes = new Dictionary<string, string>();
+
+        internal static AssetBundleManifest Parse(string text)
+        {
+            AssetBundleManifest manifest = new AssetBundleManifest();
+            List<string> names = new List<string>();
+            foreach (string line in text.Split('\n'))
+            {
+                string[] parts = line.Trim().Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length == 0 || parts[0].StartsWith("#"))
+                    continue;
+                names.Add(parts[0]);
+                manifest.m_Hashes[parts[0]] = parts.Length > 1 ? parts[1] : "0";
+            }
+            manifest.m_Bundles = names.ToArray();
+            return manifest;
+        }
 
         public string[] GetAllAssetBundles()
         {
@@ -207,7 +225,8 @@ namespace UnityEngine
 
         public Hash128 GetAssetBundleHash(string assetBundleName)
         {
-            return new Hash128(0, 0, 0, (uint)assetBundleName.GetHashCode());
+            string hash;
+            return Hash128.Parse(m_Hashes.TryGetValue(assetBundleName, out hash) ? hash : "0");
         }
     }
 
@@ -233,7 +252,11 @@ namespace UnityEngine
 
         public static Hash128 Parse(string hashString)
         {
-            return new Hash128(0, 0, 0, (uint)hashString.GetHashCode());
+            uint[] parts = new uint[4];
+            string hex = hashString.PadLeft(32, '0');
+            for (int i = 0; i < 4; i++)
+                uint.TryParse(hex.Substring(hex.Length - 32 + i * 8, 8), System.Globalization.NumberStyles.HexNumber, null, out parts[i]);
+            return new Hash128(parts[0], parts[1], parts[2], parts[3]);
         }
     }
 
@@ -308,7 +331,7 @@ namespace UnityEngine
     {
         private readonly string m_Url;
         private byte[] m_Bytes;
-        private string m_Error;
+        internal string m_Error;
         private AssetBundle m_Bundle;
         private readonly int m_ReadyFrame;
 
@@ -331,24 +354,32 @@ namespace UnityEngine
         {
         }
 
+        private static WWW Cached(string url, string version)
+        {
+            WWW www = new WWW(url);
+            if (www.m_Error == null)
+                File.WriteAllText(Caching.Marker(url, version), url);
+            return www;
+        }
+
         public static WWW LoadFromCacheOrDownload(string url, int version)
         {
-            return new WWW(url);
+            return Cached(url, version.ToString());
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
         {
-            return new WWW(url);
+            return Cached(url, version.ToString());
         }
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
         {
-            return new WWW(url);
+            return Cached(url, hash.ToString());
         }
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
         {
-            return new WWW(url);
+            return Cached(url, hash.ToString());
         }
 
         /// <summary>The file under assets/ that a loopback or file address names, matched from its

@@ -1,0 +1,36 @@
+// The start's part of the host: what the opening scene holds, built as the saved scene would.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class OpeningScene
+{
+    /// <summary>Loads the opening scene: the persistent managers under Root with the Canvas the
+    /// UI goes on, the pools, and the logo scene with its panel and the permission check.</summary>
+    public static void Load()
+    {
+        Host.LoadScene("LogoScene", delegate
+        {
+            GameObject root = new GameObject("Root", typeof(Root), typeof(GlobalSave), typeof(SceneManager),
+                typeof(UIManager), typeof(ResourceManagerNew), typeof(SoundManager), typeof(BGMMananger),
+                typeof(StageEventManager), typeof(Effect.EffectManager), typeof(AStarManager));
+
+            GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
+            canvas.transform.SetParent(root.transform, false);
+
+            GameObject eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
+            eventSystem.transform.SetParent(root.transform, false);
+
+            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            camera.tag = "MainCamera";
+            camera.transform.SetParent(root.transform, false);
+
+            new GameObject("ShipPool", typeof(ShipPool));
+
+            GameObject logoScene = GameObject.Find("LogoScene");
+            GameObject logoPanel = new GameObject("NLogoPanel", typeof(RectTransform), typeof(NLogoPanel));
+            logoPanel.transform.SetParent(logoScene.transform, false);
+            new GameObject("Permission", typeof(Permission)).transform.SetParent(logoScene.transform, false);
+        });
+    }
+}

@@ -1,0 +1,106 @@
+// The start: the host's part of running the game on the engine stand-in. It loads the opening
+// scene, runs frames, and hands the player's commands (one a line on standard input) to the
+// engine: frames N, wait SECONDS, click PATH, type PATH TEXT, drag PATH DX DY, tap, back,
+// key NAME, dump, quit. Lines starting with # are skipped.
+using System;
+using System.Globalization;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    static int frameMilliseconds;
+
+    public static int Main(string[] args)
+    {
+        int.TryParse(Environment.GetEnvironmentVariable("GAME_FRAME_MS") ?? "2", out frameMilliseconds);
+        OpeningScene.Load();
+        Frames(1);
+
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+                continue;
+            Console.WriteLine("> " + line);
+            try
+            {
+                if (!Run(line))
+                    break;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("! " + e.Message);
+            }
+        }
+        return 0;
+    }
+
+    static void Frames(int count)
+    {
+        for (int i = 0; i < count && !Host.QuitRequested; i++)
+        {
+            Host.Frame();
+            if (frameMilliseconds > 0)
+                Thread.Sleep(frameMilliseconds);
+        }
+    }
+
+    static bool Run(string line)
+    {
+        string[] words = line.Split(new char[] { ' ' }, 2);
+        string rest = words.Length > 1 ? words[1].Trim() : string.Empty;
+        switch (words[0])
+        {
+            case "frames":
+                Frames(rest.Length > 0 ? int.Parse(rest) : 1);
+                break;
+            case "wait":
+                Frames((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30f));
+                break;
+            case "click":
+                if (!Host.Click(rest))
+                    Console.WriteLine("! nothing to click at " + rest);
+                Frames(1);
+                break;
+            case "type":
+                {
+                    string[] parts = rest.Split(new char[] { ' ' }, 2);
+                    if (!Host.Type(parts[0], parts.Length > 1 ? parts[1] : string.Empty))
+                        Console.WriteLine("! no input field at " + parts[0]);
+                    Frames(1);
+                }
+                break;
+            case "drag":
+                {
+                    string[] parts = rest.Split(' ');
+                    if (!Host.Drag(parts[0], float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture)))
+                        Console.WriteLine("! nothing to drag at " + parts[0]);
+                    Frames(1);
+                }
+                break;
+            case "tap":
+                Host.Tap();
+                Frames(1);
+                break;
+            case "back":
+                Host.Key(KeyCode.Escape);
+                Frames(1);
+                break;
+            case "key":
+                Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                Frames(1);
+                break;
+            case "dump":
+                Console.Write(Host.Dump());
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("! unknown command " + words[0]);
+                break;
+        }
+        return true;
+    }
+}
