@@ -1,5 +1,4 @@
 using UnityEngine;
-using Zero.Protocol;
 using UnityEngine.UI;
 
 /// <summary>

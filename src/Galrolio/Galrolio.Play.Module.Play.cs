@@ -3,7 +3,6 @@ using Engine.Framework;
 using Engine.Notice;
 using Schema;
 using Schema.Data;
-using SA.Common.Models;
 using UI;
 using Message.Module.Play;
 

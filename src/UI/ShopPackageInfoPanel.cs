@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Enums;
-using Zero.Protocol;
 
 namespace UI
 {
