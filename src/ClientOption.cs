@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
-using DG.Tweening;
 using Metadata;
 using static Enums.Ingame;
 using Enums;

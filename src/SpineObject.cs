@@ -4,7 +4,6 @@ using System.Collections;
 using UnityEngine;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Modules;
 using Metadata;
 
 /// <summary>

@@ -8,7 +8,6 @@ using System.IO;
 using System.Reflection;
 using Util;
 using UnityEngine.UI;
-using Kakera;
 
 /// <summary>
 /// Holds one TableData per metadata type, loaded from XML TextAssets in the data_tables bundle.

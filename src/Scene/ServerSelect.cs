@@ -1,7 +1,6 @@
 using static ResourceManagerNew;
 using Schema;
 using UI;
-using Unity.Linq;
 using UnityEngine;
 
 namespace Scene

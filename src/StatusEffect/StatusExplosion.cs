@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using Enums.Skill;
 using static Enums.Ingame;
 using Enums.Skill.Target;

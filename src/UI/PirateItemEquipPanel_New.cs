@@ -1,5 +1,4 @@
 using Client.Unity;
-using NiceJson;
 using Schema;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using PVP;
 using static Scene.InGameScene;
-using EasyMotion2D;
 
 namespace UI
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
-using SimpleProgressBar;
-using I2.Loc;
 using UnityEngine.UI;
 using Util;
-using Kakera;
 
 namespace UI
 {

@@ -1,4 +1,3 @@
-using EasyMotionEffects;
 using Schema;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,11 @@
+// Stands in for Unity Standard Assets' camera image effects (UnityStandardAssets.ImageEffects): a component on a camera that holds its shader; nothing is drawn.
+using UnityEngine;
+
+namespace UnityStandardAssets.ImageEffects
+{
+    [RequireComponent(typeof(Camera))]
+    public class ImageEffectBase : MonoBehaviour
+    {
+        public Shader shader;
+    }
+}
