@@ -50,5 +50,13 @@ public class Constants
 		public static readonly char Dir = System.IO.Path.DirectorySeparatorChar;
 		public static readonly string UpdatedAsset = "Asset/UpdatedAsset/";
 		public static readonly string NewAssetBundles = "Bundle/NewAssetBundles/";
+
+		public class Collection
+		{
+			/// <summary>
+			/// Namespace of the map object classes named by the MapObject table; they are global.
+			/// </summary>
+			public const string MapObj = "";
+		}
 	}
 }

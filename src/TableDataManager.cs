@@ -6,7 +6,6 @@ using System.Xml;
 using Metadata;
 using System.IO;
 using System.Reflection;
-using Util;
 using UnityEngine.UI;
 using Kakera;
 
@@ -35,7 +34,7 @@ public class TableDataManager : MonoBehaviour
 		SpellUpgrade.ClearSpellUpgrade();
 		Card.ClearCollectionList();
 		Achievement.ClearAchievement();
-		Spell.Clear();
+		Metadata.Spell.Clear();
 
 		// Load order matters for types whose own load reads tables already loaded. Text is loaded
 		// first.
@@ -54,13 +53,13 @@ public class TableDataManager : MonoBehaviour
 		scene.GuageSetting(32, 100);
 		yield return new WaitForEndOfFrame();
 		Load<Exp>();
-		Load<Skill>();
-		Load<StatusEffect>();
+		Load<Metadata.Skill>();
+		Load<Metadata.StatusEffect>();
 
 		//Game Table
 		scene.GuageSetting(33, 100);
 		yield return new WaitForEndOfFrame();
-		Load<MapObject>();
+		Load<Metadata.MapObject>();
 		Load<MapObjectUpgradePrice>();
 		Load<RegionEnemy>();
 
@@ -140,7 +139,7 @@ public class TableDataManager : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		Load<Akarolls>();
 		Load<Guide>();
-		Load<Spell>();
+		Load<Metadata.Spell>();
 
 		scene.GuageSetting(47, 100);
 		yield return new WaitForEndOfFrame();
@@ -220,7 +219,7 @@ public class TableDataManager : MonoBehaviour
         Extension.ClearExtenstion();
         Card.ClearCollectionList();
         Achievement.ClearAchievement();
-        Spell.Clear();
+        Metadata.Spell.Clear();
 
         Load<Metadata.Text>();
         Load<Logbook>();
@@ -233,11 +232,11 @@ public class TableDataManager : MonoBehaviour
 
         //Common 2 Table Value
         Load<Exp>();
-        Load<Skill>();
-        Load<StatusEffect>();
+        Load<Metadata.Skill>();
+        Load<Metadata.StatusEffect>();
 
         //Game Table
-        Load<MapObject>();
+        Load<Metadata.MapObject>();
         Load<MapObjectUpgradePrice>();
         Load<RegionEnemy>();
 
@@ -291,7 +290,7 @@ public class TableDataManager : MonoBehaviour
         Load<BoxItem>();
         Load<Akarolls>();
         Load<Guide>();
-        Load<Spell>();
+        Load<Metadata.Spell>();
 
         Load<WantedRank>();
         Load<MapObjectchange>();

@@ -435,7 +435,7 @@ public class UserDataManager : MonoBehaviour
             List<Character> list = Scene.InGameScene.Instance.enemyShip.naviStage.charactersInNaviStage;
             for (int i = 0; i < list.Count; ++i)
             {
-                if (list[i].GetCurTeam() != Character.TeamType.Enemy)
+                if (list[i].GetCurTeam() != Enums.Pirate.Team.Enemy)
                     continue;
 
                 list[i].OnFinishFeverInEnemyShip();
@@ -814,7 +814,7 @@ public class UserDataManager : MonoBehaviour
                 }
             }
 
-            if(metadata.CharType != Enums.CardMeta.CardType.Normal && metadata.IsStackable())
+            if(metadata.CharType != Enums.CardMeta.CardType.Pirate && metadata.IsStackable())
             {
                 // 추가해려는(서버의) 스키마 수량이 전혀 없다.
                 if (schemaData.Count == 0)

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Schema.Enums;
 using static ResourceManagerNew;
 using UI;
-using ICore;
 using Metadata;
 
 namespace Data

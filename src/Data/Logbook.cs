@@ -5,11 +5,10 @@ namespace Data
     using System.Collections.Generic;
     using System.Xml.Serialization;
     using static Enums.CardMeta;
-    using Core;
     using UnityEngine;
     using static ResourceManagerNew;
 
-    [SerializeField]
+    [System.Serializable]
     public class Logbook : Data
     {
         /// <summary>

@@ -1,12 +1,11 @@
 namespace Data
 {
-    using Core;
     using Schema.Data;
     using UnityEngine;
     using static ResourceManagerNew;
     using System.Collections.Generic;
 
-    [SerializeField]
+    [System.Serializable]
     public class Ship : Data
     {
         public SchemaData.Ship SchemaData;                      // 가져온 SchemaData

@@ -328,6 +328,7 @@ namespace Enums
 		{
 			Battle,
 			Coin,
+			Plunder,
 		}
 
 
@@ -349,6 +350,105 @@ namespace Enums
 		{
 			Normal,
 			Point,
+			Auto,
+			StraightPlus,
 		}
+	}
+
+	public class Plunder
+	{
+		public enum State
+		{
+			None,
+			Init,
+			Treasure,
+			GoingHome,
+		}
+	}
+
+	public class CombatEvents
+	{
+		public enum Enum
+		{
+			EngageSelf,
+			DodgePre,
+		}
+	}
+
+	public class Card
+	{
+		public enum Level
+		{
+			One = 1,
+		}
+	}
+
+	public class Character
+	{
+		public enum Special
+		{
+			BASIC,
+		}
+	}
+
+	/// <summary>
+	/// Unity layer numbers; 5 is the engine's UI layer.
+	/// </summary>
+	public enum Layer
+	{
+		UI = 5,
+		Target = 8,
+	}
+
+	/// <summary>
+	/// Colosseum grades in the order of their Colosseum rows.
+	/// </summary>
+	public enum ColosseumRank
+	{
+		Bronze,
+		Silver,
+		Gold,
+		Platinum,
+		Diamond,
+		Star,
+		Moon,
+		Sun,
+	}
+
+	/// <summary>
+	/// System text rows shown for server answers.
+	/// </summary>
+	public enum SystemString
+	{
+		NoReplay,
+		BuyConfirm,
+		CouponDuplicated,
+		AlreadUseCoupon,
+		CouponExpired,
+		ExceedCouponAcceptCount,
+		NotAchievement,
+		RecievReward,
+		SomeProblem,
+		InvalidRefresh,
+	}
+
+	public enum ShopType
+	{
+		Rudder,
+		Ticket,
+	}
+
+	public enum BuyType
+	{
+		Ticket,
+	}
+
+	/// <summary>
+	/// Preset slots kept for automatic battles, beside the player's own preset slots.
+	/// </summary>
+	public static class PresetType
+	{
+		public const int ColosseumAutoBattle = 4;
+		public const int ArenaAutoBattle = 5;
 	}
 }

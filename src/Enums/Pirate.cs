@@ -85,6 +85,7 @@ namespace Enums
             Loop,
             ALL,
             Touch,
+            FacilityName,
         }
 
         public enum RelationCharType

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UI;
-using Core;
 using static Enums.CardMeta;
 using Schema.Data;
 using System.Xml;
@@ -14,7 +13,7 @@ namespace Metadata
     /// </summary>
     public class AccessoryLv : Metadata
     {
-        [Key]
+        [Metadata.Key]
         public readonly AccessoryLv.Key key;
         public readonly Enums.CardMeta.Stance Type;
         public readonly int Lv;

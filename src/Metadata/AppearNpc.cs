@@ -1,6 +1,5 @@
 using UnityEngine;
 using UI;
-using Core;
 using static Enums.CardMeta;
 
 

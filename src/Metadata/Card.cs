@@ -203,8 +203,8 @@ namespace Metadata
         }
 
         /// <summary>
-        /// Builds runtime data for a stored character. Only CardType.Unknown counts as a pirate
-        /// card; every other type becomes an item. It returns null if the Id is not in the table.
+        /// Builds runtime data for a stored character. A pirate card becomes a Data.Card; every
+        /// other type becomes an item. It returns null if the Id is not in the table.
         /// </summary>
         public static object GenerateDataFromSchemaData(Schema.Data.Character schema)
         {
@@ -214,7 +214,7 @@ namespace Metadata
                 return null;
             }
             object data = null;
-            if ((metadata.CharType == Enums.CardMeta.CardType.Unknown))
+            if ((metadata.CharType == Enums.CardMeta.CardType.Pirate))
             {
                 data = new Data.Card();
                 ((Data.Card)data).Init(schema, null);

@@ -51,7 +51,7 @@ namespace Metadata
         /// <summary>
         /// 시설
         /// </summary>
-        [TypeSpace(Path.Collection.MapObj)]
+        [TypeSpace(Constants.Path.Collection.MapObj)]
         public readonly Type Type;
 
         public readonly int Count;

@@ -1,5 +1,4 @@
 using static Enums.ShipObj;
-using SimpleJSON;
 using System;
 using UnityEngine;
 

@@ -51,7 +51,7 @@ namespace Metadata
         /// </summary>
         internal void LoadAssetbundle(int size)
         {
-            PrefabShip = ResourceManagerNew.ResourceManagerNew.Instance.Load("ship_prefab.unity3d", Prefab) as GameObject;
+            PrefabShip = ResourceManagerNew.Instance.Load("ship_prefab.unity3d", Prefab) as GameObject;
             ShipPool.Instance.Add(PrefabShip, size, false);
         }
     }

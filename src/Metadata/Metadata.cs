@@ -63,7 +63,7 @@ namespace Metadata
         {
             public string[] TableNames;
 
-            public List(string[] tableNames)
+            public List(params string[] tableNames)
             {
                 this.TableNames = tableNames;
             }

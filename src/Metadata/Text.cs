@@ -9,7 +9,7 @@ namespace Metadata
 	/// </summary>
 	public class Text : Metadata
 	{
-		[Key] public readonly Key key;
+		[Metadata.Key] public readonly Key key;
 		public readonly Enums.TextCategory Category;
 		public readonly int Index;
 		public readonly string KR;

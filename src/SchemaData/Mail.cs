@@ -15,4 +15,8 @@ namespace SchemaData
 		public int PVPTargerUid = 0;
 		public int PVPTargerLevel = 0;
 	}
+
+	public enum PVPResultType
+	{
+	}
 }

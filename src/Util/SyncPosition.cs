@@ -1,5 +1,4 @@
 using UnityEngine;
-using Client.UI;
 
 namespace Util {
     /// <summary>
@@ -54,15 +53,15 @@ namespace Util {
                 if (transform.IsChildOf(UIManager.Instance.MainCanvas.transform)) {
                     // Scales screen pixels to an 800-wide reference canvas; at 1600 pixels wide, a
                     // point at x=400 becomes 200.
-                    newPos = newPos * 800f / Screen.width;
+                    newPos = newPos * 800f / UnityEngine.Screen.width;
                     rectTransform.anchoredPosition = newPos;
                 } else {
                     // Outside the main canvas, positions are measured from the screen centre and
                     // then scaled by the canvas world scale before being added to the canvas
                     // position.
-                    newPos.x -= Screen.width * 0.5f;
-                    newPos.y -= Screen.height * 0.5f;
-                    newPos = newPos * 800f / Screen.width;
+                    newPos.x -= UnityEngine.Screen.width * 0.5f;
+                    newPos.y -= UnityEngine.Screen.height * 0.5f;
+                    newPos = newPos * 800f / UnityEngine.Screen.width;
                     newPos.x *= UIManager.Instance.MainCanvas.transform.lossyScale.x;
                     newPos.y *= UIManager.Instance.MainCanvas.transform.lossyScale.y;
                     newPos.z *= UIManager.Instance.MainCanvas.transform.lossyScale.z;

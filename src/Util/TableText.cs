@@ -3,7 +3,6 @@ using System.Linq;
 using System;
 using UnityEngine.UI;
 using UI;
-using Client.Utility;
 
 namespace Util {
     /// <summary>

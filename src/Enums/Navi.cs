@@ -1,0 +1,9 @@
+namespace Enums.Navi
+{
+	public enum MoveType
+	{
+		UNKNOWN,
+		SIDE,
+		CROSS,
+	}
+}

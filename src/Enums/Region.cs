@@ -1,0 +1,26 @@
+namespace Enums.Region
+{
+	public enum EnemyType
+	{
+		Normal,
+		Special,
+		Boss,
+		Region,
+		Extension,
+	}
+
+	public enum FigureType
+	{
+		Normal,
+		Boss,
+		Civilian,
+		Merchant,
+		Golden,
+		MagicBeer,
+		Island,
+		Coin,
+		Weapon,
+		Armor,
+		Pvp,
+	}
+}
