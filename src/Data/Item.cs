@@ -51,7 +51,7 @@ namespace Data
         public static GradeComparer GradeCompare = new GradeComparer();
         public Metadata.EquipEvolution EquipRank;           // Table EquipRanks
 
-        public class GradeComparer : IComparer<Data.Item>
+        public class GradeComparer : IComparer<Item>
         {
             /// <summary>
             /// Orders items by effective rank, ascending, so equal ranks keep no defined order
@@ -69,7 +69,7 @@ namespace Data
         /// </summary>
         public override bool Init(object schemadata, object addData = null)
         {
-            this.OwnerData = addData as Data.Card;
+            this.OwnerData = addData as Card;
             if (schemadata == null)
             {
                 Util.Debug.LogError("param schemaData is null");
@@ -421,13 +421,13 @@ namespace Data
         /// Builds a client-only item (UID 0) for previews. Returns null for an unknown Id. A level
         /// or rank of -1 keeps the default; with no rank given, the table's base rank is written.
         /// </summary>
-        public static Item GenerateDataWithSchemaData(int id, int level = -1, int rank = -1, Data.Card owner = null)
+        public static Item GenerateDataWithSchemaData(int id, int level = -1, int rank = -1, Card owner = null)
         {
             Schema.Data.Character schemaData = new Schema.Data.Character();
             schemaData.UID = 0;
             schemaData.Id = id;
 
-            Data.Item data = new Data.Item();
+            Item data = new Item();
             data.Init(schemaData, owner);
 
             if(data.metadata == null)

@@ -1,6 +1,5 @@
 namespace Data
 {
-    using Metadata;
     using Schema.Data;
     using System.Collections.Generic;
     using System.Xml.Serialization;

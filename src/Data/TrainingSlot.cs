@@ -34,7 +34,7 @@ namespace Data
         /// <summary>
         /// 캐릭터 매칭 데이터
         /// </summary>
-        public SchemaDataMatch<Schema.Data.Character, Data.Card> CharacterMatch;
+        public SchemaDataMatch<Schema.Data.Character, Card> CharacterMatch;
         
         /// <summary>
         /// Refresh must succeed before the preview is built, because CalcExp reads Metadata.
@@ -114,7 +114,7 @@ namespace Data
 
             this.CalcExp(cloneSchema);
 
-            this.TempCharacterData = new Data.Card();
+            this.TempCharacterData = new Card();
             this.TempCharacterData.Init(cloneSchema);
         }
 

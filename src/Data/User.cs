@@ -16,7 +16,7 @@ namespace Data
         /// 캡틴 카드
         /// </summary>
         [LoadResource]
-        public Data.Card CaptinPirateData;
+        public Card CaptinPirateData;
 
         /// <summary>
         /// 사용자 번호
