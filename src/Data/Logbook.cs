@@ -1,15 +1,13 @@
 namespace Data
 {
-    using Metadata;
     using Schema.Data;
     using System.Collections.Generic;
     using System.Xml.Serialization;
     using static Enums.CardMeta;
-    using Core;
     using UnityEngine;
     using static ResourceManagerNew;
 
-    [SerializeField]
+    [System.Serializable]
     public class Logbook : Data
     {
         /// <summary>
