@@ -6,7 +6,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Spine;
 using Spine.Unity;
-using Util;
 using Client;
 using PathologicalGames;
 using Reflection = System.Reflection;
@@ -18,8 +17,15 @@ public class ResourceManagerNew : MonoBehaviour {
 		}
 	}
 
+	public enum ResourceSourceType {
+		BundleNew,
+	}
+
 	public class LoadResource : Attribute {
 		public LoadResource() {
+		}
+
+		public LoadResource(ResourceSourceType sourceType, string bundleName, string assetName, int lv, int maxLv = 99) {
 		}
 	}
 
