@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Engine.Framework;
-using Engine.Notice;
 using Schema;
 using Schema.Data;
 using SA.Common.Models;

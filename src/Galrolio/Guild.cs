@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Schema;
-using Schema.Error;
 using Message.Module.Guild;
 using Engine.Framework;
 using Scene;

@@ -679,7 +679,7 @@ namespace Galrolio
                 var news = new T();
                 ProtoBuf.Meta.TypeModel model;
                 model = NetworkManager.iOSSerializer.serializer;
-                model.Deserialize(mo, news, typeof(T));
+                model.Deserialize(mo, (object)news, typeof(T));
                 return news;
             }
             catch

@@ -1,8 +1,5 @@
-using Client.Framework;
 using Engine.Framework;
 using static Enums.Ingame;
-using Message.Client.Base;
-using Message.Framework;
 using Message.Module.Plunder;
 using Metadata;
 using Scene;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Engine.Framework;
 using Message.Module.Port;
-using Log;
 using Schema;
 using Schema.Enums;
 using UI;
@@ -1582,7 +1581,7 @@ protected override void OnFirePirates(Notifier notifier, FirePirates msg)
             }
 
             // 해당 행사를 위한 메시징.
-            PiratesManagePanel.RefreshByUserMessege(new Galrolio.UI.PiratesManage.ItemAssembleState.Result()
+            PiratesManagePanel.RefreshByUserMessege(new UI.PiratesManage.ItemAssembleState.Result()
             {
                 AddedCard = match,
                 PieceItem = pieceItem,

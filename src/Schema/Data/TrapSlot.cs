@@ -1,0 +1,9 @@
+using ProtoBuf;
+
+namespace Schema.Data
+{
+	[ProtoContract]
+	public class TrapSlot
+	{
+	}
+}

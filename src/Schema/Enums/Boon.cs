@@ -1,0 +1,12 @@
+namespace Schema.Enums
+{
+	public class Boon
+	{
+		public enum Type
+		{
+			Boost,
+			FirstCostPurchase,
+			Region2X,
+		}
+	}
+}

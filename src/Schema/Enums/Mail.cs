@@ -1,0 +1,11 @@
+namespace Schema.Enums
+{
+	public class Mail
+	{
+		public enum Type
+		{
+			General,
+			PVP,
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Schema.Enums
+{
+	public class Market
+	{
+		public enum Type
+		{
+			GooglePlay
+		}
+	}
+}

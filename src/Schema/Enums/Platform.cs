@@ -1,0 +1,16 @@
+namespace Schema.Enums
+{
+	public class Platform
+	{
+		public enum Type
+		{
+			Device,
+			DEVICE = Device,
+			Facebook,
+			FACEBOOK = Facebook,
+			Google,
+			GPG = Google,
+			Instagram,
+		}
+	}
+}

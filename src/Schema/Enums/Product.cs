@@ -1,0 +1,10 @@
+namespace Schema.Enums
+{
+	public class Product
+	{
+		public enum Type
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Schema.Enums
+{
+	public class PvP
+	{
+		public enum Type
+		{
+			Pvc
+		}
+	}
+}

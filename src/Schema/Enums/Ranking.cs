@@ -1,0 +1,11 @@
+namespace Schema.Enums
+{
+	public class Ranking
+	{
+		public enum Type
+		{
+			Colosseum,
+			Plunder,
+		}
+	}
+}

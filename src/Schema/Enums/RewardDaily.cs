@@ -1,0 +1,11 @@
+namespace Schema.Enums
+{
+	public class RewardDaily
+	{
+		public enum Type
+		{
+			Daily,
+			Cash,
+		}
+	}
+}

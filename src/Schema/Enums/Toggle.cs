@@ -1,0 +1,12 @@
+namespace Schema.Enums
+{
+	public class Toggle
+	{
+		public enum Type
+		{
+			Off,
+			On,
+			ON = On,
+		}
+	}
+}

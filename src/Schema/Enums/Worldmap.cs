@@ -1,0 +1,13 @@
+namespace Schema.Enums
+{
+	public class Worldmap
+	{
+		public class SubstationFail
+		{
+			public enum Type
+			{
+				None
+			}
+		}
+	}
+}
