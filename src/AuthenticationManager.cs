@@ -6,11 +6,7 @@ using System.Text;
 using UI;
 using UI.Communication;
 using UI.Popup;
-using UI.Popup.Info;
-using UI.State;
-using UI.World;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -326,82 +326,82 @@ namespace Galrolio
             {
                 case Schema.Enums.Achievement.Type.CashMining:
                     {
-                        global::Galrolio.Override.Achievements.CashMining.Instance.SetData(msg);
+                        global::Override.Achievements.CashMining.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.ClearRegion:
                     {
-                        global::Galrolio.Override.Achievements.ClearRegion.Instance.SetData(msg);
+                        global::Override.Achievements.ClearRegion.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.CoinMode:
                     {
-                        global::Galrolio.Override.Achievements.CoinMode.Instance.SetData(msg);
+                        global::Override.Achievements.CoinMode.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.Collection:
                     {
-                        global::Galrolio.Override.Achievements.Collection.Instance.SetData(msg);
+                        global::Override.Achievements.Collection.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.Compose:
                     {
-                        global::Galrolio.Override.Achievements.Compose.Instance.SetData(msg);
+                        global::Override.Achievements.Compose.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.DrunkenPirate:
                     {
-                        global::Galrolio.Override.Achievements.DrunkenPirate.Instance.SetData(msg);
+                        global::Override.Achievements.DrunkenPirate.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.GoldMining:
                     {
-                        global::Galrolio.Override.Achievements.GoldMining.Instance.SetData(msg);
+                        global::Override.Achievements.GoldMining.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.AcquireCard:
                     {
-                        global::Galrolio.Override.Achievements.AcquireCard.Instance.SetData(msg);
+                        global::Override.Achievements.AcquireCard.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.CardLv:
                     {
-                        global::Galrolio.Override.Achievements.CardLv.Instance.SetData(msg);
+                        global::Override.Achievements.CardLv.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.Employ:
                     {
-                        global::Galrolio.Override.Achievements.Employ.Instance.SetData(msg);
+                        global::Override.Achievements.Employ.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.EmployPremium:
                     {
-                        global::Galrolio.Override.Achievements.EmployPremium.Instance.SetData(msg);
+                        global::Override.Achievements.EmployPremium.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.EquipedMapObjectCnt:
                     {
-                        global::Galrolio.Override.Achievements.EquipedMapObjectCnt.Instance.SetData(msg);
+                        global::Override.Achievements.EquipedMapObjectCnt.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.EquipItem:
                     {
-                        global::Galrolio.Override.Achievements.EquipItem.Instance.SetData(msg);
+                        global::Override.Achievements.EquipItem.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.Evolution:
                     {
-                        global::Galrolio.Override.Achievements.Evolution.Instance.SetData(msg);
+                        global::Override.Achievements.Evolution.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.UserLv:
                     {
-                        global::Galrolio.Override.Achievements.UserLv.Instance.SetData(msg);
+                        global::Override.Achievements.UserLv.Instance.SetData(msg);
                         break;
                     }
                 case Schema.Enums.Achievement.Type.TotalStars:
                     {
-                        global::Galrolio.Override.Achievements.TotalStars.Instance.SetData(msg);
+                        global::Override.Achievements.TotalStars.Instance.SetData(msg);
                         break;
                     }
                 default:
