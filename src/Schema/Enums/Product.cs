@@ -4,7 +4,6 @@ namespace Schema.Enums
 	{
 		public enum Type
 		{
-			
 		}
 	}
 }
