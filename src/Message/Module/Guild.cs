@@ -165,6 +165,7 @@ namespace Message.Module.Guild
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
+		[ProtoMember(2)] public List<Schema.Data.GuildMember> Members = new List<Schema.Data.GuildMember>();
 	}
 
 	[ProtoContract]

@@ -31,6 +31,7 @@ namespace Message.Module.Synchronize
 		[ProtoMember(1)] public int MyRank;
 		[ProtoMember(2)] public long MyTotal;
 		[ProtoMember(3)] public long EndSeason;
+		[ProtoMember(4)] public List<Schema.Data.PersanlRankingItem> Infos = new List<Schema.Data.PersanlRankingItem>();
 	}
 
 	[ProtoContract]
@@ -114,6 +115,7 @@ namespace Message.Module.Synchronize
 		[ProtoMember(1)] public int MyRank;
 		[ProtoMember(2)] public int MyRate;
 		[ProtoMember(3)] public long MyTotal;
+		[ProtoMember(4)] public List<Schema.Data.PersanlRankingItem> Infos = new List<Schema.Data.PersanlRankingItem>();
 	}
 
 	[ProtoContract]
