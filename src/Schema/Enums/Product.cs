@@ -1,0 +1,9 @@
+namespace Schema.Enums
+{
+	public class Product
+	{
+		public enum Type
+		{
+		}
+	}
+}
