@@ -1,4 +1,3 @@
-using Enums.Pirate.Skill;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Effect;
-using Enums.CannonEvent;
 using static Enums.Ingame;
 using System;
 using System.Collections.Generic;

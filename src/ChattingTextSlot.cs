@@ -1,5 +1,4 @@
 using System;
-using Table;
 using UnityEngine;
 using UnityEngine.UI;
 using static UIManager;

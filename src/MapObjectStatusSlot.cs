@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Enums.Object;
 using UI;
 public class MapObjectStatusSlot : MonoBehaviour
 {

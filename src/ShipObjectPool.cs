@@ -1,5 +1,3 @@
-using Client.Model.Table;
-using Client.Model.Table.Metadata;
 using PathologicalGames;
 using UnityEngine;
 
@@ -22,7 +20,7 @@ public  class ShipObjectPool : MonoBehaviour
     }
     public void Prepare()
     {
-        foreach (MastConfig tbl in TableDataManager.GetMetadatas<MastConfig>())
+        foreach (Metadata.MastConfig tbl in TableDataManager.GetMetadatas<Metadata.MastConfig>())
         {
             GameObject prefab = ResourceManagerNew.Instance.Load("ship_prefab.unity3d", tbl.Prefab) as GameObject;
             // Each mast prefab is preloaded with 10 instances.

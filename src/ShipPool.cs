@@ -1,5 +1,3 @@
-using Client.Model.Table;
-using Client.Model.Table.Metadata;
 using PathologicalGames;
 using System;
 using UnityEngine;
@@ -35,7 +33,7 @@ public  class ShipPool : MonoBehaviour
     /// <summary>
     /// Builds a new object on every call; the generated name is written back into metadata.Name.
     /// </summary>
-    internal Transform Alloc(ShipDeco metadata)
+    internal Transform Alloc(Metadata.ShipDeco metadata)
     {
         GameObject go = new GameObject();
         go.name = "Deco_" + metadata.Id;
@@ -51,15 +49,15 @@ public  class ShipPool : MonoBehaviour
         return go.transform;
     }
 
-    internal Transform Alloc(MapObject metadata)
+    internal Transform Alloc(Metadata.MapObject metadata)
     {
         GameObject go = new GameObject();
         go.name = "MapObject_" + metadata.Id;
         go.transform.parent = this.gameObject.transform;
         metadata.TypeName = go.name;
-        // The cast yields null when metadata.Type is not a Client.Model.MapObject, so setting
+        // The cast yields null when metadata.Type is not a MapObject, so setting
         // Metadata would then throw.
-        Client.Model.MapObject obj = go.AddComponent(metadata.Type) as Client.Model.MapObject;
+        MapObject obj = go.AddComponent(metadata.Type) as MapObject;
         obj.Metadata = metadata;
         SphereCollider sphereCollider = go.AddComponent<SphereCollider>();
         UnityEngine.Vector3 vec3= new UnityEngine.Vector3(0, 0.5f, 0);

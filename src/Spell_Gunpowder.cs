@@ -1,6 +1,5 @@
 using UnityEngine;
 using Effect;
-using Enums.CommandToken;
 using Metadata;
 using UI;
 

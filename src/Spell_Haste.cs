@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Effect;
-using Enums.CommandToken;
 using Metadata;
 
 public class Spell_Haste : Spell

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Client.Unity;
-using Client.Unity.Serializer;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using static Enums.Ingame;
-using Message.Data.Character;
 using Message.Module.Play;
 using Metadata;
 using Schema.Data;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Caspian.DBTable.CBN;
 
 public class _DebugAddUserShip : MonoBehaviour 
 {	

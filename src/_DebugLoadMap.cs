@@ -3,15 +3,9 @@ using UnityEngine;
 using Scene;
 using Network.Connector;
 using Network.Object;
-using Message.Game.Client.Challenge;
-using Message.Game.Client.Stage;
-using Message.Game.Client.Extension;
-using Message.Game.Client.Ingame;
-using Message.Game.Server.Ingame;
 using static Enums.Ingame;
 using Config;
 using Util;
-using Message.Game.Client.Module;
 
 public class _DebugLoadMap : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using UI;
 using System.Collections.Generic;
 using Message.Module.Plunder;
 using Message.Module;
-using Message.Struct;
 using Util;
 using Metadata;
 

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Client.Load;
 using Metadata;
-using Message.Puzzle.Common;
 using Data;
 
 namespace Scene

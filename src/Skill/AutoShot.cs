@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Util;
 using Scene;
-using Enums.UI;
 using static Enums.Pirate;
 using static Enums.Ingame;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums.CommandToken;
 
 namespace Skill
 {

@@ -1,4 +1,3 @@
-using Enums.StatusEffect;
 using Enums;
 using System;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Enums.Skill;
 using static Enums.Ingame;
-using Enums.Skill.Target;
 using Enums.Effect;
 using Effect;
 using Enums;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using Util;
 using Enums;
 using Metadata;
-using Message.Info.Client;
 namespace UI
 {
     [UIManager.UIAtt("AccessTermsPanel")]

@@ -3,7 +3,6 @@ using Message.Module.Guild;
 using Message.Module.Synchronize;
 using System;
 using System.Collections.Generic;
-using Table;
 using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;

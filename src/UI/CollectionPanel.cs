@@ -1,4 +1,3 @@
-using Message.Game;
 using Message.Module.Port;
 using Metadata;
 using Override;

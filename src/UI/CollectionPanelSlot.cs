@@ -1,4 +1,3 @@
-using Table;
 using Data;
 using UnityEngine;
 using UnityEngine.UI;

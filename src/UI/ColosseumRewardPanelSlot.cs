@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Enums;
 using Metadata;
-using Message.Colosseum.Server.ToClient;
 
 namespace UI {
     /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Data;
-using Message.Game;
 using Enums;
 
 namespace UI

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Data;
-using Message.Game;
 using Enums;
 using CardMeta = Enums.CardMeta;
 

@@ -9,9 +9,7 @@ using Schema.Data;
 using static Enums.Ingame;
 using UI;
 using Galrolio;
-using Enums.Culture;
 using Message.Module.Play;
-using Message.Module.Cash.Shop;
 using Message.Module.Guild;
 
 namespace UI

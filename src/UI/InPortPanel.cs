@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Data;
-using Message.Game;
 using Enums;
 
 using Metadata;

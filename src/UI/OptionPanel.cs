@@ -1,12 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Toggle = UnityEngine.UI.Toggle;
 
 using Galrolio;
 using Message.Module;
 using Message.Module.Social;
 using Message.Module.Synchronize;
 using Message.Module.Authentication;
-using Message.Global;
 
 using Schema.Enums;
 

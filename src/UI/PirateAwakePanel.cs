@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DataModel;
 using Focus.Sound;
 using UnityEngine.UI;
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataModel;
 using UnityEngine.UI;
 using Enums;
 using Metadata;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using static UIManager;
-using Client.Unity.Serializers;
 using Message.Module;
 using Enums;
 

@@ -1,4 +1,4 @@
-using Message.Module.Plunder.Search;
+using static Message.Module.Plunder.Search;
 using UI.Popup;
 using UnityEngine;
 

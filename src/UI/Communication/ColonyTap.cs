@@ -14,7 +14,7 @@ namespace UI.Communication
 
 		bool createCo = false;
 
-		Galrolio.Message.Module.Guild.GetGuildWarsGuildList rakingDatas = null;
+		Message.Module.Guild.GetGuildWarsGuildList rakingDatas = null;
 		int lastOpenedRankerIndex = 0;
 		GuildInfoSlot myDataSlot;
 
@@ -27,7 +27,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public override Metadata.Text GetTapName()
 		{
-			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Galrolio.Client.Enums.TextCategory.System,
+			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System,
 				345));
 		}
 
@@ -85,13 +85,13 @@ namespace UI.Communication
 		{
 			// The reply handler is registered before the request is written so an early reply is
 			// not missed.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.GetGuildWarsGuildList>(CallbackMainRankingMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.GetGuildWarsGuildList>(CallbackMainRankingMsg);
 			ColonyPanel colonyPanel;
 			// Without an open colony panel no zone is known and no request is sent, so the list
 			// stays empty.
 			if(UIManager.Instance.TryGetPanel<ColonyPanel>(out colonyPanel))
 			{
-				Galrolio.Network.Write(new Galrolio.Message.Module.Guild.GetGuildWarsGuildList()
+				Galrolio.Network.Write(new Message.Module.Guild.GetGuildWarsGuildList()
 				{
 					Zone = colonyPanel.GetZoneNumber()
 				});
@@ -101,7 +101,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		void CallbackMainRankingMsg(object msgObject)
 		{
-			rakingDatas = msgObject as Galrolio.Message.Module.Guild.GetGuildWarsGuildList;
+			rakingDatas = msgObject as Message.Module.Guild.GetGuildWarsGuildList;
 
 			// Marks the list empty first; the first guild row added clears the mark, so an empty
 			// reply leaves it set.

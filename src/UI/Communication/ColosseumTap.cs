@@ -16,7 +16,7 @@ namespace UI.Communication
 
 		bool createCo = false;
 
-		Galrolio.Message.Module.Colosseum.PersnalRanking rakingDatas = null;
+		Message.Module.Colosseum.PersnalRanking rakingDatas = null;
 		int lastOpenedRankerIndex = 0;
 
 		Button guildRankingButton;
@@ -34,7 +34,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public override Metadata.Text GetTapName()
 		{
-			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Galrolio.Client.Enums.TextCategory.System,
+			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System,
 				345));
 		}
 
@@ -103,9 +103,9 @@ namespace UI.Communication
 		{
 			// Two handlers are registered: the personal info reply fills the fixed slot, the
 			// ranking reply fills the list.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Colosseum.PersnalInfo>(CallbackPersanlInfoMsg);
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Colosseum.PersnalRanking>(CallbackMainRankingMsg);
-			var msgObject = new Galrolio.Message.Module.Colosseum.PersnalRanking();
+			mainPanel.SetMessegeCallback<Message.Module.Colosseum.PersnalInfo>(CallbackPersanlInfoMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Colosseum.PersnalRanking>(CallbackMainRankingMsg);
+			var msgObject = new Message.Module.Colosseum.PersnalRanking();
 			Galrolio.Network.Write(msgObject);
 
 		}
@@ -113,7 +113,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		void CallbackPersanlInfoMsg(object msgObject)
 		{
-			var personalInfo = msgObject as Galrolio.Message.Module.Colosseum.PersnalInfo;
+			var personalInfo = msgObject as Message.Module.Colosseum.PersnalInfo;
 
 			var userData = new Data.User();
 			userData.Init(personalInfo);
@@ -154,7 +154,7 @@ namespace UI.Communication
 			// Stops coroutines on the main panel so no earlier batch keeps adding rows into the
 			// new list.
 			mainPanel.StopAllCoroutines();
-			rakingDatas = msgObject as Galrolio.Message.Module.Colosseum.PersnalRanking;
+			rakingDatas = msgObject as Message.Module.Colosseum.PersnalRanking;
 
 			// Six calls, each adding at most one row, so the first page holds up to six players.
 			OpenNextRankSlots();
@@ -192,8 +192,8 @@ namespace UI.Communication
 		{
 			// Stops pending row coroutines before switching to the guild ranking.
 			mainPanel.StopAllCoroutines();
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Colosseum.GuildRanking>(CallbackGuildRankingMsg);
-			var msgObject = new Galrolio.Message.Module.Colosseum.GuildRanking();
+			mainPanel.SetMessegeCallback<Message.Module.Colosseum.GuildRanking>(CallbackGuildRankingMsg);
+			var msgObject = new Message.Module.Colosseum.GuildRanking();
 			Galrolio.Network.Write(msgObject);
 		}
 		//---------------------------------------------------------------//
@@ -202,7 +202,7 @@ namespace UI.Communication
 		{
 			mainPanel.StopAllCoroutines();
 
-			var rankingData = msgObject as Galrolio.Message.Module.Colosseum.GuildRanking;
+			var rankingData = msgObject as Message.Module.Colosseum.GuildRanking;
 			// Guild number 0 means the player has no guild, so no own-guild slot is created.
 			if (UserDataManager.Instance.GuildData.No != 0)
 			{

@@ -26,7 +26,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public override Metadata.Text GetTapName()
 		{
-			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Galrolio.Client.Enums.TextCategory.System,
+			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System,
 				346));
 		}
 
@@ -46,7 +46,7 @@ namespace UI.Communication
 			{
 				TryOpenState(null, ref friendListState, 0, null);
 
-				mainPanel.SetMessegeCallback<Galrolio.Message.Module.Social.FriendList>(CallbackFriendListMsg);
+				mainPanel.SetMessegeCallback<Message.Module.Social.FriendList>(CallbackFriendListMsg);
 			}
 
 			// Friends already held in UserDataManager are shown at once, keyed by their key in
@@ -78,7 +78,7 @@ namespace UI.Communication
 		{
 			// Each reply adds new rows without removing earlier ones, and they are not tracked in
 			// friendSlots.
-			var friendList = msgObject as Galrolio.Message.Module.Social.FriendList;
+			var friendList = msgObject as Message.Module.Social.FriendList;
 
 			for(int i = 0; i < friendList.Infos.Count; ++i)
 			{

@@ -35,7 +35,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public override Metadata.Text GetTapName()
 		{
-			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Galrolio.Client.Enums.TextCategory.System,
+			return TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System,
 				347));
 		}
 
@@ -64,7 +64,7 @@ namespace UI.Communication
 		{
 			// The Searching reply handler is registered by SendGuildSearchingMsg when the search
 			// state opens; this only sends the keyword.
-			var searchMsg = new Galrolio.Message.Module.Guild.Searching();
+			var searchMsg = new Message.Module.Guild.Searching();
 			searchMsg.Keyword = tap.SearchInputText.text;
 			Galrolio.Network.Write(searchMsg);
 		}
@@ -90,19 +90,19 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void SendGuildSearchingMsg()
 		{
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.Searching>(CallbackGuildSearchingMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.Searching>(CallbackGuildSearchingMsg);
 			// The join request handler is registered together with search, since join requests are
 			// sent from search result slots.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.RequestJoin>(CallbackRequestJoinMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.RequestJoin>(CallbackRequestJoinMsg);
 			// A search with no keyword is sent when the state opens.
-			var msgObject = new Galrolio.Message.Module.Guild.Searching();
+			var msgObject = new Message.Module.Guild.Searching();
 			Galrolio.Network.Write(msgObject);
 		}
 		//---------------------------------------------------------------//
 		//---------------------------------------------------------------//
 		public void CallbackGuildSearchingMsg(object msgObject)
 		{
-			var guildInfo = msgObject as Galrolio.Message.Module.Guild.Searching;
+			var guildInfo = msgObject as Message.Module.Guild.Searching;
 
 			// Previous results are destroyed before new ones are added, so each reply replaces the
 			// whole list.
@@ -130,21 +130,21 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackRequestJoinMsg(object msgObject)
 		{
-			var requestInfo = msgObject as Galrolio.Message.Module.Guild.RequestJoin;
+			var requestInfo = msgObject as Message.Module.Guild.RequestJoin;
 
 			switch(requestInfo.Result)
 			{
 				// A SuccessRequestJoinLimit reply removes this tab, switches to the guild tab and
 				// shows a confirmation popup.
-				case Galrolio.Message.Module.Guild.RequestJoin.ErrorCode.SuccessRequestJoinLimit:
+				case Message.Module.Guild.RequestJoin.ErrorCode.SuccessRequestJoinLimit:
 					{
 						mainPanel.RemoveTap<JoinGuildTap>();
 						mainPanel.OnClickGuildTap(true);
 						var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-						popup.SetText(0, Galrolio.Client.Enums.TextCategory.System, 577);
+						popup.SetText(0, Enums.TextCategory.System, 577);
 					}
 					break;
-				case Galrolio.Message.Module.Guild.RequestJoin.ErrorCode.Success:
+				case Message.Module.Guild.RequestJoin.ErrorCode.Success:
 					{
 						// The pending list has not been opened, so there is no parent to add a row
 						// to.
@@ -196,17 +196,17 @@ namespace UI.Communication
 		{
 			// Accept and reject replies come from the invitation slots, so their handlers are
 			// registered with the invitation list.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.AcceptInvite>(CallbackAcceptInviteMsg);
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.RejectInvite>(CallbackRejectInviteMsg);
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.WaitAcceptInviteList>(CallbackInviteGuildListMsg);
-			var msgObject = new Galrolio.Message.Module.Guild.WaitAcceptInviteList();
+			mainPanel.SetMessegeCallback<Message.Module.Guild.AcceptInvite>(CallbackAcceptInviteMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.RejectInvite>(CallbackRejectInviteMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.WaitAcceptInviteList>(CallbackInviteGuildListMsg);
+			var msgObject = new Message.Module.Guild.WaitAcceptInviteList();
 			Galrolio.Network.Write(msgObject);
 		}
 		//---------------------------------------------------------------//
 		//---------------------------------------------------------------//
 		public void CallbackInviteGuildListMsg(object msgObject)
 		{
-			var guildInfoList = msgObject as Galrolio.Message.Module.Guild.WaitAcceptInviteList;
+			var guildInfoList = msgObject as Message.Module.Guild.WaitAcceptInviteList;
 
 			// Rows are appended to earlier ones; reopening the state can list the same invitation
 			// twice.
@@ -227,21 +227,21 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackAcceptInviteMsg(object msgObject)
 		{
-			var acceptMsg = msgObject as Galrolio.Message.Module.Guild.AcceptInvite;
+			var acceptMsg = msgObject as Message.Module.Guild.AcceptInvite;
 
 			switch(acceptMsg.Result)
 			{
-				case Galrolio.Message.Module.Guild.AcceptInvite.ErrorCode.Success:
+				case Message.Module.Guild.AcceptInvite.ErrorCode.Success:
 					{
 						mainPanel.RemoveTap<JoinGuildTap>();
 						mainPanel.OnClickGuildTap(true);
 						var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-						popup.SetText(0, Galrolio.Client.Enums.TextCategory.System, 577);
+						popup.SetText(0, Enums.TextCategory.System, 577);
 					}
 					break;
 				// The invitation becomes a pending join request: its slot moves from the
 				// invitation list to the pending list.
-				case Galrolio.Message.Module.Guild.AcceptInvite.ErrorCode.Success_TryJoinLimit:
+				case Message.Module.Guild.AcceptInvite.ErrorCode.Success_TryJoinLimit:
 					{
 						GuildInfoSlot inviteGuild = null;
 						for (int i = 0; i < inviteGuildSlots.Count; ++i)
@@ -292,7 +292,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackRejectInviteMsg(object msgObject)
 		{
-			var rejectMsg = msgObject as Galrolio.Message.Module.Guild.RejectInvite;
+			var rejectMsg = msgObject as Message.Module.Guild.RejectInvite;
 			GuildInfoSlot rejectGuild = null;
 			// Only invitations shown in this tab are handled; an unknown guild number is ignored.
 			for (int i = 0; i < inviteGuildSlots.Count; ++i)
@@ -314,12 +314,12 @@ namespace UI.Communication
 			if (rejectGuild.GuildData.IsPublic)
 			{
 				UserDataManager.Instance.GuildData = rejectGuild.GuildData;
-				UserDataManager.Instance.GuildMemberGrade = Galrolio.Schema.Enums.GuildGrade.Type.Member;
+				UserDataManager.Instance.GuildMemberGrade = Schema.Enums.GuildGrade.Type.Member;
 
 				mainPanel.RemoveTap<JoinGuildTap>();
 				mainPanel.OnClickGuildTap(true);
 				var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-				popup.SetText(0, Galrolio.Client.Enums.TextCategory.System, 577);
+				popup.SetText(0, Enums.TextCategory.System, 577);
 				return;
 			}
 
@@ -327,7 +327,7 @@ namespace UI.Communication
 			inviteGuildSlots.Remove(rejectGuild);
 			GameObject.Destroy(rejectGuild.gameObject);
 			var popup2 = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-			popup2.SetText(0, Galrolio.Client.Enums.TextCategory.System, 576);
+			popup2.SetText(0, Enums.TextCategory.System, 576);
 
 		}
 		//---------------------------------------------------------------//
@@ -336,9 +336,9 @@ namespace UI.Communication
 		{
 			// The cancel handler is registered with the pending list, as cancellation happens from
 			// its slots.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.CancelJoinGuild>(CallbackCancelJoinMsg);
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.RequestJoinList>(CallbackWaitJoinListMsg);
-			var msgObject = new Galrolio.Message.Module.Guild.RequestJoinList();
+			mainPanel.SetMessegeCallback<Message.Module.Guild.CancelJoinGuild>(CallbackCancelJoinMsg);
+			mainPanel.SetMessegeCallback<Message.Module.Guild.RequestJoinList>(CallbackWaitJoinListMsg);
+			var msgObject = new Message.Module.Guild.RequestJoinList();
 			Galrolio.Network.Write(msgObject);
 
 		}
@@ -346,7 +346,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackWaitJoinListMsg(object msgObject)
 		{
-			var waitList = msgObject as Galrolio.Message.Module.Guild.RequestJoinList;
+			var waitList = msgObject as Message.Module.Guild.RequestJoinList;
 
 			// Rows are appended without clearing, so a second reply adds the same guilds again.
 			for (int i = 0; i < waitList.Infos.Count; ++i)
@@ -366,7 +366,7 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackCancelJoinMsg(object msgObject)
 		{
-			var cancelInfo = msgObject as Galrolio.Message.Module.Guild.CancelJoinGuild;
+			var cancelInfo = msgObject as Message.Module.Guild.CancelJoinGuild;
 
 			GuildInfoSlot cancelGuild = null;
 			// Only a guild found in the pending list is removed and reported; other guild numbers
@@ -386,7 +386,7 @@ namespace UI.Communication
 				waitJoinSlots.Remove(cancelGuild);
 				GameObject.Destroy(cancelGuild.gameObject);
 				var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-				popup.SetText(0, Galrolio.Client.Enums.TextCategory.System, 572);
+				popup.SetText(0, Enums.TextCategory.System, 572);
 			}
 		}
 		//---------------------------------------------------------------//
@@ -395,8 +395,8 @@ namespace UI.Communication
 		{
 			// The form values are read from the open create panel; if it is already closed nothing
 			// is sent.
-			mainPanel.SetMessegeCallback<Galrolio.Message.Module.Guild.CreateGuild>(CallbackCreateGuildMsg);
-			var msgObject = new Galrolio.Message.Module.Guild.CreateGuild();
+			mainPanel.SetMessegeCallback<Message.Module.Guild.CreateGuild>(CallbackCreateGuildMsg);
+			var msgObject = new Message.Module.Guild.CreateGuild();
 
 			CreateGuildPanel createPanel;
 			if (UIManager.Instance.TryGetPanel<CreateGuildPanel>(out createPanel))
@@ -414,13 +414,13 @@ namespace UI.Communication
 		//---------------------------------------------------------------//
 		public void CallbackCreateGuildMsg(object msgObject)
 		{
-			var createMsg = msgObject as Galrolio.Message.Module.Guild.CreateGuild;
+			var createMsg = msgObject as Message.Module.Guild.CreateGuild;
 
 			switch (createMsg.Result)
 			{
 				// On success the create popup is closed and this tab is replaced by the guild tab;
 				// other results leave the popup open.
-				case Galrolio.Message.Module.Guild.CreateGuild.ErrorCode.Success:
+				case Message.Module.Guild.CreateGuild.ErrorCode.Success:
 					{
 						createGuildPopup.OnClickCloseButton();
 						mainPanel.RemoveTap<JoinGuildTap>();

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Scene;
 using Message.Module.PostBox;
 using Schema.Data;
-using Schema.Const;
 using Network.Http;
 using Util;
 

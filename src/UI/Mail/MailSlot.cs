@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Schema.Data;
-using Schema.Const;
 
 
 namespace UI.Mail

@@ -5,7 +5,6 @@ using Util;
 using UnityEngine;
 using UnityEngine.UI;
 using Schema.Data;
-using Schema.Const;
 
 using Metadata;
 

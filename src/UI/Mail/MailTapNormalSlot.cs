@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using Schema.Data;
-using Schema.Const;
+using Message.Module.PostBox;
 
 using Metadata;
 using Galrolio;
@@ -139,7 +139,7 @@ namespace UI.Mail
 
                 case 6:
                     {
-                        Colosseum colosseum = TableDataManager.GetMetadata<Colosseum>(usingToken);
+                        Metadata.Colosseum colosseum = TableDataManager.GetMetadata<Metadata.Colosseum>(usingToken);
                         // The text is fetched before colosseum is null-checked; the check comes
                         // below.
                         Metadata.Text mailText = Metadata.Text.GetMetadataMetatext(colosseum);

@@ -1,8 +1,6 @@
 using System;
 using Random = UnityEngine.Random;
-using DataModel;
 using Enums;
-using EnumNameValue;
 using Event;
 using Message;
 using Metadata;

@@ -7,13 +7,9 @@ using UI.Popup;
 
 using Schema;
 using Enums;
-using Table;
-using GameTable;
 using Metadata;
 
 using Message.Module.Port;
-using Message.Gameplay.Dungeon;
-using Message.Gameplay.Story;
 
 using Util;
 

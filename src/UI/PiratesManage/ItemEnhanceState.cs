@@ -10,11 +10,8 @@ using UI.Popup;
 using Galrolio;
 using Schema;
 using Metadata;
-using Table;
-using GameTable;
 using Enums;
 
-using Galrolio.Extension;
 using Message.Module.Port;
 using UnityEngine.UI;
 

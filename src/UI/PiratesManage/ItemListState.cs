@@ -3,8 +3,6 @@ using UI.Popup;
 using Galrolio;
 using Schema;
 using Metadata;
-using Table;
-using GameTable;
 using Enums;
 using UnityEngine.UI;
 

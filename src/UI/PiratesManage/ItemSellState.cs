@@ -5,8 +5,6 @@ using UI.Popup;
 using Galrolio;
 using Schema;
 using Metadata;
-using Table;
-using GameTable;
 using Enums;
 
 using Message.Module.Port;

@@ -4,8 +4,6 @@ using UnityEngine.UI;
 using Schema;
 using Enums;
 
-using Table;
-using GameTable;
 using Metadata;
 
 using Galrolio;

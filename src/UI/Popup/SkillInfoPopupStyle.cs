@@ -1,6 +1,4 @@
-using Message.Game;
 using Metadata;
-using Table;
 using UI.Popup;
 using UnityEngine;
 using UnityEngine.UI;
