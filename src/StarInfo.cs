@@ -156,11 +156,11 @@ public class StarInfo : MonoBehaviour {
 
         Refresh();
 
-        // Only the first reward is previewed; CharType NONE marks a card, anything else an item at
+        // Only the first reward is previewed; CharType Pirate marks a card, anything else an item at
         // the listed level.
         var Meta1 = meta.RewardList.Reward1;
         object data;
-        if (Meta1.CharType == Enums.Character.Type.NONE)
+        if (Meta1.CharType == Enums.CardMeta.CardType.Pirate)
         {
             data = Data.Card.GenerateDataWithSchemaData(Meta1.Id, (int)Enums.Card.Level.One);
         }

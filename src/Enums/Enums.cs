@@ -375,7 +375,7 @@ namespace Enums
 		}
 	}
 
-	public class Card
+	namespace Card
 	{
 		public enum Level
 		{
@@ -383,7 +383,7 @@ namespace Enums
 		}
 	}
 
-	public class Character
+	namespace Character
 	{
 		public enum Special
 		{

@@ -204,7 +204,7 @@ namespace UI
         /// </summary>
         private void PreLoad(ref object data, Metadata.Card metadata, int level)
         {
-            if (metadata.CharType == Enums.Character.Type.NONE)
+            if (metadata.CharType == Enums.CardMeta.CardType.Pirate)
             {
                 data = Data.Card.GenerateDataWithSchemaData(metadata.Id, (int)Enums.Card.Level.One);
             }
