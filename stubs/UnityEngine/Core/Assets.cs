@@ -393,6 +393,32 @@ namespace UnityEngine
             return m_Values.TryGetValue(name, out value) ? value as Texture : null;
         }
 
+        public void SetTextureScale(string name, Vector2 value)
+        {
+            m_Values[name + "_ST.scale"] = value;
+            if (name == "_MainTex")
+                mainTextureScale = value;
+        }
+
+        public Vector2 GetTextureScale(string name)
+        {
+            object value;
+            return m_Values.TryGetValue(name + "_ST.scale", out value) ? (Vector2)value : Vector2.one;
+        }
+
+        public void SetTextureOffset(string name, Vector2 value)
+        {
+            m_Values[name + "_ST.offset"] = value;
+            if (name == "_MainTex")
+                mainTextureOffset = value;
+        }
+
+        public Vector2 GetTextureOffset(string name)
+        {
+            object value;
+            return m_Values.TryGetValue(name + "_ST.offset", out value) ? (Vector2)value : Vector2.zero;
+        }
+
         public void SetVector(string name, Vector4 value)
         {
             m_Values[name] = value;

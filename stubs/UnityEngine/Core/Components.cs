@@ -593,7 +593,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
 
-        public Bounds bounds
+        public virtual Bounds bounds
         {
             get { return new Bounds(transform.position, transform.lossyScale); }
         }
@@ -603,6 +603,22 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size)); }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        public override Bounds bounds
+        {
+            get { return new Bounds(transform.TransformPoint(center), transform.lossyScale * (radius * 2f)); }
+        }
     }
 
     public class Collider2D : Behaviour
