@@ -382,8 +382,8 @@ namespace UnityEngine
             return Cached(url, hash.ToString());
         }
 
-        /// <summary>The file under assets/ that a loopback or file address names, matched from its
-        /// last path segments; null where the host is not this machine.</summary>
+        /// <summary>The file or bundle folder under assets/ that a loopback or file address names,
+        /// matched from its last path segments; null where the host is not this machine.</summary>
         internal static string LocalFile(string url, out string error)
         {
             error = null;
@@ -414,7 +414,7 @@ namespace UnityEngine
                 string candidate = Path.Combine(Assets.Root, string.Join("/", parts, i, parts.Length - i));
                 if (File.Exists(candidate))
                     return candidate;
-                if (candidate.EndsWith(".unity3d", StringComparison.OrdinalIgnoreCase) && Directory.Exists(Assets.BundleFolder(candidate)))
+                if (Directory.Exists(Assets.BundleFolder(candidate)))
                     return candidate;
             }
             error = "404 Not Found: " + url;
@@ -430,7 +430,7 @@ namespace UnityEngine
                 m_Error = error;
                 return;
             }
-            if (file.EndsWith(".unity3d", StringComparison.OrdinalIgnoreCase) && !File.Exists(file))
+            if (!File.Exists(file))
             {
                 m_Bundle = AssetBundle.Open(Path.GetFileName(file));
                 m_Bytes = Encoding.UTF8.GetBytes(Path.GetFileName(file));
