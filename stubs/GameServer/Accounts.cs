@@ -1,0 +1,140 @@
+// Game-server stand-in: the in-memory account store; accounts are found by the platform and id they
+// sign in with and hold what the client's replies are computed from.
+using System;
+using System.Collections.Generic;
+using Schema.Data;
+
+namespace GameServer
+{
+	public class Account
+	{
+		public int UserNo;
+		public string GUID;
+		public string Name;
+		public int UserLevel = 1;
+		public int TutorialStep = 0;
+		public int PurchaseCount = 0;
+		public int ExtensionCount = 0;
+		public Inventory Inventory = new Inventory() { Item = 50, Pirate = 50 };
+		public Currency Currency = new Currency() { Gold = 1000, Cash = 100, Ticket = Accounts.TicketMax, Rudder = Accounts.RudderMax, BlackRudder = Accounts.BlackRudderMax };
+		public List<Character> Cards = new List<Character>();
+		public List<Trap> Traps = new List<Trap>();
+		public List<Spell> Spells = new List<Spell>();
+		public List<TrainingSlot> TrainingSlots = new List<TrainingSlot>();
+		public int SelectedPresetSlot = 1;
+		public List<Preset> Presets = new List<Preset>();
+		public List<Decoration> Decorations = new List<Decoration>();
+		public List<int> Ships = new List<int>() { 1 };
+		public List<int> Cannons = new List<int>();
+		public List<int> Themes = new List<int>() { 1 };
+		public List<Mail> Mails = new List<Mail>();
+		public int CannonAccuracy = 1;
+		public int CannonImpact = 1;
+		public int CannonPower = 1;
+		public int HgihkrudLevel = 0;
+		public int GuildNo = 0;
+		public int ColosseumScore = 0;
+		public ushort ColosseumWin = 0;
+		public ushort ColosseumLose = 0;
+		public int LastUID = 0;
+
+		public Connection Connection;
+
+		public Character AddCard(int id)
+		{
+			Character card = new Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
+			Cards.Add(card);
+			return card;
+		}
+
+		/// <summary>
+		/// Rudders, tickets and black rudders come back one every Accounts.Refill until their maximum;
+		/// each Refresh time is the UTC tick of the next one, 0 when full.
+		/// </summary>
+		public void Refill()
+		{
+			long now = DateTime.UtcNow.Ticks;
+			Refill(ref Currency.Rudder, ref Currency.RefreshRudder, Accounts.RudderMax, now);
+			Refill(ref Currency.Ticket, ref Currency.RefreshTicket, Accounts.TicketMax, now);
+			Refill(ref Currency.BlackRudder, ref Currency.RefreshBlackRudder, Accounts.BlackRudderMax, now);
+		}
+
+		static void Refill(ref int value, ref long refresh, int max, long now)
+		{
+			if (value < max && refresh == 0)
+			{
+				refresh = now + Accounts.RefillTime.Ticks;
+			}
+			while (value < max && refresh <= now)
+			{
+				value++;
+				refresh += Accounts.RefillTime.Ticks;
+			}
+			if (value >= max)
+			{
+				refresh = 0;
+			}
+		}
+
+		/// <summary>
+		/// The client's ranking value: score in the high 32 bits, wins in bits 16-31, 65535 minus the
+		/// losses in the low 16.
+		/// </summary>
+		public long ColosseumTotal()
+		{
+			return ((long)ColosseumScore << 32) | ((long)ColosseumWin << 16) | (long)(65535 - ColosseumLose);
+		}
+	}
+
+	public static class Accounts
+	{
+		public const int RudderMax = 5;
+		public const int TicketMax = 5;
+		public const int BlackRudderMax = 5;
+		public static readonly TimeSpan RefillTime = TimeSpan.FromMinutes(10);
+		public static readonly int[] StartPirates = new int[] { 1001, 1002 };
+
+		/// <summary>
+		/// Taken by the connections around every request, so handlers see the store alone.
+		/// </summary>
+		public static readonly object Lock = new object();
+		public static readonly List<Account> All = new List<Account>();
+
+		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
+
+		public static Account Find(Schema.Enums.Platform.Type platform, string id)
+		{
+			Account account;
+			bySignIn.TryGetValue((int)platform + ":" + id, out account);
+			return account;
+		}
+
+		public static void Link(Account account, Schema.Enums.Platform.Type platform, string id)
+		{
+			bySignIn[(int)platform + ":" + id] = account;
+		}
+
+		/// <summary>
+		/// A known id signs its account in; a new id makes a new account at level 1 with the first
+		/// tutorial step ahead, ship 1, mast theme 1, the starting pirates and full rudders and tickets.
+		/// </summary>
+		public static Account SignIn(Schema.Enums.Platform.Type platform, string id)
+		{
+			Account account = Find(platform, id);
+			if (account == null)
+			{
+				account = new Account();
+				All.Add(account);
+				account.UserNo = All.Count;
+				account.GUID = Guid.NewGuid().ToString();
+				account.Name = "Pirate" + account.UserNo;
+				foreach (int pirate in StartPirates)
+				{
+					account.AddCard(pirate);
+				}
+				Link(account, platform, id);
+			}
+			return account;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+// Game-server stand-in: the port module (for now the preset choice the client sends at sign-in).
+using Engine.Framework;
+using Message.Module.Port;
+
+namespace GameServer.Modules
+{
+	public class Port : Schema.Module.Port
+	{
+		/// <summary>
+		/// Only a slot holding a preset can be selected; the reply names the slot now selected.
+		/// </summary>
+		protected override void OnSelectPreset(Notifier notifier, SelectPreset msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			if (account.Presets.Exists(preset => preset.Slot == msg.SelectSlot))
+			{
+				account.SelectedPresetSlot = msg.SelectSlot;
+			}
+			notifier.Sender.Response(notifier.Handle, new SelectPreset() { SelectSlot = account.SelectedPresetSlot });
+		}
+	}
+}

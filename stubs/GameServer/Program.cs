@@ -1,0 +1,86 @@
+// Game-server stand-in: settings, the listener on 127.0.0.1 and the table of message modules.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using Engine.Framework;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Port;
+		public static string Version;
+		public static string CDN;
+
+		static readonly Dictionary<uint, Engine.Framework.Module> modules = new Dictionary<uint, Engine.Framework.Module>();
+		static readonly Dictionary<uint, string> names = new Dictionary<uint, string>();
+		static readonly HashSet<uint> handled = new HashSet<uint>();
+
+		public static void Main(string[] args)
+		{
+			Port = int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882"));
+			Version = Setting("GAME_SERVER_VERSION", "1.0.0");
+			CDN = Setting("GAME_CDN", "http://127.0.0.1:" + Port + "/");
+
+			Engine.Framework.Attributes.GenerateId.StartUp();
+			Engine.Framework.Attributes.Initialize.StartUp();
+
+			Add<Schema.Module.Authentication>(new Modules.Authentication(), typeof(Message.Module.Authentication.Api));
+			Add<Schema.Module.Synchronize>(new Modules.Synchronize(), typeof(Message.Module.Synchronize.Api));
+			Add<Schema.Module.Colosseum>(new Modules.Colosseum(), typeof(Message.Module.Colosseum.Api));
+			Add<Schema.Module.Port>(new Modules.Port(), typeof(Message.Module.Port.Api));
+
+			TcpListener listener = new TcpListener(IPAddress.Loopback, Port);
+			listener.Start();
+			Console.WriteLine("[GameServer] 127.0.0.1:{0} version {1} cdn {2}", Port, Version, CDN);
+			while (true)
+			{
+				new Connection(listener.AcceptSocket()).Start();
+			}
+		}
+
+		static string Setting(string name, string value)
+		{
+			string set = Environment.GetEnvironmentVariable(name);
+			return string.IsNullOrEmpty(set) ? value : set;
+		}
+
+		static void Add<T>(T module, Type api) where T : Engine.Framework.Module
+		{
+			modules[Id<T>.Value] = module;
+			foreach (Type type in Id.Messages(api))
+			{
+				names[Id.Of(type)] = api.Namespace.Substring("Message.Module.".Length) + "." + type.Name;
+				MethodInfo method = module.GetType().GetMethod("On" + type.Name, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(Notifier), type }, null);
+				if (method != null && method.DeclaringType == module.GetType())
+				{
+					handled.Add(Id.Of(type));
+				}
+			}
+		}
+
+		public static string Name(uint pid)
+		{
+			string name;
+			return names.TryGetValue(pid, out name) ? name : pid.ToString("X8");
+		}
+
+		/// <summary>
+		/// Hands a request to the handler of its module; a request nothing answers yet is logged.
+		/// </summary>
+		public static void PostMessage(Notifier notifier)
+		{
+			Console.WriteLine("[GameServer] {0} {1}", notifier.Sender, Name(notifier.PID));
+			if (handled.Contains(notifier.PID))
+			{
+				modules[notifier.MID].OnMessage(notifier);
+			}
+			else
+			{
+				Console.WriteLine("[GameServer] no handler for {0}", Name(notifier.PID));
+			}
+		}
+	}
+}
