@@ -25,7 +25,6 @@ using Util.Analytics;
 using Search;
 using Data;
 using System.Linq;
-using Effect.Synergy;
 using Enums.Region;
 using SerialData;
 using Spine.Unity;

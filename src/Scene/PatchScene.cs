@@ -648,7 +648,7 @@ namespace Scene
 
 				if (UserDataManager.Instance.OnLogin == false)
 				{
-					if (NetworkManager.Instance.GetNetworkState() == Galrolio.Network.Tcp.State.Disconnected||
+					if (NetworkManager.Instance.GetNetworkState() == Galrolio.Network.Tcp.State.Close||
 						NetworkManager.Instance.GetNetworkState() == Galrolio.Network.Tcp.State.Connecting)
 					{
 						Progress.text = "Connecting...";

@@ -8,7 +8,6 @@ using Effect;
 using Enums;
 using Schema;
 using Event;
-using Effect.Data;
 using Message;
 using Metadata;
 

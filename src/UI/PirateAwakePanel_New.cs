@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Network.Request;
 using System.Collections;
 using Effect;
-using Effect.Data;
 
 namespace UI
 {

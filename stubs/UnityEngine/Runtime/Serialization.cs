@@ -28,7 +28,8 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
                         continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
+                    bool engineProperty = t.Assembly == typeof(Object).Assembly && f.Name.EndsWith("k__BackingField");
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !engineProperty)
                         continue;
                     if (!IsSerializable(f.FieldType))
                         continue;
