@@ -1,5 +1,3 @@
-using AssetBundles;
-using Code.MiniGame.Module;
 using Message.Module.Synchronize;
 using Metadata;
 using static ResourceManagerNew;
@@ -11,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UserData;
 using Util;
 using Debug = Util.Debug;
 
@@ -115,7 +112,7 @@ namespace Scene
             while (true)
             {
         		if(AuthenticationManager.MainPlatform.GetState() == AuthenticationManager.Platform.State.Idle ||
-		           AuthenticationManager.MainPlatform.GetState() == AuthenticationManager.Platform.State.Fail)
+		           AuthenticationManager.MainPlatform.GetState() == AuthenticationManager.Platform.State.SignOuted)
                 {
 			        break;
 		        }
