@@ -47,6 +47,14 @@ namespace Message.Module.Synchronize
 	}
 
 	[ProtoContract]
+	public class ErrorLog
+	{
+		[ProtoMember(1)] public int Type;
+		[ProtoMember(2)] public string Text;
+		[ProtoMember(3)] public string Stack;
+	}
+
+	[ProtoContract]
 	public class GetUserInfo
 	{
 		[ProtoMember(1)] public int Idx;
