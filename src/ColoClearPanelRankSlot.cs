@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Enums = Collections.Enums;
 
 /// <summary>
 /// One grade icon. It grows and brightens when it becomes the current grade, and shrinks and dims

@@ -7,7 +7,6 @@ using Schema.Data;
 using Metadata;
 using Data;
 using Enums;
-using Event;
 
 /// <summary>
 /// Ghost preview for the placement being prepared: holds the object under the cursor, keeps
@@ -145,19 +144,19 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			if (Object != null)
 			{
-				Map.ShipObject obj = Object.GetComponent<Map.ShipObject>();
+				ShipObject obj = Object.GetComponent<ShipObject>();
 				if (obj != null)
 				{
 					// Crew can sit on a mast's yards as well as on the mast itself, so both levels
 					// are released.
-					foreach (Map.ShipObject yard in obj.childYard)
+					foreach (ShipObject yard in obj.childYard)
 					{
-						foreach (Map.Character chara in yard.childCharcter)
+						foreach (Character chara in yard.childCharcter)
 						{
 							UserDataManager.Instance.BoardingCharacterDatas.Remove(chara.GetUID());
 						}
 					}
-					foreach (Map.Character chara in obj.childCharcter)
+					foreach (Character chara in obj.childCharcter)
 					{
 						UserDataManager.Instance.BoardingCharacterDatas.Remove(chara.GetUID());
 					}
@@ -195,7 +194,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		// Shared cleanup for every type, including Unknown.
 		if (Object != null)
 		{
-			Map.ShipObject obj = Object.GetComponent<Map.ShipObject>();
+			ShipObject obj = Object.GetComponent<ShipObject>();
 			if (obj != null)
 			{
 				obj.ClearAllChild();
@@ -272,15 +271,15 @@ public class MapToolPrepareObj : MonoBehaviour
 			}
 
 			// A new real object is built; the translucent preview stays owned by this object.
-			Map.ShipObject ship_obj = Map.ShipObject.CreateMastYard(ID, pos, Scene.MapToolScene.Instance.ThemaID);
+			ShipObject ship_obj = ShipObject.CreateMastYard(ID, pos, Scene.MapToolScene.Instance.ThemaID);
 			if (ship_obj == null)
 				return false;
 
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			if (!map.AddMast(ship_obj))
 			{
-				Map.ShipObjectPool.Instance.Dealloc(ship_obj.gameObject);
+				ShipObjectPool.Instance.Dealloc(ship_obj.gameObject);
 				return false;
 			}
 
@@ -302,15 +301,15 @@ public class MapToolPrepareObj : MonoBehaviour
 				panel.Open();
 			}
 			
-			Map.ShipObject ship_obj = Map.ShipObject.CreateMastYard(ID, pos, Scene.MapToolScene.Instance.ThemaID);
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipObject ship_obj = ShipObject.CreateMastYard(ID, pos, Scene.MapToolScene.Instance.ThemaID);
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			// In sky mode yards skip the fit check and AddSkyYard's result is not checked.
 			if (!Scene.MapToolScene.Instance.YardSky)
 			{
 				if (!map.AddYard(ship_obj))
 				{
-					Map.ShipObjectPool.Instance.Dealloc(ship_obj.gameObject);
+					ShipObjectPool.Instance.Dealloc(ship_obj.gameObject);
 					return false;
 				}
 			}
@@ -329,14 +328,14 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if(MapToolPrepareObj.MapToolObj.Deco == Type)
 		{
-			Map.DecoObject deco = Map.DecoManager.AddDeco(ID);
+			DecoObject deco = DecoManager.AddDeco(ID);
 			deco.SetPos(pos);
 			// Deco keeps this object's scale, while a map object takes the scale of the preview it
 			// holds.
 			deco.transform.localScale = this.transform.localScale;
 						
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
-			if (!map.AddObject<Map.DecoObject>(deco))
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			if (!map.AddObject<DecoObject>(deco))
 			{
 				deco.Destroy();
 				return false;
@@ -354,7 +353,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.MapObject == Type)
 		{
-			Map.MapObject obj = Map.MapObjectManager.AddMapObject(ID);
+			MapObject obj = MapObjectManager.AddMapObject(ID);
 			obj.SetPos(pos);
 			obj.transform.localScale = GetObject().transform.localScale;
 
@@ -363,9 +362,9 @@ public class MapToolPrepareObj : MonoBehaviour
 
 			obj.transform.localRotation = this.transform.localRotation;
 
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
-			if (!map.AddObject<Map.MapObject>(obj))
+			if (!map.AddObject<MapObject>(obj))
 			{
 				obj.Destroy();
 				return false;
@@ -381,7 +380,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.Character == Type)
 		{
-			Map.Character chara = null;
+			Character chara = null;
 
 			if (0 != UID)
 			{
@@ -402,8 +401,8 @@ public class MapToolPrepareObj : MonoBehaviour
 				
 				// A character whose schema Id is already aboard is refused, so the same card can't
 				// board twice.
-				List<Map.Character> charaInShip = Scene.MapToolScene.Instance.GetMyShip().GetCharacterInShip();
-				foreach (Map.Character c in charaInShip)
+				List<Character> charaInShip = Scene.MapToolScene.Instance.GetMyShip().GetCharacterInShip();
+				foreach (Character c in charaInShip)
 				{
 					if (c.schemaData.Id == upper.schemadata.Id)
 					{
@@ -422,22 +421,22 @@ public class MapToolPrepareObj : MonoBehaviour
 
 				if (upper != null)
 				{
-					chara = Map.CharacterManager.Instance.AddCharacter(upper);
+					chara = CharacterManager.Instance.AddCharacter(upper);
 				}
 
-				Event.StageEventManager.Instance.RelationTalk_DockYard(chara.metadata.Id);
+				StageEventManager.Instance.RelationTalk_DockYard(chara.metadata.Id);
 			}
 			else
 			{
 				int uid = 0;
-				chara = Map.CharacterManager.Instance.AddCharacter(ID, level, uid, false);
+				chara = CharacterManager.Instance.AddCharacter(ID, level, uid, false);
 			}
 
 			chara.SetPos(pos);
 			
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
-			if (!map.AddObject<Map.Character>(chara))
+			if (!map.AddObject<Character>(chara))
 			{
 				chara.Destroy();
 				return false;
@@ -445,7 +444,7 @@ public class MapToolPrepareObj : MonoBehaviour
 
 			// The real character is on the ship now, so the preview copy is destroyed; Object
 			// itself keeps referring to it.
-			Object.GetComponent<Map.Character>().Destroy();
+			Object.GetComponent<Character>().Destroy();
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_CreateCharacter, this.gameObject, this.gameObject);
 			if (effect == null)
@@ -471,10 +470,10 @@ public class MapToolPrepareObj : MonoBehaviour
 				panel.Open();
 			}
 
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 			// The bundled object itself goes onto the ship, and Object is cleared so that later
 			// cleanup does not destroy it.
-			map.AddMast(Object.GetComponent<Map.ShipObject>());
+			map.AddMast(Object.GetComponent<ShipObject>());
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_MastBuild, this.gameObject, this.gameObject);
 			if (effect == null)
@@ -493,15 +492,15 @@ public class MapToolPrepareObj : MonoBehaviour
 				panel.Open();
 			}
 			
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			if (!Scene.MapToolScene.Instance.YardSky)
 			{
-				map.AddYard(Object.GetComponent<Map.ShipObject>());
+				map.AddYard(Object.GetComponent<ShipObject>());
 			}
 			else
 			{
-				map.AddSkyYard(Object.GetComponent<Map.ShipObject>());
+				map.AddSkyYard(Object.GetComponent<ShipObject>());
 			}
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_YardBuild, this.gameObject, this.gameObject);
@@ -535,7 +534,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		// Reparenting makes the bundled object move with the preview.
 		Object.transform.parent = this.transform;
 
-		Map.ShipObject obj = Object.GetComponent<Map.ShipObject>();
+		ShipObject obj = Object.GetComponent<ShipObject>();
 
 		if (Type == MapToolObj.BunddleYard)
 		{
@@ -593,7 +592,7 @@ public class MapToolPrepareObj : MonoBehaviour
 
 		if (MapToolPrepareObj.MapToolObj.Mast == Type)
 		{
-			Map.ShipObject ship_obj = Map.ShipObject.CreateMastYard(id, pos, Scene.MapToolScene.Instance.ThemaID);
+			ShipObject ship_obj = ShipObject.CreateMastYard(id, pos, Scene.MapToolScene.Instance.ThemaID);
 
 			Object = ship_obj.gameObject;
 
@@ -612,7 +611,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.Yard == Type)
 		{
-			Map.ShipObject ship_obj = Map.ShipObject.CreateMastYard(id, pos, Scene.MapToolScene.Instance.ThemaID);
+			ShipObject ship_obj = ShipObject.CreateMastYard(id, pos, Scene.MapToolScene.Instance.ThemaID);
 
 			Object = ship_obj.gameObject;
 			
@@ -629,7 +628,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.MapObject == Type)
 		{
-			Map.MapObject obj = Map.MapObjectManager.AddMapObject(id);
+			MapObject obj = MapObjectManager.AddMapObject(id);
 			obj.SetPos(pos);
 			obj.isMaptool = true;
 			obj.CalcLv(lv);
@@ -643,7 +642,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.Deco == Type)
 		{
-			Map.DecoObject deco = Map.DecoManager.AddDeco(id);
+			DecoObject deco = DecoManager.AddDeco(id);
 			deco.SetPos(pos);
 			Object = deco.gameObject;
 
@@ -652,7 +651,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolPrepareObj.MapToolObj.Character == Type)
 		{
-			Map.Character chara = null;
+			Character chara = null;
 
 			if (0 != uid)
 			{
@@ -674,7 +673,7 @@ public class MapToolPrepareObj : MonoBehaviour
 
 				if (upper != null)
 				{
-					chara = Map.CharacterManager.Instance.AddCharacter(upper);
+					chara = CharacterManager.Instance.AddCharacter(upper);
 				}
 			}
 			else
@@ -724,7 +723,7 @@ public class MapToolPrepareObj : MonoBehaviour
 	public void OnLoadAddChar()
 	{
 		int uid = 0;
-		Map.Character chara = Map.CharacterManager.Instance.AddCharacter(ID, level, uid, false);
+		Character chara = CharacterManager.Instance.AddCharacter(ID, level, uid, false);
 		if (null == chara)
 		{
 			Scene.MapToolScene.Instance.Cancel();
@@ -750,8 +749,8 @@ public class MapToolPrepareObj : MonoBehaviour
 		if (MapToolObj.Yard == Type || MapToolObj.BunddleYard == Type)
 		{
 
-			Map.ShipObject yard = Object.GetComponent<Map.ShipObject>();
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipObject yard = Object.GetComponent<ShipObject>();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			// Yard bounds as an axis-aligned box centred on the navi centre; p2 is the lower-left
 			// corner, p1 the upper-right.
@@ -770,8 +769,8 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.Mast == Type)
 		{
-			Map.ShipObject mast = Object.GetComponent<Map.ShipObject>();
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipObject mast = Object.GetComponent<ShipObject>();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			if (map.IsPossibleMastCreate(mast, const_MastPosLimmit))
 			{
@@ -794,13 +793,13 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			createPossible = true;
 
-			Map.ShipObject mast = Object.GetComponent<Map.ShipObject>();
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipObject mast = Object.GetComponent<ShipObject>();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 
 			if (map.IsPossibleMastCreate(mast, const_MastPosLimmit))
 			{
 				createPossible = true;
-				foreach (Map.ShipObject yard in mast.childYard)
+				foreach (ShipObject yard in mast.childYard)
 				{
 					Vector3 size = new Vector3(yard.GetLength(), const_YardPosLimmit, 0);
 					Vector2 p1 = (Vector2)(yard.GetNaviCenterPos() + yard.transform.position + size * 0.5f);
@@ -826,9 +825,9 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.MapObject == Type || MapToolObj.Deco == Type)
 		{
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
 			
-			Map.MapObject mapobj = Object.GetComponent<Map.MapObject>();
+			MapObject mapobj = Object.GetComponent<MapObject>();
 
 			Enums.MapObj.DisposeType dispType = Enums.MapObj.DisposeType.Bottom;
 
@@ -838,7 +837,7 @@ public class MapToolPrepareObj : MonoBehaviour
 			}
 			else
 			{
-				Map.DecoObject decoobj = Object.GetComponent<Map.DecoObject>();
+				DecoObject decoobj = Object.GetComponent<DecoObject>();
 
 				if (decoobj != null)
 				{
@@ -855,7 +854,7 @@ public class MapToolPrepareObj : MonoBehaviour
 			}
 			else
 			{
-				Map.ShipObject ship_obj = null;
+				ShipObject ship_obj = null;
 				Vector2 pos = new Vector2();
 				if (map.IsPossibleObjectInShip(Object, Object.transform.position, ref ship_obj, ref pos))
 				{
@@ -869,8 +868,8 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.Character == Type)
 		{
-			Map.ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
-			Map.ShipObject ship_obj = null;
+			ShipMap map = Scene.MapToolScene.Instance.GetMyShip();
+			ShipObject ship_obj = null;
 			Vector2 pos = new Vector2();
 
 			if (map.IsPossibleObjectInShip(Object, Object.transform.position, ref ship_obj, ref pos))
@@ -918,7 +917,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		
 		if (MapToolObj.Mast == Type || MapToolObj.Yard == Type || MapToolObj.BunddleMast == Type || MapToolObj.BunddleYard == Type)
 		{
-			Map.ShipObject obj = Object.GetComponent<Map.ShipObject>();
+			ShipObject obj = Object.GetComponent<ShipObject>();
 			if (obj != null)
 			{
 				obj.ClearAllChild();
@@ -926,7 +925,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.MapObject == Type)
 		{
-			Map.MapObject obj = Object.GetComponent<Map.MapObject>();
+			MapObject obj = Object.GetComponent<MapObject>();
 			if (obj != null)
 			{
 				obj.Destroy();
@@ -934,7 +933,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.Deco == Type)
 		{
-			Map.DecoObject obj = Object.GetComponent<Map.DecoObject>();
+			DecoObject obj = Object.GetComponent<DecoObject>();
 			if (obj != null)
 			{
 				obj.Destroy();
@@ -942,7 +941,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		}
 		else if (MapToolObj.Character == Type)
 		{
-			Map.Character obj = Object.GetComponent<Map.Character>();
+			Character obj = Object.GetComponent<Character>();
 			if (obj != null)
 			{
 				obj.Destroy();

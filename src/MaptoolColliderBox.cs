@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using Map;
 using Scene;
 using Data;
 using UI;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Point = Common.Point;
 using UnityEngine.UI;
 using Data;
 

@@ -1,10 +1,7 @@
 using UnityEngine;
 
 using Scene;
-using Network.Connector;
-using Network.Object;
 using static Enums.Ingame;
-using Config;
 using Util;
 
 public class _DebugLoadMap : MonoBehaviour

@@ -5,7 +5,6 @@ namespace Scene
     using System.Collections;
     using System.Collections.Generic;
     using UnityEngine;
-    using Util.Manager;
     using Util;
 
     public class MapToolScene : Base

@@ -1,4 +1,3 @@
-using Game;
 using Message.Module.Guild;
 using Message.Module.Synchronize;
 using System;

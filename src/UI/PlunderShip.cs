@@ -2,7 +2,6 @@ using UnityEngine;
 using Data;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using PVP;
 using static Scene.InGameScene;
 
 namespace UI

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Data;
 using Metadata;
-using Manager;
 using Scene;
 using Enums;
 

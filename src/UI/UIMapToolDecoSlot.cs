@@ -1,7 +1,6 @@
 using UnityEngine;
 using Data;
 using Metadata;
-using Manager;
 using Scene;
 
 namespace UI

@@ -2,10 +2,10 @@ using UnityEngine;
 using Data;
 using Metadata;
 using System.Collections.Generic;
-using Manager;
 using Scene;
 using Util;
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 
 namespace UI
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 
 using Effect;
 using Data;
@@ -7,7 +8,6 @@ using static UIManager;
 using Metadata;
 using static Scene.InGameScene;
 
-using Enums = Collections.Enums;
 
 namespace UI.Clear
 {

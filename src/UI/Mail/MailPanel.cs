@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using Scene;
 using Message.Module.PostBox;
 using Schema.Data;
-using Network.Http;
 using Util;
 
 namespace UI.Mail

@@ -1,0 +1,70 @@
+using UnityEngine;
+
+namespace UI.Communication
+{
+	/// <summary>
+	/// Tab for the arena season ranking: the player's own entry on top and the ranking below,
+	/// adding rows while the list is scrolled.
+	/// </summary>
+	public class ArenaTap : Tap
+	{
+		State mainRankingState;
+
+		Message.Module.Synchronize.AreanaRanking rakingDatas = null;
+		int lastOpenedRankerIndex = 0;
+
+		public override void Init(CommunicationPanel mainPanel)
+		{
+			base.Init(mainPanel);
+
+			TryOpenState(null, ref mainRankingState, 0, delegate ()
+			{
+				SendMainRankingMsg();
+			});
+		}
+
+		public override void OnScrollChanged(State state, Vector3 value)
+		{
+			if (rakingDatas == null || ReferenceEquals(state, mainRankingState) == false || value.y > 0)
+				return;
+
+			if (lastOpenedRankerIndex >= 99 || lastOpenedRankerIndex >= rakingDatas.Infos.Count)
+				return;
+
+			OpenNextRankSlots();
+		}
+
+		void SendMainRankingMsg()
+		{
+			mainPanel.SetMessegeCallback<Message.Module.Synchronize.AreanaRanking>(CallbackMainRankingMsg);
+			Galrolio.Network.Write(new Message.Module.Synchronize.AreanaRanking());
+		}
+
+		void CallbackMainRankingMsg(object msgObject)
+		{
+			rakingDatas = msgObject as Message.Module.Synchronize.AreanaRanking;
+
+			// The own rank and score were stored by the message handler before it got here.
+			var myData = new Data.User();
+			myData.InitUserData();
+			mainPanel.CreatePlayerInfoTap(mainRankingState.InfoSlot).Init(PlayerInfoSlot.SlotType.ArenaRanking, myData);
+
+			for (int i = 0; i < 6; ++i)
+				OpenNextRankSlots();
+		}
+
+		void OpenNextRankSlots()
+		{
+			if (lastOpenedRankerIndex >= rakingDatas.Infos.Count)
+				return;
+
+			var userData = new Data.User();
+			userData.Init(rakingDatas.Infos[lastOpenedRankerIndex], Data.User.RankType.Arena);
+
+			var personInfoSlot = mainPanel.CreatePlayerInfoTap(mainRankingState.ListParent);
+			personInfoSlot.Init(PlayerInfoSlot.SlotType.ArenaRanking, userData);
+
+			lastOpenedRankerIndex++;
+		}
+	}
+}
