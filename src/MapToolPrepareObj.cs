@@ -83,7 +83,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		this.transform.localPosition = pos;
 
 		// The move UI follows this object, so it has to be resynced after every position change.
-		UI.UIObjectMove uiObjectMove = UI.UIManager.Instance.Get<UI.UIObjectMove>();
+		UI.UIObjectMove uiObjectMove = UIManager.Instance.Get<UI.UIObjectMove>();
 		if(null != uiObjectMove)
 		{
 			Util.SyncPosition syncPos = uiObjectMove.GetComponent<Util.SyncPosition>();
@@ -126,7 +126,7 @@ public class MapToolPrepareObj : MonoBehaviour
 				{
 					UserDataManager.Instance.BoardingCharacterDatas.Remove(UID);
 
-					UI.MapToolCharacterListPanel panel = UI.UIManager.Instance.Get<UI.MapToolCharacterListPanel>();
+					UI.MapToolCharacterListPanel panel = UIManager.Instance.Get<UI.MapToolCharacterListPanel>();
 					// Indexes CharacterDatas by UID, so a UID missing from that table throws here.
 					panel.Active(UserDataManager.Instance.CharacterDatas[UID].Data.schemadata.UID);
 					if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateMode ||
@@ -166,7 +166,7 @@ public class MapToolPrepareObj : MonoBehaviour
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateMode ||
 				Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.MapToolYardMastListPanel panel = UI.UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
+				UI.MapToolYardMastListPanel panel = UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
 				panel.RefreshUI();
 				panel.Open();
 			}
@@ -176,7 +176,7 @@ public class MapToolPrepareObj : MonoBehaviour
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateMode ||
 				Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.UIManager.Instance.Show<UI.MapToolMapObjectPanel>();
+				UIManager.Instance.Show<UI.MapToolMapObjectPanel>();
 			}
 		}
 		else if (MapToolPrepareObj.MapToolObj.Deco == Type)
@@ -184,7 +184,7 @@ public class MapToolPrepareObj : MonoBehaviour
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateMode ||
 				Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.UIManager.Instance.Show<UI.MapToolDecoListPanel>();
+				UIManager.Instance.Show<UI.MapToolDecoListPanel>();
 			}
 		}
 
@@ -206,13 +206,13 @@ public class MapToolPrepareObj : MonoBehaviour
 		// TryGetPanel is used because these panels may not exist yet; the count refresh is skipped
 		// when they are absent.
 		UI.MapToolCharacterListPanel charaPanel;
-		if (UI.UIManager.Instance.TryGetPanel<UI.MapToolCharacterListPanel>(out charaPanel))
+		if (UIManager.Instance.TryGetPanel<UI.MapToolCharacterListPanel>(out charaPanel))
 		{
 			charaPanel.RefreshBordingCount();
 		}
 
 		UI.MapToolMapObjectCountInfo mapObjInfoPanel;
-		if (UI.UIManager.Instance.TryGetPanel<UI.MapToolMapObjectCountInfo>(out mapObjInfoPanel))
+		if (UIManager.Instance.TryGetPanel<UI.MapToolMapObjectCountInfo>(out mapObjInfoPanel))
 		{
 			mapObjInfoPanel.RefreshUI();
 		}
@@ -239,7 +239,7 @@ public class MapToolPrepareObj : MonoBehaviour
 				upper = trainingSlot.Data.TempCharacterData;// 再集計の結果のCard. 
 			}
 
-			UI.SimpleCardInfoPanel panel = UI.UIManager.Instance.Show<UI.SimpleCardInfoPanel>();
+			UI.SimpleCardInfoPanel panel = UIManager.Instance.Show<UI.SimpleCardInfoPanel>();
 			panel.Init(upper, UI.SimpleCardInfoPanel.CloseTypeEnum.All, UI.SimpleCardInfoPanel.PosType.Top);
 
 		}
@@ -253,7 +253,7 @@ public class MapToolPrepareObj : MonoBehaviour
 	{
 		if (!createPossible)
 		{
-			UI.FadeTextPanel fadepanel = UI.UIManager.Instance.Show<UI.FadeTextPanel>();
+			UI.FadeTextPanel fadepanel = UIManager.Instance.Show<UI.FadeTextPanel>();
 			fadepanel.Init(TableDataManager.GetMetadata<Text>(new Text.Key(TextCategory.System, 597)));
 			return false;
 		}
@@ -266,7 +266,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.MapToolYardMastListPanel panel = UI.UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
+				UI.MapToolYardMastListPanel panel = UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
 				panel.Open();
 			}
 
@@ -297,7 +297,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.MapToolYardMastListPanel panel = UI.UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
+				UI.MapToolYardMastListPanel panel = UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
 				panel.Open();
 			}
 			
@@ -406,7 +406,7 @@ public class MapToolPrepareObj : MonoBehaviour
 				{
 					if (c.schemaData.Id == upper.schemadata.Id)
 					{
-						UI.FadeTextPanel panel = UI.UIManager.Instance.Show<UI.FadeTextPanel>();
+						UI.FadeTextPanel panel = UIManager.Instance.Show<UI.FadeTextPanel>();
 						panel.Init(TableDataManager.GetMetadata<Text>(new Text.Key(TextCategory.System, 648)));
 						return false;
 					}
@@ -415,7 +415,7 @@ public class MapToolPrepareObj : MonoBehaviour
 				if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateMode ||
 				    Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 				{
-					UI.MapToolCharacterListPanel panel = UI.UIManager.Instance.Get<UI.MapToolCharacterListPanel>();
+					UI.MapToolCharacterListPanel panel = UIManager.Instance.Get<UI.MapToolCharacterListPanel>();
 					panel.Open();
 				}
 
@@ -466,7 +466,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.MapToolYardMastListPanel panel = UI.UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
+				UI.MapToolYardMastListPanel panel = UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
 				panel.Open();
 			}
 
@@ -488,7 +488,7 @@ public class MapToolPrepareObj : MonoBehaviour
 		{
 			if (Scene.MapToolScene.Instance.SceneState == Scene.MapToolScene.SceneStateType.CreateEditMode)
 			{
-				UI.MapToolYardMastListPanel panel = UI.UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
+				UI.MapToolYardMastListPanel panel = UIManager.Instance.Get<UI.MapToolYardMastListPanel>();
 				panel.Open();
 			}
 			

@@ -20,7 +20,7 @@ namespace UI {
 
             // Pirate cards render as a character coin at level 1; every other CharType is treated
             // as an item.
-            if (metadata.CharType == CharType.Pirate) {
+            if (metadata.CharType == Enums.CardMeta.CardType.Pirate) {
                 var coinPirate = UIManager.Instance.Create<UICoin2D>(this.transform);
                 var data = Data.Card.GenerateDataWithSchemaData(this.metadata.Id, 1);
                 coinPirate.Init(data, true);
@@ -32,7 +32,7 @@ namespace UI {
         }
 
         public void OnClick() {
-            if (metadata.CharType == CharType.Pirate) {
+            if (metadata.CharType == Enums.CardMeta.CardType.Pirate) {
                 // Pirates go through InitClientPirate with the card metadata; items first build
                 // item data from the same Id.
                 UIManager.Instance.Show<SimpleCardInfoPanel>().InitClientPirate(this.metadata, SimpleCardInfoPanel.CloseTypeEnum.All, SimpleCardInfoPanel.PosType.Center);

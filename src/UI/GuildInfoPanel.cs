@@ -212,7 +212,7 @@ namespace UI
 			// of sending a request.
 			if(UserDataManager.Instance.UserLevel < this.Data.JoinLevel)
             {
-				UIPopup p = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+				Popup.DefualtPopupStyle p = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 				p.SetText(0, Enums.TextCategory.System, 554);
 				return;
             }

@@ -227,7 +227,7 @@ namespace UI
             MapToolPrepareObj.MapToolObj type;
 
             // Any type other than MAST is placed as a yard.
-            if (data.Type == Enums.MapObjectType.MAST)
+            if (data.Type == Enums.ShipObj.MastType.Mast)
                 type = MapToolPrepareObj.MapToolObj.Mast;
             else
                 type = MapToolPrepareObj.MapToolObj.Yard;

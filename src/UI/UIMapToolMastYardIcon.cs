@@ -31,7 +31,7 @@ namespace UI
 
             // The config Type decides whether a mast or a yard is placed; anything that is not
             // Mast is placed as a yard.
-            if (MastConfig.MastConfigType.Mast == (MastConfig.MastConfigType)mastConfig.Type)
+            if (Enums.ShipObj.MastType.Mast == mastConfig.Type)
             {
                 MapToolScene.Instance.PrepareObject(tableId, MapToolPrepareObj.MapToolObj.Mast, 1, 0);
             }

@@ -25,7 +25,7 @@ namespace UI
         /// Update.
         /// </summary>
         public bool GetIsCoolTiming() { return timeCheck == 1; }
-        private Spell spellMetadata;
+        private Metadata.Spell spellMetadata;
 
         public void Init(Metadata.Spell spellData, int id)
         {

@@ -222,7 +222,7 @@ namespace UI.Clear
             var i = 0;
             foreach (var item in SceneOption.colo.usedDeck)
             {
-                var card = new Card();
+                var card = new Data.Card();
                 card.Init(item);
 
                 var coin = UIManager.Instance.Create<UICoin2D>(null);

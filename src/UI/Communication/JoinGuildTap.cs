@@ -82,7 +82,7 @@ namespace UI.Communication
 			else if (button == createButton)
 			{
 				// The popup is kept so that a successful creation reply can close it.
-				createGuildPopup = UIManager.Instance.Show<UI.CreateGuildPanel>();
+				createGuildPopup = UIManager.Instance.Show<CreateGuildPanel>();
 				createGuildPopup.Init(() => SendCreateGuildMsg());
 			}
 		}
@@ -140,7 +140,7 @@ namespace UI.Communication
 					{
 						mainPanel.RemoveTap<JoinGuildTap>();
 						mainPanel.OnClickGuildTap(true);
-						var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+						var popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 						popup.SetText(0, Enums.TextCategory.System, 577);
 					}
 					break;
@@ -235,7 +235,7 @@ namespace UI.Communication
 					{
 						mainPanel.RemoveTap<JoinGuildTap>();
 						mainPanel.OnClickGuildTap(true);
-						var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+						var popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 						popup.SetText(0, Enums.TextCategory.System, 577);
 					}
 					break;
@@ -318,7 +318,7 @@ namespace UI.Communication
 
 				mainPanel.RemoveTap<JoinGuildTap>();
 				mainPanel.OnClickGuildTap(true);
-				var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+				var popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 				popup.SetText(0, Enums.TextCategory.System, 577);
 				return;
 			}
@@ -326,7 +326,7 @@ namespace UI.Communication
 			// For a guild that is not public, the invitation slot is removed and a popup is shown.
 			inviteGuildSlots.Remove(rejectGuild);
 			GameObject.Destroy(rejectGuild.gameObject);
-			var popup2 = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+			var popup2 = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 			popup2.SetText(0, Enums.TextCategory.System, 576);
 
 		}
@@ -385,7 +385,7 @@ namespace UI.Communication
 			{
 				waitJoinSlots.Remove(cancelGuild);
 				GameObject.Destroy(cancelGuild.gameObject);
-				var popup = UIManager.Instance.Create<UI.UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
+				var popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
 				popup.SetText(0, Enums.TextCategory.System, 572);
 			}
 		}

@@ -128,8 +128,7 @@ namespace UI.Mail
             if (recvAllMail == 1 && normalMailTap.GetFirstMailUID() == 0)
             {
                 UIPopup uiPopup = UIManager.Instance.Create<UIPopup>();
-                uiPopup.Init(UIPopup.PopupStyle.CommonOk);
-                uiPopup.SetText(0, Enums.TextCategory.System, 647);
+                uiPopup.Init(UIPopup.PopupStyle.CommonOk).SetText(0, Enums.TextCategory.System, 647);
                 return;
             }
             // Claim-all only runs from the normal tab; on a PvP tab the flag is 0, so RecvAllMail
