@@ -85,7 +85,7 @@ namespace UI
 
             // Shows the Rudder cost of one arena entry as a negative number, for example "-1" when
             // StartRudder is 1.
-            KeyText.text = "-"+Metadata.Config.Ground.StartRudder;
+            KeyText.text = "-"+Config.Ground.StartRudder;
         }
 
         public void OnClickCloseAutoTip()
@@ -203,7 +203,7 @@ namespace UI
 
             // Entries are checked on the client so no start request is sent without enough Rudder;
             // the server reply handles the rest.
-            if (UserDataManager.Instance.Rudder < Metadata.Config.Ground.StartRudder)
+            if (UserDataManager.Instance.Rudder < Config.Ground.StartRudder)
             {
                 UIPopup popup = UIManager.Instance.Create<UIPopup>();
                 Popup.DefualtPopupStyle style = popup.Init(UIPopup.PopupStyle.CommonOk);

@@ -309,7 +309,7 @@ namespace UI
 
         public void RefreshBoostInfo()
         {
-            Metadata.Boost boostData1 = TableDataManager.GetMetadata<Metadata.Boost>(Metadata.Config.Colosseum.HonorBoost1);
+            Metadata.Boost boostData1 = TableDataManager.GetMetadata<Metadata.Boost>(Config.Colosseum.HonorBoost1);
             Metadata.Text textData = TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 405));
 
             // Honor cost of one boost unit, from a bundle's total cost divided by its size. For
@@ -334,7 +334,7 @@ namespace UI
             int amount = boostData1.Amount;
             boostButtonTexts[0].text = textData.GetSubstituteText(amount);
 
-            amount = TableDataManager.GetMetadata<Metadata.Boost>(Metadata.Config.Colosseum.HonorBoost2).Amount;
+            amount = TableDataManager.GetMetadata<Metadata.Boost>(Config.Colosseum.HonorBoost2).Amount;
             boostButtonTexts[1].text = textData.GetSubstituteText(amount);
         }
 
@@ -345,11 +345,11 @@ namespace UI
             // returns.
             if (number == 0)
             {
-                boostData = TableDataManager.GetMetadata<Metadata.Boost>(Metadata.Config.Colosseum.HonorBoost1);
+                boostData = TableDataManager.GetMetadata<Metadata.Boost>(Config.Colosseum.HonorBoost1);
             }
             else if(number == 1)
             {
-                boostData = TableDataManager.GetMetadata<Metadata.Boost>(Metadata.Config.Colosseum.HonorBoost2);
+                boostData = TableDataManager.GetMetadata<Metadata.Boost>(Config.Colosseum.HonorBoost2);
             }
             if(boostData == null)
             {
