@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 
 using Effect;
 using Data;
@@ -7,7 +8,6 @@ using static UIManager;
 using Metadata;
 using static Scene.InGameScene;
 
-using Enums = Collections.Enums;
 
 namespace UI.Clear
 {
@@ -222,7 +222,7 @@ namespace UI.Clear
             var i = 0;
             foreach (var item in SceneOption.colo.usedDeck)
             {
-                var card = new Card();
+                var card = new Data.Card();
                 card.Init(item);
 
                 var coin = UIManager.Instance.Create<UICoin2D>(null);
