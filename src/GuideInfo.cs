@@ -3,13 +3,8 @@ using UnityEngine.UI;
 using Metadata;
 using Schema.Enums;
 using UI.PiratesManage;
-using UI.Trade;
-using UI.BattleBook;
-using UI.Ranking;
-using UI.Item;
 using Data;
 using Enums;
-using Ingame;
 using Facebook.Unity;
 
 

@@ -5,7 +5,6 @@ using static Enums.Ingame;
 using Message.Module.Play;
 using Metadata;
 using Schema.Data;
-using Stage.Island;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -44,7 +44,7 @@ namespace UI
 			if (regionId == 0)
 				return;
 
-			if (Scene.WorldmapScene.SceneOption.failType != Schema.Enums.Worldmap.SubstationFail.Type.None)
+			if (Scene.WorldmapScene.SceneOption.failType != Enums.Ingame.FailType.NotFail)
 			{
 				// After a substation failure the panel is moved two places back among its
 				// siblings.

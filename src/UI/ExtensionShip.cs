@@ -131,9 +131,9 @@ namespace UI
             if (!CheckStarCnt(UserDataManager.Instance.ExtensionRegion - 1,ref cur, ref need))
             {
                 const Enums.TextCategory category = Enums.TextCategory.System;
-                const uint id = 787;
+                const int id = 787;
                 UIPopup popUp = UIManager.Instance.Create<UIPopup>();
-                UIPopup.DefualtPopupStyle style = popUp.Init(UIPopup.PopupStyle.CommonOk);
+                Popup.DefualtPopupStyle style = popUp.Init(UIPopup.PopupStyle.CommonOk);
                 string text = TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(category, id)).GetSubstituteText(cur, need);
                 style.SetText(0, text);
                 return;

@@ -4,15 +4,10 @@ using UnityEngine.EventSystems;
 using System.Collections;
 using System.Collections.Generic;
 using UI.PiratesManage;
-using UI.Trade;
-using UI.BattleBook;
-using UI.Ranking;
-using UI.Item;
 using Data;
 using Enums;
 using static Enums.Ingame;
 using Override.Achievements;
-using Ingame;
 
 namespace UI
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Scene.SeaObject.BattleShip;
-using Cache;
 
 namespace UI
 {

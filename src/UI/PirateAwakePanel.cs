@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Focus.Sound;
 using UnityEngine.UI;
 using System.Collections;
 using Effect;
 using Enums;
 using Schema;
-using Event;
-using Effect.Data;
 using Message;
 using Metadata;
 
@@ -59,7 +56,7 @@ namespace UI
         /// 각성 버튼
         /// </summary>
         [SerializeField]
-        private Text awakeButton;
+        private UnityEngine.UI.Text awakeButton;
 
         /// <summary>
         /// 각성 되돌리기 버튼들을 담은 Set
@@ -400,7 +397,7 @@ namespace UI
                 completeButton.SetActive(true);
             }
 
-            UI.PiratesManage.PiratesManagePanel mainPanel;
+            global::UI.PiratesManage.PiratesManagePanel mainPanel;
             
             if (UIManager.Instance.TryGetPanel(out mainPanel))
             {
@@ -491,7 +488,7 @@ namespace UI
             this.state = StateType.RollBack;
             completeButton.SetActive(true);
 
-            UI.PiratesManage.PiratesManagePanel mainPanel;
+            global::UI.PiratesManage.PiratesManagePanel mainPanel;
 
             if (UIManager.Instance.TryGetPanel(out mainPanel))
             {

@@ -4,10 +4,8 @@ using Enums;
 using Metadata;
 using Schema;
 using System.Collections.Generic;
-using Network.Request;
 using System.Collections;
 using Effect;
-using Effect.Data;
 
 namespace UI
 {
@@ -604,7 +602,7 @@ namespace UI
 
             // Assumes the manage panel exists; the TryGetPanel just below guards only the state
             // change, not this call.
-            UIManager.Instance.Get<UI.PiratesManage.PiratesManagePanel>().leftCurrentCharacterInfoTap.SetSpineActive(true);
+            UIManager.Instance.Get<global::UI.PiratesManage.PiratesManagePanel>().leftCurrentCharacterInfoTap.SetSpineActive(true);
             PiratesManage.PiratesManagePanel mainPanel;
             if (UIManager.Instance.TryGetPanel<PiratesManage.PiratesManagePanel>(out mainPanel))
                 mainPanel.ChangeState(typeof(PiratesManage.PirateInfoState), this.curData);
@@ -666,17 +664,17 @@ namespace UI
         /// </summary>
         static public List<Data.Card> GetMaterialList()
         {
-            UI.PiratesManage.PiratesManagePanel mainPanel = null;
+            global::UI.PiratesManage.PiratesManagePanel mainPanel = null;
 
             List<Data.Card> li = new List<Data.Card>();
-            mainPanel = UIManager.Instance.Get<UI.PiratesManage.PiratesManagePanel>();
+            mainPanel = UIManager.Instance.Get<global::UI.PiratesManage.PiratesManagePanel>();
 
             // Returns null rather than an empty list when the manage panel or its slots are
             // missing.
             if (mainPanel == null)
                 return null;
 
-            List<UI.PiratesManage.UIPiratesManagePirateSlot> _list = mainPanel.rightCharacterListTap.AcquireSlots;
+            List<global::UI.PiratesManage.UIPiratesManagePirateSlot> _list = mainPanel.rightCharacterListTap.AcquireSlots;
 
             if (_list == null)
                 return null;

@@ -21,7 +21,7 @@ namespace UI
         /// Init may run before Start, which then overwrites mainPanel with the instance held by the
         /// UI manager.
         /// </summary>
-        public void Init(Skill skillMeta, PirateAwakePanel_New mainPanel)
+        public void Init(Metadata.Skill skillMeta, PirateAwakePanel_New mainPanel)
         {
             this.mainPanel = mainPanel;
             skillInfo.Init(skillMeta, SkillSourceType.Awake, false);

@@ -3,6 +3,7 @@ using Data;
 using Effect;
 using static Enums.Common;
 using Metadata;
+using Card = Data.Card;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using Metadata;
+using Card = Data.Card;
 using Data;
 using Galrolio;
 using Util;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Galrolio;
 using Schema;
-using Game;
 using System;
 using System.Collections;
 using System.Collections.Generic;

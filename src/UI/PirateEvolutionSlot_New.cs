@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UI;
 using Galrolio;
-using Game;
 using Schema;
 
 namespace UI

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Item;
 using Effect;
 using Enums.Skill;
 using Data;

@@ -211,7 +211,7 @@ namespace UI
 
             // A piece whose metadata is a character is shown as the crew member it assembles into.
             // A card is generated so its stats and skills can be read.
-            if (itemData.pieceMetadata != null && itemData.metadata.CharType == Enums.CardMeta.CardType.Character)
+            if (itemData.pieceMetadata != null && itemData.metadata.CharType == Enums.CardMeta.CardType.Pirate)
             {
                 pirateData = Data.Card.GenerateDataWithSchemaData(metadata.Id, 1, 0);
                 InfoType = InfoTypeEnum.PiratePiece;
@@ -798,7 +798,7 @@ namespace UI
         /// </summary>
         public void OnClickPieceAssembleButton()
         {
-            if (itemData.metadata.CharType == Enums.CardMeta.CardType.Character)
+            if (itemData.metadata.CharType == Enums.CardMeta.CardType.Pirate)
             {
                 if (UserDataManager.Instance.CharacterDatas.Count >= UserDataManager.Instance.PirateStoageSize)
                 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using SkillDetails = Metadata.Battle.SkillDetails;
 
 namespace UI
 {

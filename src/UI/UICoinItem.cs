@@ -96,7 +96,7 @@ namespace UI
 
             // Weapon, character and skin cards take their icon from their class; other types are
             // indexed by CharType and only log an error when no icon exists.
-            if (this.Metadata.CharType == Enums.CardMeta.CardType.Weapon || this.Metadata.CharType == Enums.CardMeta.CardType.Character || this.Metadata.CharType == Enums.CardMeta.CardType.Skin)
+            if (this.Metadata.CharType == Enums.CardMeta.CardType.Weapon || this.Metadata.CharType == Enums.CardMeta.CardType.Pirate || this.Metadata.CharType == Enums.CardMeta.CardType.Skin)
             {
                 this.itemTypeImage.sprite = this.weaponTypeSprites[(int)this.Metadata.Class];
             }

@@ -42,7 +42,7 @@ namespace UI
             this.Coin.RefreshUI();
         }
 
-        public void SetPanel(UI.ItemEvolutionPanel ItemEvolutionPanel)
+        public void SetPanel(global::UI.ItemEvolutionPanel ItemEvolutionPanel)
         {
         }
     }

@@ -27,7 +27,7 @@ namespace UI
 
         private void CreateCoin(Metadata.Card endReward, Transform pos)
         {
-            if (endReward.CharType == Schema.Enums.CharType.Card)
+            if (endReward.CharType == Enums.CardMeta.CardType.Pirate)
             {
                 //보상아이템
                 Data.Card card = Data.Card.GenerateDataWithSchemaData(endReward.Id, 1);

@@ -443,7 +443,7 @@ namespace UI
 
                 // Character cards get a 2D character coin at level 1. Every other card grade is
                 // shown as an item coin.
-                if(meta.CharType == Common.CardGrade.Character)
+                if(meta.CharType == Enums.CardMeta.CardType.Pirate)
                 {
                     UICoin2D _coin = UIManager.Instance.Create<UICoin2D>(CoinPos.transform);
                     Data.Card data = Data.Card.GenerateDataWithSchemaData(meta.Id, 1);
@@ -902,7 +902,7 @@ namespace UI
 
         public void OnClickWatedPointShop()
         {
-            UIManager.Instance.Show<PirateCoinShopPanel>().InitNormalShop();
+            UIManager.Instance.Show<PirateCoinShopPanel>().InitNormalShop(0, 0);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Random = UnityEngine.Random;
 using Enums;
-using Event;
 using Message;
 using Metadata;
 using Schema;

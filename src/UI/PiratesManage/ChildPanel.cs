@@ -2,7 +2,6 @@ using UnityEngine;
 using Enums;
 using Metadata;
 using Scene;
-using Scene.Pirates.Event;
 
 namespace UI.PiratesManage
 {

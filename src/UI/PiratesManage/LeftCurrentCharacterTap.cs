@@ -2,7 +2,6 @@ using UnityEngine;
 using Data;
 using Schema.Data;
 using UnityEngine.UI;
-using UI.Advent;
 
 namespace UI.PiratesManage
 {

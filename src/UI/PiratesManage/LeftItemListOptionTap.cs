@@ -148,7 +148,7 @@ namespace UI.PiratesManage
             // and accessory.
             if(classCulling != ClassFilterType.All 
             && data.metadata.CharType != Enums.CardMeta.CardType.Weapon
-            && data.metadata.CharType != Enums.CardMeta.CardType.Character
+            && data.metadata.CharType != Enums.CardMeta.CardType.Pirate
             && data.metadata.CharType != Enums.CardMeta.CardType.Armor
             && data.metadata.CharType != Enums.CardMeta.CardType.Accessory)
             {

@@ -91,7 +91,7 @@ namespace UI.PiratesManage
 				return true;
 			}
 
-			UI.Popup.NeedMaterial popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.NeedMaterial) as UI.Popup.NeedMaterial;
+			global::UI.Popup.NeedMaterial popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.NeedMaterial) as global::UI.Popup.NeedMaterial;
 			if (popup == null)
 			{
 				return false;	

@@ -5,7 +5,6 @@ using Metadata;
 using Schema;
 using Data;
 using Enums;
-using UI.Utils;
 
 namespace UI.PiratesManage
 {

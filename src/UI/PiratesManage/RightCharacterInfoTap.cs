@@ -1,7 +1,6 @@
 using Enums;
 using Data;
 using Schema;
-using UI.Utils;
 using UnityEngine;
 
 namespace UI.PiratesManage

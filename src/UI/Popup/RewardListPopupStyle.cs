@@ -32,7 +32,7 @@ namespace UI.Popup
             return;
          }
 
-         if (metadata.CharType == Enums.CardMeta.CardType.Character)
+         if (metadata.CharType == Enums.CardMeta.CardType.Pirate)
          {
             UICoin2D coin = UIManager.Instance.Create<UICoin2D>(uiParent);
             // Character rewards are shown at level 1; everything else is built as an item card
