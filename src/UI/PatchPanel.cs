@@ -1,12 +1,8 @@
-using UI.Trade;
 using Data;
 using Enums;
 using Metadata;
-using UI.Item;
 using UI.PiratesManage;
 using UI;
-using UI.BattleBook;
-using UI.Ranking;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -215,6 +215,7 @@ namespace UnityEngine
         public float startLifetime { get; set; } = 1f;
         public float startSpeed { get; set; }
         public float startSize { get; set; } = 1f;
+        public float startRotation { get; set; }
         public Color startColor { get; set; } = Color.white;
         public float playbackSpeed { get; set; } = 1f;
         public float time { get; set; }
