@@ -420,7 +420,7 @@ public class CharacterCannon : MonoBehaviour
             return;
         }
 
-        if (InGameScene.Instance.GetState() == GameState.InSummon)
+        if (InGameScene.Instance.GetState() == InGameScene.GameState.InSummon)
         {
             return;
         }

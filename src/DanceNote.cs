@@ -59,7 +59,7 @@ public class DanceNote
     /// </summary>
     public bool TimingCheck(float time, bool isL)
     {
-        if (teamNum != Pirate.Team.myTeam)
+        if (teamNum != Pirate.Team.Ally)
             return false;
 
         if (!notScored)

@@ -140,7 +140,7 @@ public class DotParabola : MonoBehaviour
             bool isInsert = false;
             // Collision is only tested once the step passes targetPos_P.x, unless the cannon mode
             // is StraightPlus.
-            if (ClientOption.Instance.cannonMode == CannonMode.StraightPlus || targetPos_P.x < after.x)
+            if (ClientOption.Instance.cannonMode == Enums.Ingame.CannonMode.StraightPlus || targetPos_P.x < after.x)
             {
                 if (NaviManager.Instance.IsCollideLine(startPos, after, ref lastPos, findStage))
                 {

@@ -21,6 +21,8 @@ public class MapObjectGuage : MonoBehaviour
     public ObjSpriteText Level;
     public GameObject GuagesBG;
     public GameObject GuagesBG_NPC;
+    public GameObject Captain;
+    Vector3 guageScale = Vector3.one;
 
     public void SetLevel(int lv)
     {
@@ -69,6 +71,19 @@ public class MapObjectGuage : MonoBehaviour
     }
 
 
+    public void SetCaptain(bool isCaptain)
+    {
+        if (Captain != null)
+        {
+            Captain.SetActive(isCaptain);
+        }
+    }
+
+    public void SetScaleGuage(Vector3 scale)
+    {
+        guageScale = scale;
+    }
+
     void FixedUpdate()
     {
         if (this.transform.parent != null)
@@ -76,7 +91,7 @@ public class MapObjectGuage : MonoBehaviour
             // Copying the parent's x scale cancels a flip: a parent at -1 gives world x scale
             // (-1)(-1) = 1, so the gauge is not mirrored.
             this.transform.localScale =
-                new Vector3(this.transform.parent.localScale.x, 1, 1);
+                new Vector3(this.transform.parent.localScale.x * guageScale.x, guageScale.y, guageScale.z);
         }
     }
 }

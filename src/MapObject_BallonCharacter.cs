@@ -34,7 +34,7 @@ public class MapObject_BallonCharacter : MapObject
         spineCharcter.SetMainSkeletonAnimation(Constants.STR_1_Trap_Stay);
         // Z of 2 pushes the skeleton behind objects drawn at lower Z, so the captive hangs in
         // front of the balloon.
-        spineCharcter.MainSkeleton.transform.localPosition = spineCharcter.MainSkeleton.transform.localPosition.SetZ(2.0f);
+        spineCharcter.MainSkeleton.transform.localPosition = new Vector3(spineCharcter.MainSkeleton.transform.localPosition.x, spineCharcter.MainSkeleton.transform.localPosition.y, 2.0f);
 
         // Metadata.Values[0] selects who can trigger it and Values[1] the captive's team; 0 is
         // All, 1 Ally, 2 Enemy, and any other value leaves the inherited team unchanged.
@@ -130,7 +130,7 @@ public class MapObject_BallonCharacter : MapObject
         var eff = BaseEffect.CreateEffectFromPrefab(
 						this.Metadata.Effect2Prefab, this.gameObject, this.gameObject );
 
-        var pos = GetWorldPos();
+        Vector3 pos = GetWorldPos();
         pos.y += 0.3f;
         pos.z -= 5.0f;
 
@@ -165,7 +165,7 @@ public class MapObject_BallonCharacter : MapObject
         // A long downward probe finds the ground sector below the floating object.
         vel.y -= 100.0f;
 
-        NaviSector nextSector = GetSmartSector(vel, out curGroundPos);
+        NaviSector nextSector = GetSmartSector(vel, ref curGroundPos);
 
         if (curSector != nextSector)
         {

@@ -80,7 +80,7 @@ public class MapObject_Balloon : MapObject
         var eff = BaseEffect.CreateEffectFromPrefab(
 						this.Metadata.Effect2Prefab, this.gameObject, this.gameObject);
 
-        var pos = GetWorldPos();
+        Vector3 pos = GetWorldPos();
         pos.y += 0.3f;
         pos.z -= 5.0f;
 
@@ -152,7 +152,7 @@ public class MapObject_Balloon : MapObject
         var vel = Vector2.zero;
         vel.y -= 100.0f;
 
-        NaviSector nextSector = GetSmartSector(vel, out curGroundPos);
+        NaviSector nextSector = GetSmartSector(vel, ref curGroundPos);
 
         if (curSector != nextSector)
         {

@@ -30,7 +30,7 @@ public class MapObject_Block : MapObject
         }
 
         Vector3 vPos = GetWorldPos();
-        Vector3 vDiff = vPos - c.GetWorldPos();
+        Vector3 vDiff = vPos - (Vector3)c.GetWorldPos();
         // The hit effect sits at the midpoint between the block and the character.
         Vector3 vPos2 = vPos - vDiff * 0.5f;
         vPos2.y += 0.5f;

@@ -135,7 +135,7 @@ public class MapObject_Boil : MapObject
 
             Vector2 iToJ = vSecStart - vSecEnd;
 
-            if (true == Util.Math.GetIntersectPoint(vSecStart, vSecEnd, e, f, out vIntersectPoint))
+            if (true == Util.Math.GetIntersectPoint(vSecStart, vSecEnd, e, f, ref vIntersectPoint))
             {                
                 // p is the crossing's fraction along the opening; the y axis is used when the
                 // opening is vertical.

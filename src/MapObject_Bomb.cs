@@ -138,7 +138,7 @@ public class MapObject_Bomb : MapObject
         bool hasAnotherSector = false;
 
         //나와 높낮이가 같은 SECTOR가 있나!
-        if (nextSector != null && nextSector.GetMoveType() == Navi.MoveType.SIDE)
+        if (nextSector != null && nextSector.GetMoveType() == Enums.Navi.MoveType.SIDE)
         {
             hasAnotherSector = true;
         }

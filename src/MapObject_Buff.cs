@@ -1,5 +1,6 @@
 using Metadata;
 using UnityEngine;
+using Enums;
 
 /// <summary>
 /// Area object that periodically puts a status effect on characters in radius and can also have

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Enums;
 
 /// <summary>
 /// Collectible coin that adds coin-mode score when a character comes within radius 3.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Enums;
 
 /// <summary>
 /// Gunpowder pickup: flies a UI effect toward the deck panel and adds the gunpowder charge.

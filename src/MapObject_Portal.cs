@@ -60,7 +60,7 @@ public class MapObject_Portal : MapObject
 
     void Portal(Character c,float t)
     {
-        CameraManager.Instance.CameraShake();
+        CameraManager.Instance.CameraShake(1.0f, 0.5f);
 
         // Candidate exits: every other portal on the map that shares this portal's map object
         // number.

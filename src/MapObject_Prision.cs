@@ -2,7 +2,6 @@ using static Enums.CardMeta;
 using UnityEngine;
 using Metadata;
 using Effect;
-using CardState;
 using Spine.Unity;
 using static Enums.Pirate;
 

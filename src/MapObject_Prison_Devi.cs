@@ -2,7 +2,6 @@ using static Enums.CardMeta;
 using UnityEngine;
 using Metadata;
 using Effect;
-using CardState;
 using Spine.Unity;
 using static Enums.Pirate;
 using Scene;
@@ -111,7 +110,7 @@ public class MapObject_Prison_Devi : MapObject
         base.SetMapObjNumber(m);
 
         // In the map tool's map data mode no captive is created.
-        if (MapToolScene.Instance && MapToolScene.RunType == MapToolScene.eRunType.MapData)
+        if (MapToolScene.Instance && MapToolScene.RunType == MapToolScene.ApllicationRunType.EditorMode)
             return;
 
         if (isMaptool == false && GetMapObjNumber() != 0)

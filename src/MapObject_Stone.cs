@@ -157,7 +157,7 @@ public class MapObject_Stone : MapObject
             cenPos.y -= 100;
             // The probe starts from a point 100 units below, so the sector found is the floor
             // under the stone and crushPoint is where the stone would land.
-            var sector = GetSmartSector(cenPos, out crushPoint, StoneY);
+            var sector = GetSmartSector(cenPos, ref crushPoint, StoneY);
 
             if (sector != null)
             {
@@ -190,7 +190,7 @@ public class MapObject_Stone : MapObject
             var tmpPos = new Vector2();
             Vector2 cenPos = Vector2.zero;
             cenPos.y -= 100;
-            var sector = GetSmartSector(cenPos, out tmpPos, StoneY);
+            var sector = GetSmartSector(cenPos, ref tmpPos, StoneY);
             bool isColli = false;
 
             // With no floor below, the state is switched to UpState, but the rest of this branch

@@ -157,7 +157,7 @@ public class NaviLine
 
                 Vector2 newPos = new Vector2();
 
-                if (Util.Math.GetIntersectPoint(checkPos, previous, pos, pos2, out newPos) == true)
+                if (Util.Math.GetIntersectPoint(checkPos, previous, pos, pos2, ref newPos) == true)
                 {
                     radius = (pos - newPos).magnitude;
                     outPos = newPos;

@@ -176,7 +176,7 @@ public class NaviSector
 
     public bool IntersectPoint(Vector2 localPos1, Vector2 localPos2, ref Vector2 outPos)
     {
-        if (Util.Math.GetIntersectPoint(GetPoint1().GetPos(), GetPoint2().GetPos(), localPos1, localPos2, out outPos))
+        if (Util.Math.GetIntersectPoint(GetPoint1().GetPos(), GetPoint2().GetPos(), localPos1, localPos2, ref outPos))
         {
             return true;
         }
@@ -374,7 +374,7 @@ public class NaviSector
 
         Vector2 newPos = new Vector2();
 
-        if (Util.Math.GetIntersectPoint(tPos1, tPos2, pos, pos2, out newPos) == true)
+        if (Util.Math.GetIntersectPoint(tPos1, tPos2, pos, pos2, ref newPos) == true)
         {
             var lenVector = pos - newPos;
             // Overwrites the sector's length field with the hit distance, replacing the segment

@@ -146,9 +146,8 @@ public class NaviStage : MonoBehaviour
 	/// </summary>
 	public void ClearAll()
 	{
-		for (int i = 0; i < charactersInNaviStage.Count; i++ )
+		foreach (Character c in charactersInNaviStage.ToArray())
 		{
-			Character c = charactersInNaviStage[i];
 			if(null != c)
 			{
 				c.Destroy();

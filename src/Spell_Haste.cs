@@ -22,7 +22,7 @@ public class Spell_Haste : Spell
     /// </summary>
     public override void OnEffectStarted(BaseEffect baseE)
     {
-        StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(Metadata.Values[0]);
+        Metadata.StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(Metadata.Values[0]);
 
         if (statusEffectMetadata == null)
             return;

@@ -14,7 +14,7 @@ public class Spell_Heal : Spell
         // are preloaded here.
         StatusID = Metadata.Values[9];
 
-        StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
+        Metadata.StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
         if (statusEffectMetadata != null)
         {
             ResourceManagerNew.Instance.Load(statusEffectMetadata, true);

@@ -13,7 +13,7 @@ public class Spell_Thunder : Spell
         // Values[9] names the status effect added on hit, preloaded here; zero means none.
         StatusID = Metadata.Values[9];
 
-        StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
+        Metadata.StatusEffect statusEffectMetadata = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
         if (statusEffectMetadata != null)
         {
             ResourceManagerNew.Instance.Load(statusEffectMetadata, true);

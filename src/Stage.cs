@@ -1,9 +1,5 @@
 using UnityEngine;
-using Level;
-using UILayer;
-using UILayer.Extentsion;
 using Util;
-using TestCode;
 
 public class Stage : MonoBehaviour
 {

@@ -17,8 +17,8 @@ namespace Comparers {
 		public int Compare(Character pA, Character pB) {
 			if(pA == null) return (-1);
 			if(pB == null) return  (1);
-			float distA = (cc - pA.GetWorldPos()).sqrMagnitude;
-			float distB = (cc - pB.GetWorldPos()).sqrMagnitude;
+			float distA = (cc - (Vector3)pA.GetWorldPos()).sqrMagnitude;
+			float distB = (cc - (Vector3)pB.GetWorldPos()).sqrMagnitude;
 			if(distA > distB)
 				return (1);
 			else if(distA < distB)

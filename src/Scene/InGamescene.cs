@@ -4,25 +4,19 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Patchwork;
 using Metadata;
 using static Enums.Pirate;
 using UnityEngine.UI;
 using static Enums.CardMeta;
 using Effect;
 using Util;
-using Util.Time;
-using Util.Block;
 using Schema.Data;
-using Util.Async;
 using UI;
 using UI.Clear;
 using static Enums.Ingame;
 using Enums;
 using Message.Module.Play;
 using Facebook.Unity;
-using Util.Analytics;
-using Search;
 using Data;
 using System.Linq;
 using Effect.Synergy;
@@ -89,6 +83,7 @@ namespace Scene
             Colosseum,
             Ground,
             Arena,
+            InSummon,
         }
         private bool isExitScene = false;
 
@@ -230,6 +225,10 @@ namespace Scene
         /// effects are null until that load finishes.
         /// </summary>
         public static AssetBundle EffectAssetBundles = new AssetBundle();
+        /// <summary>
+        /// Fixed step against the default 0.02 s, so per-step moves keep their speed per second.
+        /// </summary>
+        public static float SpeedMultiplier { get { return Util.Math.GetUseFixedTime_Per(); } }
         /// <summary>
         /// Hand-off object between scenes and modes. IniterType must name a class with a
         /// parameterless constructor and a public static ResourceLoad(Option) method;
@@ -1203,9 +1202,9 @@ namespace Scene
 
             UnityEngine.Camera mainCamera = CameraManager.Instance.CameraGO;
             Vector3 vec = CameraManager.GetMainCamera().WorldToScreenPoint(myShipCannon.gameObject.transform.position);
-            float normalScreenPLosX = (vec.x / (float)Screen.width);
+            float normalScreenPLosX = (vec.x / (float)UnityEngine.Screen.width);
 
-            return (mainCamera.IsObjectOnCameraInside(myShipCannon.gameObject) && (normalScreenPLosX >= 0.17f));
+            return (Util.Camera.IsObjectOnCameraInside(mainCamera, myShipCannon.gameObject) && (normalScreenPLosX >= 0.17f));
         }
         /// <summary>
         /// Arena wave loop. It frames the camera on all active fighters, ends the run 2 seconds

@@ -44,7 +44,7 @@ namespace Skill
             var ownerSector = Owner.GetCurSector();
             // Ally characters standing in the stage the player's ship is currently routing through
             // cannot start the move.
-            if(ownerSector != null && Owner.GetCurTeam() == Enums.Battle.Team.Ally && Scene.InGameScene.Instance != null && Scene.InGameScene.Instance.myShip != null && Scene.InGameScene.Instance.myShip.naviStage == ownerSector.parentStage)
+            if(ownerSector != null && Owner.GetCurTeam() == Enums.Pirate.Team.Ally && Scene.InGameScene.Instance != null && Scene.InGameScene.Instance.myShip != null && Scene.InGameScene.Instance.myShip.naviStage == ownerSector.parentStage)
                 return false;
             // Only skills activated by button while firing may move during fire; all others wait
             // until the owner stops firing.

@@ -4,15 +4,12 @@ namespace Skill
 	using System.Collections.Generic;
 	using Comparers;
 	using Effect;
-	using ObjectValue;
 	using Scene;
-	using Stat;
 	using StatusEffect;
 	using UI;
 	using UnityEngine;
 	using Util;
 	using Enums.Skill;
-	using UserLogData.BattleData;
 
 	/// <summary>
 	/// Base class for a character's skill. A trigger handler fills ActiveInfoData, calls
@@ -68,14 +65,14 @@ namespace Skill
 
 		public ActiveInfo ActiveInfoData;
 
-		private SortedList<string, BaseEffect.TimeEvent> eventAriaPullList;
+		private Util.SortedList<string, BaseEffect.TimeEvent> eventAriaPullList;
 
-		private SortedList<string, List<PullState>> lastCharactersInAria;
+		private Util.SortedList<string, List<PullState>> lastCharactersInAria;
 
 		public BaseSkill()
 		{
-			this.eventAriaPullList = new SortedList<string, BaseEffect.TimeEvent>();
-			this.lastCharactersInAria = new SortedList<string, List<PullState>>();
+			this.eventAriaPullList = new Util.SortedList<string, BaseEffect.TimeEvent>();
+			this.lastCharactersInAria = new Util.SortedList<string, List<PullState>>();
 			this.enabled = true;
 			this.SkillTimeRate = 1f;
 			this.ActiveInfoData = new ActiveInfo();
@@ -1409,7 +1406,7 @@ namespace Skill
 
 					if (radius2 != 0)
 					{
-						if ((mainTargetPos - characterInRange.GetWorldPos()).sqrMagnitude > radius2)
+						if ((mainTargetPos - (Vector3)characterInRange.GetWorldPos()).sqrMagnitude > radius2)
 						{
 							continue;
 						}

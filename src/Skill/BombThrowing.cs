@@ -25,7 +25,7 @@ namespace Skill
             // The bomb map object is preloaded here so that spawning it in OnActived does not have
             // to load it mid-battle. The same id is used there.
             int _boomId = 40000;
-            Metadata.MapObject _boomObject = Caldavio.TableDataManager.GetMetadata<Metadata.MapObject>(_boomId);
+            Metadata.MapObject _boomObject = TableDataManager.GetMetadata<Metadata.MapObject>(_boomId);
             ResourceManagerNew.Instance.Load(_boomObject, true);
         }
 
@@ -88,12 +88,12 @@ namespace Skill
                         
                         // With no target, each bomb gets a random upward and sideways throw and a
                         // random speed.
-                        _v2TargetDir.y = -Caldavio.Util.Random.IRange(1, 4);
+                        _v2TargetDir.y = -Util.Random.IRange(1, 4);
 
-                        _v2TargetDir.x = Caldavio.Util.Random.IRange(0, 6) - 3;
+                        _v2TargetDir.x = Util.Random.IRange(0, 6) - 3;
                         _MyBomb.SetPushVector(-_v2TargetDir);
 
-                        _MyBomb.SetSpeed(Caldavio.Util.Random.IRange(1, 3));
+                        _MyBomb.SetSpeed(Util.Random.IRange(1, 3));
                     }
                 }
             }

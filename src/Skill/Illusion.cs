@@ -22,7 +22,7 @@ namespace Skill
             base.Init(_Ownner, metadata);
 
             StatusID = 50200;
-            Metadata.StatusEffect _statusEffect = Caldavio.TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
+            Metadata.StatusEffect _statusEffect = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);
             if (_statusEffect != null)
             {
                 ResourceManagerNew.Instance.Load(_statusEffect, true);

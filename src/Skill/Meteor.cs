@@ -64,7 +64,7 @@ namespace Skill
                     if (temp == null)
                         continue;
                     
-                    int xpos = -Caldavio.Util.Random.IRange(0, 20);
+                    int xpos = -Util.Random.IRange(0, 20);
                     Vector3 MainPos = Owner.GetWorldPos();
                     MainPos.x += xpos;
                     // Each meteor starts 8 units higher than the one before, so they land one
@@ -113,7 +113,7 @@ namespace Skill
                     if (temp == null)
                         continue;
 
-                    int xpos = -Caldavio.Util.Random.IRange(0, 20);
+                    int xpos = -Util.Random.IRange(0, 20);
                     Vector3 MainPos = Owner.GetWorldPos();
                     MainPos.x += xpos;
                     MainPos.y = 20.0f + (i * 8.0f );

@@ -28,7 +28,7 @@ namespace StageEvent
         /// </summary>
         public override void Start()
         {
-            StatusEffect metaInfo = TableDataManager.GetMetadata<StatusEffect>(buffID);
+            Metadata.StatusEffect metaInfo = TableDataManager.GetMetadata<Metadata.StatusEffect>(buffID);
 
             for (int i = 0; i < CharacterManager.Instance.CharacterList.Count; i++)
             {
@@ -66,7 +66,7 @@ namespace StageEvent
         /// </summary>
         public override void Start()
         {
-            StatusEffect metaInfo = TableDataManager.GetMetadata<StatusEffect>(buffID);
+            Metadata.StatusEffect metaInfo = TableDataManager.GetMetadata<Metadata.StatusEffect>(buffID);
 
             for (int i = 0; i < CharacterManager.Instance.CharacterList.Count; i++)
             {
@@ -103,7 +103,7 @@ namespace StageEvent
         /// </summary>
         public override void Start()
         {
-            StatusEffect metaInfo = TableDataManager.GetMetadata<StatusEffect>(buffID);
+            Metadata.StatusEffect metaInfo = TableDataManager.GetMetadata<Metadata.StatusEffect>(buffID);
 
             for (int i = 0; i < CharacterManager.Instance.CharacterList.Count; i++)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Level;
 using System.Collections.Generic;
 using Util;
 
@@ -21,6 +20,7 @@ namespace StatusEffect
         public override void Init(Character owner, float duration,
                                   int[] values, Character caster, Skill.BaseSkill castSkill)
         {
+            base.Init(owner, duration, values, caster, castSkill);
             MapObject mapObj = MapObjectManager.AddMapObject(Metadata.Values[0]);
             mapObj.SetWorldPos(owner.GetWorldPos());
             GameObject effectObj = ResourceManagerNew.Instance.Load<GameObject>("effect.unity3d", Metadata.Effect2);

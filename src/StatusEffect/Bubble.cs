@@ -52,7 +52,7 @@ namespace StatusEffect
                 {
                     continue;
                 }
-                if(target.GetCurTeam() != TeamType.Enemy)
+                if(target.GetCurTeam() != Enums.Pirate.Team.Enemy)
                 {
                     continue;
                 }

@@ -52,7 +52,7 @@ namespace StatusEffect
             base.UpdateStatusEffect();
 
             // The buff lasts only while the global fever flag is on.
-            if (UserDataManager.Instance.FeverBool == false)
+            if (UserDataManager.Instance.FeverBool == 0)
             {
                 Destroy();
             }

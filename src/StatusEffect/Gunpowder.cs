@@ -20,7 +20,7 @@ namespace StatusEffect
             // Gunpowder is granted in Init only, and only when the owner is on the player team.
             Cost = values[0];
 
-            if (Owner.GetCurTeam() == Enums.CardMeta.Team.Player)
+            if (Owner.GetCurTeam() == Enums.Pirate.Team.Ally)
             {
                 // 이펙트.
                 GameObject prefab = ResourceManagerNew.Instance.Load<GameObject>("effect.unity3d", Metadata.Effect2);

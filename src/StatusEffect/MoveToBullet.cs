@@ -72,7 +72,7 @@ namespace StatusEffect
                 GameObject prefab = ResourceManagerNew.Instance.Load<GameObject>("effect.unity3d", Metadata.Effect);
                 Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(prefab, Owner.gameObject, Owner.gameObject, castSkill);
 
-                if (Owner.GetCurTeam() == Enums.CardMeta.Team.Player)
+                if (Owner.GetCurTeam() == Enums.Pirate.Team.Ally)
                 {
                     Owner.SetCurAi(Enums.CardMeta.AI.Search);
                 }

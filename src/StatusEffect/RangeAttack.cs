@@ -20,7 +20,7 @@ namespace StatusEffect
             // Without a running scene the damage is left unchanged.
             if (Scene.InGameScene.Instance == null) return;
             // Player owners and PVP use the attacking multiplier; others use the defending one.
-            if (Owner.GetCurTeam() == Enums.CardMeta.Team.Player || Scene.InGameScene.Instance.IsPVPMode())
+            if (Owner.GetCurTeam() == Enums.Pirate.Team.Ally || Scene.InGameScene.Instance.IsPVPMode())
             {
                 targetHPDecEvent.FinValue = targetHPDecEvent.FinValue * Config.RangeAttack.AtkMelee;
             }

@@ -1,0 +1,4 @@
+public class CoroutineChecker
+{
+	public bool IsDone;
+}
