@@ -351,7 +351,7 @@ public partial class Character
 			rangeAttackTimer = 0;
 		}
 		rangeAttackTimer += 0.04f;
-		if (rangeAttackTimer >= RangeAttackPeriod * 0.01f)
+		if (rangeAttackTimer >= Mathf.Max(RangeAttackPeriod * 0.01f, 0.2f))
 		{
 			rangeAttackTimer = 0;
 			Shot(Target);

@@ -97,12 +97,11 @@ public partial class Character
 	void PlayForced(string name, bool loop, float speed, bool restart)
 	{
 		SkeletonAnimation main = spineCharcter.MainSkeleton;
-		if (main == null || string.IsNullOrEmpty(name))
+		if (main == null || string.IsNullOrEmpty(name) || SpineAnimDisable > 0 || !string.IsNullOrEmpty(fixSpineAnim))
 			return;
 		forcedAnim = name;
 		forcedLoop = loop;
-		if (SpineAnimDisable == 0)
-			main.timeScale = speed;
+		main.timeScale = speed;
 		if (name.StartsWith("StayAction") && weaponSkeleton != null)
 			spineCharcter.DisableSubSkeleton(weaponSkeleton);
 		if (restart)

@@ -32,7 +32,7 @@ public partial class Character
 	Vector2 nextDirection;
 	bool moveOn = false;
 	bool isMoving = false;
-	public bool IsArrive = true;
+	bool isArrive = true;
 	float wanderWait = 0;
 	List<NaviSector> path = new List<NaviSector>();
 	int pathIndex = 0;
@@ -40,6 +40,23 @@ public partial class Character
 
 	public int curFaceDir = 1;
 	bool isFlip = false;
+
+	/// <summary>
+	/// Setting it ends the walk, as after a teleport.
+	/// </summary>
+	public bool IsArrive
+	{
+		get { return isArrive; }
+		set
+		{
+			isArrive = value;
+			if (value)
+			{
+				moveOn = false;
+				ClearPath();
+			}
+		}
+	}
 
 	public bool IsFlip
 	{
@@ -64,6 +81,8 @@ public partial class Character
 		if (JumpDisable > 0 || isPrision)
 			return;
 		pushVector = push;
+		if (push != Vector2.zero && moveType == Enums.Navi.MoveType.CROSS)
+			moveType = Enums.Navi.MoveType.SIDE;
 	}
 
 	public bool GetIsFiring()
@@ -170,7 +189,9 @@ public partial class Character
 			return;
 		Vector2 ground = new Vector2();
 		NaviSector sector = GetSmartSector(new Vector2(0, -100), ref ground, isFiring);
-		if (sector != curSector)
+		// Just past a junction the sector left behind can still be found; the path's one is kept.
+		bool leftBehind = pathIndex > 0 && pathIndex < path.Count && path[pathIndex] == curSector && path[pathIndex - 1] == sector;
+		if (sector != curSector && !leftBehind)
 		{
 			ChangeSector(sector);
 		}
@@ -201,6 +222,10 @@ public partial class Character
 			curStage.AddCharacterInNaviStage(this);
 			transform.parent = curStage.transform;
 			ClearPath();
+			if (homeStage == null)
+			{
+				ResetHomePos();
+			}
 		}
 	}
 
@@ -425,7 +450,7 @@ public partial class Character
 			return;
 		Vector2 ground = new Vector2();
 		NaviSector goal = NaviManager.Instance.GetCurMySectorWorldPos(pos + Vector2.up * 0.3f, pos + Vector2.down * 100f, ref ground);
-		if (goal == pathGoal && path.Count > 0)
+		if (goal == pathGoal)
 			return;
 		ClearPath();
 		pathGoal = goal;
@@ -504,11 +529,34 @@ public partial class Character
 	void UpdateMove()
 	{
 		isMoving = false;
-		if (!moveOn || MoveDisable > 0 || isJump || isFiring || isPrision || curSector == null)
+		if (!moveOn || MoveDisable > 0 || isJump || isFiring || isPrision)
 			return;
-
 		Vector2 pos = GetWorldPos();
-		NaviSector next = pathIndex + 1 < path.Count && path[pathIndex] == curSector ? path[pathIndex + 1] : null;
+		float step = Mathf.Max(Speed, 0.2f) * WalkSpeed * 0.04f;
+		if (metadata.Stance == Enums.CardMeta.Stance.Fly)
+		{
+			// Fliers go straight, keeping 1.5 above the goal.
+			Vector2 fly = nextDirection + Vector2.up * 1.5f - pos;
+			if (fly.magnitude <= step)
+			{
+				StopMove();
+				return;
+			}
+			isMoving = true;
+			if (DiableUpdateFace == 0)
+				UpdateFace(fly);
+			SetWorldPos(pos + fly.normalized * step);
+			return;
+		}
+		if (curSector == null)
+			return;
+		if (path.Count > 0 && (pathIndex >= path.Count || path[pathIndex] != curSector))
+		{
+			ClearPath();
+			MoveTo(nextDirection);
+		}
+
+		NaviSector next = pathIndex + 1 < path.Count ? path[pathIndex + 1] : null;
 		Vector2 waypoint = nextDirection;
 		if (next != null)
 		{
@@ -516,46 +564,42 @@ public partial class Character
 			if (contact != null)
 				waypoint = SectorWorldPos(curSector, contact);
 		}
-		float step = Mathf.Max(Speed, 0.2f) * WalkSpeed * 0.04f;
 		Vector2 p1 = SectorWorldPos(curSector, curSector.GetPoint1());
 		Vector2 p2 = SectorWorldPos(curSector, curSector.GetPoint2());
+		isMoving = true;
 
-		if (curSector.GetMoveType() == Enums.Navi.MoveType.CROSS && moveType == Enums.Navi.MoveType.CROSS)
+		if (moveType == Enums.Navi.MoveType.CROSS)
 		{
+			// Without a next sector the climb ends at the end nearer the goal's height.
+			if (next == null)
+				waypoint = Mathf.Abs(p1.y - nextDirection.y) < Mathf.Abs(p2.y - nextDirection.y) ? p1 : p2;
 			Vector2 d = waypoint - pos;
-			if (d.magnitude <= step)
-			{
-				SetWorldPos(waypoint);
-				ArriveWaypoint(next);
-			}
-			else
+			if (d.magnitude > step)
 			{
 				SetWorldPos(pos + d.normalized * step);
+				return;
 			}
-			isMoving = true;
+			SetWorldPos(waypoint);
+			if (next == null)
+				moveType = Enums.Navi.MoveType.SIDE;
+			ArriveWaypoint(next);
 			return;
 		}
 
 		float dx = waypoint.x - pos.x;
+		if (DiableUpdateFace == 0 && dx != 0)
+		{
+			UpdateFace(new Vector3(dx, 0, 0));
+		}
 		if (Mathf.Abs(dx) <= step)
 		{
-			if (next == null && Mathf.Abs(waypoint.y - pos.y) > 1.5f)
-			{
-				StopMove();
-				return;
-			}
 			pos.x = waypoint.x;
 			SetWorldPos(OnSector(pos, p1, p2));
 			ArriveWaypoint(next);
 			return;
 		}
 
-		isMoving = true;
 		pos.x += Mathf.Sign(dx) * step;
-		if (DiableUpdateFace == 0)
-		{
-			UpdateFace(new Vector3(dx, 0, 0));
-		}
 		float minX = Mathf.Min(p1.x, p2.x);
 		float maxX = Mathf.Max(p1.x, p2.x);
 		if (next == null && (pos.x < minX || pos.x > maxX))
@@ -582,6 +626,10 @@ public partial class Character
 		return pos;
 	}
 
+	/// <summary>
+	/// Steps 0.05 into the next sector, so the ground found under the character is that sector and
+	/// not the one it leaves.
+	/// </summary>
 	void ArriveWaypoint(NaviSector next)
 	{
 		if (next == null)
@@ -589,9 +637,16 @@ public partial class Character
 			StopMove();
 			return;
 		}
+		NaviPoint far = curSector.GetNextPoint(next);
 		ChangeSector(next);
 		pathIndex++;
-		moveType = next.GetMoveType() == Enums.Navi.MoveType.CROSS ? Enums.Navi.MoveType.CROSS : Enums.Navi.MoveType.SIDE;
+		if (moveType != Enums.Navi.MoveType.UNKNOWN)
+			moveType = next.GetMoveType();
+		if (far != null)
+		{
+			Vector2 pos = GetWorldPos();
+			SetWorldPos(pos + (SectorWorldPos(next, far) - pos).normalized * 0.05f);
+		}
 	}
 
 	public void UpdateFace(Vector3 gap)
@@ -706,7 +761,8 @@ public partial class Character
 		Vector2 dist = Target.GetWorldPos() - GetWorldPos();
 		if (curStance == Enums.CardMeta.Stance.Range && dist.magnitude <= RangeAttackRadius * 0.01f)
 		{
-			UpdateFace(dist);
+			if (DiableUpdateFace == 0)
+				UpdateFace(dist);
 			if (SmartRangeAI && Mathf.Abs(dist.x) < 2f)
 			{
 				MoveTo(GetWorldPos() - new Vector2(Mathf.Sign(dist.x) * 2f, 0));

@@ -73,6 +73,8 @@ public partial class Character : ObjInterface
 		randAnimationType = Util.Random.IRange(0, 100);
 		curStance = metadata.Stance;
 		ClearMove();
+		homeStage = null;
+		homePos = GetWorldPos();
 
 		gameObject.SetActive(true);
 		InitDisplay();
