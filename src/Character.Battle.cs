@@ -83,12 +83,17 @@ public partial class Character
 			if (isProcessed)
 				return;
 			isProcessed = true;
-			Target.ProcessHPEvent(this, isCancled, isDamageCancled);
+			Target.ProcessHPEvent(this);
 		}
 
 		internal bool Cancled
 		{
 			get { return isCancled; }
+		}
+
+		internal bool DamageCancled
+		{
+			get { return isDamageCancled; }
 		}
 	}
 
@@ -115,9 +120,9 @@ public partial class Character
 	/// status effects and skills (which may still cancel), the HP change, the effects, the push,
 	/// then death.
 	/// </summary>
-	void ProcessHPEvent(HPEvent hpEvent, bool cancled, bool damageCancled)
+	void ProcessHPEvent(HPEvent hpEvent)
 	{
-		if (cancled || !IsLive)
+		if (hpEvent.Cancled || !IsLive)
 			return;
 
 		Character caster = hpEvent.Caster as Character;
@@ -188,7 +193,7 @@ public partial class Character
 
 		if (hpEvent.CrateDefaultEffect)
 		{
-			CreateHitEffect(hpEvent, damageCancled);
+			CreateHitEffect(hpEvent, hpEvent.DamageCancled);
 		}
 
 		if (!hpEvent.IsPushCanceld)
@@ -268,7 +273,7 @@ public partial class Character
 
 	/// <summary>
 	/// A push always throws a little upward; heavier characters fly less. Example: power 0.07 at
-	/// weight 1 along (1, 0) gives about (5, 5).
+	/// weight 1 along (1, 0) gives about (5.7, 4).
 	/// </summary>
 	Vector2 CalcPushVector(Vector2 dir, float power)
 	{

@@ -187,6 +187,12 @@ public partial class Character
 	{
 		if (isPrision || (moveType == Enums.Navi.MoveType.CROSS && curSector != null))
 			return;
+		if (NaviManager.Instance == null)
+		{
+			// Without navigation the character stands where it is put.
+			curGroundPos = GetWorldPos();
+			return;
+		}
 		Vector2 ground = new Vector2();
 		NaviSector sector = GetSmartSector(new Vector2(0, -100), ref ground, isFiring);
 		// Just past a junction the sector left behind can still be found; the path's one is kept.
