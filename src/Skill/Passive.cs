@@ -128,11 +128,11 @@ namespace Skill
             }
 
             Character.HPEvent hpEvent = null;
-            // A negative damage value is applied as a positive amount without the trailing flag.
+            // A negative damage value is applied as a positive amount with the flag false (a heal).
             // Any other value passes the flag as true.
             if (damageValue < 0)
             {
-                hpEvent = attackedCharacter.DecHP(this.Owner, -damageValue, this);
+                hpEvent = attackedCharacter.DecHP(this.Owner, -damageValue, this, false);
             }
             else if (damageValue >= 0)
             {
