@@ -21,6 +21,10 @@ public class ResourceManagerNew : MonoBehaviour {
 		BundleNew,
 	}
 
+	public enum AssetBundleGroup {
+		InGame,
+	}
+
 	public class LoadResource : Attribute {
 		public LoadResource() {
 		}
@@ -99,6 +103,9 @@ public class ResourceManagerNew : MonoBehaviour {
 			this.assetName = assetName;
 			this.fromField = fromField;
 			this.lv = lv;
+		}
+
+		public AssetBundle(string bundleName, string assetName, bool fromField, AssetBundleGroup group) : this(bundleName, assetName, fromField) {
 		}
 
 		public string GetAssetName(object card) {
