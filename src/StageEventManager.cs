@@ -74,6 +74,67 @@ public class StageEventManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Drops the running script and the steps still waiting.
+	/// </summary>
+	public void TerminateEvent()
+	{
+		if (current != null)
+			current.Destroy();
+		current = null;
+		events.Clear();
+	}
+
+	public void RelationTalk_BattleStart()
+	{
+		foreach (Metadata.RelationChar relation in TableDataManager.GetMetadatas<Metadata.RelationChar>())
+		{
+			if (relation.State == Enums.Pirate.RelationCharType.BattleStart)
+				RelationTalk(relation);
+		}
+	}
+
+	/// <summary>
+	/// A character just placed in the dockyard talks with a partner who is there too.
+	/// </summary>
+	public void RelationTalk_DockYard(int charId)
+	{
+		foreach (Metadata.RelationChar relation in TableDataManager.GetMetadatas<Metadata.RelationChar>())
+		{
+			if (relation.State == Enums.Pirate.RelationCharType.Dockyard && (relation.Char1 == charId || relation.Char2 == charId))
+				RelationTalk(relation);
+		}
+	}
+
+	/// <summary>
+	/// Both characters of the relation, when both are on the field, say their lines and play their
+	/// animations.
+	/// </summary>
+	private void RelationTalk(Metadata.RelationChar relation)
+	{
+		Character first = FindCharacter(relation.Char1);
+		Character second = FindCharacter(relation.Char2);
+		if (first == null || second == null)
+			return;
+
+		StageEvent.DialCloud.TalkPopup(relation.Char1, relation.Talk1);
+		StageEvent.DialCloud.TalkPopup(relation.Char2, relation.Talk2);
+		if (!string.IsNullOrEmpty(relation.Ani1))
+			first.ForcedAnimation(relation.Ani1);
+		if (!string.IsNullOrEmpty(relation.Ani2))
+			second.ForcedAnimation(relation.Ani2);
+	}
+
+	private Character FindCharacter(int id)
+	{
+		foreach (Character character in CharacterManager.Instance.CharacterList)
+		{
+			if (character != null && character.metadata.Id == id)
+				return character;
+		}
+		return null;
+	}
+
 	void Update()
 	{
 		while (true)
