@@ -2,7 +2,6 @@ using UnityEngine;
 using Spine.Unity;
 using Message.Module.Authentication;
 using System;
-using Debug = Galrolio.Log;
 
 /// <summary>
 /// Idle title-screen character: wanders left and right along a floor at local y 6.3, and bounces
