@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Util;
 using Metadata;
 using Data;
+using Card = Data.Card;
 using Enums;
 using static Enums.Ingame;
 using static Enums.MapObj;
@@ -321,7 +322,7 @@ public class ShipMap : MonoBehaviour
 
 
 		bool	bowPass			=	false;
-		if ( Scene.MapToolScene.Instance != null && Scene.MapToolScene.RunType == Scene.MapToolScene.ApllicationRunType.MapToolMode ) {
+		if ( Scene.MapToolScene.Instance != null && Scene.MapToolScene.RunType == Scene.MapToolScene.ApllicationRunType.EditorMode ) {
 			bowPass = true;
 		}
 
@@ -620,7 +621,7 @@ public class ShipMap : MonoBehaviour
 		bool	bowPass		=	false;
 
 
-		if ( Scene.MapToolScene.Instance != null && Scene.MapToolScene.RunType == Scene.MapToolScene.ApllicationRunType.MapToolMode ) {
+		if ( Scene.MapToolScene.Instance != null && Scene.MapToolScene.RunType == Scene.MapToolScene.ApllicationRunType.EditorMode ) {
 			bowPass = true;
 		}
 
@@ -1846,7 +1847,7 @@ public class ShipMap : MonoBehaviour
 			}
 			if ( taleData.OpenLv >= 1 ) {
 				if ( MapToolScene.Instance != null  
-				    && MapToolScene.RunType == MapToolScene.ApllicationRunType.MapToolMode) {
+				    && MapToolScene.RunType == MapToolScene.ApllicationRunType.EditorMode) {
 					m.spineCharcter.SetAlpha(0.5f);
 				}
 			}

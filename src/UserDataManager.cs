@@ -1227,7 +1227,11 @@ public class UserDataManager : MonoBehaviour
 	/// and losses are stored as 65535 minus the count in the low 16 bits. Example: score 1200 with
 	/// 5 wins and 3 losses packs to (1200 &lt;&lt; 32) | (5 &lt;&lt; 16) | 65532.
 	/// </summary>
-	public class ScoreInfo{
+	public struct ScoreInfo{
+		public int score;
+		public ushort creatAt;
+		public ushort ownerHash;
+
 		public static void Parse(long value, out int score, out ushort win, out ushort lose)
 		{
 			// Negative input is treated as 0, so score, wins and losses all read 0.

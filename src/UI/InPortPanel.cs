@@ -199,13 +199,13 @@ namespace UI
 		public void OnEmployButtonClick ()
 		{
 			PirateCoinShopPanel temp = UIManager.Instance.Show<PirateCoinShopPanel> ();
-			temp.InitPirateCoinShop (CardMeta.CardType.Pirate);
+			temp.InitPirateCoinShop ((int)CardMeta.CardType.Pirate);
 		}
 
 		public void OnShopButtonClick ()
 		{
 			PirateCoinShopPanel temp = UIManager.Instance.Show<PirateCoinShopPanel> ();
-			temp.InitNormalShop (0);
+			temp.InitNormalShop (0, 0);
 		}
 
 		public void OnClickOption ()

@@ -136,7 +136,7 @@ namespace UI
 					switch (metadata.Inventory)
 					{
 					case Enums.CardMeta.InventoryType.Pirate:
-							card = Data.Card.GenerateDataWithSchemaData(schemadata.Id);
+							card = Data.Card.GenerateDataWithSchemaData(schemadata.Id, 1);
 							break;
 					case Enums.CardMeta.InventoryType.Item:
 							card = new Data.Item();
@@ -259,7 +259,7 @@ namespace UI
                 switch (metadata.Inventory)
                 {
                     case Enums.CardMeta.InventoryType.Pirate:
-                        card = Data.Card.GenerateDataWithSchemaData(newChar.Id);
+                        card = Data.Card.GenerateDataWithSchemaData(newChar.Id, 1);
                         break;
                     case Enums.CardMeta.InventoryType.Item:
                         card = new Data.Item();

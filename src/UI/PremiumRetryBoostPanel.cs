@@ -5,7 +5,6 @@ namespace UI
     using Message;
     using Message.Module.Shop;
     using System.Collections.Generic;
-    using UI.Popup;
     using UnityEngine;
     using UnityEngine.Events;
     using UnityEngine.UI;

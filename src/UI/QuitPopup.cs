@@ -2,7 +2,6 @@ namespace UI
 {
     using Scene;
     using System.Runtime.CompilerServices;
-    using UI.Popup;
     using UnityEngine;
 
     [UIManager.UIAtt("QuitPopup")]

@@ -5,8 +5,8 @@ namespace UI
     using Message.Module.Play;
     using Message.Module.Shop;
     using Metadata;
+    using Metadata = global::Metadata;
     using System.Runtime.CompilerServices;
-    using UI.Popup;
     using UnityEngine;
     using UnityEngine.Events;
     using UnityEngine.UI;

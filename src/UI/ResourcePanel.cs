@@ -6,7 +6,6 @@ namespace UI
     using Scene;
     using System;
     using System.Runtime.InteropServices;
-    using UI.Popup;
     using UnityEngine;
     using UnityEngine.UI;
 

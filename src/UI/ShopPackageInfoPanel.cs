@@ -109,7 +109,7 @@ namespace UI
 				if (count >= listPos.Length)
 					return;
 			
-				UI.UICoin2D ui = UIManager.Instance.Create<UI.UICoin2D>(listPos[count].transform);
+				UICoin2D ui = UIManager.Instance.Create<UICoin2D>(listPos[count].transform);
 				Data.Card data = Data.Card.GenerateDataWithSchemaData(pack, 1, 0);
 				ui.Init(data, true);
 				ui.LoadAsset();

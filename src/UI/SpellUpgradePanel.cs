@@ -4,10 +4,9 @@ using Metadata;
 using Enums;
 using Util;
 using UnityEngine.UI;
+using Text = UnityEngine.UI.Text;
 using System.Collections.Generic;
-using Type;
 using System;
-using GameLogic.GameResource; 
 
 
 namespace UI

@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class CoinMode : Achievement
+	{
+		public static CoinMode Instance;
+
+		public CoinMode()
+		{
+			Instance = this;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class Employ : Achievement
+	{
+		public static Employ Instance;
+
+		public Employ()
+		{
+			Instance = this;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class EquipItem : Achievement
+	{
+		public static EquipItem Instance;
+
+		public EquipItem()
+		{
+			Instance = this;
+		}
+	}
+}

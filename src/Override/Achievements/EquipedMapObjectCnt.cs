@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class EquipedMapObjectCnt : Achievement
+	{
+		public static EquipedMapObjectCnt Instance;
+
+		public EquipedMapObjectCnt()
+		{
+			Instance = this;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class GoldMining : Achievement
+	{
+		public static GoldMining Instance;
+
+		public GoldMining()
+		{
+			Instance = this;
+		}
+	}
+}

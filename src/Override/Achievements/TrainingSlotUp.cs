@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class TrainingSlotUp : Achievement
+	{
+		public static TrainingSlotUp Instance;
+
+		public TrainingSlotUp()
+		{
+			Instance = this;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace Override.Achievements
+{
+	public class UserLv : Achievement
+	{
+		public static UserLv Instance;
+
+		public UserLv()
+		{
+			Instance = this;
+		}
+	}
+}
