@@ -17,12 +17,11 @@ namespace Override.Achievements
 
 		public void Initialize()
 		{
-			Schema.Enums.Achievement.Type type;
 			Metadata = null;
-			if (!Enum.TryParse(GetType().Name, out type))
+			if (!Enum.IsDefined(typeof(Schema.Enums.Achievement.Type), GetType().Name))
 				return;
 
-			Metadata = global::Metadata.Achievement.GetFirstAchievement(type);
+			Metadata = global::Metadata.Achievement.GetFirstAchievement((Schema.Enums.Achievement.Type)Enum.Parse(typeof(Schema.Enums.Achievement.Type), GetType().Name));
 			while (Metadata != null && Completes.Contains(Metadata.Id))
 				Metadata = TableDataManager.GetMetadata<global::Metadata.Achievement>(Metadata.Next);
 		}
