@@ -74,7 +74,7 @@ public class NPCTalk : MonoBehaviour {
         foreach (var iter in listTalk)
         {
             // Facility-name entries are labels, not speech, so they never enter the draw.
-            if (iter.Type == Enums.NPCLang.FacilityName)
+            if (iter.Type == Enums.Pirate.NPCTalkType.FacilityName)
             {
                 continue;
             }

@@ -246,7 +246,7 @@ public class SceneManager : MonoBehaviour
 		}
 
 		SetCurrentScene();
-		CurrentScene.Init(option);
+		CurrentScene.Init(option, GetResourceLoader(sceneType));
 			
 		CurrentScene.OnSceneStart();
 

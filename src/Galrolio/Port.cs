@@ -1007,7 +1007,7 @@ protected override void OnFirePirates(Notifier notifier, FirePirates msg)
                             armor.SetRank(armor.GetRank() + 1);
                         }
                         break;
-                    case Enums.CardMeta.CardType.Acc:
+                    case Enums.CardMeta.CardType.Accessory:
                         break;
                 }
 

@@ -30,7 +30,7 @@ namespace Scene
 
         private void Awake()
         {
-            Screen.sleepTimeout = SleepTimeout.NeverSleep;
+            UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
             PatchScene.NextSceneOption = new PortScene.Option(){popup = true};
             PatchScene.NextSceneType = typeof(PortScene);
             if(Application.platform == RuntimePlatform.IPhonePlayer)
@@ -55,12 +55,12 @@ namespace Scene
 	        AuthenticationManager.FacebookPlatform = Authentication.Facebook.Load();
 	        AuthenticationManager.DevicePlatform = Authentication.Device.Load();
 	        
-	        global::Instagram.InstagramAPI.Instance.OnLogin += UI.OptionPanel.OnLoginInstagram;
+	        global::Instagram.InstagramAPI.Instance.OnLogin += OptionPanel.OnLoginInstagram;
 	        global::Instagram.InstagramAPI.Instance.OnLoginCanceled
-		        += UI.OptionPanel.OnInstagramLoginCanceled;
-	        global::Instagram.InstagramAPI.Instance.OnUserFollowsRetrieved += UI.OptionPanel.OnInstagramFollow;
-	        global::Instagram.InstagramAPI.Instance.OnUserSelf += UI.OptionPanel.OnInstagramUserSelf;
-	        global::Instagram.InstagramAPI.Instance.OnUserRetrieved += UI.OptionPanel.OnInstagramUser;
+		        += OptionPanel.OnInstagramLoginCanceled;
+	        global::Instagram.InstagramAPI.Instance.OnUserFollowsRetrieved += OptionPanel.OnInstagramFollow;
+	        global::Instagram.InstagramAPI.Instance.OnUserSelf += OptionPanel.OnInstagramUserSelf;
+	        global::Instagram.InstagramAPI.Instance.OnUserRetrieved += OptionPanel.OnInstagramUser;
 	        
 	        Application.logMessageReceivedThreaded += (text, stackTrace, logType) => 
             {

@@ -146,7 +146,7 @@ namespace UI
         /// </summary>
         void PreLoad(ref object data, Metadata.Card metadata, int level)
         {
-            if (metadata.CharType == CardCategory.Pirate)
+            if (metadata.CharType == CardMeta.CardType.Pirate)
             {
                 data = Data.Card.GenerateDataWithSchemaData(metadata.Id, 1);
             }
@@ -355,7 +355,7 @@ namespace UI
                 playerBattleInfoPanelSlot.transform.SetParent(specailPlayerPos, false);
                 playerBattleInfoPanelSlot.InitPlayerData();
                 animator.Play("VS_Battle");
-                int Key = Achievements.CoinMode.Instance.GetRecord(regionEnemy.Region);
+                int Key = Override.Achievements.CoinMode.Instance.GetRecord(regionEnemy.Region);
                 cointBsetScore.SetNum(Key);
                 KeyCost.SetNum(Config.Key.Coin);
             }

@@ -199,7 +199,7 @@ namespace UI
                 // or not the player reads it.
                 UIPopup popup = UIManager.Instance.Create<UIPopup>();
                 var param = popup.Init(UIPopup.PopupStyle.CommonOk);
-                param.SetText(Metadata.Text.Area.Popup, Enums.TextCategory.System, 790);
+                param.SetText((int)UIPopup.TEXT_POS.MainText, Enums.TextCategory.System, 790);
                 ClientOption.Instance.cannonMode = Enums.Ingame.CannonMode.Normal;
             }
             else
@@ -464,7 +464,7 @@ namespace UI
         {
             UIPopup popup = UIManager.Instance.Create<UIPopup>();
             var param = popup.Init(UIPopup.PopupStyle.CommonOkCancel);
-            param.SetText(Metadata.Text.Area.Popup, TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(TextCategory.System, 542)));
+            param.SetText((int)UIPopup.TEXT_POS.MainText, TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(TextCategory.System, 542)));
             // Button 0 of the OK/Cancel popup opens the support page; Cancel does nothing.
             param.AddButtonEvent(0, CallBackQnA, true);
         }
@@ -486,7 +486,7 @@ namespace UI
         {
             UIPopup popup = UIManager.Instance.Create<UIPopup>();
             var param = popup.Init(UIPopup.PopupStyle.CommonOkCancel);
-            param.SetText(Metadata.Text.Area.Popup, Enums.TextCategory.System, 100);
+            param.SetText((int)UIPopup.TEXT_POS.MainText, Enums.TextCategory.System, 100);
             param.AddButtonEvent(0, OnRestartConfirm, true);
         }
 
@@ -494,7 +494,7 @@ namespace UI
         {
             UIPopup popup = UIManager.Instance.Create<UIPopup>();
             var param = popup.Init(UIPopup.PopupStyle.CommonOkCancel);
-            param.SetText(Metadata.Text.Area.Popup, Enums.TextCategory.System, 623);
+            param.SetText((int)UIPopup.TEXT_POS.MainText, Enums.TextCategory.System, 623);
             param.AddButtonEvent(0, OnClickAccountCancellation, true);
         }
 

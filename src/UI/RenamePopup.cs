@@ -138,10 +138,10 @@ namespace UI
             }
             else
             {
-                ChangeName name = new ChangeName {
+                TutorialNickName name = new TutorialNickName {
                     Name = this.nameInfupField.text
                 };
-                Galrolio.Network.Write<ChangeName>(name, true);
+                Galrolio.Network.Write<TutorialNickName>(name, true);
             }
         }
 

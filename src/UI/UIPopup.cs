@@ -20,6 +20,11 @@ namespace UI
 			SkillInfo,
 			NeedMaterial
 		}
+
+		public enum TEXT_POS
+		{
+			MainText,
+		}
 		[SerializeField]
 		private DefualtPopupStyle[] styles;
 

@@ -69,7 +69,7 @@ namespace UI
 			// closes the bubble. Cloud bubbles ignore input.
 			if (bubbleType == BubbleType.Normal)
 			{
-				if (Input.anyKeyDown || UI.SkipPanel.GetIsSkiping())
+				if (Input.anyKeyDown || SkipPanel.GetIsSkiping())
 				{
 					if (DialogText.IsDone)
 					{

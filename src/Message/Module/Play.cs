@@ -90,6 +90,7 @@ namespace Message.Module.Play
 	{
 		[ProtoMember(1)] public Schema.Enums.PvP.Type Type;
 		[ProtoMember(2)] public Schema.Data.Preset Preset;
+		[ProtoMember(3)] public int Target;
 	}
 
 	[ProtoContract]

@@ -239,6 +239,8 @@ namespace Message.Module.Synchronize
 	public class UpdateAchievement
 	{
 		[ProtoMember(1)] public int Type;
+		[ProtoMember(2)] public Dictionary<int, int> Records = new Dictionary<int, int>();
+		[ProtoMember(3)] public List<int> Completes = new List<int>();
 	}
 
 	[ProtoContract]

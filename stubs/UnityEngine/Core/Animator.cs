@@ -193,6 +193,16 @@ namespace UnityEngine
             Play(stateNameHash.ToString(), layer, normalizedTime);
         }
 
+        public void PlayInFixedTime(string stateName)
+        {
+            Play(stateName);
+        }
+
+        public void PlayInFixedTime(string stateName, int layer, float fixedTime)
+        {
+            Play(stateName, layer, fixedTime / StateLength);
+        }
+
         public void CrossFade(string stateName, float transitionDuration)
         {
             Play(stateName);

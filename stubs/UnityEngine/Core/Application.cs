@@ -268,6 +268,11 @@ namespace UnityEngine
         }
     }
 
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer { get; set; } = string.Empty;
+    }
+
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;

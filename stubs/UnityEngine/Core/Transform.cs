@@ -263,6 +263,16 @@ namespace UnityEngine
 
         public bool hasChanged { get; set; }
 
+        public Matrix4x4 localToWorldMatrix
+        {
+            get { return Matrix4x4.TRS(position, rotation, lossyScale); }
+        }
+
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get { return localToWorldMatrix.inverse; }
+        }
+
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + rotation * Vector3.Scale(lossyScale, p);
