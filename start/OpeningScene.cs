@@ -6,14 +6,16 @@ using UnityEngine.UI;
 public static class OpeningScene
 {
     /// <summary>Loads the opening scene: the persistent managers under Root with the Canvas the
-    /// UI goes on, the pools, and the logo scene with its panel and the permission check.</summary>
+    /// UI goes on, the pools, and the logo scene's panel and permission check.</summary>
     public static void Load()
     {
         Host.LoadScene("LogoScene", delegate
         {
             GameObject root = new GameObject("Root", typeof(Root), typeof(GlobalSave), typeof(SceneManager),
                 typeof(UIManager), typeof(ResourceManagerNew), typeof(SoundManager), typeof(BGMMananger),
-                typeof(StageEventManager), typeof(Effect.EffectManager), typeof(AStarManager));
+                typeof(StageEventManager), typeof(Effect.EffectManager), typeof(AStarManager),
+                typeof(NetworkManager), typeof(AuthenticationManager), typeof(UserDataManager),
+                typeof(BaseLoader), typeof(AdsManager));
 
             GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler), typeof(GraphicRaycaster));
             canvas.transform.SetParent(root.transform, false);
@@ -26,11 +28,14 @@ public static class OpeningScene
             camera.transform.SetParent(root.transform, false);
 
             new GameObject("ShipPool", typeof(ShipPool));
+            new GameObject("ShipObjectPool", typeof(ShipObjectPool));
+            new GameObject("MastThemePool", typeof(MastThemePool));
+            new GameObject("CharacterPool", typeof(CharacterPool));
+            new GameObject("IAPManager", typeof(IAPManager));
+            new GameObject("IGAWManager", typeof(IGAWManager));
 
-            GameObject logoScene = GameObject.Find("LogoScene");
-            GameObject logoPanel = new GameObject("NLogoPanel", typeof(RectTransform), typeof(NLogoPanel));
-            logoPanel.transform.SetParent(logoScene.transform, false);
-            new GameObject("Permission", typeof(Permission)).transform.SetParent(logoScene.transform, false);
+            new GameObject("NLogoPanel", typeof(RectTransform), typeof(NLogoPanel));
+            new GameObject("Permission", typeof(Permission));
         });
     }
 }

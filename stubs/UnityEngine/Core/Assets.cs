@@ -189,6 +189,10 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
+        internal RenderTexture()
+        {
+        }
+
         public RenderTexture(int width, int height, int depth)
         {
             m_Width = width;

@@ -131,6 +131,8 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields.Fields(target.GetType()))
             {
+                if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType))
+                    continue;
                 object value = f.GetValue(target);
                 if (value != null && !(value is Object && !(Object)value))
                     continue;
@@ -138,6 +140,19 @@ namespace UnityEngine
                 if (blank != null)
                     f.SetValue(target, blank);
             }
+        }
+
+        /// <summary>A singleton (a class with a static Instance of its own type) or a scene class:
+        /// a scene holds one of each, so a reference to it is never a blank of its own.</summary>
+        private static bool IsUnique(Type type)
+        {
+            if (type.Namespace == "Scene" && typeof(MonoBehaviour).IsAssignableFrom(type))
+                return true;
+            FieldInfo instance = type.GetField("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            if (instance != null && instance.FieldType.IsAssignableFrom(type))
+                return true;
+            PropertyInfo property = type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+            return property != null && property.PropertyType.IsAssignableFrom(type);
         }
 
         private static object Blank(Type type, string name, GameObject owner, List<Type> path)
@@ -167,6 +182,8 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
+                if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    return null;
                 Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
                 asset.name = name;
                 return asset;
