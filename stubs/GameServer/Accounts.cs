@@ -17,9 +17,9 @@ namespace GameServer
 		public int ExtensionCount = 0;
 		public Inventory Inventory = new Inventory() { Item = 50, Pirate = 50 };
 		public Currency Currency = new Currency() { Gold = 1000, Cash = 100, Ticket = Accounts.TicketMax, Rudder = Accounts.RudderMax, BlackRudder = Accounts.BlackRudderMax };
-		public List<Character> Cards = new List<Character>();
+		public List<Schema.Data.Character> Cards = new List<Schema.Data.Character>();
 		public List<Trap> Traps = new List<Trap>();
-		public List<Spell> Spells = new List<Spell>();
+		public List<Schema.Data.Spell> Spells = new List<Schema.Data.Spell>();
 		public List<TrainingSlot> TrainingSlots = new List<TrainingSlot>();
 		public int SelectedPresetSlot = 1;
 		public List<Preset> Presets = new List<Preset>();
@@ -40,9 +40,9 @@ namespace GameServer
 
 		public Connection Connection;
 
-		public Character AddCard(int id)
+		public Schema.Data.Character AddCard(int id)
 		{
-			Character card = new Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
+			Schema.Data.Character card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
 			Cards.Add(card);
 			return card;
 		}

@@ -4,6 +4,7 @@ namespace Schema.Enums
 	{
 		public enum Type
 		{
+			None,
 			Device,
 			DEVICE = Device,
 			Facebook,

@@ -117,7 +117,8 @@ namespace UnityEngine
 
     /// <summary>What a saved scene or prefab gives a component: for each serialized reference
     /// that is null, a blank object of the field's type on a child object; arrays and lists
-    /// empty; strings empty.</summary>
+    /// empty; strings empty. A reference that could hold the component itself, a singleton or a
+    /// scene class is left null: those are set at run time, never saved as objects of their own.</summary>
     internal static class Saved
     {
         internal static void Fill(Component c)
@@ -132,6 +133,8 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields.Fields(target.GetType()))
             {
                 if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType))
+                    continue;
+                if (target is Component && f.FieldType != typeof(Object) && f.FieldType.IsAssignableFrom(target.GetType()))
                     continue;
                 object value = f.GetValue(target);
                 if (value != null && !(value is Object && !(Object)value))
