@@ -1,7 +1,7 @@
 // The start: the host's part of running the game on the engine stand-in. It loads the opening
 // scene, runs frames, and hands the player's commands (one a line on standard input) to the
-// engine: frames N, wait SECONDS, click PATH, type PATH TEXT, drag PATH DX DY, tap, back,
-// key NAME, dump, quit. Lines starting with # are skipped.
+// engine: frames N, wait SECONDS, until PATH, click PATH, type PATH TEXT, drag PATH DX DY, tap,
+// back, key NAME, dialog ok|no, dump, quit. Lines starting with # are skipped.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -58,6 +58,20 @@ public static class Program
                 break;
             case "wait":
                 Frames((int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) * 30f));
+                break;
+            case "until":
+                {
+                    DateTime end = DateTime.Now.AddSeconds(30);
+                    while (Host.Find(rest) == null && DateTime.Now < end && !Host.QuitRequested)
+                        Frames(1);
+                    if (Host.Find(rest) == null)
+                        Console.WriteLine("! " + rest + " did not appear");
+                }
+                break;
+            case "dialog":
+                if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
+                    Console.WriteLine("! no dialog is open");
+                Frames(1);
                 break;
             case "click":
                 if (!Host.Click(rest))

@@ -102,6 +102,18 @@ namespace GameServer
 
 		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
 
+		/// <summary>
+		/// Forgets every account, as a fresh server.
+		/// </summary>
+		public static void Clear()
+		{
+			lock (Lock)
+			{
+				All.Clear();
+				bySignIn.Clear();
+			}
+		}
+
 		public static Account Find(Schema.Enums.Platform.Type platform, string id)
 		{
 			Account account;

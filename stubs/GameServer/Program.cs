@@ -18,12 +18,58 @@ namespace GameServer
 		static readonly Dictionary<uint, string> names = new Dictionary<uint, string>();
 		static readonly HashSet<uint> handled = new HashSet<uint>();
 
+		static TcpListener listener;
+
 		public static void Main(string[] args)
 		{
-			Port = int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882"));
+			Listen(int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882")));
+			while (true)
+			{
+				new Connection(listener.AcceptSocket()).Start();
+			}
+		}
+
+		/// <summary>
+		/// Runs the server inside another program (a test) until Stop.
+		/// </summary>
+		public static void Start(int port)
+		{
+			Listen(port);
+			TcpListener own = listener;
+			new System.Threading.Thread(delegate ()
+			{
+				try
+				{
+					while (true)
+						new Connection(own.AcceptSocket()).Start();
+				}
+				catch (SocketException)
+				{
+				}
+			}) { IsBackground = true }.Start();
+		}
+
+		public static void Stop()
+		{
+			listener.Stop();
+		}
+
+		static void Listen(int port)
+		{
+			Port = port;
 			Version = Setting("GAME_SERVER_VERSION", "1.0.0");
 			CDN = Setting("GAME_CDN", "http://127.0.0.1:" + Port + "/");
 
+			if (modules.Count == 0)
+				AddModules();
+
+			listener = new TcpListener(IPAddress.Loopback, Port);
+			listener.Start();
+			Console.WriteLine("[GameServer] 127.0.0.1:{0} version {1} cdn {2}", Port, Version, CDN);
+		}
+
+		static void AddModules()
+		{
 			Engine.Framework.Attributes.GenerateId.StartUp();
 			Engine.Framework.Attributes.Initialize.StartUp();
 
@@ -31,14 +77,6 @@ namespace GameServer
 			Add<Schema.Module.Synchronize>(new Modules.Synchronize(), typeof(Message.Module.Synchronize.Api));
 			Add<Schema.Module.Colosseum>(new Modules.Colosseum(), typeof(Message.Module.Colosseum.Api));
 			Add<Schema.Module.Port>(new Modules.Port(), typeof(Message.Module.Port.Api));
-
-			TcpListener listener = new TcpListener(IPAddress.Loopback, Port);
-			listener.Start();
-			Console.WriteLine("[GameServer] 127.0.0.1:{0} version {1} cdn {2}", Port, Version, CDN);
-			while (true)
-			{
-				new Connection(listener.AcceptSocket()).Start();
-			}
 		}
 
 		static string Setting(string name, string value)
