@@ -98,6 +98,12 @@ namespace GameServer
 		/// Taken by the connections around every request, so handlers see the store alone.
 		/// </summary>
 		public static readonly object Lock = new object();
+
+		/// <summary>
+		/// Tutorial step of a new account: 0 sends it through the tutorial. A test sets it to start
+		/// a player past the tutorial.
+		/// </summary>
+		public static int NewAccountTutorialStep = 0;
 		public static readonly List<Account> All = new List<Account>();
 
 		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
@@ -111,6 +117,7 @@ namespace GameServer
 			{
 				All.Clear();
 				bySignIn.Clear();
+				NewAccountTutorialStep = 0;
 			}
 		}
 
@@ -140,6 +147,7 @@ namespace GameServer
 				account.UserNo = All.Count;
 				account.GUID = Guid.NewGuid().ToString();
 				account.Name = "Pirate" + account.UserNo;
+				account.TutorialStep = NewAccountTutorialStep;
 				foreach (int pirate in StartPirates)
 				{
 					account.AddCard(pirate);
