@@ -161,8 +161,8 @@ namespace UnityEngine
             Input.QueueKey(key);
         }
 
-        /// <summary>The active objects, indented by depth, with what they show: texts, input
-        /// fields, toggles and buttons that cannot be pressed.</summary>
+        /// <summary>The active objects, indented by depth, with what they show: texts, named
+        /// sprites of images, input fields, toggles and buttons.</summary>
         public static string Dump()
         {
             StringBuilder sb = new StringBuilder();
@@ -184,6 +184,9 @@ namespace UnityEngine
                 InputField field = c as InputField;
                 if (field != null)
                     sb.Append(" [input: ").Append(field.text).Append(']');
+                Image image = c as Image;
+                if (image != null && image.sprite != null && image.sprite.name.Length > 0)
+                    sb.Append(" <").Append(image.sprite.name).Append('>');
                 Toggle toggle = c as Toggle;
                 if (toggle != null)
                     sb.Append(toggle.isOn ? " [on]" : " [off]");

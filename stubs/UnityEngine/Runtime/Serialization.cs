@@ -178,6 +178,7 @@ namespace UnityEngine
                 if (typeof(Transform).IsAssignableFrom(type))
                     return child;
                 Component component = child.gameObject.AddComponent(type);
+                ViewLoader.ApplyBlankDefaults(component);
                 path.Add(type);
                 Fill(component, child.gameObject, path);
                 path.RemoveAt(path.Count - 1);
