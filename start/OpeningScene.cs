@@ -31,6 +31,7 @@ public static class OpeningScene
             new GameObject("ShipObjectPool", typeof(ShipObjectPool));
             new GameObject("MastThemePool", typeof(MastThemePool));
             new GameObject("CharacterPool", typeof(CharacterPool));
+            new GameObject("ReplayManager", typeof(ReplayManager));
             new GameObject("IAPManager", typeof(IAPManager));
             new GameObject("IGAWManager", typeof(IGAWManager));
 
