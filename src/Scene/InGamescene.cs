@@ -2102,7 +2102,7 @@ namespace Scene
             {
                 return false;
             }
-            if (enemyShip.GetMapType() == Enums.Ingame.MapType.Plunder)
+            if (enemyShip.GetMapType() == Enums.Ingame.MapType.Battle)
             {
                 foreach (Character character in CharacterManager.Instance.CharacterList)
                 {
