@@ -123,7 +123,7 @@ namespace UnityEngine
             Input.QueueMouse(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
         }
 
-        /// <summary>A drag on the object by (dx, dy) screen pixels.</summary>
+        /// <summary>A drag on the object by (dx, dy) screen pixels: pressed, moved, lifted.</summary>
         public static bool Drag(string path, float dx, float dy)
         {
             GameObject go = Find(path);
@@ -133,12 +133,15 @@ namespace UnityEngine
             Vector2 start = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             data.position = start;
             data.pressPosition = start;
+            data.button = PointerEventData.InputButton.Left;
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
             data.delta = new Vector2(dx, dy);
             data.position = start + data.delta;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
             return true;
         }
