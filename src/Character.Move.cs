@@ -287,6 +287,9 @@ public partial class Character
 		if (pushVector == Vector2.zero && (groundDiff > GroundL || (metadata.Stance == Enums.CardMeta.Stance.Fly && !isFiring)))
 		{
 			isJump = false;
+			// A super shot that ends at or below the deck has landed.
+			if (isFiring && groundDiff > GroundL)
+				Land();
 			return;
 		}
 		isJump = true;

@@ -7,8 +7,8 @@ namespace UI
     /// <summary>
     /// Full-screen touch surface. In battle, with a pirate loaded, a drag pulls the cannon back:
     /// the pull sets its angle and its power (half the screen height is full power) and letting go
-    /// fires; in point mode the shot goes to where the finger is lifted. A tap with a spell
-    /// selected casts it there. Any other drag moves the camera.
+    /// fires while the cannon is in view; in point mode a tap fires at the spot tapped. A tap with
+    /// a spell selected casts it there. Any other drag moves the camera.
     /// </summary>
     [UIManager.UIAtt("ControllPanel")]
     public class ControllPanel : UI, IPointerDownHandler, IDragHandler, IPointerUpHandler
@@ -79,11 +79,14 @@ namespace UI
             {
                 aiming = false;
                 cannon.Dispressed();
-                if (!InGameScene.Instance.IsFirePossible())
-                    return;
                 if (ClientOption.Instance.cannonMode == Enums.Ingame.CannonMode.Point)
+                {
                     cannon.SetTargetPos(world);
-                cannon.MsgFireCharacter();
+                    Util.Math.FireInfo info = Util.Math.GetFireInfoFromTowPos(cannon.transform.position, world);
+                    cannon.MsgFireCharacter((int)(info.PowerMag * 100), (int)(info.Angle * 100), (int)(world.x * 100), (int)(world.y * 100));
+                }
+                else if (InGameScene.Instance.IsFirePossible())
+                    cannon.MsgFireCharacter();
             }
             else if (!eventData.dragging && InGameScene.Instance.GetCurSpellIndex() != -1)
             {
