@@ -22,6 +22,7 @@ namespace GameServer
 
 		public static void Main(string[] args)
 		{
+			Accounts.NewAccountTutorialStep = int.Parse(Setting("GAME_TUTORIAL_STEP", "0"));
 			Listen(int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882")));
 			while (true)
 			{
