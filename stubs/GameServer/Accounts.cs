@@ -36,7 +36,19 @@ namespace GameServer
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
 		public ushort ColosseumLose = 0;
+		public int ColosseumOpponent = 0;
 		public int LastUID = 0;
+		public int Treasure = 0;
+		public int MinTreasure = 0;
+		public int MaxTreasure = 0;
+		public long PlunderBegin = 0;
+		public long PlunderEnd = 0;
+		public int PlunderScore = 0;
+		public ushort PlunderWin = 0;
+		public ushort PlunderLose = 0;
+		public int PlunderTarget = 0;
+		public int PlunderNpc = 0;
+		public long LastConnect = 0;
 
 		public Connection Connection;
 
@@ -76,13 +88,24 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>
-		/// The client's ranking value: score in the high 32 bits, wins in bits 16-31, 65535 minus the
-		/// losses in the low 16.
-		/// </summary>
 		public long ColosseumTotal()
 		{
-			return ((long)ColosseumScore << 32) | ((long)ColosseumWin << 16) | (long)(65535 - ColosseumLose);
+			return Accounts.Total(ColosseumScore, ColosseumWin, ColosseumLose);
+		}
+
+		public long PlunderTotal()
+		{
+			return Accounts.Total(PlunderScore, PlunderWin, PlunderLose);
+		}
+
+		/// <summary>
+		/// A mail in the account's box; the UID comes from the same count as the cards'.
+		/// </summary>
+		public Mail AddMail(Schema.Enums.Mail.Type type, string message, int attach, int count)
+		{
+			Mail mail = new Mail() { UID = ++LastUID, Type = type, Message = message, Attach = attach, Count = count, Timestamp = DateTime.UtcNow.Ticks };
+			Mails.Add(mail);
+			return mail;
 		}
 	}
 
@@ -105,6 +128,7 @@ namespace GameServer
 		/// </summary>
 		public static int NewAccountTutorialStep = 0;
 		public static readonly List<Account> All = new List<Account>();
+		public static readonly List<Modules.Guild.Record> Guilds = new List<Modules.Guild.Record>();
 
 		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
 
@@ -116,9 +140,24 @@ namespace GameServer
 			lock (Lock)
 			{
 				All.Clear();
+				Guilds.Clear();
 				bySignIn.Clear();
 				NewAccountTutorialStep = 0;
 			}
+		}
+
+		/// <summary>
+		/// The client's ranking value: score in the high 32 bits, wins in bits 16-31, 65535 minus the
+		/// losses in the low 16.
+		/// </summary>
+		public static long Total(int score, int win, int lose)
+		{
+			return ((long)score << 32) | ((long)(ushort)win << 16) | (long)(65535 - (ushort)lose);
+		}
+
+		public static Account ByNo(int userNo)
+		{
+			return userNo > 0 && userNo <= All.Count ? All[userNo - 1] : null;
 		}
 
 		public static Account Find(Schema.Enums.Platform.Type platform, string id)
@@ -131,6 +170,18 @@ namespace GameServer
 		public static void Link(Account account, Schema.Enums.Platform.Type platform, string id)
 		{
 			bySignIn[(int)platform + ":" + id] = account;
+		}
+
+		/// <summary>
+		/// The account's sign-ins lead nowhere any more.
+		/// </summary>
+		public static void Unlink(Account account)
+		{
+			foreach (KeyValuePair<string, Account> pair in new List<KeyValuePair<string, Account>>(bySignIn))
+			{
+				if (pair.Value == account)
+					bySignIn.Remove(pair.Key);
+			}
 		}
 
 		/// <summary>
