@@ -20,6 +20,7 @@ namespace Message.Module.Colosseum
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -64,6 +65,7 @@ namespace Message.Module.Colosseum
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

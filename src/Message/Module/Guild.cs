@@ -93,6 +93,7 @@ namespace Message.Module.Guild
 		{
 			Success,
 			AOVE_PROCESSING_COOLTIME,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -243,6 +244,7 @@ namespace Message.Module.Guild
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -255,6 +257,7 @@ namespace Message.Module.Guild
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -369,6 +372,7 @@ namespace Message.Module.Guild
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

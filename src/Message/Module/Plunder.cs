@@ -54,6 +54,7 @@ namespace Message.Module.Plunder
 		public enum ErrorCode
 		{
 			SUCCESS,
+			NOT_FOUND,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -67,6 +68,8 @@ namespace Message.Module.Plunder
 		public enum ErrorCode
 		{
 			SUCCESS,
+			NOT_FOUND,
+			NOT_ENOUGH_RUDDER,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -80,6 +83,8 @@ namespace Message.Module.Plunder
 		public enum ErrorCode
 		{
 			SUCCESS,
+			NOT_FOUND,
+			NOT_ENOUGH_GOLD,
 		}
 
 		[ProtoContract]
@@ -104,6 +109,7 @@ namespace Message.Module.Plunder
 		public enum ErrorCode
 		{
 			SUCCESS,
+			FAIL,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

@@ -20,6 +20,7 @@ namespace Message.Module.Tool
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

@@ -80,6 +80,7 @@ namespace GameServer.Modules
 			reply.CannonPower = account.CannonPower;
 			reply.HgihkrudLevel = account.HgihkrudLevel;
 			notifier.Sender.Response(notifier.Handle, reply);
+			Guild.SignIn((Connection)notifier.Sender);
 		}
 	}
 }

@@ -47,5 +47,29 @@ namespace GameServer.Modules
 			account.Refill();
 			notifier.Sender.Response(notifier.Handle, new RefreshBlackRudder() { BlackRudder = account.Currency.BlackRudder, RefreshBlackRudderTime = account.Currency.RefreshBlackRudder });
 		}
+
+		/// <summary>
+		/// Another player's profile: level, last sign-in, guild and grade, colosseum and plunder
+		/// standing and captain (the first pirate).
+		/// </summary>
+		protected override void OnGetUserInfo(Notifier notifier, GetUserInfo msg)
+		{
+			Account other = Accounts.ByNo(msg.Idx);
+			GetUserInfo reply = new GetUserInfo() { Idx = msg.Idx };
+			if (other != null)
+			{
+				Guild.Record guild = Guild.Of(other);
+				reply.Name = other.Name;
+				reply.Level = other.UserLevel;
+				reply.LastConnect = other.LastConnect;
+				reply.GuildNo = guild != null ? guild.No : 0;
+				reply.GuildName = guild != null ? guild.Name : null;
+				reply.GuildGrade = Guild.GradeOf(other);
+				reply.Ranks.Add(new Schema.Data.RankInfo() { Type = Schema.Enums.Ranking.Type.Colosseum, Total = other.ColosseumTotal() });
+				reply.Ranks.Add(new Schema.Data.RankInfo() { Type = Schema.Enums.Ranking.Type.Plunder, Total = other.PlunderTotal() });
+				reply.Captain = other.Cards.Count > 0 ? other.Cards[0] : null;
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
 	}
 }
