@@ -23,7 +23,7 @@ public static class OpeningScene
             GameObject eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
             eventSystem.transform.SetParent(root.transform, false);
 
-            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraManager));
             camera.tag = "MainCamera";
             camera.transform.SetParent(root.transform, false);
 
