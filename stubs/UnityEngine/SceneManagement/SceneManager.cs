@@ -1,6 +1,6 @@
 // Engine stand-in: UnityEngine.SceneManagement. Scene files are not written: loading a level by
 // name makes a root object holding the scene class of that name (Scene.<Name>), as the saved
-// scene would.
+// scene would, built from the view assets/scene/<Name>.prefab where the scene holds more objects.
 using System;
 using System.Collections.Generic;
 
@@ -149,10 +149,12 @@ namespace UnityEngine.SceneManagement
                 s_LoadTime = Time.time;
             }
             Type sceneType = Assets.FindType("Scene." + sceneName);
+            string view = System.IO.Path.Combine(Assets.BundleFolder("scene"), sceneName + ".prefab");
+            GameObject viewRoot = System.IO.File.Exists(view) ? ViewLoader.Load(view, sceneName, false) : null;
             Player.BuildSaved(delegate
             {
-                GameObject root = new GameObject(sceneName);
-                if (sceneType != null && typeof(Component).IsAssignableFrom(sceneType))
+                GameObject root = viewRoot ?? new GameObject(sceneName);
+                if (sceneType != null && typeof(Component).IsAssignableFrom(sceneType) && root.GetComponent(sceneType) == null)
                     root.AddComponent(sceneType);
                 if (build != null)
                     build();
