@@ -43,6 +43,7 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			ShortPiece,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -56,6 +57,8 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			InvalidCharacter,
+			Short_Cost,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -100,6 +103,8 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			InvalidMaterial,
+			Short_Cost,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -181,6 +186,8 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			InvalidMaterial,
+			Short_Cost,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -274,6 +281,7 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			NothingToRollback,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -498,6 +506,7 @@ namespace Message.Module.Port
 		public enum ErrorCode
 		{
 			None,
+			InvalidItem,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

@@ -4,7 +4,7 @@ using Message.Module.Port;
 
 namespace GameServer.Modules
 {
-	public class Port : Schema.Module.Port
+	public partial class Port : Schema.Module.Port
 	{
 		/// <summary>
 		/// Only a slot holding a preset can be selected; the reply names the slot now selected.
