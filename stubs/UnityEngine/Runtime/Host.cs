@@ -154,6 +154,42 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>Adds a component of the named type to the object, as the editor's Add Component.</summary>
+        public static Component Add(string path, string typeName)
+        {
+            GameObject go = Find(path);
+            Type type = Assets.FindType(typeName);
+            if (go == null || type == null)
+                return null;
+            return go.AddComponent(type);
+        }
+
+        /// <summary>Sets a field of a component on the object, as the editor's inspector: member is
+        /// Type.field and value is written as in a view, @PATH naming an active object.</summary>
+        public static bool Set(string path, string member, string value)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+                return false;
+            Component component;
+            object target;
+            FieldInfo field = ViewLoader.Field(go, member, out component, out target);
+            object v;
+            if (value.StartsWith("@"))
+            {
+                GameObject other = Find(value.Substring(1));
+                if (other == null)
+                    return false;
+                v = field.FieldType == typeof(GameObject) ? (object)other : typeof(Transform).IsAssignableFrom(field.FieldType) ? (object)other.m_Transform : other.GetComponent(field.FieldType);
+            }
+            else
+            {
+                v = ViewLoader.Value(value, field.FieldType, new Dictionary<string, GameObject>(), go);
+            }
+            field.SetValue(target, v);
+            return true;
+        }
+
         /// <summary>A key pressed and released, seen by Input in the next frame (Escape is the
         /// phone's back button).</summary>
         public static void Key(KeyCode key)
