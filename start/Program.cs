@@ -1,7 +1,8 @@
 // The start: the host's part of running the game on the engine stand-in. It loads the opening
 // scene, runs frames, and hands the player's commands (one a line on standard input) to the
 // engine: frames N, wait SECONDS, until PATH, click PATH, type PATH TEXT, drag PATH DX DY, tap,
-// back, key NAME, dialog ok|no, dump, quit. Lines starting with # are skipped.
+// back, key NAME, dialog ok|no, add PATH TYPE, set PATH TYPE.FIELD VALUE, dump, quit. Lines
+// starting with # are skipped.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -105,6 +106,22 @@ public static class Program
             case "key":
                 Host.Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 Frames(1);
+                break;
+            case "add":
+                {
+                    string[] parts = rest.Split(new char[] { ' ' }, 2);
+                    if (Host.Add(parts[0], parts[1]) == null)
+                        Console.WriteLine("! cannot add " + rest);
+                    Frames(1);
+                }
+                break;
+            case "set":
+                {
+                    string[] parts = rest.Split(new char[] { ' ' }, 3);
+                    if (!Host.Set(parts[0], parts[1], parts[2]))
+                        Console.WriteLine("! cannot set " + rest);
+                    Frames(1);
+                }
                 break;
             case "dump":
                 Console.Write(Host.Dump());
