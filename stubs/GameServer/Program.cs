@@ -82,6 +82,7 @@ namespace GameServer
 			Add<Schema.Module.PostBox>(new Modules.PostBox(), typeof(Message.Module.PostBox.Api));
 			Add<Schema.Module.Social>(new Modules.Social(), typeof(Message.Module.Social.Api));
 			Add<Schema.Module.Tool>(new Modules.Tool(), typeof(Message.Module.Tool.Api));
+			Add<Schema.Module.Play>(new Modules.Play(), typeof(Message.Module.Play.Api));
 		}
 
 		static string Setting(string name, string value)
