@@ -225,6 +225,8 @@ namespace GameServer.Modules
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
+			if (reply.Result == CreateGuild.ErrorCode.Success)
+				Tell(account);
 		}
 
 		protected override void OnSearching(Notifier notifier, Searching msg)
