@@ -308,11 +308,15 @@ namespace UnityEngine
         }
 
         /// <summary>Finds an object by name, or by a path of names that ends at it; only active
-        /// objects unless includeInactive.</summary>
+        /// objects unless includeInactive. PATH[n] is the n-th (from 0) of the objects it finds.</summary>
         internal static GameObject FindByPath(string path, bool includeInactive)
         {
             string trimmed = path.TrimStart('/');
             bool anchored = path.StartsWith("/");
+            int skip = 0;
+            int bracket = trimmed.LastIndexOf('[');
+            if (trimmed.EndsWith("]") && bracket > trimmed.LastIndexOf('/') && int.TryParse(trimmed.Substring(bracket + 1, trimmed.Length - bracket - 2), out skip))
+                trimmed = trimmed.Substring(0, bracket);
             foreach (GameObject go in AllSceneObjects())
             {
                 if (!includeInactive && !go.activeInHierarchy)
@@ -320,7 +324,7 @@ namespace UnityEngine
                 if (go.name != trimmed.Substring(trimmed.LastIndexOf('/') + 1))
                     continue;
                 string full = PathOf(go);
-                if (full == trimmed || (!anchored && full.EndsWith("/" + trimmed)))
+                if ((full == trimmed || (!anchored && full.EndsWith("/" + trimmed))) && skip-- == 0)
                     return go;
             }
             return null;
