@@ -102,7 +102,8 @@ namespace UnityEngine
             }
             finally
             {
-                s_Building--;
+                if (--s_Building == 0)
+                    Saved.Nulls.Clear();
             }
             List<Component> built = s_Built.GetRange(start, s_Built.Count - start);
             s_Built.RemoveRange(start, s_Built.Count - start);

@@ -135,7 +135,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields.Fields(target.GetType()))
             {
-                if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType) || Nulls.Remove(new KeyValuePair<object, FieldInfo>(target, f)))
+                if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType) || Nulls.Contains(new KeyValuePair<object, FieldInfo>(target, f)))
                     continue;
                 if (target is Component && f.FieldType != typeof(Object) && f.FieldType.IsAssignableFrom(target.GetType()))
                     continue;
