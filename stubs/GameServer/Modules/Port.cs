@@ -4,7 +4,7 @@ using Message.Module.Port;
 
 namespace GameServer.Modules
 {
-	public class Port : Schema.Module.Port
+	public partial class Port : Schema.Module.Port
 	{
 		/// <summary>
 		/// Only a slot holding a preset can be selected; the reply names the slot now selected.
@@ -17,6 +17,17 @@ namespace GameServer.Modules
 				account.SelectedPresetSlot = msg.SelectSlot;
 			}
 			notifier.Sender.Response(notifier.Handle, new SelectPreset() { SelectSlot = account.SelectedPresetSlot });
+		}
+
+		/// <summary>
+		/// The plunder mail's replay: the reply names it again when one of the account's mails holds
+		/// it, and 0 when not.
+		/// </summary>
+		protected override void OnLoadWorldPvPReplay(Notifier notifier, LoadWorldPvPReplay msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			bool held = msg.UID > 0 && msg.UID <= Accounts.Replays.Count && account.Mails.Exists(mail => mail.Replay == msg.UID);
+			notifier.Sender.Response(notifier.Handle, new LoadWorldPvPReplay() { UID = held ? msg.UID : 0 });
 		}
 	}
 }
