@@ -35,6 +35,8 @@ namespace GameServer
 		public int HgihkurdPlaying = 0;
 		public bool HgihkurdLvPlus = false;
 		public int CoinModeRegion = 0;
+		public int RegionPlaying = 0;
+		public Dictionary<int, int> RegionStars = new Dictionary<int, int>();
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
@@ -196,6 +198,7 @@ namespace GameServer
 		/// <summary>
 		/// A known id signs its account in; a new id makes a new account at level 1 with the first
 		/// tutorial step ahead, ship 1, mast theme 1, the starting pirates and full rudders and tickets.
+		/// It has no name until it picks one in the tutorial (one started past it has a name).
 		/// </summary>
 		public static Account SignIn(Schema.Enums.Platform.Type platform, string id)
 		{
@@ -206,7 +209,7 @@ namespace GameServer
 				All.Add(account);
 				account.UserNo = All.Count;
 				account.GUID = Guid.NewGuid().ToString();
-				account.Name = "Pirate" + account.UserNo;
+				account.Name = NewAccountTutorialStep == 0 ? string.Empty : "Pirate" + account.UserNo;
 				account.TutorialStep = NewAccountTutorialStep;
 				foreach (int pirate in StartPirates)
 				{
