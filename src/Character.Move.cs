@@ -128,10 +128,18 @@ public partial class Character
 	}
 
 	#region Home and desire
+	/// <summary>
+	/// Home is kept on its stage, so it sails with the ship.
+	/// </summary>
 	public void ResetHomePos()
 	{
-		homePos = GetWorldPos();
 		homeStage = curStage;
+		homePos = homeStage != null ? (Vector2)homeStage.transform.InverseTransformPoint(GetWorldPos()) : GetWorldPos();
+	}
+
+	Vector2 HomePos
+	{
+		get { return homeStage != null ? (Vector2)homeStage.transform.TransformPoint(homePos) : homePos; }
 	}
 
 	/// <summary>
@@ -354,7 +362,7 @@ public partial class Character
 		if (MermaidOn > 0)
 		{
 			isFiring = false;
-			pushVector = new Vector2(homePos.x < GetWorldPos().x ? -4f : 4f, 22f);
+			pushVector = new Vector2(HomePos.x < GetWorldPos().x ? -4f : 4f, 22f);
 			return;
 		}
 		Dead();
@@ -711,9 +719,9 @@ public partial class Character
 		switch (curAi)
 		{
 			case Enums.CardMeta.AI.ReturnHome:
-				if (!moveOn && (homePos - GetWorldPos()).magnitude > 0.3f)
+				if (!moveOn && (HomePos - GetWorldPos()).magnitude > 0.3f)
 				{
-					MoveTo(homePos);
+					MoveTo(HomePos);
 				}
 				break;
 			case Enums.CardMeta.AI.GoDesirePos:

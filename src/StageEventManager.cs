@@ -23,9 +23,12 @@ public class StageEventManager : MonoBehaviour
 		Instance = this;
 	}
 
+	/// <summary>
+	/// "0" in a table's event column means no event, as in its other columns.
+	/// </summary>
 	public void LoadEvent(string eventName)
 	{
-		if (string.IsNullOrEmpty(eventName))
+		if (string.IsNullOrEmpty(eventName) || eventName == "0")
 			return;
 
 		TextAsset script = ResourceManagerNew.Instance.Load("data_event.unity3d", eventName, typeof(TextAsset)) as TextAsset;
