@@ -214,7 +214,7 @@ public partial class Character
 		{
 			status.Metadata = metadata;
 			status.id = metadata.Id;
-			status.Init(this, GetDurationReduce(metadata.Type, metadata.Duration), metadata.Values, caster, castSkill);
+			status.Init(this, metadata.Duration, metadata.Values, caster, castSkill);
 		}
 		RefreshStatusAndState();
 		return status;

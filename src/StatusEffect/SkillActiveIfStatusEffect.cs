@@ -736,9 +736,8 @@ namespace StatusEffect
 			this.Metadata = metadata;
 			this.id = this.Metadata.Id;
             this.orignDurationTimer = Metadata.Duration;
-			// Reduction is applied both here and again inside the virtual Init, so the stored
-			// timer is reduced twice.
-			float duration = owner.GetDurationReduce(metadata.Type, this.Metadata.Duration);
+			// The virtual Init applies the owner's duration reduction.
+			float duration = this.Metadata.Duration;
 			this.Init(owner, duration, this.Metadata.Values, caster, castSkill);
 			GameObject effectObject = ResourceManagerNew.Instance.Load<GameObject>("effect.unity3d", this.Metadata.Effect);
 			if (effectObject != null)
@@ -919,8 +918,8 @@ namespace StatusEffect
 		}
 
 		/// <summary>
-		/// Maps a type to a new instance. Types not listed here, including StatusEffectSet and
-		/// StatusEffectTypeLimit, return null, so a new subclass must be added to this list.
+		/// Maps a type to a new instance. Types not listed here return null, so a new subclass must
+		/// be added to this list.
 		/// </summary>
 		public static StatusEffect NewStatusEffect(Type type)
 		{
@@ -1179,6 +1178,10 @@ namespace StatusEffect
             if (type == typeof(ArenaScore))
             {
                 return new ArenaScore();
+            }
+            if (type == typeof(StatusEffectSet))
+            {
+                return new StatusEffectSet();
             }
 
 			return null;
