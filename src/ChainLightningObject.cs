@@ -32,7 +32,7 @@ public class ChainLightningObject : MonoBehaviour
         // The first jump waits only 1% of the interval, e.g. a 0.5 s interval gives 0.005 s.
         this.timer = timeInterval * 0.01f;
         Lightning(caster, target);
-        --counter;
+        --this.counter;
     }
 
     void Update()
