@@ -32,6 +32,9 @@ namespace GameServer
 		public int CannonImpact = 1;
 		public int CannonPower = 1;
 		public int HgihkrudLevel = 0;
+		public int HgihkurdPlaying = 0;
+		public bool HgihkurdLvPlus = false;
+		public int CoinModeRegion = 0;
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
@@ -106,6 +109,11 @@ namespace GameServer
 		public static int NewAccountTutorialStep = 0;
 		public static readonly List<Account> All = new List<Account>();
 
+		/// <summary>
+		/// Kept battles (compressed as the client sends them); a mail's Replay is an index here plus one.
+		/// </summary>
+		public static readonly List<string> Replays = new List<string>();
+
 		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
 
 		/// <summary>
@@ -116,6 +124,7 @@ namespace GameServer
 			lock (Lock)
 			{
 				All.Clear();
+				Replays.Clear();
 				bySignIn.Clear();
 				NewAccountTutorialStep = 0;
 			}

@@ -77,6 +77,7 @@ namespace GameServer
 			Add<Schema.Module.Synchronize>(new Modules.Synchronize(), typeof(Message.Module.Synchronize.Api));
 			Add<Schema.Module.Colosseum>(new Modules.Colosseum(), typeof(Message.Module.Colosseum.Api));
 			Add<Schema.Module.Port>(new Modules.Port(), typeof(Message.Module.Port.Api));
+			Add<Schema.Module.Play>(new Modules.Play(), typeof(Message.Module.Play.Api));
 		}
 
 		static string Setting(string name, string value)
