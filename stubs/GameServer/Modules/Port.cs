@@ -18,5 +18,16 @@ namespace GameServer.Modules
 			}
 			notifier.Sender.Response(notifier.Handle, new SelectPreset() { SelectSlot = account.SelectedPresetSlot });
 		}
+
+		/// <summary>
+		/// The plunder mail's replay: the reply names it again when one of the account's mails holds
+		/// it, and 0 when not.
+		/// </summary>
+		protected override void OnLoadWorldPvPReplay(Notifier notifier, LoadWorldPvPReplay msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			bool held = msg.UID > 0 && msg.UID <= Accounts.Replays.Count && account.Mails.Exists(mail => mail.Replay == msg.UID);
+			notifier.Sender.Response(notifier.Handle, new LoadWorldPvPReplay() { UID = held ? msg.UID : 0 });
+		}
 	}
 }

@@ -47,5 +47,19 @@ namespace GameServer.Modules
 			account.Refill();
 			notifier.Sender.Response(notifier.Handle, new RefreshBlackRudder() { BlackRudder = account.Currency.BlackRudder, RefreshBlackRudderTime = account.Currency.RefreshBlackRudder });
 		}
+
+		/// <summary>
+		/// A replay named by a mail of the account; an unknown one answers no replay.
+		/// </summary>
+		protected override void OnLoadReplay(Notifier notifier, LoadReplay msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			LoadReplay reply = new LoadReplay() { No = msg.No };
+			if (msg.No > 0 && msg.No <= Accounts.Replays.Count && account.Mails.Exists(mail => mail.Replay == msg.No))
+			{
+				reply.Replay = Accounts.Replays[msg.No - 1];
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
 	}
 }
