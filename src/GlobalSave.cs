@@ -88,9 +88,15 @@ public class GlobalSave : MonoBehaviour
 		return coinModeScore;
 	}
 
+	/// <summary>
+	/// The coin-mode panel, when shown, counts along.
+	/// </summary>
 	public void IncCoinModeScore(int coin)
 	{
 		coinModeScore += coin;
+		UI.CoinModePanel panel;
+		if (UIManager.Instance.TryGetPanel(out panel))
+			panel.RefreshCoin((int)coinModeScore);
 	}
 
 	public void ResetCoinModeScore()
