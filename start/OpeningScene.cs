@@ -23,7 +23,7 @@ public static class OpeningScene
             GameObject eventSystem = new GameObject("EventSystem", typeof(EventSystem), typeof(StandaloneInputModule));
             eventSystem.transform.SetParent(root.transform, false);
 
-            GameObject camera = new GameObject("Main Camera", typeof(Camera));
+            GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraManager));
             camera.tag = "MainCamera";
             camera.transform.SetParent(root.transform, false);
 
@@ -31,6 +31,7 @@ public static class OpeningScene
             new GameObject("ShipObjectPool", typeof(ShipObjectPool));
             new GameObject("MastThemePool", typeof(MastThemePool));
             new GameObject("CharacterPool", typeof(CharacterPool));
+            new GameObject("ReplayManager", typeof(ReplayManager));
             new GameObject("IAPManager", typeof(IAPManager));
             new GameObject("IGAWManager", typeof(IGAWManager));
 

@@ -22,6 +22,7 @@ namespace GameServer
 
 		public static void Main(string[] args)
 		{
+			Accounts.NewAccountTutorialStep = int.Parse(Setting("GAME_TUTORIAL_STEP", "0"));
 			Listen(int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882")));
 			while (true)
 			{
@@ -77,6 +78,11 @@ namespace GameServer
 			Add<Schema.Module.Synchronize>(new Modules.Synchronize(), typeof(Message.Module.Synchronize.Api));
 			Add<Schema.Module.Colosseum>(new Modules.Colosseum(), typeof(Message.Module.Colosseum.Api));
 			Add<Schema.Module.Port>(new Modules.Port(), typeof(Message.Module.Port.Api));
+			Add<Schema.Module.Plunder>(new Modules.Plunder(), typeof(Message.Module.Plunder.Api));
+			Add<Schema.Module.Guild>(new Modules.Guild(), typeof(Message.Module.Guild.Api));
+			Add<Schema.Module.PostBox>(new Modules.PostBox(), typeof(Message.Module.PostBox.Api));
+			Add<Schema.Module.Social>(new Modules.Social(), typeof(Message.Module.Social.Api));
+			Add<Schema.Module.Tool>(new Modules.Tool(), typeof(Message.Module.Tool.Api));
 			Add<Schema.Module.Play>(new Modules.Play(), typeof(Message.Module.Play.Api));
 		}
 

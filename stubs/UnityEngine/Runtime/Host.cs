@@ -123,7 +123,7 @@ namespace UnityEngine
             Input.QueueMouse(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
         }
 
-        /// <summary>A drag on the object by (dx, dy) screen pixels.</summary>
+        /// <summary>A drag on the object by (dx, dy) screen pixels: pressed, moved, lifted.</summary>
         public static bool Drag(string path, float dx, float dy)
         {
             GameObject go = Find(path);
@@ -133,12 +133,15 @@ namespace UnityEngine
             Vector2 start = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             data.position = start;
             data.pressPosition = start;
+            data.button = PointerEventData.InputButton.Left;
+            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
             data.delta = new Vector2(dx, dy);
             data.position = start + data.delta;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
             return true;
         }
@@ -151,6 +154,42 @@ namespace UnityEngine
             if (field == null)
                 return false;
             field.Type(text);
+            return true;
+        }
+
+        /// <summary>Adds a component of the named type to the object, as the editor's Add Component.</summary>
+        public static Component Add(string path, string typeName)
+        {
+            GameObject go = Find(path);
+            Type type = Assets.FindType(typeName);
+            if (go == null || type == null)
+                return null;
+            return go.AddComponent(type);
+        }
+
+        /// <summary>Sets a field of a component on the object, as the editor's inspector: member is
+        /// Type.field and value is written as in a view, @PATH naming an active object.</summary>
+        public static bool Set(string path, string member, string value)
+        {
+            GameObject go = Find(path);
+            if (go == null)
+                return false;
+            Component component;
+            object target;
+            FieldInfo field = ViewLoader.Field(go, member, out component, out target);
+            object v;
+            if (value.StartsWith("@"))
+            {
+                GameObject other = Find(value.Substring(1));
+                if (other == null)
+                    return false;
+                v = field.FieldType == typeof(GameObject) ? (object)other : typeof(Transform).IsAssignableFrom(field.FieldType) ? (object)other.m_Transform : other.GetComponent(field.FieldType);
+            }
+            else
+            {
+                v = ViewLoader.Value(value, field.FieldType, new Dictionary<string, GameObject>(), go);
+            }
+            field.SetValue(target, v);
             return true;
         }
 
