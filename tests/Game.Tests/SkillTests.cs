@@ -27,7 +27,6 @@ namespace Game.Tests
             ResourceManagerNew.Instance.GlobalCharacter_Fly = ResourceManagerNew.Instance.Load("prefabs.unity3d", "Character_Fly") as GameObject;
             ResourceManagerNew.Instance.GlobalMapObjGuage = ResourceManagerNew.Instance.Load("prefabs.unity3d", "MapOjbectGuageUI") as GameObject;
             ResourceManagerNew.Instance.PrepareMapObjectGauge();
-            ResourceManagerNew.Instance.GlobalCharacter.GetComponent<Character>().guage = null; // TEMP until the view keeps it empty
         }
 
         /// <summary>Loads the tables, then a scene of its own that holds the battle's character
