@@ -17,6 +17,8 @@ namespace Game.Tests
                 AssetBundleManager.LoadAssetBundle(bundle + ".unity3d", false);
             Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 50));
             Host.LoadScene("InGameScene", null);
+            ResourceManagerNew.Instance.LoadAsync(Scene.InGameScene.EffectAssetBundles, null, 3);
+            Assert.True(Host.RunUntil(() => ResourceManagerNew.Instance.IsDone(), 50));
             return Scene.InGameScene.Instance;
         }
 
@@ -85,6 +87,77 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Battlefield.Placed(302) == null || !Battlefield.Placed(302).IsLive, 150));
             Assert.True(boarder.CurHp <= boarder.MaxHp - 40);
             Assert.Equal(guard.MaxHp, guard.CurHp);
+        }
+
+        [Fact]
+        public void PickupsPoolsAndSpikesActOnTheBoarderThatReachesThem()
+        {
+            // The keg gives the gunpowder of the table's second row and is used up.
+            Battlefield.EnemyShip(Battlefield.Object(304, 1));
+            UserDataManager.Instance.GunpowderCost = 100;
+            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            Assert.True(Host.RunUntil(() => Battlefield.Placed(304) == null, 60));
+            Assert.Equal(100 + TableDataManager.GetMetadata<Metadata.Gunpowder>(2).Charge, (int)UserDataManager.Instance.GunpowderCost);
+
+            // The pool poisons whoever steps in; the poison keeps biting after the step.
+            Battlefield.EnemyShip(Battlefield.Object(312, 1));
+            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            Host.Frames(10);
+            Assert.NotNull(boarder.GetStatusEffect(typeof(StatusEffect.Poison)));
+            boarder.SetWorldPos(new Vector2(4, 0));
+            Host.Frames(40);
+            Assert.True(boarder.CurHp < boarder.MaxHp);
+
+            // The spikes strike for their damage and stay.
+            Battlefield.EnemyShip(Battlefield.Object(316, 1));
+            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            Assert.True(Host.RunUntil(() => boarder.CurHp < boarder.MaxHp, 60));
+            Assert.Equal(boarder.MaxHp - 10, boarder.CurHp);
+            Assert.True(Battlefield.Placed(316).IsLive);
+        }
+
+        [Fact]
+        public void AWarpGateSendsABoarderToTheExitOfItsColourAndAJumpPadThrowsHimUp()
+        {
+            Battlefield.EnemyShip(Battlefield.Object(307, -1, 1), Battlefield.Object(308, 5, 1));
+            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -4);
+            Host.Frames(2);
+            boarder.SetDesirePos(new Vector3(1, 0, 0));
+            Assert.True(Host.RunUntil(() => boarder.GetWorldPos().x > 4, 60));
+            Assert.True(boarder.GetWorldPos().x < 5.5f);
+
+            Battlefield.EnemyShip(Battlefield.Object(310, 1));
+            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            Assert.True(Host.RunUntil(() => boarder.GetWorldPos().y > 5, 60));
+            Assert.Equal(1, boarder.GetWorldPos().x, 1);
+        }
+
+        [Fact]
+        public void TheCheerFlagLiftsOnlyTheCrewOfItsOwnShip()
+        {
+            Battlefield.EnemyShip(Battlefield.Object(311, 1));
+            Character crew = Battlefield.Pirate(1004, Enums.Pirate.Team.Enemy, 2);
+            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 0);
+            crew.AIDisable++;
+            boarder.AIDisable++;
+            Host.Frames(20);
+            Assert.NotNull(crew.GetStatusEffect(typeof(StatusEffect.AddedStatusBuff)));
+            Assert.Null(boarder.GetStatusEffect(typeof(StatusEffect.AddedStatusBuff)));
+        }
+
+        [Fact]
+        public void ABarricadeHitsAndThrowsBackUntilItsHitsAreSpent()
+        {
+            Battlefield.EnemyShip(Battlefield.Object(305, 1));
+            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -2);
+            Host.Frames(2);
+            boarder.SetDesirePos(new Vector3(4, 0, 0));
+            Assert.True(Host.RunUntil(() => boarder.CurHp < boarder.MaxHp, 60));
+            Host.Frames(5);
+            Assert.True(boarder.GetWorldPos().x < 1);
+            Assert.True(Host.RunUntil(() => Battlefield.Placed(305) == null, 200));
+            Assert.Equal(boarder.MaxHp - 3 * 10, boarder.CurHp);
+            Assert.True(Host.RunUntil(() => boarder.GetWorldPos().x > 3.9f, 100));
         }
     }
 }
