@@ -209,7 +209,7 @@ namespace GameServer
 				All.Add(account);
 				account.UserNo = All.Count;
 				account.GUID = Guid.NewGuid().ToString();
-				account.Name = NewAccountTutorialStep == 0 ? string.Empty : "Pirate" + account.UserNo;
+				account.Name = NewAccountTutorialStep < 2 ? string.Empty : "Pirate" + account.UserNo;
 				account.TutorialStep = NewAccountTutorialStep;
 				foreach (int pirate in StartPirates)
 				{
