@@ -5,7 +5,8 @@ using Scene;
 namespace UI
 {
     /// <summary>
-    /// Spells of the current ship with their levels and upgrade cooldowns.
+    /// Spells of the current ship with their levels and upgrade cooldowns, and the way to the
+    /// cannon's upgrades.
     /// </summary>
     [UIManager.UIAtt("MapToolSpellPanel")]
     public class MapToolSpellPanel : UI
@@ -61,6 +62,12 @@ namespace UI
         public void Close()
         {
             SyncAnimation.OnCloseAnim(gameObject, () => UIManager.Instance.Hide<MapToolSpellPanel>());
+        }
+
+        public void OnClickCannon()
+        {
+            Close();
+            UIManager.Instance.Show<CannonUpgradePanel>();
         }
 
         public void OnClickBack()
