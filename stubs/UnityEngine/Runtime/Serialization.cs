@@ -121,9 +121,6 @@ namespace UnityEngine
     /// scene class is left null: those are set at run time, never saved as objects of their own.</summary>
     internal static class Saved
     {
-        /// <summary>Fields a view sets to null: the saved object holds no reference there.</summary>
-        internal static readonly HashSet<KeyValuePair<object, FieldInfo>> Nulls = new HashSet<KeyValuePair<object, FieldInfo>>();
-
         internal static void Fill(Component c)
         {
             if (c is Transform)
@@ -135,7 +132,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in SerializedFields.Fields(target.GetType()))
             {
-                if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType) || Nulls.Remove(new KeyValuePair<object, FieldInfo>(target, f)))
+                if (f.Name.EndsWith("k__BackingField") || IsUnique(f.FieldType))
                     continue;
                 if (target is Component && f.FieldType != typeof(Object) && f.FieldType.IsAssignableFrom(target.GetType()))
                     continue;
