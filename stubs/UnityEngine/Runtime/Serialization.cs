@@ -116,11 +116,19 @@ namespace UnityEngine
     }
 
     /// <summary>What a saved scene or prefab gives a component: for each serialized reference
-    /// that is null, a blank object of the field's type on a child object; arrays and lists
-    /// empty; strings empty. A reference that could hold the component itself, a singleton or a
+    /// that is null (and not set to null by its view), a blank object of the field's type on a
+    /// child object; arrays and lists empty; strings empty. A reference that could hold the component itself, a singleton or a
     /// scene class is left null: those are set at run time, never saved as objects of their own.</summary>
     internal static class Saved
     {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<object, List<FieldInfo>> s_Null = new System.Runtime.CompilerServices.ConditionalWeakTable<object, List<FieldInfo>>();
+
+        /// <summary>A reference a view sets to null stays null, as a saved empty reference does.</summary>
+        internal static void KeepNull(object target, FieldInfo field)
+        {
+            s_Null.GetOrCreateValue(target).Add(field);
+        }
+
         internal static void Fill(Component c)
         {
             if (c is Transform)
@@ -137,7 +145,8 @@ namespace UnityEngine
                 if (target is Component && f.FieldType != typeof(Object) && f.FieldType.IsAssignableFrom(target.GetType()))
                     continue;
                 object value = f.GetValue(target);
-                if (value != null && !(value is Object && !(Object)value))
+                List<FieldInfo> kept;
+                if ((value != null && !(value is Object && !(Object)value)) || (s_Null.TryGetValue(target, out kept) && kept.Contains(f)))
                     continue;
                 object blank = Blank(f.FieldType, f.Name, owner, path);
                 if (blank != null)
