@@ -1,8 +1,8 @@
 // The start: the host's part of running the game on the engine stand-in. It loads the opening
 // scene, runs frames, and hands the player's commands (one a line on standard input) to the
 // engine: frames N, wait SECONDS, until PATH, click PATH, type PATH TEXT, drag PATH DX DY, tap,
-// back, key NAME, dialog ok|no, add PATH TYPE, set PATH TYPE.FIELD VALUE, dump, quit. Lines
-// starting with # are skipped.
+// back, key NAME, dialog ok|no, add PATH TYPE, set PATH TYPE.FIELD VALUE, scene NAME, dump, quit.
+// Lines starting with # are skipped.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -120,6 +120,16 @@ public static class Program
                     string[] parts = rest.Split(new char[] { ' ' }, 3);
                     if (!Host.Set(parts[0], parts[1], parts[2]))
                         Console.WriteLine("! cannot set " + rest);
+                    Frames(1);
+                }
+                break;
+            case "scene":
+                {
+                    Type scene = typeof(Scene.Base).Assembly.GetType("Scene." + rest);
+                    if (scene == null || SceneManager.Instance == null)
+                        Console.WriteLine("! no scene " + rest);
+                    else
+                        SceneManager.Instance.LoadScene(scene);
                     Frames(1);
                 }
                 break;
