@@ -84,8 +84,16 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// Players carrying more than their floor of treasure home (at most SearchCount, the richest
-		/// first) and the computer ships of the player's level. The search costs the refresh gold,
+		/// The ship a player sails: the deck of its selected preset, none until one is saved.
+		/// </summary>
+		static Schema.Data.Preset Ship(Account account)
+		{
+			return account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
+		}
+
+		/// <summary>
+		/// Players with a ship carrying more than their floor of treasure home (at most SearchCount,
+		/// the richest first) and the computer ships of the player's level. The search costs the refresh gold,
 		/// taken only when something is found; the currency goes back either way.
 		/// </summary>
 		protected override void OnSearch(Notifier notifier, Search msg)
@@ -99,11 +107,11 @@ namespace GameServer.Modules
 			}
 			else
 			{
-				List<Account> targets = Accounts.All.FindAll(other => other != account && other.Treasure > other.MinTreasure);
+				List<Account> targets = Accounts.All.FindAll(other => other != account && other.Treasure > other.MinTreasure && Ship(other) != null);
 				targets.Sort((a, b) => b.Treasure.CompareTo(a.Treasure));
 				foreach (Account target in targets.GetRange(0, Math.Min(SearchCount, targets.Count)))
 				{
-					reply.Infos.Add(new Search.Info() { Idx = target.UserNo, Name = target.Name, UserLevel = target.UserLevel, Treasure = target.Treasure, Preset = target.Presets.Find(p => p.Slot == target.SelectedPresetSlot) });
+					reply.Infos.Add(new Search.Info() { Idx = target.UserNo, Name = target.Name, UserLevel = target.UserLevel, Treasure = target.Treasure, Preset = Ship(target) });
 				}
 				foreach (XElement npc in Tables.Rows("PlunderNpc"))
 				{
@@ -135,7 +143,7 @@ namespace GameServer.Modules
 			Account target = Accounts.ByNo(msg.Idx);
 			XElement npc = Tables.Row("PlunderNpc", msg.NPC);
 			bool found = msg.NPC != 0 ? npc != null && Tables.Int(npc, "UserLv") == account.UserLevel
-				: target != null && target != account && target.Treasure > target.MinTreasure;
+				: target != null && target != account && target.Treasure > target.MinTreasure && Ship(target) != null;
 			if (!found)
 			{
 				reply.Result = PlunderStart.ErrorCode.NOT_FOUND;
