@@ -163,27 +163,17 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The attack's share in percent (PlunderTreasure, at most 100) of what the target carries
-		/// above its floor goes to the attacker, up to the attacker's ceiling; a computer ship gives
-		/// that share of its treasure. The attacked player is told by a defence mail and, when on
-		/// line, an UnderAttack.
+		/// The attack's share in percent (at most 100) of what the target carries above its floor
+		/// goes to the attacker, up to the attacker's ceiling while it carries treasure home; a
+		/// computer ship gives that share of its treasure. The attacked player is told by a defence
+		/// mail and, when on line, an UnderAttack. Returns the treasure taken.
 		/// </summary>
-		protected override void OnPlunderClear(Notifier notifier, PlunderClear msg)
+		public static int Raid(Account account, Account target, XElement npc, int share)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			PlunderClear reply = new PlunderClear();
-			Account target = Accounts.ByNo(account.PlunderTarget);
-			XElement npc = Tables.Row("PlunderNpc", account.PlunderNpc);
-			if (target == null && npc == null)
-			{
-				reply.Result = PlunderClear.ErrorCode.NOT_FOUND;
-				notifier.Sender.Response(notifier.Handle, reply);
-				return;
-			}
-			int share = Math.Max(0, Math.Min(100, msg.PlunderTreasure));
+			share = Math.Max(0, Math.Min(100, share));
 			int loot = (target != null ? Math.Max(0, target.Treasure - target.MinTreasure) : Tables.Int(npc, "Treasure")) * share / 100;
 			if (account.Treasure > 0)
-				loot = Math.Min(loot, account.MaxTreasure - account.Treasure);
+				loot = Math.Max(0, Math.Min(loot, account.MaxTreasure - account.Treasure));
 			if (target != null)
 			{
 				target.Treasure -= loot;
@@ -195,10 +185,29 @@ namespace GameServer.Modules
 			account.Treasure += loot;
 			account.PlunderScore += loot;
 			account.PlunderWin++;
-			account.PlunderTarget = 0;
-			account.PlunderNpc = 0;
-			reply.PlunderTreasure = loot;
-			reply.Replay = msg.Replay;
+			return loot;
+		}
+
+		/// <summary>
+		/// The end of the attack started: PlunderTreasure is its share.
+		/// </summary>
+		protected override void OnPlunderClear(Notifier notifier, PlunderClear msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			PlunderClear reply = new PlunderClear();
+			Account target = Accounts.ByNo(account.PlunderTarget);
+			XElement npc = Tables.Row("PlunderNpc", account.PlunderNpc);
+			if (target == null && npc == null)
+			{
+				reply.Result = PlunderClear.ErrorCode.NOT_FOUND;
+			}
+			else
+			{
+				reply.PlunderTreasure = Raid(account, target, npc, msg.PlunderTreasure);
+				reply.Replay = msg.Replay;
+				account.PlunderTarget = 0;
+				account.PlunderNpc = 0;
+			}
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
 
