@@ -353,9 +353,9 @@ namespace GameServer.Modules
 		/// <summary>
 		/// A weapon or armor, loose or worn (TargetUID names the wearer), goes up for the
 		/// EquipmentLv row of its next level: the row's scrolls (or the scroll's own Hp count) and
-		/// gold; it succeeds at the row's PER chance by the scroll's RangeAttackPeriod levels (1
-		/// when 0). Premium, for the Enhance config's cash, always succeeds by the scroll's
-		/// RangeAttackRange levels. Levels stop at the table's last.
+		/// gold; at the row's PER chance it gains from the scroll's RangeAttackPeriod to its
+		/// RangeAttackRange levels, else none. Premium, for the Enhance config's cash, gains the
+		/// most. Levels stop at the table's last.
 		/// </summary>
 		protected override void OnEnhanceItem(Notifier notifier, EnhanceItem msg)
 		{
@@ -386,7 +386,7 @@ namespace GameServer.Modules
 				}
 				else if (random.Next(100) < Tables.Int(next, "PER"))
 				{
-					gain = Math.Max(1, Column(scroll, "RangeAttackPeriod"));
+					gain = random.Next(Column(scroll, "RangeAttackPeriod"), Column(scroll, "RangeAttackRange") + 1);
 				}
 				reply.EnhanceLevel = Math.Min(gain, levels.Count - level);
 				level += reply.EnhanceLevel;
