@@ -58,6 +58,15 @@ namespace GameServer.Modules
 			return grade;
 		}
 
+		/// <summary>
+		/// A win adds the Winpoint of the score's grade, a loss takes its Losepoint (not below 0).
+		/// </summary>
+		public static int Score(int score, bool win)
+		{
+			XElement grade = Grade(score);
+			return win ? score + Tables.Int(grade, "Winpoint") : Math.Max(0, score - Tables.Int(grade, "Losepoint"));
+		}
+
 		static List<Schema.Data.Character> Deck(Account account)
 		{
 			List<Schema.Data.Character> deck = new List<Schema.Data.Character>();
@@ -107,8 +116,7 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The end of the match searched for: a win adds the Winpoint of the player's grade, a loss
-		/// takes its Losepoint (not below 0).
+		/// The end of the match searched for counts in the player's score.
 		/// </summary>
 		protected override void OnClear(Notifier notifier, Clear msg)
 		{
@@ -120,17 +128,11 @@ namespace GameServer.Modules
 			}
 			else
 			{
-				XElement grade = Grade(account.ColosseumScore);
+				account.ColosseumScore = Score(account.ColosseumScore, msg.Win);
 				if (msg.Win)
-				{
-					account.ColosseumScore += Tables.Int(grade, "Winpoint");
 					account.ColosseumWin++;
-				}
 				else
-				{
-					account.ColosseumScore = Math.Max(0, account.ColosseumScore - Tables.Int(grade, "Losepoint"));
 					account.ColosseumLose++;
-				}
 				account.ColosseumOpponent = 0;
 			}
 			reply.Total = account.ColosseumTotal();

@@ -1,0 +1,204 @@
+using GameServer;
+using GameServer.Modules;
+using Xunit;
+using Grade = Schema.Enums.GuildGrade.Type;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The mail box, guilds (founding, joining, grades, options, leaving, chat), the colosseum tab and
+    /// its season rewards, played from the port by two players.
+    /// </summary>
+    public class SocialTests
+    {
+        const string ToGuild = "until InPortPanel\nwait 1\nclick InPortPanel/OnClickCommunication\nwait 1\n";
+        const string Found = ToGuild + "click Buttons/478\nclick CreateGuildPanel/OpenType/Next\ntype CreateGuildPanel/Name Sea Wolves\nclick CreateGuildPanel/OnClickConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\n";
+        const string OwnGuildInfo = "click InfoSlot/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1\n";
+
+        static GameRun Start(params string[] players)
+        {
+            GameRun run = new GameRun();
+            Accounts.NewAccountTutorialStep = 9999;
+            foreach (string id in players)
+            {
+                PlunderTests.Play(run, id, "until InPortPanel");
+                PlunderTests.Account(id).Currency.Gold = 60000;
+            }
+            return run;
+        }
+
+        static Guild.Record GuildOf(string id)
+        {
+            return Guild.Of(PlunderTests.Account(id));
+        }
+
+        [Fact]
+        public void EachMailTabShowsItsMailsAndAnAttachmentIsTaken()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                Account alice = PlunderTests.Account("alice");
+                alice.AddMail(Schema.Enums.Mail.Type.General, "1|", Plunder.GoldCard, 300);
+                alice.AddMail(Schema.Enums.Mail.Type.PVP, "W|WMPvP|Attack|0|0|3|Bob", 0, 0);
+                alice.AddMail(Schema.Enums.Mail.Type.PVP, "L|Plunder|Defence|Carl|4|0|25|100", 0, 0);
+
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\ndump\nclick MailPanel/OnClickPVPDefenceMailTap\ndump");
+                string[] tabs = output.Split("> dump");
+                Assert.Contains("nameText \"Your reward has arrived.\"", tabs[1]);
+                Assert.Contains("infoText \"Gold X 300\"", tabs[1]);
+                Assert.Contains("nameText \"Bob\"", tabs[2]);
+                Assert.Contains("winText \"Attack won\"", tabs[2]);
+                Assert.Contains("nameText \"Carl\"", tabs[3]);
+                Assert.DoesNotContain("Bob", tabs[3]);
+                Assert.Equal(60300, alice.Currency.Gold);
+                Assert.Equal(2, alice.Mails.Count);
+            }
+        }
+
+        [Fact]
+        public void AGuildNeedsANameAndIsFoundedForItsGold()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click Buttons/478\nclick CreateGuildPanel/OnClickConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\nwait 1\ntype CreateGuildPanel/Name Sea Wolves\nclick CreateGuildPanel/OnClickConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
+                Assert.Contains("\"A guild name has 2 to 12 letters.\"", output);
+                Assert.Contains("guildNameText \"Sea Wolves\"", output);
+                Assert.Contains("Grade \"Master\"", output);
+                Assert.Equal("Sea Wolves", GuildOf("alice").Name);
+                Assert.Equal(10000, PlunderTests.Account("alice").Currency.Gold);
+            }
+        }
+
+        [Fact]
+        public void APlayerJoinsAndTheMasterReadsTheMembersAndPromotesHim()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                Assert.Equal(Grade.Member, Guild.GradeOf(PlunderTests.Account("bob")));
+
+                string output = PlunderTests.Play(run, "alice", ToGuild + "dump\nclick Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickGuildGradeUp\nwait 1\ndump");
+                Assert.Contains("nameText \"Pirate2\"", output);
+                Assert.Contains("Grade \"Member\"", output);
+                Assert.Contains("\"The grade was changed.\"", output);
+                Assert.Equal(Grade.VipGuildMember, Guild.GradeOf(PlunderTests.Account("bob")));
+            }
+        }
+
+        [Fact]
+        public void TheMasterChangesTheGuildsOptions()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                string output = PlunderTests.Play(run, "alice", ToGuild + OwnGuildInfo + "click GuildInfoPanel/OnClickGuildOptionChange\ntype ChangeGuildOptionPanel/Notice Welcome aboard\nclick ChangeGuildOptionPanel/OpenType/Next\nclick ChangeGuildOptionPanel/JoinLevel/Up\nclick ChangeGuildOptionPanel/OnClickSave\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
+                Assert.Contains("Notice \"Welcome aboard\"", output);
+                Assert.Contains("SecurityType \"Private\"", output);
+                Assert.Contains("levelLimitText \"2Lv\"", output);
+                Assert.Equal("Welcome aboard", GuildOf("alice").Notice);
+                Assert.False(GuildOf("alice").Public);
+                Assert.Equal(2, GuildOf("alice").JoinLevel);
+            }
+        }
+
+        [Fact]
+        public void AMemberLeavesTheGuild()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                string output = PlunderTests.Play(run, "bob", ToGuild + OwnGuildInfo + "click GuildInfoPanel/OnClickLeaveGuild\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
+                Assert.DoesNotContain("GuildInfoPanel", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Null(GuildOf("bob"));
+                Assert.Equal(1, GuildOf("alice").Count);
+            }
+        }
+
+        [Fact]
+        public void GuildChatReachesTheMembers()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                string said = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnChatting\ntype ChattingPanel/Enter Ahoy mates\nclick ChattingPanel/SendChatting\nwait 1\ndump");
+                Assert.Contains("text \"Ahoy mates\"", said);
+
+                string heard = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnChatting\nwait 1\ndump");
+                Assert.Contains("GuildName \"Sea Wolves\"", heard);
+                Assert.Contains("nickName \"Pirate1 : \"", heard);
+                Assert.Contains("text \"Ahoy mates\"", heard);
+            }
+        }
+
+        [Fact]
+        public void TheMasterSendsAMemberToTheGuildWars()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click Content/PlayerInfoSlot(Clone)/War[1]\nwait 1\ndump");
+                Assert.Contains("War <m_Sprite> [on]", output);
+                Assert.Equal(Schema.Enums.Toggle.Type.On, GuildOf("alice").Members.Find(m => m.Account.Name == "Pirate2").OnOff);
+            }
+        }
+
+        [Fact]
+        public void TheColosseumTabRanksThePlayersAndShowsTheSeasonRewards()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Account("alice").UserLevel = 8;
+                PlunderTests.Account("bob").ColosseumScore = 120;
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\ndump\nclick ColosseumInfoPanel/OnClickSeasonRewardButton\nwait 1\ndump");
+                string list = output.Substring(output.IndexOf("Content"));
+                Assert.True(list.IndexOf("\"Pirate2\"") < list.IndexOf("\"Pirate1\""));
+                Assert.Contains("scoreText \"120\"", list);
+                Assert.Contains("Reward(Clone)", output);
+            }
+        }
+
+        [Fact]
+        public void OnlyOfficersChangeTheGradesOfMembersBelowThem()
+        {
+            Assert.True(Guild.MayChangeGrade(Grade.Master, Grade.VipGuildMember, Grade.Employee, 2));
+            Assert.True(Guild.MayChangeGrade(Grade.Employee, Grade.Member, Grade.VipGuildMember, 2));
+            Assert.True(Guild.MayChangeGrade(Grade.Employee, Grade.Request, Grade.Member, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.Employee, Grade.VipGuildMember, Grade.Employee, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.Employee, Grade.Employee, Grade.VipGuildMember, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.Master, Grade.Employee, Grade.Master, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.VipGuildMember, Grade.Member, Grade.NormalGuildMember, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.Master, Grade.Member, Grade.Request, 2));
+            Assert.False(Guild.MayChangeGrade(Grade.Master, Grade.Request, Grade.Member, 30));
+        }
+
+        [Fact]
+        public void AMemberGetsNoOfficersButtonsAndCannotChangeTheOptions()
+        {
+            using (GameRun run = Start("alice", "bob", "carl"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                PlunderTests.Play(run, "carl", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                string output = PlunderTests.Play(run, "bob", ToGuild + "click Content/PlayerInfoSlot(Clone)[2]\nwait 1\ndump\nclick PlayerInfoPanel/OnClickClose\nwait 1\n" + OwnGuildInfo + "dump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("userNameText \"Pirate3\"", dumps[1]);
+                Assert.DoesNotContain("OnClickGuildGradeUp", dumps[1]);
+                Assert.DoesNotContain("OnClickMemberDropButton", dumps[1]);
+                Assert.DoesNotContain("OnClickGuildOptionChange", dumps[2]);
+                Assert.Contains("OnClickLeaveGuild", dumps[2]);
+            }
+        }
+
+        [Fact]
+        public void AColosseumWinAddsTheGradesWinPointsAndALossTakesItsLosePoints()
+        {
+            Assert.Equal(20, Colosseum.Score(0, true));
+            Assert.Equal(0, Colosseum.Score(5, false));
+            Assert.Equal(90, Colosseum.Score(100, false));
+        }
+    }
+}
