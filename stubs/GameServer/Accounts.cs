@@ -52,6 +52,9 @@ namespace GameServer
 		public int PlunderTarget = 0;
 		public int PlunderNpc = 0;
 		public long LastConnect = 0;
+		public Dictionary<int, List<long>> Bought = new Dictionary<int, List<long>>();
+		public List<RetryBoost> RetryBoosts = new List<RetryBoost>();
+		public Dictionary<Schema.Enums.Ads.Type, long> NextAds = new Dictionary<Schema.Enums.Ads.Type, long>();
 
 		public Connection Connection;
 
