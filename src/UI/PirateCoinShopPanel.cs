@@ -212,6 +212,7 @@ namespace UI
 					center = 0;
 					break;
 			}
+			buyCenter = center;
 
 			// When this row's first shop id is 2001 and pirate storage is full, no buy buttons are
 			// shown.
@@ -375,6 +376,7 @@ namespace UI
 		/// </summary>
 		public void BuyCoin(int id)
 		{
+			id -= buyCenter;
 			if (curSelectShopList != null)
 			{
 				if (curSelectShopList.IsBilling)
@@ -417,6 +419,7 @@ namespace UI
 			saveBuyId = id;
 		}
 		private int saveBuyId;
+		private int buyCenter;
 		/// <summary>
 		/// Sends the boost or shop purchase request and shows the wait panel until the reply
 		/// arrives. Billing purchases go through IAPManager instead, and its result arrives later.
@@ -470,6 +473,7 @@ namespace UI
 		{
 			curSelectShopList = null;
 			curSelectedPackId = this.listPackId[id];
+			buyCenter = 0;
 			Selector.transform.SetParent(listPackBtn[id].transform);
 			Selector.transform.localPosition = Vector3.zero;
 

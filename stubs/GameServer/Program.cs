@@ -83,6 +83,7 @@ namespace GameServer
 			Add<Schema.Module.Social>(new Modules.Social(), typeof(Message.Module.Social.Api));
 			Add<Schema.Module.Tool>(new Modules.Tool(), typeof(Message.Module.Tool.Api));
 			Add<Schema.Module.Play>(new Modules.Play(), typeof(Message.Module.Play.Api));
+			Add<Schema.Module.Shop>(new Modules.Shop(), typeof(Message.Module.Shop.Api));
 		}
 
 		static string Setting(string name, string value)

@@ -20,6 +20,7 @@ namespace Message.Module.Shop
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -35,6 +36,7 @@ namespace Message.Module.Shop
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -48,6 +50,7 @@ namespace Message.Module.Shop
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;
@@ -62,6 +65,7 @@ namespace Message.Module.Shop
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoContract]
@@ -84,6 +88,7 @@ namespace Message.Module.Shop
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

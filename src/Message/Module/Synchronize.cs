@@ -187,6 +187,7 @@ namespace Message.Module.Synchronize
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

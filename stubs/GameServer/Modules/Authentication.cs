@@ -81,6 +81,7 @@ namespace GameServer.Modules
 			reply.HgihkrudLevel = account.HgihkrudLevel;
 			notifier.Sender.Response(notifier.Handle, reply);
 			Guild.SignIn((Connection)notifier.Sender);
+			Shop.SignIn((Connection)notifier.Sender);
 		}
 	}
 }

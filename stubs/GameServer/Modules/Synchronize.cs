@@ -1,4 +1,6 @@
 // Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills).
+using System;
+using System.Collections.Generic;
 using Engine.Framework;
 using Message.Module.Synchronize;
 
@@ -84,6 +86,53 @@ namespace GameServer.Modules
 				reply.Replay = Accounts.Replays[msg.No - 1];
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// When each ad may next be watched, and the ad reward on offer today (its AdReward row).
+		/// </summary>
+		public static void TellAds(Connection connection)
+		{
+			Ads ads = new Ads();
+			List<System.Xml.Linq.XElement> rewards = Tables.Rows("AdReward");
+			foreach (Schema.Enums.Ads.Type type in new Schema.Enums.Ads.Type[] { Schema.Enums.Ads.Type.BoonStep, Schema.Enums.Ads.Type.InstantStep })
+			{
+				long next;
+				connection.Account.NextAds.TryGetValue(type, out next);
+				ads.Infos.Add(new Schema.Data.Ads() { Type = type, Timestamp = next, Value1 = Tables.Int(rewards[DateTime.UtcNow.DayOfYear % rewards.Count], "Id") });
+			}
+			connection.Notify(ads);
+		}
+
+		/// <summary>
+		/// A watched instant-step ad pays today's AdReward card, Amount of it, once a day: the next
+		/// one waits for 00:00 UTC.
+		/// </summary>
+		protected override void OnRewardAds(Notifier notifier, RewardAds msg)
+		{
+			Connection connection = (Connection)notifier.Sender;
+			Account account = connection.Account;
+			RewardAds reply = new RewardAds() { Type = msg.Type, Currency = account.Currency };
+			long next;
+			account.NextAds.TryGetValue(Schema.Enums.Ads.Type.InstantStep, out next);
+			if (msg.Type != Schema.Enums.Ads.Type.InstantStep || next > DateTime.UtcNow.Ticks)
+			{
+				reply.Result = RewardAds.ErrorCode.Fail;
+				connection.Response(notifier.Handle, reply);
+				return;
+			}
+			List<System.Xml.Linq.XElement> rewards = Tables.Rows("AdReward");
+			System.Xml.Linq.XElement reward = rewards[DateTime.UtcNow.DayOfYear % rewards.Count];
+			int amount = Tables.Int(reward, "Amount");
+			string type = (string)Tables.Row("Card", Tables.Int(reward, "Reward")).Attribute("CharType");
+			if (type == "Gold")
+				account.Currency.Gold += amount;
+			else if (type == "Cash")
+				account.Currency.Cash += amount;
+			reply.Reward = new Schema.Data.Character() { Id = Tables.Int(reward, "Reward"), Count = amount };
+			account.NextAds[Schema.Enums.Ads.Type.InstantStep] = DateTime.UtcNow.Date.AddDays(1).Ticks;
+			connection.Response(notifier.Handle, reply);
+			TellAds(connection);
 		}
 	}
 }
