@@ -1,0 +1,64 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// A stage's script, run by the stage event manager on the battle scene in this process: each
+    /// step starts when the one before it is done.
+    /// </summary>
+    public class StageEventTests
+    {
+        static bool Shown<T>() where T : MonoBehaviour
+        {
+            T panel;
+            return UIManager.Instance.TryGetPanel(out panel) && panel != null;
+        }
+
+        [Fact]
+        public void TheFirstBattlesScriptWaitsForEachStepsCondition()
+        {
+            Scene.InGameScene scene = Battlefield.Load();
+            scene.CurIniter = new Scene.InGameScene.UnknownIniter();
+            SerialData.Ship layout = Battlefield.Layout();
+            layout.Characters.Add(new SerialData.Ship.ShipChracter() { tableID = 1001, lv = 1, posx = -2 });
+            layout.Characters.Add(new SerialData.Ship.ShipChracter() { tableID = 1002, lv = 1, posx = 2 });
+            scene.myShip.CreateShip(layout, true);
+            scene.myShip.SetPos(new Vector2(-14, 0));
+            scene.enemyShip.CreateShip(Battlefield.Layout(), true);
+            Host.Frames(2);
+            Character jack = scene.myShip.GetCharactersInShip().Find(c => c.metadata.Id == 1001);
+
+            StageEventManager.Instance.LoadEvent("tutorial_battle");
+            Host.Frames(1);
+            // The fade comes first; the narrator speaks once it is over.
+            Assert.True(Shown<UI.FadePanel>());
+            Assert.False(Shown<UI.NarrationPanel>());
+            Assert.True(Host.RunUntil(() => Shown<UI.NarrationPanel>(), 60));
+
+            // The narrator and then Jack wait to be read; the battle begins only after them.
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return Shown<UI.CharacterTalkPanel>(); }, 120));
+            Assert.Equal(Scene.InGameScene.GameState.Block, scene.GetState());
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return scene.GetState() == Scene.InGameScene.GameState.Battle; }, 120));
+
+            // The finger points at the cannon's surface while the script waits for a shot.
+            Assert.True(Host.RunUntil(() => Host.Find("TopFinger") != null, 30));
+            Host.Frames(60);
+            Assert.True(Host.Find("TopFinger") != null);
+            Assert.True(StageEventManager.Instance.IsRunning);
+
+            CharacterCannon cannon = scene.myShip.CharacterCannon;
+            cannon.LoadCharacter(jack);
+            Host.Frames(5);
+            cannon.MsgFireCharacter(2000, 4500);
+            Assert.True(Host.RunUntil(() => jack.GetIsFiring(), 10));
+
+            // The finger goes; Jack speaks only once he has landed.
+            Assert.True(Host.RunUntil(() => !Shown<UI.UITutorialFingerPanel>(), 10));
+            Assert.False(Shown<UI.UISpeechBubble>());
+            Assert.True(Host.RunUntil(() => !jack.GetIsFiring(), 150));
+            Host.Frames(2);
+            Assert.True(Host.Find("UISpeechBubble") != null);
+        }
+    }
+}
