@@ -86,7 +86,10 @@ namespace UI
                     cannon.MsgFireCharacter((int)(info.PowerMag * 100), (int)(info.Angle * 100), (int)(world.x * 100), (int)(world.y * 100));
                 }
                 else if (InGameScene.Instance.IsFirePossible())
+                {
+                    cannon.Update();
                     cannon.MsgFireCharacter();
+                }
             }
             else if (!eventData.dragging && InGameScene.Instance.GetCurSpellIndex() != -1)
             {
