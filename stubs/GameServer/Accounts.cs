@@ -37,6 +37,9 @@ namespace GameServer
 		public int CoinModeRegion = 0;
 		public int RegionPlaying = 0;
 		public Dictionary<int, int> RegionStars = new Dictionary<int, int>();
+		public Dictionary<int, Region> Regions = new Dictionary<int, Region>();
+		public int ExtensionPlaying = 0;
+		public List<int> Achieved = new List<int>();
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;

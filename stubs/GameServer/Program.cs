@@ -78,6 +78,7 @@ namespace GameServer
 			Add<Schema.Module.Synchronize>(new Modules.Synchronize(), typeof(Message.Module.Synchronize.Api));
 			Add<Schema.Module.Colosseum>(new Modules.Colosseum(), typeof(Message.Module.Colosseum.Api));
 			Add<Schema.Module.Port>(new Modules.Port(), typeof(Message.Module.Port.Api));
+			Add<Schema.Module.WorldMap>(new Modules.WorldMap(), typeof(Message.Module.WorldMap.Api));
 			Add<Schema.Module.Plunder>(new Modules.Plunder(), typeof(Message.Module.Plunder.Api));
 			Add<Schema.Module.Guild>(new Modules.Guild(), typeof(Message.Module.Guild.Api));
 			Add<Schema.Module.PostBox>(new Modules.PostBox(), typeof(Message.Module.PostBox.Api));

@@ -55,6 +55,7 @@ namespace GameServer.Modules
 				int best;
 				account.RegionStars.TryGetValue(reply.Id, out best);
 				account.RegionStars[reply.Id] = Math.Max(best, msg.Stars);
+				WorldMap.Cleared(account, reply.Id);
 				account.Currency.Gold += Int(region, "Gold");
 				if (Int(region, "Reward") != 0)
 					reply.Rewards.Add(Reward(account, Int(region, "Reward"), 1));

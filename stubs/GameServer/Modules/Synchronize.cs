@@ -4,7 +4,7 @@ using Message.Module.Synchronize;
 
 namespace GameServer.Modules
 {
-	public class Synchronize : Schema.Module.Synchronize
+	public partial class Synchronize : Schema.Module.Synchronize
 	{
 		/// <summary>
 		/// A platform id no account holds yet is linked to the signed-in account; Idx answers the

@@ -1,0 +1,142 @@
+// Game-server stand-in: the world map module (the enemies a region shows and the search for new
+// ones) and the achievements the map reads (the stars won in each region and in all).
+using System;
+using System.Collections.Generic;
+using System.Xml.Linq;
+using Engine.Framework;
+using Message.Module.WorldMap;
+
+namespace GameServer.Modules
+{
+	public class WorldMap : Schema.Module.WorldMap
+	{
+		static readonly Random random = new Random();
+
+		/// <summary>
+		/// The highest region the account has opened: the one of its level's map.
+		/// </summary>
+		public static int OpenRegion(Account account)
+		{
+			XElement map = Tables.Rows("WorldMap").Find(row => Tables.Int(row, "Num") == account.UserLevel);
+			return map != null ? Tables.Int(map, "Region") : 0;
+		}
+
+		/// <summary>
+		/// A region's enemies as the account last searched them: every RegionEnemy row of the region,
+		/// in a new placement (Pos) at each search, none cleared yet.
+		/// </summary>
+		public static Schema.Data.Region Region(Account account, int region, bool search)
+		{
+			Schema.Data.Region info;
+			if (!account.Regions.TryGetValue(region, out info) || search)
+			{
+				info = new Schema.Data.Region() { Pos = random.Next(), RefreshTime = DateTime.UtcNow.Ticks };
+				foreach (XElement enemy in Tables.Rows("RegionEnemy"))
+				{
+					if (Tables.Int(enemy, "Region") == region)
+						info.Infos.Add(new Schema.Data.Region.Info() { Id = Tables.Int(enemy, "Id") });
+				}
+				account.Regions[region] = info;
+			}
+			return info;
+		}
+
+		/// <summary>
+		/// A cleared enemy sinks on the map until the region is searched again.
+		/// </summary>
+		public static void Cleared(Account account, int enemy)
+		{
+			foreach (Schema.Data.Region region in account.Regions.Values)
+			{
+				Schema.Data.Region.Info info = region.Infos.Find(i => i.Id == enemy);
+				if (info != null)
+					info.Clear = true;
+			}
+		}
+
+		/// <summary>
+		/// The stars of each enemy (ClearRegion, by enemy: the stars won plus one) and of all
+		/// (TotalStars, record 0: the sum of the stars won), with the rewards already taken.
+		/// </summary>
+		public static void SendStars(Account account, Connection connection)
+		{
+			Message.Module.Synchronize.UpdateAchievement regions = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.ClearRegion };
+			Message.Module.Synchronize.UpdateAchievement total = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.TotalStars };
+			total.Records[0] = TotalStars(account);
+			foreach (KeyValuePair<int, int> stars in account.RegionStars)
+				regions.Records[stars.Key] = stars.Value;
+			foreach (int id in account.Achieved)
+			{
+				XElement row = Tables.Row("Achievement", id);
+				if (row == null)
+					continue;
+				if ((string)row.Attribute("Type") == "ClearRegion")
+					regions.Completes.Add(id);
+				else if ((string)row.Attribute("Type") == "TotalStars")
+					total.Completes.Add(id);
+			}
+			connection.Notify(regions);
+			connection.Notify(total);
+		}
+
+		public static int TotalStars(Account account)
+		{
+			int total = 0;
+			foreach (int stars in account.RegionStars.Values)
+				total += Math.Max(0, stars - 1);
+			return total;
+		}
+
+		/// <summary>
+		/// A region the account has opened shows its enemies (after the stars the map reads); one
+		/// beyond comes back without them, with the region the account extends and how far.
+		/// </summary>
+		protected override void OnRegionInfo(Notifier notifier, RegionInfo msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			RegionInfo reply = new RegionInfo() { Region = msg.Region };
+			if (msg.Region >= 1 && msg.Region <= OpenRegion(account))
+			{
+				SendStars(account, (Connection)notifier.Sender);
+				reply.Info = Region(account, msg.Region, false);
+				reply.WorldPvP = new Schema.Data.WorldPvP();
+			}
+			else
+			{
+				reply.ExtensionRegion = OpenRegion(account);
+				reply.ExtensionCount = account.ExtensionCount;
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A search is free once three enemies of the region are cleared, and costs the WorldMap
+		/// RefreshCash before; a region not opened cannot be searched (InvalidSeed).
+		/// </summary>
+		protected override void OnRegionRefresh(Notifier notifier, RegionRefresh msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			RegionRefresh reply = new RegionRefresh() { Region = msg.Region };
+			if (msg.Region < 1 || msg.Region > OpenRegion(account))
+			{
+				reply.Result = RegionRefresh.ErrorCode.InvalidSeed;
+			}
+			else
+			{
+				int cost = Region(account, msg.Region, false).Infos.FindAll(i => i.Clear).Count >= 3 ? 0 : Tables.Config("WorldMap", "RefreshCash");
+				if (account.Currency.Cash < cost)
+				{
+					reply.Result = RegionRefresh.ErrorCode.InvalidSeed;
+				}
+				else
+				{
+					account.Currency.Cash -= cost;
+					reply.Info = Region(account, msg.Region, true);
+					reply.WorldPvP = new Schema.Data.WorldPvP();
+				}
+			}
+			reply.Currency = account.Currency;
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+	}
+}
