@@ -1,0 +1,107 @@
+using System.Text.RegularExpressions;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
+    /// stars, the star reward, the search, an extension battle and a stage's start.
+    /// </summary>
+    public class WorldMapTests
+    {
+        const string ToWorldMap = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n";
+
+        [Fact]
+        public void TheWorldMapOpensOnTheNewestMapAndSailsBack()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "dump\nclick WorldMapPanel/OnPrevButton\nwait 4\ndump");
+                int back = output.LastIndexOf("> click WorldMapPanel/OnPrevButton");
+                Assert.Contains("Dialog \"Skull Island\"", output.Substring(0, back));
+                Assert.Contains("Dialog \"East Sea\"", output.Substring(back));
+                Assert.Equal(3, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
+                Assert.Contains("Name \"Small Fishing Boat\"", output.Substring(back));
+            }
+        }
+
+        [Fact]
+        public void AStageStartsFromItsShipOnTheMap()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\ndump\n"
+                    + "click BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("BattleInfoPanel", output);
+                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
+                Assert.InRange(account.RegionPlaying, 11, 13);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
+        public void ARegionsStagesShowTheirStars()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                account.RegionStars[11] = 4;
+                account.RegionStars[12] = 2;
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnInformation\nwait 1\ndump");
+                string panel = output.Substring(output.LastIndexOf("    StarPanel"));
+                Assert.Contains("Name \"East Sea\"", panel);
+                Assert.Equal("4", PortTests.Number(panel, "Cur"));
+                Assert.Equal("9", PortTests.Number(panel, "Max"));
+                Assert.Contains("Name \"Small Fishing Boat\"", panel);
+            }
+        }
+
+        [Fact]
+        public void TheStarRewardIsHeldBackUntilEarnedThenTaken()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\ndump");
+                Assert.DoesNotContain("OnRewardBtn", output.Substring(output.LastIndexOf("StarTotalPanel")));
+
+                account.RegionStars[11] = 2;
+                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump");
+                Assert.Contains(16, account.Achieved);
+                Assert.Single(account.Cards, card => card.Id == 6001);
+                Assert.Contains("\"You received the reward.\"", output);
+            }
+        }
+
+        [Fact]
+        public void ASearchCostsJewelsAndPlacesTheEnemiesAgain()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 50);
+                run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4");
+                long seed = account.Regions[1000].Pos;
+                run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
+                Assert.Equal(40, account.Currency.Cash);
+                Assert.NotEqual(seed, account.Regions[1000].Pos);
+            }
+        }
+
+        [Fact]
+        public void AnExtensionBattleStartsFromTheNewestMap()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(1, 1000, 0);
+                string output = run.Play(ToWorldMap + "dump\nclick map_ext_1/OnStartMission\nwait 1\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("map_ext_2", output);
+                Assert.Equal(1, account.ExtensionPlaying);
+                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+    }
+}
