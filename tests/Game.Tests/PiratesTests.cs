@@ -194,3 +194,86 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The rules pirates management rests on, on the tables the patch loads: the list's sort orders,
+    /// the materials evolution, combination and awakening ask for, the enhance levels, and the
+    /// experience a training slot gives by the time it has run.
+    /// </summary>
+    public class PiratesRuleTests
+    {
+        static Data.Card Pirate(int uid, int id, int rank, int exp)
+        {
+            return UserDataManager.Instance.AddCharacter(new Schema.Data.Character() { UID = uid, Id = id, Rank = rank, Exp = exp, Count = 1 }).Data;
+        }
+
+        [Fact]
+        public void TheListSortsByGradeThenByLevel()
+        {
+            Patched.Load();
+            System.Collections.Generic.List<Data.Card> cards = new System.Collections.Generic.List<Data.Card>
+            {
+                Pirate(1, 1001, 2, 0), Pirate(2, 1002, 1, 300), Pirate(3, 1003, 3, 100)
+            };
+            cards.Sort(Data.Card.GradeCompare);
+            Assert.Equal(new[] { 2, 1, 3 }, cards.ConvertAll(card => card.schemadata.UID));
+            cards.Sort(Data.Card.LevelCompare);
+            Assert.Equal(new[] { 1, 3, 2 }, cards.ConvertAll(card => card.schemadata.UID));
+            Assert.Equal(new[] { 1, 2, 3 }, cards.ConvertAll(card => card.Level));
+        }
+
+        [Fact]
+        public void EvolutionCombinationAndAwakeningAskForTheirMaterials()
+        {
+            Patched.Load();
+            ResourceManagerNew.Instance.GlobalImage = (ResourceManagerNew.Instance.Load("prefabs.unity3d", "Image") as UnityEngine.GameObject).GetComponent<UnityEngine.UI.Image>();
+            Data.Card jack = Pirate(1, 1001, 1, 0);
+            System.Collections.Generic.List<Data.Card> two = new System.Collections.Generic.List<Data.Card> { Pirate(2, 1001, 1, 0), Pirate(3, 1002, 1, 0) };
+            UserDataManager.Instance.SetGameMoney(2000);
+            Assert.False(UI.PirateEvolutionPanel_New.HaveMaterial(jack, two));
+            two.Add(Pirate(4, 1003, 1, 0));
+            Assert.True(UI.PirateEvolutionPanel_New.HaveMaterial(jack, two));
+            UserDataManager.Instance.SetGameMoney(1999);
+            Assert.False(UI.PirateEvolutionPanel_New.HaveMaterial(jack, two));
+
+            Assert.True(UI.PirateCombinePanel_New.HaveMaterial(jack, two.GetRange(0, 1), false));
+            Assert.False(UI.PirateCombinePanel_New.HaveMaterial(jack, new System.Collections.Generic.List<Data.Card>(), false));
+
+            UserDataManager.Instance.SetGameMoney(10000);
+            UserDataManager.Instance.SetMagicBeer(9);
+            Assert.False(UI.PirateAwakePanel_New.CheckMaterial());
+            UserDataManager.Instance.SetMagicBeer(10);
+            Assert.True(UI.PirateAwakePanel_New.CheckMaterial());
+        }
+
+        [Fact]
+        public void AnItemIsEnhancedUpToItsTablesLastLevel()
+        {
+            Patched.Load();
+            Data.Item cutlass = Data.Item.GenerateDataWithSchemaData(2001, 2);
+            Assert.True(UI.PiratesManage.ItemEnhanceState.IsMaxEnhanced(cutlass));
+            cutlass.SetLevel(3);
+            Assert.False(UI.PiratesManage.ItemEnhanceState.IsMaxEnhanced(cutlass));
+        }
+
+        [Fact]
+        public void ATrainingSlotGivesItsPointsOverItsDuration()
+        {
+            Patched.Load();
+            Data.Card jack = Pirate(1, 1001, 1, 50);
+            long now = System.DateTime.UtcNow.Ticks;
+            Data.TrainingSlot slot = new Data.TrainingSlot();
+            slot.Init(new Schema.Data.TrainingSlot() { SlotUID = 9, Metadata = 1, CharacterUID = 1, BeginTime = now - System.TimeSpan.FromSeconds(150).Ticks, ExpireTime = now + System.TimeSpan.FromSeconds(150).Ticks });
+            Assert.InRange(slot.TempCharacterData.schemadata.Exp, 50 + 300, 50 + 302);
+
+            slot.SchemaData.BeginTime = now - System.TimeSpan.FromSeconds(1000).Ticks;
+            slot.SchemaData.ExpireTime = now - System.TimeSpan.FromSeconds(700).Ticks;
+            slot.RefreshCharacterData();
+            Assert.Equal(50 + 600, slot.TempCharacterData.schemadata.Exp);
+            Assert.Equal(4, slot.TempCharacterData.Level);
+            Assert.Equal(50, jack.schemadata.Exp);
+        }
+    }
+}

@@ -105,3 +105,64 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The rules the world map rests on, on the tables the patch loads: star totals from the stars
+    /// won against each enemy, the stars a region's extension battles ask of the region before, and
+    /// the wanted ranks by points.
+    /// </summary>
+    public class WorldMapRuleTests
+    {
+        static void Stars(params int[] enemyAndRecord)
+        {
+            Message.Module.Synchronize.UpdateAchievement records = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.ClearRegion };
+            for (int i = 0; i < enemyAndRecord.Length; i += 2)
+                records.Records[enemyAndRecord[i]] = enemyAndRecord[i + 1];
+            Override.Achievements.ClearRegion.Instance.SetData(records);
+        }
+
+        [Fact]
+        public void ARegionsStarsAreTheStarsWonAgainstEachEnemy()
+        {
+            Patched.Load();
+            UI.ExtensionShip ship = new UnityEngine.GameObject("ship").AddComponent<UI.ExtensionShip>();
+            int cur = 0, need = 0;
+            Stars(11, 4, 12, 2, 13, 0, 21, 4);
+            ship.CheckStarCnt(1000, ref cur, ref need);
+            Assert.Equal(3 + 1, cur);
+            ship.CheckStarCnt(1001, ref cur, ref need);
+            Assert.Equal(3, cur);
+        }
+
+        [Fact]
+        public void AnExtensionOpensOnceTheRegionBeforeHasItsStars()
+        {
+            Patched.Load();
+            UI.ExtensionShip ship = new UnityEngine.GameObject("ship").AddComponent<UI.ExtensionShip>();
+            int cur = 0, need = 0;
+            Stars();
+            Assert.True(ship.CheckStarCnt(999, ref cur, ref need));
+            Assert.Equal(0, need);
+            Assert.False(ship.CheckStarCnt(1000, ref cur, ref need));
+            Assert.Equal(Config.BossStar.Region1, need);
+            Stars(11, 3, 12, 2);
+            Assert.True(ship.CheckStarCnt(1000, ref cur, ref need));
+            Assert.False(ship.CheckStarCnt(1001, ref cur, ref need));
+        }
+
+        [Fact]
+        public void WantedPointsClimbTheWantedRanks()
+        {
+            Patched.Load();
+            Assert.Equal(1, Metadata.WantedRank.CurWantedRank(0).Id);
+            Assert.Equal(1, Metadata.WantedRank.CurWantedRank(199).Id);
+            Assert.Equal(2, Metadata.WantedRank.CurWantedRank(200).Id);
+            Assert.Equal(2, Metadata.WantedRank.NextWantedRank(0).Id);
+            Assert.Equal(3, Metadata.WantedRank.NextWantedRank(250).Id);
+            Assert.Null(Metadata.WantedRank.NextWantedRank(300));
+            Assert.Equal(3, Metadata.WantedRank.CurWantedRank(5000).Id);
+        }
+    }
+}
