@@ -229,8 +229,11 @@ namespace UnityEngine
             if (float.IsInfinity(speed) || m_StateTime >= StateLength)
             {
                 Exit();
-                m_State = DefaultState;
-                m_StateTime = 0f;
+                if (!m_Playing)
+                {
+                    m_State = DefaultState;
+                    m_StateTime = 0f;
+                }
             }
             else
             {
