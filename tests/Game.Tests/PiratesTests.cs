@@ -182,6 +182,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnExpItemRaisesALevelAndASkillBookTeachesItsSkill()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(1001);
+                account.AddCard(5003).Count = 2;
+                string use = "click OnClickPirateItemUse\nwait 2\nclick ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickPirateItemUseButton\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 3\n";
+                run.Play(ToInfo + use);
+                Assert.Equal(100, Card(account, 3).Exp);
+                Assert.Equal(1, Card(account, 4).Count);
+
+                account.Cards.Remove(Card(account, 4));
+                account.AddCard(6101);
+                string output = run.Play(ToInfo + use + "dump");
+                Assert.Equal(6101, Card(account, 3).SkillBook);
+                Assert.DoesNotContain(account.Cards, card => card.Id == 6101);
+                Assert.Contains("skillName \"Rapid Shot\"", output);
+            }
+        }
+
+        [Fact]
+        public void APirateWearsASkinItsAccountHolds()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(1001, 8001);
+                string output = run.Play(ToInfo + "click LeftCurrentCharacterInfoTap/OnSkinBtn\nwait 1\nclick SkinSlot(Clone)/UICoin2D[1]\nwait 1\nclick SkinListPanel/Hide\nwait 2\ndump");
+                Assert.Equal(8001, Card(account, 3).Skin);
+                Assert.Contains("characterImage <char_8001>", output.Substring(output.LastIndexOf("LeftCurrentCharacterInfoTap")));
+            }
+        }
+
+        [Fact]
         public void ASoldPirateLeavesForItsGradesGold()
         {
             using (GameRun run = new GameRun())
