@@ -215,6 +215,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void PiecesMakeTheirPirateAndAnItemIsSold()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(2001);
+                account.AddCard(7003).Count = 12;
+                const string toItems = PortTests.ToPort + "click InPortPanel/OnItemButtonClick\nwait 2\n";
+                string output = run.Play(toItems + "click ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickPieceAssembleButton\nwait 3\ndump");
+                Assert.Equal(2, Card(account, 4).Count);
+                Assert.Single(account.Cards, card => card.Id == 1003 && card.Rank == 2);
+                Assert.Contains("coinGetText \"You got Bart!\"", output);
+
+                run.Play(toItems + "click ItemSlot(Clone)/Slot[1]\nwait 1\nclick SimpleCardInfoPanel/OnClickSellButton\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
+                Assert.Null(Card(account, 3));
+                Assert.Equal(100000 + 100, account.Currency.Gold);
+            }
+        }
+
+        [Fact]
         public void ASoldPirateLeavesForItsGradesGold()
         {
             using (GameRun run = new GameRun())
