@@ -40,6 +40,7 @@ namespace GameServer
 		public Dictionary<int, Region> Regions = new Dictionary<int, Region>();
 		public int ExtensionPlaying = 0;
 		public List<int> Achieved = new List<int>();
+		public List<int> Collected = new List<int>();
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
@@ -64,6 +65,8 @@ namespace GameServer
 		{
 			Schema.Data.Character card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
 			Cards.Add(card);
+			if (!Collected.Contains(id))
+				Collected.Add(id);
 			return card;
 		}
 

@@ -81,6 +81,7 @@ namespace GameServer.Modules
 			reply.HgihkrudLevel = account.HgihkrudLevel;
 			notifier.Sender.Response(notifier.Handle, reply);
 			Guild.SignIn((Connection)notifier.Sender);
+			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 		}
 	}
 }

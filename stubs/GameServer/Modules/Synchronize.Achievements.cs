@@ -9,7 +9,7 @@ namespace GameServer.Modules
 	{
 		/// <summary>
 		/// The first step of the type's chain not yet rewarded pays its Reward card once its Value0
-		/// is reached (NotAchieved before); the stars the map reads follow. Only the total of stars
+		/// is reached (NotAchieved before); the achievements follow. Only the total of stars
 		/// is counted by the server.
 		/// </summary>
 		protected override void OnRewardAchievement(Notifier notifier, RewardAchievement msg)
@@ -34,7 +34,7 @@ namespace GameServer.Modules
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
-			WorldMap.SendStars(account, (Connection)notifier.Sender);
+			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 		}
 	}
 }

@@ -55,11 +55,16 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The stars of each enemy (ClearRegion, by enemy: the stars won plus one) and of all
-		/// (TotalStars, record 0: the sum of the stars won), with the rewards already taken.
+		/// The achievements the maps and the collection read: the stars of each enemy (ClearRegion,
+		/// by enemy: the stars won plus one) and of all (TotalStars, record 0: the sum of the stars
+		/// won), with the rewards already taken, and every card the account has held (Collection).
 		/// </summary>
-		public static void SendStars(Account account, Connection connection)
+		public static void SendAchievements(Account account, Connection connection)
 		{
+			Message.Module.Synchronize.UpdateAchievement collection = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.Collection };
+			foreach (int id in account.Collected)
+				collection.Records[id] = 1;
+			connection.Notify(collection);
 			Message.Module.Synchronize.UpdateAchievement regions = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.ClearRegion };
 			Message.Module.Synchronize.UpdateAchievement total = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.TotalStars };
 			total.Records[0] = TotalStars(account);
@@ -88,7 +93,7 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A region the account has opened shows its enemies (after the stars the map reads); one
+		/// A region the account has opened shows its enemies (after the achievements it reads); one
 		/// beyond comes back without them, with the region the account extends and how far.
 		/// </summary>
 		protected override void OnRegionInfo(Notifier notifier, RegionInfo msg)
@@ -97,7 +102,7 @@ namespace GameServer.Modules
 			RegionInfo reply = new RegionInfo() { Region = msg.Region };
 			if (msg.Region >= 1 && msg.Region <= OpenRegion(account))
 			{
-				SendStars(account, (Connection)notifier.Sender);
+				SendAchievements(account, (Connection)notifier.Sender);
 				reply.Info = Region(account, msg.Region, false);
 				reply.WorldPvP = new Schema.Data.WorldPvP();
 			}
