@@ -91,6 +91,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCollectionDimsNothingHeldAndMarksAPirateHeldOnce()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                account.Cards.Remove(account.AddCard(1003));
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnClickCollectionButton\nwait 2\ndump");
+                string panel = output.Substring(output.LastIndexOf("    CollectionPanel"));
+                Assert.Matches("characterImage <char_1003>\n(?:.*\n)*? *Revive <m_Sprite>", panel);
+                Assert.Single(Regex.Matches(panel, "Revive <m_Sprite>"));
+            }
+        }
+
+        [Fact]
+        public void TheGuideLeadsToWhatIsNotTriedYet()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(10, 1000, 0);
+                string output = run.Play(PortTests.ToPort + "wait 1\ndump\nclick Guide(Clone)\nwait 3\ndump");
+                Assert.Contains("Guide(Clone) <achievement_13> [button]", output);
+                Assert.Contains("Text \"Pirates\"", output.Substring(output.LastIndexOf("> dump")));
+
+                account.Cards[0].Weapon = 2001;
+                output = run.Play(PortTests.ToPort + "wait 1\ndump");
+                Assert.DoesNotContain("<achievement_13>", output);
+            }
+        }
+
+        [Fact]
         public void AnExtensionBattleStartsFromTheNewestMap()
         {
             using (GameRun run = new GameRun())

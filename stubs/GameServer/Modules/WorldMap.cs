@@ -57,7 +57,8 @@ namespace GameServer.Modules
 		/// <summary>
 		/// The achievements the maps and the collection read: the stars of each enemy (ClearRegion,
 		/// by enemy: the stars won plus one) and of all (TotalStars, record 0: the sum of the stars
-		/// won), with the rewards already taken, and every card the account has held (Collection).
+		/// won), with the rewards already taken, every card the account has held (Collection), and the
+		/// pirates wearing equipment (EquipItem) and evolved past their table grade (Evolution).
 		/// </summary>
 		public static void SendAchievements(Account account, Connection connection)
 		{
@@ -65,6 +66,12 @@ namespace GameServer.Modules
 			foreach (int id in account.Collected)
 				collection.Records[id] = 1;
 			connection.Notify(collection);
+			Message.Module.Synchronize.UpdateAchievement equip = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.EquipItem };
+			Message.Module.Synchronize.UpdateAchievement evolution = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.Evolution };
+			equip.Records[0] = account.Cards.FindAll(card => card.Weapon != 0 || card.Armor != 0 || card.Accessory != 0).Count;
+			evolution.Records[0] = account.Cards.FindAll(card => card.Rank > 1 && Tables.Int(Tables.Row("Card", card.Id), "Rank") < card.Rank).Count;
+			connection.Notify(equip);
+			connection.Notify(evolution);
 			Message.Module.Synchronize.UpdateAchievement regions = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.ClearRegion };
 			Message.Module.Synchronize.UpdateAchievement total = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.TotalStars };
 			total.Records[0] = TotalStars(account);
