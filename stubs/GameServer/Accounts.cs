@@ -41,6 +41,7 @@ namespace GameServer
 		public int ExtensionPlaying = 0;
 		public List<int> Achieved = new List<int>();
 		public List<int> Collected = new List<int>();
+		public int WantedPoint = 0;
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;

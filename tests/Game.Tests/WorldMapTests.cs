@@ -121,6 +121,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWantedBoardShowsTheRanksAndTheSeasonsRewards()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(10, 1000, 0);
+                account.WantedPoint = 250;
+                string output = run.Play(PortTests.ToPort + "click ResourcePanel/OnClickWantedPointInfoButton\nwait 1\nclick WantedPointInfoPanel/OnClickSeasonReward\nwait 1\ndump");
+                Assert.Equal("250", PortTests.Number(output, "wantedPointHaveText"));
+                Assert.Equal("300", PortTests.Number(output, "wantedPointNextText"));
+                Assert.Contains("wantedPointGradeImage <wanted_2>", output);
+                Assert.Equal(9, Regex.Matches(output, "Rank\\(Clone\\) <wanted_bord_").Count);
+                Assert.Contains("Name \"Pirate Emperor\"", output);
+                Assert.Contains("characterImage <char_1003>", output.Substring(output.LastIndexOf("    WantedRewardPanel")));
+            }
+        }
+
+        [Fact]
         public void AnExtensionBattleStartsFromTheNewestMap()
         {
             using (GameRun run = new GameRun())
@@ -191,8 +208,9 @@ namespace Game.Tests
             Assert.Equal(2, Metadata.WantedRank.CurWantedRank(200).Id);
             Assert.Equal(2, Metadata.WantedRank.NextWantedRank(0).Id);
             Assert.Equal(3, Metadata.WantedRank.NextWantedRank(250).Id);
-            Assert.Null(Metadata.WantedRank.NextWantedRank(300));
-            Assert.Equal(3, Metadata.WantedRank.CurWantedRank(5000).Id);
+            Assert.Equal(9, Metadata.WantedRank.NextWantedRank(850).Id);
+            Assert.Null(Metadata.WantedRank.NextWantedRank(900));
+            Assert.Equal(9, Metadata.WantedRank.CurWantedRank(5000).Id);
         }
     }
 }

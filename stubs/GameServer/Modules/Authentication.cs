@@ -82,6 +82,7 @@ namespace GameServer.Modules
 			notifier.Sender.Response(notifier.Handle, reply);
 			Guild.SignIn((Connection)notifier.Sender);
 			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
+			WorldMap.SendWanted(account, (Connection)notifier.Sender);
 		}
 	}
 }

@@ -91,6 +91,16 @@ namespace GameServer.Modules
 			connection.Notify(total);
 		}
 
+		/// <summary>
+		/// The account's wanted points (the score part of the packed value) and the end of the
+		/// season, the coming Monday 00:00 UTC.
+		/// </summary>
+		public static void SendWanted(Account account, Connection connection)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			connection.Notify(new Message.Module.Synchronize.WantedPoint() { Point = (long)account.WantedPoint << 32, EndSeason = today.AddDays(7 - ((int)today.DayOfWeek + 6) % 7).Ticks });
+		}
+
 		public static int TotalStars(Account account)
 		{
 			int total = 0;
