@@ -162,22 +162,30 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APirateTrainsInANewSlotAndStopsWithTheExperienceSoFar()
+        public void APirateTrainsInANewSlotAndCompletesOrStops()
         {
             using (GameRun run = new GameRun())
             {
                 Account account = Player(1001);
-                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnTraningButtonClick\nwait 1\nclick Locked/OnClickBuy\nwait 1\n"
-                    + "click UIPopup/CommonOkCancel/Ok\nwait 2\nclick Slot(Clone)/Empty\nclick EmptyMenu/OnClickInsert\nwait 2\n"
-                    + "click PirateCoin0\nclick OnClickConfirm\nwait 3\ndump");
+                const string toTraining = PortTests.ToPort + "click InPortPanel/OnTraningButtonClick\nwait 1\n";
+                const string train = "click Slot(Clone)/Empty\nclick EmptyMenu/OnClickInsert\nwait 2\nclick PirateCoin0\nclick OnClickConfirm\nwait 3\n";
+                const string remove = "click Slot(Clone)/Filled\nclick FieldMenu/OnClickRemove\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump";
+                string output = run.Play(toTraining + "click Locked/OnClickBuy\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\n" + train + "dump");
                 Assert.Single(account.TrainingSlots);
                 Assert.Equal(3, account.TrainingSlots[0].CharacterUID);
                 Assert.Contains("Filled <m_Sprite> [button]", output);
 
-                output = run.Play(PortTests.ToPort + "click InPortPanel/OnTraningButtonClick\nwait 1\nclick Slot(Clone)/Filled\nclick FieldMenu/OnClickRemove\nwait 1\n"
-                    + "click UIPopup/CommonOkCancel/Ok\nwait 2\ndump");
-                Assert.Equal(0, account.TrainingSlots[0].CharacterUID);
+                Schema.Data.TrainingSlot slot = account.TrainingSlots[0];
+                slot.BeginTime -= TimeSpan.FromSeconds(400).Ticks;
+                slot.ExpireTime -= TimeSpan.FromSeconds(400).Ticks;
+                output = run.Play(toTraining + remove);
+                Assert.Equal(0, slot.CharacterUID);
+                Assert.Equal(600, Card(account, 3).Exp);
                 Assert.Contains("Empty <m_Sprite> [button]", output);
+
+                output = run.Play(toTraining + train + remove);
+                Assert.Equal(0, slot.CharacterUID);
+                Assert.InRange(Card(account, 3).Exp, 600, 610);
             }
         }
 
