@@ -242,6 +242,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnItemEvolvesWithAnotherOfItsKindAndRank()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(2001, 2001);
+                run.Play(PortTests.ToPort + "click InPortPanel/OnItemButtonClick\nwait 2\nclick ItemSlot(Clone)/Slot\nwait 1\n"
+                    + "click SimpleCardInfoPanel/OnClickItemEvolutionButton\nwait 1\nclick ItemEvolutionPanel/List/ItemSlot(Clone)\n"
+                    + "click ItemEvolutionPanel/OnClickConfirm\nwait 3");
+                Assert.Single(account.Cards, card => card.Id == 2001);
+                Assert.Equal(2, account.Cards.Find(card => card.Id == 2001).WeaponRank);
+                Assert.Equal(100000 - 1500, account.Currency.Gold);
+            }
+        }
+
+        [Fact]
         public void ASoldPirateLeavesForItsGradesGold()
         {
             using (GameRun run = new GameRun())
