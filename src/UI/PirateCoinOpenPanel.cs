@@ -377,7 +377,7 @@ namespace UI
                         break;
                 }
 
-                BaseEffect effect1 = BaseEffect.CreateEffectFromPrefab(EmploymentEffect.gameObject, listCoin2D[index].gameObject, listCoin2D[index].gameObject, this);
+                BaseEffect effect1 = BaseEffect.CreateEffectFromPrefab(EmploymentEffect.gameObject, CoinBord, listCoin2D[index].gameObject, this);
                 listEffect[index] = effect1;
             }
 
