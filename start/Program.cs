@@ -10,6 +10,8 @@ using UnityEngine;
 public static class Program
 {
     static int frameMilliseconds;
+    static string watchPath;
+    static string watched;
 
     public static int Main(string[] args)
     {
@@ -42,9 +44,20 @@ public static class Program
         for (int i = 0; i < count && !Host.QuitRequested; i++)
         {
             Host.Frame();
+            Watch();
             if (frameMilliseconds > 0)
                 Thread.Sleep(frameMilliseconds);
         }
+    }
+
+    /// <summary>Prints the text of the watched object each time it changes.</summary>
+    static void Watch()
+    {
+        GameObject go = watchPath != null ? Host.Find(watchPath) : null;
+        UnityEngine.UI.Text text = go != null ? go.GetComponent<UnityEngine.UI.Text>() : null;
+        if (text != null && text.text != watched)
+            Console.WriteLine("~ " + watchPath + " \"" + text.text + "\"");
+        watched = text != null ? text.text : null;
     }
 
     static bool Run(string line)
@@ -67,6 +80,10 @@ public static class Program
                     if (Host.Find(rest) == null)
                         Console.WriteLine("! " + rest + " did not appear");
                 }
+                break;
+            case "watch":
+                watchPath = rest;
+                watched = null;
                 break;
             case "dialog":
                 if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
