@@ -16,6 +16,8 @@ namespace GameServer
 
 		static int count = 0;
 		static readonly Client.Unity.Serializer serializer = new Client.Unity.Serializer();
+		// One key for the server: after a reconnect the client sends again the frames it encrypted before.
+		static readonly Aes key = Aes.Create();
 
 		readonly int no;
 		readonly Socket socket;
@@ -27,6 +29,8 @@ namespace GameServer
 		{
 			this.socket = socket;
 			no = Interlocked.Increment(ref count);
+			aes.Key = key.Key;
+			aes.IV = key.IV;
 		}
 
 		public void Start()
