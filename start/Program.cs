@@ -86,9 +86,14 @@ public static class Program
                 watched = null;
                 break;
             case "dialog":
-                if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
-                    Console.WriteLine("! no dialog is open");
-                Frames(1);
+                {
+                    DateTime end = DateTime.Now.AddSeconds(30);
+                    while (BaseAndroidPopup.Open.Count + IOSMessage.Open.Count == 0 && DateTime.Now < end && !Host.QuitRequested)
+                        Frames(1);
+                    if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
+                        Console.WriteLine("! no dialog is open");
+                    Frames(1);
+                }
                 break;
             case "click":
                 if (!Host.Click(rest))
