@@ -1,4 +1,4 @@
-// Stands in for the Android Native plug-in's Google Play Games sign-in: one local player whose id comes from GAME_GOOGLE_ID (default local-google-player); achievements and leaderboards are only printed.
+// Stands in for the Android Native plug-in's Google Play Games sign-in: one local player whose id comes from GAME_GOOGLE_ID (default local-google-player; empty: the sign-in fails); achievements and leaderboards are only printed.
 using System;
 using UnityEngine;
 
@@ -25,9 +25,13 @@ public class GooglePlayConnection : SA.Common.Pattern.Singleton<GooglePlayConnec
 
 	public void Connect()
 	{
-		GooglePlayManager.Instance.player = new GooglePlayerTemplate() { playerId = Environment.GetEnvironmentVariable("GAME_GOOGLE_ID") ?? "local-google-player" };
-		State = GPConnectionState.STATE_CONNECTED;
-		ActionConnectionResultReceived(new GooglePlayConnectionResult() { IsSuccess = true });
+		string id = Environment.GetEnvironmentVariable("GAME_GOOGLE_ID") ?? "local-google-player";
+		if (id.Length > 0)
+		{
+			GooglePlayManager.Instance.player = new GooglePlayerTemplate() { playerId = id };
+			State = GPConnectionState.STATE_CONNECTED;
+		}
+		ActionConnectionResultReceived(new GooglePlayConnectionResult() { IsSuccess = id.Length > 0 });
 	}
 
 	public void Disconnect()
