@@ -116,7 +116,7 @@ namespace Galrolio
 
             private int offset = 0;
             private byte[] recvstream = new byte[16384];
-            private static Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            private Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
             private Queue<Notifier> messages = new Queue<Notifier>();
             private Queue<MemoryStream> waitMessages = new Queue<MemoryStream>();
