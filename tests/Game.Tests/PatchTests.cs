@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The patch scene from the start: the bundles it downloads, the tables it loads, the user's
+    /// data it synchronizes, and the port it enters.
+    /// </summary>
+    public class PatchTests
+    {
+        [Fact]
+        public void ThePatchDownloadsWhatItLacksOnceLoadsTheTablesAndEntersThePort()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Accounts.NewAccountTutorialStep = 9999;
+                const string patch = "until PatchScene\nwatch PatchScene/Progress\nuntil PortScene";
+                string first = run.Play(patch);
+                Assert.Contains("~ PatchScene/Progress \"D o w n l o a d i n g.       0 /    16\"", first);
+                Assert.Contains("16 /    16\"", first);
+                Assert.Contains("~ PatchScene/Progress \"Loading Metadata", first);
+                Assert.Contains("~ PatchScene/Progress \"Welcome!\"", first);
+                Assert.Contains("loaded PortScene", first);
+
+                string second = run.Play(patch);
+                Assert.DoesNotContain("D o w n l o a d i n g", second);
+                Assert.Contains("~ PatchScene/Progress \"Welcome!\"", second);
+                Assert.Contains("loaded PortScene", second);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The table loader and the data rules on the tables of assets/data_tables, loaded in this
+    /// process as the patch loads them.
+    /// </summary>
+    public class TableTests
+    {
+        internal static void Load()
+        {
+            Host.Reset();
+            Host.Log = null;
+            OpeningScene.Load();
+            AssetBundleManager.BaseDownloadingURL = "file://" + Path.GetFullPath(Application.dataPath) + "/";
+            AssetBundleManager.LoadAssetBundle("data_tables.unity3d", false);
+            Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 10));
+            new Galrolio.Synchronize();
+            TableDataManager.Load();
+        }
+
+        [Fact]
+        public void RowsAreFoundByTheirKeysAndLinkedOnceEveryTableIsLoaded()
+        {
+            Load();
+            Metadata.Card pirate = TableDataManager.GetMetadata<Metadata.Card>(1001);
+            Assert.Null(TableDataManager.GetMetadata<Metadata.Card>("1001"));
+            Assert.Equal(1f, pirate.Size);
+
+            Assert.Same(TableDataManager.GetMetadata<Metadata.Skill>(101), pirate.Skill);
+            Assert.Same(TableDataManager.GetMetadata<Metadata.Skill>(103), pirate.A_Skill0);
+            Assert.Null(pirate.S_Skill0);
+            Assert.Same(TableDataManager.GetMetadata<Metadata.Card>(5002), TableDataManager.GetMetadata<Metadata.WantedRank>(1).EndReward);
+
+            Metadata.EquipmentLv weapon = TableDataManager.GetMetadata<Metadata.EquipmentLv>(new Metadata.EquipmentLv.Key(Enums.CardMeta.CardType.Weapon, 2));
+            Metadata.EquipmentLv armor = TableDataManager.GetMetadata<Metadata.EquipmentLv>(new Metadata.EquipmentLv.Key(Enums.CardMeta.CardType.Armor, 2));
+            Assert.Equal(Enums.CardMeta.CardType.Weapon, weapon.Type);
+            Assert.Equal(Enums.CardMeta.CardType.Armor, armor.Type);
+        }
+
+        [Fact]
+        public void ARowNamingAMissingKeyLeavesThatLinkEmptyAndTheRestLoads()
+        {
+            Load();
+            Dictionary<string, object> cache = ((Dictionary<string, Dictionary<string, object>>)typeof(ResourceManagerNew)
+                .GetField("loadedAssetBundle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ResourceManagerNew.Instance))["data_tables.unity3d"];
+            string cards = File.ReadAllText(Path.Combine(Application.dataPath, "data_tables", "Card.xml"));
+            cache["Card"] = new TextAsset(cards.Replace("A_Skill0=\"103\"", "A_Skill0=\"999\""));
+            try
+            {
+                TableDataManager.Load();
+                Metadata.Card pirate = TableDataManager.GetMetadata<Metadata.Card>(1001);
+                Assert.Null(pirate.A_Skill0);
+                Assert.Same(TableDataManager.GetMetadata<Metadata.Skill>(101), pirate.Skill);
+                Assert.NotNull(TableDataManager.GetMetadata<Metadata.Card>(1002).Skill);
+                Assert.True(TableDataManager.IsLoaded);
+            }
+            finally
+            {
+                cache.Remove("Card");
+                TableDataManager.Load();
+            }
+        }
+
+        [Fact]
+        public void TextsAreFoundByCategoryAndIndexInTheChosenLanguage()
+        {
+            Load();
+            Metadata.Text text = TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 100));
+            Assert.Null(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 100)));
+            Assert.Equal("Your captain level went up!", text.GetText(SystemLanguage.English));
+            Assert.Equal("선장 레벨이 올랐습니다!", text.GetText(SystemLanguage.Korean));
+            Assert.Equal("船长等级提升了！", text.GetText(SystemLanguage.Chinese));
+            Assert.Equal("船长等级提升了！", text.GetText(SystemLanguage.ChineseSimplified));
+            Assert.Equal("船長等級提升了！", text.GetText(SystemLanguage.ChineseTraditional));
+            Assert.Equal(string.Empty, text.GetText(SystemLanguage.French));
+
+            ClientOption.Instance.Language = SystemLanguage.Japanese;
+            Assert.Equal("船長レベルが上がりました！", text.GetText());
+            Assert.Same(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 1001)), TableDataManager.GetMetadata<Metadata.Card>(1001).Name);
+        }
+
+        [Fact]
+        public void ACardsLevelComesFromItsExperienceAndItsStatsFromLevelRankAndEquipment()
+        {
+            Load();
+            Assert.Equal(1, Data.Card.GetLevelByExp(99));
+            Assert.Equal(2, Data.Card.GetLevelByExp(100));
+            Assert.Equal(TableDataManager.GetMetadatas<Metadata.Exp>().Count, Data.Card.GetLevelByExp(int.MaxValue));
+
+            Data.Card made = Data.Card.GenerateDataWithSchemaData(1003, 3, 1);
+            Assert.Equal(3, made.Level);
+            Assert.Equal(3, made.Rank.Grade);
+            Assert.Equal(108f * 1.4f, made.Hp, 3);
+            Assert.Equal(1.08f * 1.4f, made.Attack, 3);
+            Assert.Equal(TableDataManager.GetMetadatas<Metadata.Rank>().Count, Data.Card.GenerateDataWithSchemaData(1003, 1, 10).Rank.Grade);
+
+            Data.Card owned = new Data.Card();
+            Assert.True(owned.Init(new Schema.Data.Character() { UID = 7, Id = 1001, Exp = 300, Rank = 2, Weapon = 2001, WeaponLv = 2, WeaponRank = 2 }));
+            Assert.Equal(2, owned.Rank.Grade);
+            Assert.Equal(4f, owned.EquipAttack, 3);
+            Assert.Equal(1.08f * 1.2f + 4f, owned.Attack, 3);
+            Assert.Equal(108f * 1.2f + 202f, owned.Hp, 3);
+            Assert.False(new Data.Card().Init(new Schema.Data.Character() { Id = 999 }));
+        }
+
+        [Fact]
+        public void AnItemsStatsComeFromItsRankAndLevelRows()
+        {
+            Load();
+            Data.Item weapon = Data.Item.GenerateDataWithSchemaData(2001, 2, 2);
+            Assert.Equal(1f * 2f + 2f, weapon.Attack, 3);
+            Assert.Equal(100f * 2f + 2f, weapon.Hp, 3);
+            Assert.Equal(1f * 2f + 3f, Data.Item.GenerateDataWithSchemaData(2001, 9, 2).Attack, 3);
+
+            Data.Item armor = Data.Item.GenerateDataWithSchemaData(3001, 0, 1);
+            Assert.Equal(0.5f, armor.Attack, 3);
+            Assert.Equal(100f, armor.Hp, 3);
+
+            Assert.Equal(1f, Data.Item.GenerateDataWithSchemaData(4001, 0).Attack, 3);
+            Assert.Equal(3f, Data.Item.GenerateDataWithSchemaData(4001, 9).Hp, 3);
+        }
+
+        [Fact]
+        public void AShipsStatsAddTheRowOfEachLevelToItsOwn()
+        {
+            Load();
+            Data.Ship ship = new Data.Ship();
+            Assert.True(ship.Init(new SchemaData.Ship() { Id = 2, PowerLevel = 3, AccuracyLevel = 0, ImpactLevel = 99 }));
+            Assert.Equal(1.2f + 0.3f, ship.Power, 3);
+            Assert.Equal(1f, ship.Accuracy, 3);
+            Assert.Equal(1f + 0.1f, ship.Impact, 3);
+            Assert.Equal(1.2f + 0.1f, Data.Ship.GenerateDataWithSchemaData(2).Power, 3);
+            Assert.False(new Data.Ship().Init(new SchemaData.Ship() { Id = 99 }));
+        }
+    }
+}
