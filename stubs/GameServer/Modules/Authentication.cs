@@ -1,4 +1,5 @@
-// Game-server stand-in: the authentication module (sign-in, handshake, the account snapshot).
+// Game-server stand-in: the authentication module (sign-in, handshake, the account snapshot,
+// giving an account up).
 using Engine.Framework;
 using Message.Module.Authentication;
 
@@ -82,6 +83,18 @@ namespace GameServer.Modules
 			notifier.Sender.Response(notifier.Handle, reply);
 			Guild.SignIn((Connection)notifier.Sender);
 			Shop.SignIn((Connection)notifier.Sender);
+		}
+
+		/// <summary>
+		/// The account is given up: no sign-in leads to it any more, so the next sign-in with the
+		/// same id starts a new account.
+		/// </summary>
+		protected override void OnWithdraw(Notifier notifier, Withdraw msg)
+		{
+			Connection connection = (Connection)notifier.Sender;
+			Accounts.Unlink(connection.Account);
+			connection.Account.Connection = null;
+			connection.Response(notifier.Handle, new Withdraw() { Result = Schema.Enums.ErrorCode.Type.Success });
 		}
 	}
 }
