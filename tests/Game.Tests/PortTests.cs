@@ -37,15 +37,13 @@ namespace Game.Tests
             return number;
         }
 
-        static string Dbg(GameRun run, string c, [System.Runtime.CompilerServices.CallerMemberName] string n = "") { string o = run.Play(c); System.IO.File.WriteAllText("/tmp/w3port-" + n + ".txt", o); return o; }
-
         [Fact]
         public void TheResourceBarShowsTheAccountAfterThePatch()
         {
             using (GameRun run = new GameRun())
             {
                 Player(3, 1234, 56);
-                string output = Dbg(run, ToPort + "dump");
+                string output = run.Play(ToPort + "dump");
                 Assert.Contains("[SceneManager] loaded PortScene", output);
                 Assert.Contains("profileName \"Pirate1\"", output);
                 Assert.Equal("3", Number(output, "profileLevel"));
@@ -61,7 +59,7 @@ namespace Game.Tests
             {
                 Account account = Player(5, 350, 0);
                 string buy = "click CannonUpgradePanel/OnUpgradePower\nclick CannonUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancelResource/Ok\nwait 1\n";
-                string output = Dbg(run, ToUpgrades + "click MapToolSpellPanel/OnClickCannon\nwait 1\nclick CannonUpgradePanel/OnUpgradePower\n" + buy + "dump\n" + buy + "dump");
+                string output = run.Play(ToUpgrades + "click MapToolSpellPanel/OnClickCannon\nwait 1\nclick CannonUpgradePanel/OnUpgradePower\n" + buy + "dump\n" + buy + "dump");
                 Assert.Contains("text \"The cannon is upgraded.\"", output);
                 Assert.Equal(3, account.CannonPower);
                 Assert.Equal(50, account.Currency.Gold);
@@ -76,7 +74,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Player(3, 600, 0);
-                string output = Dbg(run, ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\ndump\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\n"
+                string output = run.Play(ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\ndump\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\n"
                     + "click UIPopup/CommonOk/Ok\nclick SpellUpgradePanel/OnBackBtn\nwait 1\nclick pivot/UICoinSpell[1]\nwait 1\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
                 Assert.Contains("Cost \"500\"", output);
                 Assert.Contains("\"Upgrade done!\"", output);
@@ -96,7 +94,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Player(3, 250, 100);
-                string output = Dbg(run, ToDockyard + "click MaptoolMainPanel/OnMapObjButtonClick\nwait 1\nclick MapToolMapObjectPanel/OnToggleUpgrade\nclick MapToolMapObjectPanel/List/prefap(Clone)\nwait 1\n"
+                string output = run.Play(ToDockyard + "click MaptoolMainPanel/OnMapObjButtonClick\nwait 1\nclick MapToolMapObjectPanel/OnToggleUpgrade\nclick MapToolMapObjectPanel/List/prefap(Clone)\nwait 1\n"
                     + "click ObjUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\nclick ObjUpgradePanel/OnConfirmPremium\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
                 Assert.Contains("\"Upgrade done!\"", output);
                 Assert.Equal("2", Number(output, "mapObjectCurLevel"));
@@ -116,7 +114,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Player(3, 600, 500);
-                string output = Dbg(run, ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick UIPopup/CommonOk/Ok\ndump\n"
+                string output = run.Play(ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick UIPopup/CommonOk/Ok\ndump\n"
                     + "click SpellUpgradePanel/OnConfirmPremium\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
                 Match price = Regex.Match(output, "PremiumCash \"(\\d+)\"");
                 Assert.True(price.Success);
@@ -133,7 +131,7 @@ namespace Game.Tests
             {
                 Account account = Player(5, 1000, 0);
                 account.Ships.Add(2);
-                string output = Dbg(run, ToPort + "click InPortPanel/OnShipUpgradeButtonClick\nwait 1\nclick ShipUpgradePopup/OnPowerClick\ndump\nclick ShipUpgradePopup/OnCloseClick\nwait 1\n"
+                string output = run.Play(ToPort + "click InPortPanel/OnShipUpgradeButtonClick\nwait 1\nclick ShipUpgradePopup/OnPowerClick\ndump\nclick ShipUpgradePopup/OnCloseClick\nwait 1\n"
                     + "click InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 1\nclick MaptoolMainPanel/OnShipBuyClick\nwait 1\nclick MapToolShipPanel/List/prefap(Clone)[1]\nwait 1\nclick MapToolShipInfoPanel/OnClickUse\nwait 1\n"
                     + "click MapToolShipPanel/OnClickBack\nclick MaptoolMainPanel/OnBackButtonClick\nuntil InPortPanel\nwait 1\ndump");
                 Assert.Contains("CurrentPowerText \"2\"", output);
@@ -150,7 +148,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Player(3, 1000, 0);
-                string output = Dbg(run, ToDockyard + "click MaptoolMainPanel/OnAppearanceButtonClick\nwait 1\ndump\nclick ThemeManagePanel/List/themePrefab(Clone)[1]\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\n"
+                string output = run.Play(ToDockyard + "click MaptoolMainPanel/OnAppearanceButtonClick\nwait 1\ndump\nclick ThemeManagePanel/List/themePrefab(Clone)[1]\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\n"
                     + "click ThemeManagePanel/CallbackBackBtn\nclick MaptoolMainPanel/OnBackButtonClick\nuntil InPortPanel");
                 Assert.Contains("\"The mast theme is changed.\"", output);
                 Assert.Equal(2, account.Presets.Find(p => p.Slot == account.SelectedPresetSlot).Theme);
@@ -163,7 +161,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Player(1, 1000, 0);
-                string output = Dbg(run, ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\ndump\nclick WorldMapPanel/OnReturnPort\nuntil InPortPanel");
+                string output = run.Play(ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\ndump\nclick WorldMapPanel/OnReturnPort\nuntil InPortPanel");
                 int map = output.IndexOf("[SceneManager] loaded WorldmapScene");
                 Assert.True(map > 0);
                 Assert.Contains("worldmap_1", output);

@@ -1,0 +1,88 @@
+using System.IO;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The option panel and the player's account, from the port: sound, music, push and language,
+    /// linked sign-ins, the community page, the player's name, quitting and starting over.
+    /// </summary>
+    public class OptionTests
+    {
+        const string ToOptions = PortTests.ToPort + "click InPortPanel/OnClickOption\nwait 1\n";
+
+        [Fact]
+        public void SoundMusicPushAndLanguageChangeAndAreKeptForTheNextStart()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 100);
+                string changed = run.Play(ToOptions + "click Sound/OnTogglEffectSound\nclick Music/OnTogglBackgroundSound\nclick Push/OnTogglPushAlram\nclick OnLangugeClick\nclick langugeListParent/Korean\nwait 1\nclick OnClickQnA\nwait 1\ndump");
+                Assert.Contains("langugeButton \"한국어\"", changed);
+                Assert.Contains("Text \"고객 센터 페이지로 이동하시겠습니까?\"", changed);
+                Assert.True(File.Exists(Path.Combine(run.DataPath, "Optio.dt")));
+                Assert.Contains("GooglePush\tFalse", File.ReadAllText(Path.Combine(run.DataPath, "playerprefs.txt")));
+
+                string next = run.Play(ToOptions + "dump");
+                Assert.Contains("OnTogglEffectSound <m_Sprite> [off]", next);
+                Assert.Contains("OnTogglBackgroundSound <m_Sprite> [off]", next);
+                Assert.Contains("OnTogglPushAlram <m_Sprite> [off]", next);
+                Assert.Contains("OnTogglInfoPublic <m_Sprite> [on]", next);
+                Assert.Contains("langugeButton \"한국어\"", next);
+            }
+        }
+
+        [Fact]
+        public void FacebookAndInstagramAreLinkedAndTheCommunityPageOpens()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 100);
+                string output = run.Play(ToOptions + "click Facebook/OnTogleFacebookPlatformSignIn\nwait 1\nclick Instagram/OnTogleInstagramPlatformSignIn\nwait 1\n"
+                    + "click Instagram/OnTogleInstagramPlatformSignIn\nclick OnClickQnA\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
+                Assert.Same(account, Accounts.Find(Schema.Enums.Platform.Type.Facebook, "Flocal-facebook-player"));
+                Assert.Same(account, Accounts.Find(Schema.Enums.Platform.Type.Instagram, "local-instagram-player"));
+                Assert.Contains("OnTogleInstagramPlatformSignIn <m_Sprite> [off]", output);
+                Assert.Contains("[Application] OpenURL http://community.example/support", output);
+            }
+        }
+
+        [Fact]
+        public void ThePlayerReadsTheirNameAndRenamesForJewelsButNotToAnEmptyOrTakenName()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 250);
+                Accounts.SignIn(Schema.Enums.Platform.Type.Google, "someone-else").Name = "Redbeard";
+                string rename = "click ResourcePanel/OnClickProfileNameChange\nwait 1\ntype RenamePopup/nameInfupField {0}\nclick RenamePopup/OnClickOK\nwait 1\n";
+                string output = run.Play(ToOptions + "dump\nclick OptionPanel/OnClickClose\nwait 1\n"
+                    + string.Format(rename, "Blackbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\nclick RenamePopup/OnClickClose\nwait 1\n"
+                    + string.Format(rename, "Redbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\nclick RenamePopup/OnClickClose\nwait 1\n"
+                    + string.Format(rename, "") + "dump");
+                Assert.Contains("userID \"" + account.UserNo + "\"", output);
+                Assert.Contains("profileName \"Blackbeard\"", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Contains("Text \"A name has 2 to 12 letters.\"", output);
+                Assert.Equal("Blackbeard", account.Name);
+                Assert.Equal(150, account.Currency.Cash);
+            }
+        }
+
+        [Fact]
+        public void TheGameQuitsAndAnAccountStartsOver()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 100);
+                string quit = run.Play(ToOptions + "click OnQuitClick\nwait 1\nclick QuitPopup/OnClickQuit\nwait 1");
+                Assert.Contains("[Application] Quit", quit);
+
+                string restart = run.Play(ToOptions + "click OnRestart\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nuntil InPortPanel\nwait 1\ndump");
+                Assert.Contains("\"Really start over? Everything so far will be lost.\"", restart);
+                Assert.Contains("[SceneManager] loaded AuthenticationScene", restart);
+                Assert.Contains("profileName \"Pirate2\"", restart);
+                Assert.NotSame(account, Accounts.Find(Schema.Enums.Platform.Type.Google, "local-google-player"));
+            }
+        }
+    }
+}

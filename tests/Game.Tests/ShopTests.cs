@@ -1,0 +1,128 @@
+using System;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The shop, pirate coins and ads, from the port: buying with jewels and gold, a package's
+    /// contents, a purchase with money (never paid here), a day's ad and a premium coin's retry.
+    /// </summary>
+    public class ShopTests
+    {
+        const string ToShop = PortTests.ToPort + "click InPortPanel/OnShopButtonClick\nwait 1\n";
+        const string ToCoins = PortTests.ToPort + "click InPortPanel/OnEmployButtonClick\nwait 1\n";
+        const string Buy = "click UIPopup/CommonOkCancel/Ok\nwait 1\n";
+
+        [Fact]
+        public void TheShopSellsGoldForJewelsAndRefusesWhenJewelsAreShort()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 15);
+                string output = run.Play(ToShop + "dump\nclick BuyButtons/Buy1\n" + Buy + "click BuyButtons/Buy1\n" + Buy + "dump");
+                Assert.Contains("priceText \"10\"", output);
+                Assert.Contains("NameText \"x1000\"", output);
+                Assert.Equal(2000, account.Currency.Gold);
+                Assert.Equal(5, account.Currency.Cash);
+                Assert.Equal("5", PortTests.Number(output, "JemText"));
+            }
+        }
+
+        [Fact]
+        public void APirateCoinIsBoughtWithGoldAndOpened()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1500, 0);
+                string output = run.Play(ToCoins + "click BuyButtons/Buy0\n" + Buy + "wait 2\nclick CoinBord/One/Coin0\nwait 1\ndump");
+                Assert.Equal(500, account.Currency.Gold);
+                Assert.Equal(3, account.Cards.Count);
+                string skeleton = (string)Tables.Row("Card", account.Cards[2].Id).Attribute("Skeleton");
+                Assert.Contains("characterImage <" + skeleton + ">", output.Substring(output.IndexOf("    PirateCoinOpenPanel")));
+                Assert.Contains("OpenBtnText \"OK\"", output);
+            }
+        }
+
+        [Fact]
+        public void APackagesInfoShowsWhatItHolds()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 100);
+                string output = run.Play(ToShop + "click AskBtn[1]\nwait 1\ndump");
+                Assert.Contains("text \"What the package holds\"", output);
+                Assert.Contains("Name \"Gold\"", output);
+                Assert.Contains("Name \"Jewel\"", output);
+                Assert.Contains("Name \"Cutlass\"", output);
+            }
+        }
+
+        [Fact]
+        public void APurchaseWithMoneyIsLeftUnpaidAndGrantsNothing()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 100);
+                string output = run.Play(ToShop + "click Tabs/Tab1\nwait 1\ndump\nclick BuyButtons/Buy2\nwait 2");
+                Assert.Contains("priceText \"T-$0.99\"", output);
+                Assert.Contains("[Billing] cash_100_g not paid", output);
+                Assert.Contains("[PURCHASE] Fail", output);
+                Assert.Equal(100, account.Currency.Cash);
+                Assert.Equal(2, account.Cards.Count);
+            }
+        }
+
+        [Fact]
+        public void AnAdIsRewardedOnceADay()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 100);
+                string watch = "click FreeAwardPanel/OnClickInstantStep\nwait 2\n";
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnFreeAwardPanel\nwait 1\n" + watch + watch + "dump");
+                Assert.Contains("[Ads] rewardedVideo", output);
+                Assert.Equal(DateTime.UtcNow.Date.AddDays(1).Ticks, account.NextAds[Schema.Enums.Ads.Type.InstantStep]);
+                Assert.True(account.Currency.Gold == 1100 ^ account.Currency.Cash == 110);
+                Assert.Contains("Text \"No ad to watch yet.\"", output);
+                Assert.Contains("instantStepButton [disabled]", output);
+            }
+        }
+
+        [Fact]
+        public void APremiumCoinsLastPirateIsDrawnAgainForJewels()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 200);
+                string output = run.Play(ToCoins + "click Packs/Pack1\nclick BuyButtons/Buy0\n" + Buy + "wait 2\nclick CoinBord/Premium/Coin0\nwait 1\n"
+                    + "click RefreshBtn\nwait 1\ndump\nclick PremiumRetryBoostPanel/OnRetryBoost\nwait 2\ndump");
+                Assert.Contains("text \"2 draws left\"", output);
+                Assert.Contains("priceText \"30\"", output);
+                Assert.Contains("text \"1 draws left\"", output);
+                Assert.Equal(70, account.Currency.Cash);
+                Assert.Equal(3, account.Cards.Count);
+                Schema.Data.RetryBoost used = account.RetryBoosts.Find(r => r.UID != 0);
+                Assert.Equal(account.Cards[2].UID, used.UID);
+                Assert.Equal(used.Card, account.Cards[2].Id);
+            }
+        }
+
+        [Fact]
+        public void ALimitedItemIsSoldOncePerAccountEvenAfterARestart()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 200);
+                string select = "click Shop/shopInfoPrefab(Clone)[3]\nwait 1\n";
+                string first = run.Play(ToShop + select + "dump\nclick BuyButtons/Buy2\n" + Buy + "wait 1\nclick PirateCoinOpenPanel/OnClose\nwait 1\n" + select + "click BuyButtons/Buy2\nwait 1\ndump");
+                string again = run.Play(ToShop + select + "click BuyButtons/Buy2\nwait 1\ndump");
+                Assert.Contains("bord2_Pack \"0 / 1\"", first);
+                Assert.Contains("bord2_Pack \"1 / 1\"", first.Substring(first.LastIndexOf("> dump")));
+                Assert.Contains("bord2_Pack \"1 / 1\"", again);
+                Assert.Equal(150, account.Currency.Cash);
+                Assert.Single(account.Cards.FindAll(c => c.Id == 9001));
+            }
+        }
+    }
+}
