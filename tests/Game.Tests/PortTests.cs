@@ -168,5 +168,22 @@ namespace Game.Tests
                 Assert.True(output.IndexOf("[SceneManager] loaded PortScene", map) > map);
             }
         }
+
+        [Fact]
+        public void TheCaptainsLevelCapsTheCannonAndTheSpellsNextLevel()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(2, 5000, 0);
+                account.Spells.Add(new Schema.Data.Spell() { Id = 1, Level = 2 });
+                string output = run.Play(ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\nclick SpellUpgradePanel/OnConfirm\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\nclick SpellUpgradePanel/OnBackBtn\nwait 1\n"
+                    + "click MapToolSpellPanel/OnClickCannon\nwait 1\nclick CannonUpgradePanel/OnUpgradePower\nclick CannonUpgradePanel/OnUpgradePower\nclick CannonUpgradePanel/OnUpgradePower\nclick CannonUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancelResource/Ok\nwait 1");
+                Assert.Contains("NeedLvText \"Needs level 3\"", output);
+                Assert.Contains("Text \"Your captain level is too low.\"", output);
+                Assert.Equal(2, account.Spells[0].Level);
+                Assert.Equal(2, account.CannonPower);
+                Assert.Equal(4900, account.Currency.Gold);
+            }
+        }
     }
 }
