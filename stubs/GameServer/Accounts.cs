@@ -59,6 +59,9 @@ namespace GameServer
 		public int PlunderTarget = 0;
 		public int PlunderNpc = 0;
 		public long LastConnect = 0;
+		public Dictionary<int, List<long>> Bought = new Dictionary<int, List<long>>();
+		public List<RetryBoost> RetryBoosts = new List<RetryBoost>();
+		public Dictionary<Schema.Enums.Ads.Type, long> NextAds = new Dictionary<Schema.Enums.Ads.Type, long>();
 
 		public Connection Connection;
 
@@ -216,7 +219,7 @@ namespace GameServer
 				All.Add(account);
 				account.UserNo = All.Count;
 				account.GUID = Guid.NewGuid().ToString();
-				account.Name = NewAccountTutorialStep == 0 ? string.Empty : "Pirate" + account.UserNo;
+				account.Name = NewAccountTutorialStep < 2 ? string.Empty : "Pirate" + account.UserNo;
 				account.TutorialStep = NewAccountTutorialStep;
 				foreach (int pirate in StartPirates)
 				{
