@@ -80,6 +80,8 @@ namespace GameServer.Modules
 			reply.CannonPower = account.CannonPower;
 			reply.HgihkrudLevel = account.HgihkrudLevel;
 			notifier.Sender.Response(notifier.Handle, reply);
+			Guild.SignIn((Connection)notifier.Sender);
+			Shop.SignIn((Connection)notifier.Sender);
 		}
 	}
 }
