@@ -1,8 +1,8 @@
 // The start: the host's part of running the game on the engine stand-in. It loads the opening
 // scene, runs frames, and hands the player's commands (one a line on standard input) to the
 // engine: frames N, wait SECONDS, until PATH, click PATH, type PATH TEXT, drag PATH DX DY, tap,
-// back, key NAME, dialog ok|no, add PATH TYPE, set PATH TYPE.FIELD VALUE, scene NAME, dump, quit.
-// Lines starting with # are skipped.
+// back, key NAME, dialog ok|no, watch PATH, add PATH TYPE, set PATH TYPE.FIELD VALUE, scene NAME,
+// dump, quit. Lines starting with # are skipped.
 using System;
 using System.Globalization;
 using System.Threading;
