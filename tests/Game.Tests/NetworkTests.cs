@@ -53,6 +53,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SignsInWithFacebookOnceLinkedInTheOptions()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Accounts.NewAccountTutorialStep = 9999;
+                run.Play("until InPortPanel\nclick InPortPanel/OnClickOption\nuntil OptionPanel\nclick OptionPanel/OnTogleFacebookPlatformSignIn\nwait 10");
+                Assert.Same(Accounts.Find(Schema.Enums.Platform.Type.Google, "local-google-player"), Accounts.Find(Schema.Enums.Platform.Type.Facebook, "Flocal-facebook-player"));
+
+                string again = run.Play("until PortScene");
+                Assert.Contains("[Login] Id : Flocal-facebook-player", again);
+                Assert.Contains("[Login] UserNo : 1", again);
+            }
+        }
+
+        [Fact]
         public void AServerOfANewerVersionStopsTheClientOrOffersTheUpdate()
         {
             using (GameRun run = new GameRun())

@@ -114,27 +114,36 @@ namespace Game.Tests
             Assert.Same(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 1001)), TableDataManager.GetMetadata<Metadata.Card>(1001).Name);
         }
 
+        static T Row<T>(object key) where T : Metadata.Metadata
+        {
+            T row = TableDataManager.GetMetadata<T>(key);
+            Assert.NotNull(row);
+            return row;
+        }
+
         [Fact]
         public void ACardsLevelComesFromItsExperienceAndItsStatsFromLevelRankAndEquipment()
         {
             Load();
-            Assert.Equal(1, Data.Card.GetLevelByExp(99));
-            Assert.Equal(2, Data.Card.GetLevelByExp(100));
+            Assert.Equal(1, Data.Card.GetLevelByExp(Row<Metadata.Exp>(2).Total - 1));
+            Assert.Equal(2, Data.Card.GetLevelByExp(Row<Metadata.Exp>(2).Total));
             Assert.Equal(TableDataManager.GetMetadatas<Metadata.Exp>().Count, Data.Card.GetLevelByExp(int.MaxValue));
 
+            Metadata.Card lance = Row<Metadata.Card>(1003);
             Data.Card made = Data.Card.GenerateDataWithSchemaData(1003, 3, 1);
             Assert.Equal(3, made.Level);
-            Assert.Equal(3, made.Rank.Grade);
-            Assert.Equal(108f * 1.4f, made.Hp, 3);
-            Assert.Equal(1.08f * 1.4f, made.Attack, 3);
+            Assert.Same(Row<Metadata.Rank>(lance.Rank + 1), made.Rank);
+            Assert.Equal(lance.Hp * 1.08f * made.Rank.Hp, made.Hp, 3);
+            Assert.Equal(lance.Attack * 1.08f * made.Rank.Attack, made.Attack, 3);
             Assert.Equal(TableDataManager.GetMetadatas<Metadata.Rank>().Count, Data.Card.GenerateDataWithSchemaData(1003, 1, 10).Rank.Grade);
 
+            Metadata.Card sword = Row<Metadata.Card>(1001);
             Data.Card owned = new Data.Card();
-            Assert.True(owned.Init(new Schema.Data.Character() { UID = 7, Id = 1001, Exp = 300, Rank = 2, Weapon = 2001, WeaponLv = 2, WeaponRank = 2 }));
-            Assert.Equal(2, owned.Rank.Grade);
-            Assert.Equal(4f, owned.EquipAttack, 3);
-            Assert.Equal(1.08f * 1.2f + 4f, owned.Attack, 3);
-            Assert.Equal(108f * 1.2f + 202f, owned.Hp, 3);
+            Assert.True(owned.Init(new Schema.Data.Character() { UID = 7, Id = 1001, Exp = Row<Metadata.Exp>(3).Total, Rank = 2, Weapon = 2001, WeaponLv = 2, WeaponRank = 2 }));
+            Assert.Same(Row<Metadata.Rank>(2), owned.Rank);
+            Assert.Equal(owned.Weaphon.Attack, owned.EquipAttack, 3);
+            Assert.Equal(sword.Attack * 1.08f * owned.Rank.Attack + owned.Weaphon.Attack, owned.Attack, 3);
+            Assert.Equal(sword.Hp * 1.08f * owned.Rank.Hp + owned.Weaphon.Hp, owned.Hp, 3);
             Assert.False(new Data.Card().Init(new Schema.Data.Character() { Id = 999 }));
         }
 
@@ -142,29 +151,36 @@ namespace Game.Tests
         public void AnItemsStatsComeFromItsRankAndLevelRows()
         {
             Load();
+            Metadata.Card sword = Row<Metadata.Card>(2001);
+            Metadata.EquipEvolution rank = Row<Metadata.EquipEvolution>(2);
+            Metadata.EquipmentLv level = Row<Metadata.EquipmentLv>(new Metadata.EquipmentLv.Key(Enums.CardMeta.CardType.Weapon, 2));
             Data.Item weapon = Data.Item.GenerateDataWithSchemaData(2001, 2, 2);
-            Assert.Equal(1f * 2f + 2f, weapon.Attack, 3);
-            Assert.Equal(100f * 2f + 2f, weapon.Hp, 3);
-            Assert.Equal(1f * 2f + 3f, Data.Item.GenerateDataWithSchemaData(2001, 9, 2).Attack, 3);
+            Assert.Equal(sword.Attack * rank.WeaponAttack + level.Attack, weapon.Attack, 3);
+            Assert.Equal(sword.Hp * rank.WeaponHp + level.Hp, weapon.Hp, 3);
+            Metadata.EquipmentLv top = Row<Metadata.EquipmentLv>(new Metadata.EquipmentLv.Key(Enums.CardMeta.CardType.Weapon, Metadata.EquipmentLv.MaxLvs[Enums.CardMeta.CardType.Weapon]));
+            Assert.Equal(sword.Attack * rank.WeaponAttack + top.Attack, Data.Item.GenerateDataWithSchemaData(2001, 99, 2).Attack, 3);
 
+            Metadata.Card coat = Row<Metadata.Card>(3001);
             Data.Item armor = Data.Item.GenerateDataWithSchemaData(3001, 0, 1);
-            Assert.Equal(0.5f, armor.Attack, 3);
-            Assert.Equal(100f, armor.Hp, 3);
+            Assert.Equal(coat.Attack * Row<Metadata.EquipEvolution>(1).ArmorAttack, armor.Attack, 3);
+            Assert.Equal(coat.Hp * Row<Metadata.EquipEvolution>(1).ArmorHp, armor.Hp, 3);
 
-            Assert.Equal(1f, Data.Item.GenerateDataWithSchemaData(4001, 0).Attack, 3);
-            Assert.Equal(3f, Data.Item.GenerateDataWithSchemaData(4001, 9).Hp, 3);
+            Enums.CardMeta.Stance stance = Row<Metadata.Card>(4001).Stance;
+            Assert.Equal(Row<Metadata.AccessoryLv>(new Metadata.AccessoryLv.Key(stance, 1)).Attack, Data.Item.GenerateDataWithSchemaData(4001, 0).Attack, 3);
+            Assert.Equal(Row<Metadata.AccessoryLv>(new Metadata.AccessoryLv.Key(stance, Metadata.AccessoryLv.MaxLv)).Hp, Data.Item.GenerateDataWithSchemaData(4001, 99).Hp, 3);
         }
 
         [Fact]
         public void AShipsStatsAddTheRowOfEachLevelToItsOwn()
         {
             Load();
+            Metadata.Ship row = Row<Metadata.Ship>(2);
             Data.Ship ship = new Data.Ship();
             Assert.True(ship.Init(new SchemaData.Ship() { Id = 2, PowerLevel = 3, AccuracyLevel = 0, ImpactLevel = 99 }));
-            Assert.Equal(1.2f + 0.3f, ship.Power, 3);
-            Assert.Equal(1f, ship.Accuracy, 3);
-            Assert.Equal(1f + 0.1f, ship.Impact, 3);
-            Assert.Equal(1.2f + 0.1f, Data.Ship.GenerateDataWithSchemaData(2).Power, 3);
+            Assert.Equal(row.Power + Row<Metadata.ShipStat>(3).Power, ship.Power, 3);
+            Assert.Equal(row.Accuracy, ship.Accuracy, 3);
+            Assert.Equal(row.Impact + Row<Metadata.ShipStat>(1).Impact, ship.Impact, 3);
+            Assert.Equal(row.Power + Row<Metadata.ShipStat>(1).Power, Data.Ship.GenerateDataWithSchemaData(2).Power, 3);
             Assert.False(new Data.Ship().Init(new SchemaData.Ship() { Id = 99 }));
         }
     }
