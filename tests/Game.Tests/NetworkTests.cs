@@ -58,7 +58,7 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Accounts.NewAccountTutorialStep = 9999;
-                run.Play("until InPortPanel\nclick InPortPanel/OnClickOption\nuntil OptionPanel\nclick OptionPanel/OnTogleFacebookPlatformSignIn\nwait 10");
+                run.Play("until InPortPanel\nclick InPortPanel/OnClickOption\nuntil OptionPanel\nclick OnTogleFacebookPlatformSignIn\nwait 10");
                 Assert.Same(Accounts.Find(Schema.Enums.Platform.Type.Google, "local-google-player"), Accounts.Find(Schema.Enums.Platform.Type.Facebook, "Flocal-facebook-player"));
 
                 string again = run.Play("until PortScene");
