@@ -660,7 +660,7 @@ namespace GameServer.Modules
 				foreach (Member member in guild.Members.FindAll(m => m.OnOff == Schema.Enums.Toggle.Type.On))
 				{
 					Schema.Data.Character captain = member.Account.Cards.Count > 0 ? member.Account.Cards[0] : new Schema.Data.Character();
-					reply.Members.Add(new GetGuildWarsMemberList.Info() { Idx = member.Account.UserNo, Name = member.Account.Name, CaptainId = captain.Id, CaptainLv = captain.Level, CaptainRank = captain.Rank, Score = member.Score, Rate = total > 0 ? member.Score * 100 / total : 0, CurAttack = member.Attacks, CurDefence = member.Defences, MaxDefence = AttacksPerGuild });
+					reply.Members.Add(new GetGuildWarsMemberList.Info() { Idx = member.Account.UserNo, Name = member.Account.Name, CaptainId = captain.Id, CaptainLv = captain.Exp, CaptainRank = captain.Rank, Score = member.Score, Rate = total > 0 ? member.Score * 100 / total : 0, CurAttack = member.Attacks, CurDefence = member.Defences, MaxDefence = AttacksPerGuild });
 				}
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
