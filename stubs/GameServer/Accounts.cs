@@ -40,6 +40,8 @@ namespace GameServer
 		public ushort ColosseumWin = 0;
 		public ushort ColosseumLose = 0;
 		public int ColosseumOpponent = 0;
+		public int ArenaScore = 0;
+		public bool InArena = false;
 		public int LastUID = 0;
 		public int Treasure = 0;
 		public int MinTreasure = 0;
