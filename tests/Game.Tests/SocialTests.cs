@@ -162,6 +162,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheArenaTabRanksThePlayersByTheirBestRun()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Account("alice").UserLevel = 5;
+                PlunderTests.Account("bob").ArenaScore = 300;
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickPlunder\nwait 2\ndump");
+                Assert.Contains("KeyText \"-1\"", output);
+                string list = output.Substring(output.IndexOf("Content"));
+                Assert.True(list.IndexOf("\"Pirate2\"") < list.IndexOf("\"Pirate1\""));
+                Assert.Contains("scoreText \"300\"", list);
+            }
+        }
+
+        [Fact]
         public void OnlyOfficersChangeTheGradesOfMembersBelowThem()
         {
             Assert.True(Guild.MayChangeGrade(Grade.Master, Grade.VipGuildMember, Grade.Employee, 2));
@@ -199,6 +214,8 @@ namespace Game.Tests
             Assert.Equal(20, Colosseum.Score(0, true));
             Assert.Equal(0, Colosseum.Score(5, false));
             Assert.Equal(90, Colosseum.Score(100, false));
+            Assert.Equal(30, Play.ArenaGold(1000));
+            Assert.Equal(0, Play.ArenaGold(1));
         }
     }
 }

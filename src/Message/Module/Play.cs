@@ -20,6 +20,7 @@ namespace Message.Module.Play
 		public enum ErrorCode
 		{
 			Success,
+			Fail,
 		}
 
 		[ProtoMember(1)] public ErrorCode Result;

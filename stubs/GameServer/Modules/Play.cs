@@ -8,7 +8,7 @@ using Message.Module.Play;
 
 namespace GameServer.Modules
 {
-	public class Play : Schema.Module.Play
+	public partial class Play : Schema.Module.Play
 	{
 		/// <summary>
 		/// A coin-mode region costs a rudder like any region; the account remembers which one runs.

@@ -1,4 +1,5 @@
 // Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills).
+using System.Collections.Generic;
 using Engine.Framework;
 using Message.Module.Synchronize;
 
@@ -83,6 +84,29 @@ namespace GameServer.Modules
 			{
 				reply.Replay = Accounts.Replays[msg.No - 1];
 			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// Players by their best arena score, with the asker's own rank and the season's end (the
+		/// coming Monday 00:00 UTC).
+		/// </summary>
+		protected override void OnAreanaRanking(Notifier notifier, AreanaRanking msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			List<Account> ranked = new List<Account>(Accounts.All);
+			ranked.Sort((a, b) => b.ArenaScore.CompareTo(a.ArenaScore));
+			AreanaRanking reply = new AreanaRanking();
+			foreach (Account other in ranked)
+			{
+				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
+				item.Rank = ranked.FindIndex(a => a.ArenaScore == other.ArenaScore) + 1;
+				item.Total = Accounts.Total(other.ArenaScore, 0, 0);
+				reply.Infos.Add(item);
+			}
+			reply.MyRank = ranked.FindIndex(a => a.ArenaScore == account.ArenaScore) + 1;
+			reply.MyTotal = Accounts.Total(account.ArenaScore, 0, 0);
+			reply.EndSeason = Guild.WarsTime().PlunderEnd;
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
 	}
