@@ -133,7 +133,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        private Vector3[] m_Positions = new Vector3[0];
+        private Vector3[] m_Positions = new Vector3[2];
 
         public int positionCount
         {
