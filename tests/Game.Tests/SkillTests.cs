@@ -18,7 +18,7 @@ namespace Game.Tests
             // Its persistent managers stay; the logo's own objects go before they lead to the title.
             Host.LoadScene("Patch", null);
             AssetBundleManager.BaseDownloadingURL = "file://" + System.IO.Path.GetFullPath(Application.dataPath) + "/";
-            foreach (string bundle in new[] { "data_tables", "prefabs", "ui_prefab", "effect", "skill_prefab", "skill_icon", "skill_animation", "spine" })
+            foreach (string bundle in new[] { "data_tables", "prefabs", "ui_prefab", "effect", "skill_prefab", "skill_icon", "skill_animation", "spine", "data_map", "ship_prefab", "scene", "background_prefab", "2d_common", "data_event" })
                 AssetBundleManager.LoadAssetBundle(bundle + ".unity3d", false);
             Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 50));
             new Galrolio.Synchronize();
@@ -48,6 +48,39 @@ namespace Game.Tests
         public static Metadata.StatusEffect Status(int id)
         {
             return TableDataManager.GetMetadata<Metadata.StatusEffect>(id);
+        }
+
+        /// <summary>A ship of these cards, one a unit apart from x (the enemy ship stands reversed:
+        /// its deck holds x from 3 to 6); UIDs count from firstUid.</summary>
+        public static Schema.Data.Preset Ship(int firstUid, float x, params int[] cards)
+        {
+            Schema.Data.Preset ship = new Schema.Data.Preset() { Id = 1, Theme = 1 };
+            for (int i = 0; i < cards.Length; i++)
+            {
+                ship.AllCharacters.Add(new Schema.Data.Character() { UID = firstUid + i, Id = cards[i], Level = 1, Rank = 1, Count = 1 });
+                ship.Characters.Add(new Schema.Data.Preset.ShipChracter() { uid = firstUid + i, tableID = cards[i], lv = 1, posx = x + i });
+            }
+            return ship;
+        }
+
+        /// <summary>Watches a kept battle as the mail's replay button does: the attacker's crew on
+        /// the player's ship, the defender's on the enemy ship, the cannon doing what the replay
+        /// recorded.</summary>
+        public static Scene.InGameScene Replay(Replay replay)
+        {
+            Load();
+            UserDataManager.Instance.OnRefreshShipDeployData();
+            ReplayManager.Instance.LoadReplayData(Galrolio.Network.Compress(replay));
+            Assert.True(Host.RunUntil(() => Scene.InGameScene.Instance != null && Scene.InGameScene.Instance.LoadComplete, 300));
+            return Scene.InGameScene.Instance;
+        }
+
+        /// <summary>Loads the attacker's pirate of that UID into the cannon at second t and fires
+        /// it at the spot x, y of the enemy deck a second later.</summary>
+        public static void Fire(Replay replay, float t, int uid, float x, float y)
+        {
+            replay.Actions.Add(new Replay.Action() { Time = t, Type = global::Replay.ActionType.LoadCharacter, Value1 = uid });
+            replay.Actions.Add(new Replay.Action() { Time = t + 0.5f, Type = global::Replay.ActionType.FireCharacter, Value2 = 1000, Value3 = 4500, Value4 = (int)(x * 100), Value5 = (int)(y * 100) });
         }
     }
 
@@ -179,6 +212,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChainLightningEndsWhereNoLiveTargetIsLeft()
+        {
+            Patched.Pirates();
+            Metadata.Skill lightning = TableDataManager.GetMetadata<Metadata.Skill>(156);
+            Character[] row = { Patched.Pirate(1001, Enums.Pirate.Team.Ally, 1), Patched.Pirate(1001, Enums.Pirate.Team.Ally, 2), Patched.Pirate(1001, Enums.Pirate.Team.Ally, 3) };
+            Patched.Pirate(Strong, Enums.Pirate.Team.Enemy, 0).AddSkill(lightning).OnEngageed(row[0]);
+            Host.Frames(60);
+            Assert.All(row, c => Assert.Equal(c.MaxHp - 10, c.CurHp));
+            Assert.Null(Object.FindObjectOfType<ChainLightningObject>());
+
+            // The next two are gone before the bolt hops: it strikes the first and ends.
+            Character[] second = { Patched.Pirate(1001, Enums.Pirate.Team.Ally, 31), Patched.Pirate(1001, Enums.Pirate.Team.Ally, 32), Patched.Pirate(1001, Enums.Pirate.Team.Ally, 33) };
+            second[1].Dead();
+            second[2].Dead();
+            Patched.Pirate(Strong, Enums.Pirate.Team.Enemy, 30).AddSkill(lightning).OnEngageed(second[0]);
+            Host.Frames(2);
+            Assert.Equal(second[0].MaxHp - 10, second[0].CurHp);
+            Assert.Null(Object.FindObjectOfType<ChainLightningObject>());
+        }
+
+        [Fact]
         public void SkillsPickTheirTargetsByTeamRangeAndCount()
         {
             Patched.Pirates();
@@ -202,6 +256,86 @@ namespace Game.Tests
             Assert.Equal(new List<Character> { enemy }, shot.GetTargerList(healer.GetWorldPos(), shot.GetTargetTeam()));
             farEnemy.SetWorldPos(new Vector2(-1, 0));
             Assert.Equal(new List<Character> { farEnemy }, shot.GetTargerList(healer.GetWorldPos(), shot.GetTargetTeam()));
+        }
+    }
+
+    /// <summary>
+    /// Skills and status effects in a battle the game builds: a kept battle watched as its replay,
+    /// the attacker's pirates fired onto the enemy deck by the cannon as recorded.
+    /// </summary>
+    public class SkillBattleTests
+    {
+        [Fact]
+        public void PiratesUseTheirSkillsInABattle()
+        {
+            // The defenders: a summoner, a chain-lightning caster, a meteor caller, a hooker, a
+            // shooter and a healer who brings a fallen friend back. The hull holds four, so the
+            // first two fall at once, and the healer brings the summoner back.
+            Replay replay = new Replay() { Seed = 7, AtkShip = Patched.Ship(1, 1, 1122, 1128, 1105), DefShip = Patched.Ship(11, 1, 1109, 1107, 1106, 1104, 1102, 1108) };
+            for (int i = 0; i < 3; i++)
+                Patched.Fire(replay, 0.5f + i, 1 + i, 8 + 2 * i, -1);
+            Patched.Replay(replay);
+
+            List<Character> everyone = new List<Character>();
+            HashSet<string> seen = new HashSet<string>();
+            for (int frame = 0; frame < 300; frame++)
+            {
+                Host.Frame();
+                foreach (Character c in CharacterManager.Instance.CharacterList)
+                {
+                    if (c != null && !everyone.Contains(c))
+                        everyone.Add(c);
+                    if (c != null && c.GetCurTeam() == Enums.Pirate.Team.Ally && c.IsState(typeof(StatusEffect.HookMove)))
+                        seen.Add("hooked");
+                }
+                foreach (Bullet bullet in Object.FindObjectsOfType<Bullet>())
+                {
+                    if (bullet.Caster != null)
+                        seen.Add(bullet.name + " of " + bullet.Caster.metadata.Id);
+                }
+            }
+
+            Assert.Equal(2, everyone.FindAll(c => c.metadata.Id == 1109).Count);
+            Assert.Equal(2, everyone.FindAll(c => c.metadata.Id == 1001 && c.GetCurTeam() == Enums.Pirate.Team.Enemy).Count);
+            Assert.Contains("FX_Skill_Meteor(Clone) of 1106", seen);
+            Assert.Contains("FX_Skill_Bullet(Clone) of 1104", seen);
+            Assert.Contains("hooked", seen);
+        }
+
+        [Fact]
+        public void StatusEffectsTakeHoldTickAndEndOnPiratesInABattle()
+        {
+            Patched.Replay(new Replay() { Seed = 7, AtkShip = Patched.Ship(1, 3, 1122), DefShip = Patched.Ship(11, 3, 1001, 1003, 1004) });
+            Host.Frames(30);
+            Character caster = CharacterManager.Instance.CharacterList.Find(c => c.GetCurTeam() == Enums.Pirate.Team.Ally);
+            List<Character> crew = CharacterManager.Instance.CharacterList.FindAll(c => c.GetCurTeam() == Enums.Pirate.Team.Enemy);
+            Assert.Equal(3, crew.Count);
+
+            crew[0].AddStatusEffect(Patched.Status(251), caster);
+            crew[1].AddStatusEffect(Patched.Status(250), caster);
+            Assert.Equal(1, crew[1].AIDisable);
+            Host.Frames(40);
+            Assert.Equal(crew[0].MaxHp - 3 * 2, crew[0].CurHp);
+            Assert.Equal(1, crew[1].AIDisable);
+            Host.Frames(40);
+            Assert.Equal(0, crew[1].AIDisable);
+            Assert.Equal(crew[0].MaxHp - 6 * 2, crew[0].CurHp);
+            Assert.All(crew, c => Assert.Empty(c.StatusEffectList));
+
+            // A push throws the pirate up and away once, then ends.
+            float x = crew[1].GetWorldPos().x;
+            crew[1].AddStatusEffect(Patched.Status(259), caster);
+            Host.Frames(3);
+            Assert.Equal(new Vector2(3, 4), crew[1].GetPushVector());
+            Assert.Null(crew[1].GetStatusEffect(typeof(StatusEffect.Push)));
+            Host.Frames(5);
+            Assert.True(crew[1].GetWorldPos().x > x + 0.5f);
+
+            // A charmed pirate changes sides until the charm ends.
+            crew[2].AddStatusEffect(Patched.Status(254), caster);
+            Assert.Equal(Enums.Pirate.Team.Ally, crew[2].GetCurTeam());
+            Host.Frames(76);
+            Assert.Equal(Enums.Pirate.Team.Enemy, crew[2].GetCurTeam());
         }
     }
 }
