@@ -230,7 +230,7 @@ namespace Game.Tests
                 Account account = Player(2001);
                 account.AddCard(7003).Count = 12;
                 const string toItems = PortTests.ToPort + "click InPortPanel/OnItemButtonClick\nwait 2\n";
-                string output = run.Play(toItems + "click ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickPieceAssembleButton\nwait 3\ndump");
+                string output = run.Play(toItems + "click ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickPieceAssembleButton\nwait 1\ndump");
                 Assert.Equal(2, Card(account, 4).Count);
                 Assert.Single(account.Cards, card => card.Id == 1003 && card.Rank == 2);
                 Assert.Contains("coinGetText \"You got Bart!\"", output);
