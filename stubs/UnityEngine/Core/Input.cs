@@ -69,6 +69,11 @@ namespace UnityEngine
             s_MousePosition = position;
         }
 
+        internal static void MovePointer(Vector3 position)
+        {
+            s_MousePosition = position;
+        }
+
         internal static void BeginFrame()
         {
             foreach (KeyCode key in s_QueuedKeys)

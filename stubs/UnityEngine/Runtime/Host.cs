@@ -134,12 +134,14 @@ namespace UnityEngine
             data.position = start;
             data.pressPosition = start;
             data.button = PointerEventData.InputButton.Left;
+            Input.MovePointer(start);
             data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
             data.delta = new Vector2(dx, dy);
             data.position = start + data.delta;
+            Input.MovePointer(data.position);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler);
