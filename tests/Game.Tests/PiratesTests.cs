@@ -223,6 +223,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APresetsOrderIsDraggedTogetherAndSaved()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(1003, 1001);
+                Card(account, 3).Rank = 3;
+                const string slot = "drag PresetOrderPanel/Inventory/List/Slot(Clone) ";
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickPresetButton\nwait 1\n"
+                    + "click PresetOrderPanel/OnClickClose\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\n" + slot + "-144 144\nwait 1\n" + slot + "-288 144\nwait 1\nclick PresetOrderPanel/OnClickClose\nwait 1");
+                Assert.Contains("Place at least one pirate.", output);
+                Schema.Data.Preset preset = account.Presets.Find(p => p.Slot == Enums.PresetType.ColosseumAutoBattle);
+                Assert.Equal(2, preset.Characters.Count);
+                Assert.Equal(3, preset.Characters[1].uid);
+            }
+        }
+
+        [Fact]
         public void PiecesMakeTheirPirateAndAnItemIsSold()
         {
             using (GameRun run = new GameRun())
