@@ -86,7 +86,8 @@ namespace UnityEngine
         internal const float StateLength = 0.5f;
         internal const string DefaultState = "Default";
 
-        private readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
+        [SerializeField]
+        private List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         private string m_State = DefaultState;
         private float m_StateTime;

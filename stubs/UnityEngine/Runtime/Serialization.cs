@@ -71,6 +71,8 @@ namespace UnityEngine
             if (value == null)
                 return null;
             Object o = value as Object;
+            if (o is StateMachineBehaviour)
+                return ScriptableObject.CreateInstance(o.GetType());
             if (o != null)
             {
                 Object mapped;
