@@ -287,10 +287,12 @@ public class ResourceManagerNew : MonoBehaviour {
 		if (m_InProgressOperations.Count > 0)
 			return;
 		
-		foreach(var cb in callbacks) {
+		// Callbacks that load more while they run are called on a later update.
+		var called = callbacks;
+		callbacks = new Dictionary<object, CallBack>();
+		foreach(var cb in called) {
 			cb.Value();
 		}
-		callbacks.Clear();
 	}
 
 	public void UnloadAllAssetBundle() {
