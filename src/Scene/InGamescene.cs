@@ -860,6 +860,7 @@ namespace Scene
             outChecker.IsDone = false;
             loadOption = option;
             loadOutChecker = outChecker;
+            SceneOption = option;
             System.Reflection.MethodInfo[] methods = t.GetMethods(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public);
             Util.Debug.Log("SceneLoad " + t.Name);
             foreach (System.Reflection.MethodInfo method in methods)
@@ -870,8 +871,7 @@ namespace Scene
                 {
                     if (attribute is ResourceManagerNew.AssetBundleLoader)
                     {
-                        // The static loaders read the static SceneOption, not the option passed in
-                        // here. That option is only applied afterwards in OnLoaded through Init.
+                        // The static loaders read the static SceneOption, set to the new option above.
                         method.Invoke(null, new object[] { null });
                         break;
                     }

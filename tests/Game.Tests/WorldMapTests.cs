@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, the search, an extension battle and a stage's start.
+    /// stars, the star reward, the search, an extension battle, a stage's start and the logbook.
     /// </summary>
     public class WorldMapTests
     {
@@ -150,6 +150,25 @@ namespace Game.Tests
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
             }
         }
+
+        [Fact]
+        public void TheLogbookOpensOnItsCoverAndTurnsToAChapterToStart()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
+                    + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
+                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickNextPage\nwait 2\n"
+                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickStart\nuntil InGameDeckPanel\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("Name \"The First Voyage\"", dumps[1]);
+                Assert.Contains("Explain \"The story of Jack's first adventure\"", dumps[1]);
+                Assert.Contains("Name \"The Storm\"", dumps[2]);
+                Assert.DoesNotContain("    LogbookPanel", dumps[3]);
+                Assert.Contains("    InGameDeckPanel", dumps[3]);
+            }
+        }
     }
 }
 
@@ -211,6 +230,40 @@ namespace Game.Tests
             Assert.Equal(9, Metadata.WantedRank.NextWantedRank(850).Id);
             Assert.Null(Metadata.WantedRank.NextWantedRank(900));
             Assert.Equal(9, Metadata.WantedRank.CurWantedRank(5000).Id);
+        }
+
+        [Fact]
+        public void ALogbooksChaptersOpenOneByOneThenItsHardMode()
+        {
+            Patched.Load();
+            Data.Logbook book = Data.Logbook.GenerateDataWithSchemaData(1);
+            UI.LogbookPanel panel = UnityEngine.Object.Instantiate(ResourceManagerNew.Instance.Load("ui_prefab.unity3d", "LogbookPanel") as UnityEngine.GameObject).GetComponent<UI.LogbookPanel>();
+            System.Func<int, int, string> page = (difficult, chapter) =>
+            {
+                panel.Init(book, difficult, chapter);
+                return (panel.IsPlayerble ? "open" : "locked") + (panel.IsClear ? " cleared" : "");
+            };
+            Assert.Equal("locked", page(0, -1));
+            Assert.Equal("open", page(0, 0));
+            Assert.Equal("locked", page(0, 1));
+
+            book.Clear(0, 0);
+            book.Clear(0, 0);
+            Assert.Equal("open cleared", page(0, 0));
+            Assert.Equal("open", page(0, 1));
+            Assert.Equal("locked", page(0, 2));
+            Assert.Equal("locked", page(1, 0));
+
+            book.Clear(0, 2);
+            book.Clear(0, 1);
+            Assert.Equal("open cleared", page(0, 2));
+            Assert.Equal("open", page(1, 0));
+            Assert.Equal("locked", page(1, 1));
+
+            book.Clear(1, 1);
+            book.Clear(1, 2);
+            Assert.Equal(2, book.Schemadata.Chapter);
+            Assert.Equal("open", page(1, 2));
         }
     }
 }
