@@ -1,8 +1,8 @@
 // The start: the host's part of running the game on the engine stand-in. It loads the opening
 // scene, runs frames, and hands the player's commands (one a line on standard input) to the
 // engine: frames N, wait SECONDS, until PATH, click PATH, type PATH TEXT, drag PATH DX DY, tap,
-// back, key NAME, dialog ok|no, add PATH TYPE, set PATH TYPE.FIELD VALUE, scene NAME, dump, quit.
-// Lines starting with # are skipped.
+// back, key NAME, dialog ok|no, watch PATH, add PATH TYPE, set PATH TYPE.FIELD VALUE, scene NAME,
+// dump, quit. Lines starting with # are skipped.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -11,6 +11,8 @@ using UnityEngine;
 public static class Program
 {
     static int frameMilliseconds;
+    static string watchPath;
+    static string watched;
 
     public static int Main(string[] args)
     {
@@ -43,9 +45,20 @@ public static class Program
         for (int i = 0; i < count && !Host.QuitRequested; i++)
         {
             Host.Frame();
+            Watch();
             if (frameMilliseconds > 0)
                 Thread.Sleep(frameMilliseconds);
         }
+    }
+
+    /// <summary>Prints the text of the watched object each time it changes.</summary>
+    static void Watch()
+    {
+        GameObject go = watchPath != null ? Host.Find(watchPath) : null;
+        UnityEngine.UI.Text text = go != null ? go.GetComponent<UnityEngine.UI.Text>() : null;
+        if (text != null && text.text != watched)
+            Console.WriteLine("~ " + watchPath + " \"" + text.text + "\"");
+        watched = text != null ? text.text : null;
     }
 
     static bool Run(string line)
@@ -69,10 +82,19 @@ public static class Program
                         Console.WriteLine("! " + rest + " did not appear");
                 }
                 break;
+            case "watch":
+                watchPath = rest;
+                watched = null;
+                break;
             case "dialog":
-                if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
-                    Console.WriteLine("! no dialog is open");
-                Frames(1);
+                {
+                    DateTime end = DateTime.Now.AddSeconds(30);
+                    while (BaseAndroidPopup.Open.Count + IOSMessage.Open.Count == 0 && DateTime.Now < end && !Host.QuitRequested)
+                        Frames(1);
+                    if (!BaseAndroidPopup.Answer(rest == "ok" ? AndroidDialogResult.OK : AndroidDialogResult.NO) && !IOSMessage.Answer())
+                        Console.WriteLine("! no dialog is open");
+                    Frames(1);
+                }
                 break;
             case "click":
                 if (!Host.Click(rest))

@@ -37,11 +37,18 @@ namespace GameServer
 		public int CoinModeRegion = 0;
 		public int RegionPlaying = 0;
 		public Dictionary<int, int> RegionStars = new Dictionary<int, int>();
+		public Dictionary<int, Region> Regions = new Dictionary<int, Region>();
+		public int ExtensionPlaying = 0;
+		public List<int> Achieved = new List<int>();
+		public List<int> Collected = new List<int>();
+		public int WantedPoint = 0;
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
 		public ushort ColosseumLose = 0;
 		public int ColosseumOpponent = 0;
+		public int ArenaScore = 0;
+		public bool InArena = false;
 		public int LastUID = 0;
 		public int Treasure = 0;
 		public int MinTreasure = 0;
@@ -64,6 +71,8 @@ namespace GameServer
 		{
 			Schema.Data.Character card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
 			Cards.Add(card);
+			if (!Collected.Contains(id))
+				Collected.Add(id);
 			return card;
 		}
 

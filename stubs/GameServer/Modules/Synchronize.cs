@@ -6,7 +6,7 @@ using Message.Module.Synchronize;
 
 namespace GameServer.Modules
 {
-	public class Synchronize : Schema.Module.Synchronize
+	public partial class Synchronize : Schema.Module.Synchronize
 	{
 		/// <summary>
 		/// A platform id no account holds yet is linked to the signed-in account; Idx answers the
@@ -133,6 +133,29 @@ namespace GameServer.Modules
 			account.NextAds[Schema.Enums.Ads.Type.InstantStep] = DateTime.UtcNow.Date.AddDays(1).Ticks;
 			connection.Response(notifier.Handle, reply);
 			TellAds(connection);
+		}
+
+		/// <summary>
+		/// Players by their best arena score, with the asker's own rank and the season's end (the
+		/// coming Monday 00:00 UTC).
+		/// </summary>
+		protected override void OnAreanaRanking(Notifier notifier, AreanaRanking msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			List<Account> ranked = new List<Account>(Accounts.All);
+			ranked.Sort((a, b) => b.ArenaScore.CompareTo(a.ArenaScore));
+			AreanaRanking reply = new AreanaRanking();
+			foreach (Account other in ranked)
+			{
+				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
+				item.Rank = ranked.FindIndex(a => a.ArenaScore == other.ArenaScore) + 1;
+				item.Total = Accounts.Total(other.ArenaScore, 0, 0);
+				reply.Infos.Add(item);
+			}
+			reply.MyRank = ranked.FindIndex(a => a.ArenaScore == account.ArenaScore) + 1;
+			reply.MyTotal = Accounts.Total(account.ArenaScore, 0, 0);
+			reply.EndSeason = Guild.WarsTime().PlunderEnd;
+			notifier.Sender.Response(notifier.Handle, reply);
 		}
 	}
 }

@@ -86,7 +86,8 @@ namespace UnityEngine
         internal const float StateLength = 0.5f;
         internal const string DefaultState = "Default";
 
-        private readonly List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
+        [SerializeField]
+        private List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
         private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         private string m_State = DefaultState;
         private float m_StateTime;
@@ -229,8 +230,11 @@ namespace UnityEngine
             if (float.IsInfinity(speed) || m_StateTime >= StateLength)
             {
                 Exit();
-                m_State = DefaultState;
-                m_StateTime = 0f;
+                if (!m_Playing)
+                {
+                    m_State = DefaultState;
+                    m_StateTime = 0f;
+                }
             }
             else
             {

@@ -1,0 +1,269 @@
+using System.Text.RegularExpressions;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
+    /// stars, the star reward, the search, an extension battle, a stage's start and the logbook.
+    /// </summary>
+    public class WorldMapTests
+    {
+        const string ToWorldMap = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n";
+
+        [Fact]
+        public void TheWorldMapOpensOnTheNewestMapAndSailsBack()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "dump\nclick WorldMapPanel/OnPrevButton\nwait 4\ndump");
+                int back = output.LastIndexOf("> click WorldMapPanel/OnPrevButton");
+                Assert.Contains("Dialog \"Skull Island\"", output.Substring(0, back));
+                Assert.Contains("Dialog \"East Sea\"", output.Substring(back));
+                Assert.Equal(3, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
+                Assert.Contains("Name \"Small Fishing Boat\"", output.Substring(back));
+            }
+        }
+
+        [Fact]
+        public void AStageStartsFromItsShipOnTheMap()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\ndump\n"
+                    + "click BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("BattleInfoPanel", output);
+                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
+                Assert.InRange(account.RegionPlaying, 11, 13);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
+        public void ARegionsStagesShowTheirStars()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                account.RegionStars[11] = 4;
+                account.RegionStars[12] = 2;
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnInformation\nwait 1\ndump");
+                string panel = output.Substring(output.LastIndexOf("    StarPanel"));
+                Assert.Contains("Name \"East Sea\"", panel);
+                Assert.Equal("4", PortTests.Number(panel, "Cur"));
+                Assert.Equal("9", PortTests.Number(panel, "Max"));
+                Assert.Contains("Name \"Small Fishing Boat\"", panel);
+            }
+        }
+
+        [Fact]
+        public void TheStarRewardIsHeldBackUntilEarnedThenTaken()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\ndump");
+                Assert.DoesNotContain("OnRewardBtn", output.Substring(output.LastIndexOf("StarTotalPanel")));
+
+                account.RegionStars[11] = 2;
+                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump");
+                Assert.Contains(16, account.Achieved);
+                Assert.Single(account.Cards, card => card.Id == 6001);
+                Assert.Contains("\"You received the reward.\"", output);
+            }
+        }
+
+        [Fact]
+        public void ASearchCostsJewelsAndPlacesTheEnemiesAgain()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 50);
+                run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4");
+                long seed = account.Regions[1000].Pos;
+                run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
+                Assert.Equal(40, account.Currency.Cash);
+                Assert.NotEqual(seed, account.Regions[1000].Pos);
+            }
+        }
+
+        [Fact]
+        public void TheCollectionDimsNothingHeldAndMarksAPirateHeldOnce()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                account.Cards.Remove(account.AddCard(1003));
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnClickCollectionButton\nwait 2\ndump");
+                string panel = output.Substring(output.LastIndexOf("    CollectionPanel"));
+                Assert.Matches("characterImage <char_1003>\n(?:.*\n)*? *Revive <m_Sprite>", panel);
+                Assert.Single(Regex.Matches(panel, "Revive <m_Sprite>"));
+            }
+        }
+
+        [Fact]
+        public void TheGuideLeadsToWhatIsNotTriedYet()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(10, 1000, 0);
+                string output = run.Play(PortTests.ToPort + "wait 1\ndump\nclick Guide(Clone)\nwait 3\ndump");
+                Assert.Contains("Guide(Clone) <achievement_13> [button]", output);
+                Assert.Contains("Text \"Pirates\"", output.Substring(output.LastIndexOf("> dump")));
+
+                account.Cards[0].Weapon = 2001;
+                output = run.Play(PortTests.ToPort + "wait 1\ndump");
+                Assert.DoesNotContain("<achievement_13>", output);
+            }
+        }
+
+        [Fact]
+        public void TheWantedBoardShowsTheRanksAndTheSeasonsRewards()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(10, 1000, 0);
+                account.WantedPoint = 250;
+                string output = run.Play(PortTests.ToPort + "click ResourcePanel/OnClickWantedPointInfoButton\nwait 1\nclick WantedPointInfoPanel/OnClickSeasonReward\nwait 1\ndump");
+                Assert.Equal("250", PortTests.Number(output, "wantedPointHaveText"));
+                Assert.Equal("300", PortTests.Number(output, "wantedPointNextText"));
+                Assert.Contains("wantedPointGradeImage <wanted_2>", output);
+                Assert.Equal(9, Regex.Matches(output, "Rank\\(Clone\\) <wanted_bord_").Count);
+                Assert.Contains("Name \"Pirate Emperor\"", output);
+                Assert.Contains("characterImage <char_1003>", output.Substring(output.LastIndexOf("    WantedRewardPanel")));
+            }
+        }
+
+        [Fact]
+        public void AnExtensionBattleStartsFromTheNewestMap()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(1, 1000, 0);
+                string output = run.Play(ToWorldMap + "dump\nclick map_ext_1/OnStartMission\nwait 1\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("map_ext_2", output);
+                Assert.Equal(1, account.ExtensionPlaying);
+                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
+        public void TheLogbookOpensOnItsCoverAndTurnsToAChapterToStart()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
+                    + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
+                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickNextPage\nwait 2\n"
+                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickStart\nuntil InGameDeckPanel\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("Name \"The First Voyage\"", dumps[1]);
+                Assert.Contains("Explain \"The story of Jack's first adventure\"", dumps[1]);
+                Assert.Contains("Name \"The Storm\"", dumps[2]);
+                Assert.DoesNotContain("    LogbookPanel", dumps[3]);
+                Assert.Contains("    InGameDeckPanel", dumps[3]);
+            }
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The rules the world map rests on, on the tables the patch loads: star totals from the stars
+    /// won against each enemy, the stars a region's extension battles ask of the region before, and
+    /// the wanted ranks by points.
+    /// </summary>
+    public class WorldMapRuleTests
+    {
+        static void Stars(params int[] enemyAndRecord)
+        {
+            Message.Module.Synchronize.UpdateAchievement records = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.ClearRegion };
+            for (int i = 0; i < enemyAndRecord.Length; i += 2)
+                records.Records[enemyAndRecord[i]] = enemyAndRecord[i + 1];
+            Override.Achievements.ClearRegion.Instance.SetData(records);
+        }
+
+        [Fact]
+        public void ARegionsStarsAreTheStarsWonAgainstEachEnemy()
+        {
+            Patched.Load();
+            UI.ExtensionShip ship = new UnityEngine.GameObject("ship").AddComponent<UI.ExtensionShip>();
+            int cur = 0, need = 0;
+            Stars(11, 4, 12, 2, 13, 0, 21, 4);
+            ship.CheckStarCnt(1000, ref cur, ref need);
+            Assert.Equal(3 + 1, cur);
+            ship.CheckStarCnt(1001, ref cur, ref need);
+            Assert.Equal(3, cur);
+        }
+
+        [Fact]
+        public void AnExtensionOpensOnceTheRegionBeforeHasItsStars()
+        {
+            Patched.Load();
+            UI.ExtensionShip ship = new UnityEngine.GameObject("ship").AddComponent<UI.ExtensionShip>();
+            int cur = 0, need = 0;
+            Stars();
+            Assert.True(ship.CheckStarCnt(999, ref cur, ref need));
+            Assert.Equal(0, need);
+            Assert.False(ship.CheckStarCnt(1000, ref cur, ref need));
+            Assert.Equal(Config.BossStar.Region1, need);
+            Stars(11, 3, 12, 2);
+            Assert.True(ship.CheckStarCnt(1000, ref cur, ref need));
+            Assert.False(ship.CheckStarCnt(1001, ref cur, ref need));
+        }
+
+        [Fact]
+        public void WantedPointsClimbTheWantedRanks()
+        {
+            Patched.Load();
+            Assert.Equal(1, Metadata.WantedRank.CurWantedRank(0).Id);
+            Assert.Equal(1, Metadata.WantedRank.CurWantedRank(199).Id);
+            Assert.Equal(2, Metadata.WantedRank.CurWantedRank(200).Id);
+            Assert.Equal(2, Metadata.WantedRank.NextWantedRank(0).Id);
+            Assert.Equal(3, Metadata.WantedRank.NextWantedRank(250).Id);
+            Assert.Equal(9, Metadata.WantedRank.NextWantedRank(850).Id);
+            Assert.Null(Metadata.WantedRank.NextWantedRank(900));
+            Assert.Equal(9, Metadata.WantedRank.CurWantedRank(5000).Id);
+        }
+
+        [Fact]
+        public void ALogbooksChaptersOpenOneByOneThenItsHardMode()
+        {
+            Patched.Load();
+            Data.Logbook book = Data.Logbook.GenerateDataWithSchemaData(1);
+            UI.LogbookPanel panel = UnityEngine.Object.Instantiate(ResourceManagerNew.Instance.Load("ui_prefab.unity3d", "LogbookPanel") as UnityEngine.GameObject).GetComponent<UI.LogbookPanel>();
+            System.Func<int, int, string> page = (difficult, chapter) =>
+            {
+                panel.Init(book, difficult, chapter);
+                return (panel.IsPlayerble ? "open" : "locked") + (panel.IsClear ? " cleared" : "");
+            };
+            Assert.Equal("locked", page(0, -1));
+            Assert.Equal("open", page(0, 0));
+            Assert.Equal("locked", page(0, 1));
+
+            book.Clear(0, 0);
+            book.Clear(0, 0);
+            Assert.Equal("open cleared", page(0, 0));
+            Assert.Equal("open", page(0, 1));
+            Assert.Equal("locked", page(0, 2));
+            Assert.Equal("locked", page(1, 0));
+
+            book.Clear(0, 2);
+            book.Clear(0, 1);
+            Assert.Equal("open cleared", page(0, 2));
+            Assert.Equal("open", page(1, 0));
+            Assert.Equal("locked", page(1, 1));
+
+            book.Clear(1, 1);
+            book.Clear(1, 2);
+            Assert.Equal(2, book.Schemadata.Chapter);
+            Assert.Equal("open", page(1, 2));
+        }
+    }
+}
