@@ -1,9 +1,105 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// A stage of the world map played as a player plays it: the cannon pulled and let go, a spell,
+    /// the clear paid from the account, and the lose with its gunpowder bought again.
+    /// </summary>
+    public class BattleTests
+    {
+        const string ToStage = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n"
+            + "click WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+            + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\n";
+
+        /// <summary>A player past the tutorial whose ship carries these pirates on its deck.</summary>
+        static Account Crew(params int[] pirates)
+        {
+            Account account = PortTests.Player(3, 1000, 100);
+            Schema.Data.Preset preset = new Schema.Data.Preset() { Slot = account.SelectedPresetSlot, Id = 1, Theme = 1 };
+            preset.Floors.Add(new Schema.Data.Preset.ShipFloor());
+            for (int i = 0; i < pirates.Length; i++)
+            {
+                Schema.Data.Character card = account.Cards.Find(c => c.Id == pirates[i]) ?? account.AddCard(pirates[i]);
+                preset.Characters.Add(new Schema.Data.Preset.ShipChracter() { uid = card.UID, tableID = card.Id, lv = 1, posx = i * 2 - 3 });
+            }
+            account.Presets.Add(preset);
+            return account;
+        }
+
+        [Fact]
+        public void AStageIsWonByAPulledShotAndPaidFromTheAccount()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Crew(1001, 1002);
+                string output = run.Play(ToStage + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel");
+                // One shot wins all three stars (sent as 4); the stage pays its 100 gold, its reward
+                // (one gold more) and its experience to both pirates aboard.
+                KeyValuePair<int, int> stars = Assert.Single(account.RegionStars);
+                Assert.Equal(4, stars.Value);
+                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
+                Assert.Equal(1000 + 100 + 1, account.Currency.Gold);
+                Assert.All(account.Cards.FindAll(c => c.Id < 2000), card => Assert.Equal(50, card.Exp));
+                string panel = output.Substring(output.LastIndexOf("    ClearPanel"));
+                Assert.Equal(3, Regex.Matches(panel, "StarEffect\\(Clone\\)").Count);
+                Assert.Contains("nameText \"Jack\"", panel);
+                Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.LastIndexOf("> click ClearPanel/OnClickNext")));
+            }
+        }
+
+        [Fact]
+        public void ASpellIsCastWhereThePlayerTapsForItsMana()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Crew(1001, 1002);
+                string output = run.Play(ToStage + "click InGameDeckPanel/OnSpell0\nclick ControllPanel\nwait 0.5\ndump\nclick ControllPanel\nclick ControllPanel\nclick ControllPanel\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                // The chosen heal is cast at each tap for 3 of the ship's 10 mana, until less than
+                // that is left.
+                Assert.Contains("FX_Spell_Heal(Clone)", dumps[1]);
+                Assert.Equal("7", PortTests.Number(dumps[1], "SpellMana"));
+                Assert.Equal("1", PortTests.Number(dumps[2], "SpellMana"));
+            }
+        }
+
+        [Fact]
+        public void ThreeShotsLostAtSeaLoseTheStageUntilGunpowderIsBought()
+        {
+            string weak = "wait 2\ndrag ControllPanel -30 -30\nwait 3\n";
+            string lost = ToStage + "click DeckCoinSlot0\n" + weak + "click DeckCoinSlot1\n" + weak + "click DeckCoinSlot2\n" + weak
+                + "until UILose\nwait 1\ndump\nclick UILose/OnGunpowder\nwait 1\n";
+            using (GameRun run = new GameRun())
+            {
+                // Each weak shot falls short of the enemy into the sea; with the last pirate still
+                // aboard, more gunpowder is offered for the level's price in jewels.
+                Account account = Crew(1001, 1002, 1003, 1004);
+                string output = run.Play(lost + "click InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 1");
+                Assert.Contains("TipText \"Out of gunpowder. Recharge it to fight on.\"", output);
+                Assert.Equal(100 - 3, account.Currency.Cash);
+                // Four shots win no star: the clear is sent as 1.
+                Assert.Equal(1, Assert.Single(account.RegionStars).Value);
+                Assert.DoesNotContain("! ClearPanel did not appear", output);
+            }
+            using (GameRun run = new GameRun())
+            {
+                Account account = Crew(1001, 1002, 1003, 1004);
+                account.Currency.Cash = 2;
+                string output = run.Play(lost + "dump");
+                // Short of the price, the refusal is shown over the lose panel and nothing is taken.
+                string refused = output.Substring(output.LastIndexOf("> dump"));
+                Assert.Contains("CommonOk", refused);
+                Assert.Contains("    UILose", refused);
+                Assert.Equal(2, account.Currency.Cash);
+            }
+        }
+    }
+
     /// <summary>
     /// The rules a battle rests on, on the battle scene in this process: hits, paths, the sea's
     /// waves, and when a battle is won or lost.
