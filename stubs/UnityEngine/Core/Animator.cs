@@ -96,6 +96,10 @@ namespace UnityEngine
         [SerializeField]
         internal RuntimeAnimatorController m_Controller;
 
+        /// <summary>The controller's default state, played each time the animator is enabled.</summary>
+        [SerializeField]
+        private string m_EntryState;
+
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
 
@@ -247,6 +251,12 @@ namespace UnityEngine
         public void Update(float deltaTime)
         {
             Tick(deltaTime);
+        }
+
+        private void OnEnable()
+        {
+            if (!string.IsNullOrEmpty(m_EntryState))
+                Play(m_EntryState);
         }
 
         public void Rebind()
