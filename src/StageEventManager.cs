@@ -24,12 +24,14 @@ public class StageEventManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// "0" in a table's event column means no event, as in its other columns.
+	/// "0" in a table's event column means no event, as in its other columns. A script loaded
+	/// again, as a logbook chapter's is at its start, begins anew.
 	/// </summary>
 	public void LoadEvent(string eventName)
 	{
 		if (string.IsNullOrEmpty(eventName) || eventName == "0")
 			return;
+		TerminateEvent();
 
 		TextAsset script = ResourceManagerNew.Instance.Load("data_event.unity3d", eventName, typeof(TextAsset)) as TextAsset;
 		if (script == null)
