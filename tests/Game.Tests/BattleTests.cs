@@ -98,6 +98,27 @@ namespace Game.Tests
                 Assert.Equal(2, account.Currency.Cash);
             }
         }
+
+        [Fact]
+        public void ALogbookChapterIsToldOnceThenFoughtAndItsClearOpensTheNext()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Crew(1001);
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n"
+                    + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
+                    + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
+                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\nclick LogbookPanel/OnClickNextPage\nwait 2\nclick LogbookPanel/OnClickStart\n"
+                    + "until NarrationPanel\nwait 1\ntap\nwait 0.5\ndump\ntap\nwait 3\ndump\nclick DeckCoinSlot0\nwait 2\nclick ControllPanel\nuntil LogbookPanel\nwait 5\ndump");
+                string[] dumps = output.Split("> dump");
+                // The chapter's script tells its story once, then the fight begins.
+                Assert.Contains("DialogText \"Jack set out on his first voyage with a small ship and one friend.", dumps[1]);
+                Assert.DoesNotContain("NarrationPanel", dumps[2]);
+                Assert.Contains("    InGameDeckPanel", dumps[2]);
+                // Back in the book, the chapter won is kept and the page turns to the next.
+                Assert.Contains("Name \"The Storm\"", dumps[3].Substring(dumps[3].IndexOf("    LogbookPanel")));
+            }
+        }
     }
 
     /// <summary>
