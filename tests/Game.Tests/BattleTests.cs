@@ -119,6 +119,27 @@ namespace Game.Tests
                 Assert.Contains("Name \"The Storm\"", dumps[3].Substring(dumps[3].IndexOf("    LogbookPanel")));
             }
         }
+
+        [Fact]
+        public void TheBossStagesTrapAndKegActOnTheBoarderThatReachesThem()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Crew(1001);
+                Schema.Data.Region region = new Schema.Data.Region() { Pos = 1 };
+                region.Infos.Add(new Schema.Data.Region.Info() { Id = 13 });
+                account.Regions[1000] = region;
+                string output = run.Play(ToStage + "dump\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\ndump");
+                string[] dumps = output.Split("> dump");
+                // The boss's ship carries spikes and a gunpowder keg; the keg is used up by the
+                // pirate who reaches it, the spikes stay.
+                Assert.Contains("      MapObject_316\n", dumps[1]);
+                Assert.Contains("      MapObject_304\n", dumps[1]);
+                Assert.Contains("      MapObject_316\n", dumps[2]);
+                Assert.DoesNotContain("MapObject_304", dumps[2]);
+                Assert.Equal(13, Assert.Single(account.RegionStars).Key);
+            }
+        }
     }
 
     /// <summary>
