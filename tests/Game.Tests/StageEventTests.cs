@@ -60,5 +60,32 @@ namespace Game.Tests
             Host.Frames(2);
             Assert.True(Host.Find("UISpeechBubble") != null);
         }
+
+        [Fact]
+        public void AChaptersScriptShowsTheEnemyAndItsCaptainAndWaitsForHisWords()
+        {
+            Scene.InGameScene scene = Battlefield.Load();
+            scene.CurIniter = new Scene.InGameScene.UnknownIniter();
+            scene.myShip.CreateShip(Battlefield.Layout(), true);
+            scene.myShip.SetPos(new Vector2(-18, 0));
+            scene.enemyShip.CreateShip(Battlefield.Layout(), true);
+            scene.enemyShip.SetPos(new Vector2(12, 0));
+            Host.Frames(2);
+
+            StageEventManager.Instance.LoadEvent("logbook_1_2");
+            Assert.True(Host.RunUntil(() => Shown<UI.NarrationPanel>(), 30));
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return !Shown<UI.NarrationPanel>(); }, 120));
+
+            // The camera goes over to the enemy's ship, where the captain comes aboard and speaks;
+            // the fight waits until his words are read.
+            Assert.True(Host.RunUntil(() => Host.Find("UISpeechBubble") != null, 30));
+            Assert.Equal(12, CameraManager.Instance.DestPos.x);
+            Character captain = CharacterManager.Instance.CharacterList.Find(c => c != null && c.metadata.Id == 1003);
+            Assert.Equal(Enums.Pirate.Team.Enemy, captain.GetCurTeam());
+            Assert.True(Host.RunUntil(() => scene.enemyShip.GetCharactersInShip().Contains(captain), 60));
+            Assert.Equal(Scene.InGameScene.GameState.Block, scene.GetState());
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return scene.GetState() == Scene.InGameScene.GameState.Battle; }, 60));
+            Assert.Null(Host.Find("UISpeechBubble"));
+        }
     }
 }
