@@ -90,12 +90,14 @@ namespace Game.Tests
             {
                 Account account = Crew(1001, 1002, 1003, 1004);
                 account.Currency.Cash = 2;
-                string output = run.Play(lost + "dump");
-                // Short of the price, the refusal is shown over the lose panel and nothing is taken.
+                string output = run.Play(lost + "dump\nclick UIPopup/CommonOk/Ok\nclick UILose/OnClose\nuntil WorldMapPanel");
+                // Short of the price, the refusal is shown over the lose panel and nothing is taken;
+                // closing the panel gives the stage up for the world map.
                 string refused = output.Substring(output.LastIndexOf("> dump"));
                 Assert.Contains("CommonOk", refused);
                 Assert.Contains("    UILose", refused);
                 Assert.Equal(2, account.Currency.Cash);
+                Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.LastIndexOf("> click UILose/OnClose")));
             }
         }
 
