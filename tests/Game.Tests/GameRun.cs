@@ -29,6 +29,9 @@ namespace Game.Tests
                 serverStarted = true;
             }
             GameServer.Accounts.Clear();
+            // A game run in this process (a tap on its title) sets the client's serializer, which
+            // the server's modules share.
+            Engine.Framework.Module.Serailizer = new Engine.Framework.Module.DefaultSerializer();
         }
 
         /// <summary>Runs the start with these commands (one a line) and returns what it printed.</summary>
