@@ -446,7 +446,7 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return Time.frameCount >= m_ReadyFrame; }
+            get { return Time.frameCount >= m_ReadyFrame || Time.frameCount < m_ReadyFrame - 1; }
         }
 
         public float progress
