@@ -6,7 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, the search, an extension battle, a stage's start and the logbook.
+    /// stars, the star reward, a golden enemy, the search, an extension battle, a stage's start and the
+    /// logbook.
     /// </summary>
     public class WorldMapTests
     {
@@ -56,6 +57,25 @@ namespace Game.Tests
                 Assert.Equal("4", PortTests.Number(panel, "Cur"));
                 Assert.Equal("9", PortTests.Number(panel, "Max"));
                 Assert.Contains("Name \"Small Fishing Boat\"", panel);
+            }
+        }
+
+        [Fact]
+        public void AGoldenEnemyIsFoughtForJewels()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 60);
+                account.RegionStars[21] = 1;
+                const string golden = ToWorldMap + "click WorldMapPanel/OnInformation\nwait 1\nclick OnStartGodlenCash\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 3";
+                string output = run.Play(golden);
+                Assert.Equal(10, account.Currency.Cash);
+                Assert.Equal(21, account.RegionPlaying);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+
+                output = run.Play(golden + "\ndump");
+                Assert.Equal(10, account.Currency.Cash);
+                Assert.DoesNotContain("[SceneManager] loaded InGameScene", output);
             }
         }
 
