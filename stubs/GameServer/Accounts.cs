@@ -39,6 +39,7 @@ namespace GameServer
 		public Dictionary<int, int> RegionStars = new Dictionary<int, int>();
 		public Dictionary<int, Region> Regions = new Dictionary<int, Region>();
 		public int ExtensionPlaying = 0;
+		public int WorldPvPPlaying = 0;
 		public List<int> Achieved = new List<int>();
 		public List<int> Collected = new List<int>();
 		public int WantedPoint = 0;

@@ -6,7 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, a golden enemy, the search, an extension battle, a stage's start and the
+    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle, a
+    /// stage's start and the
     /// logbook.
     /// </summary>
     public class WorldMapTests
@@ -76,6 +77,25 @@ namespace Game.Tests
                 output = run.Play(golden + "\ndump");
                 Assert.Equal(10, account.Currency.Cash);
                 Assert.DoesNotContain("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
+        public void AnotherPlayersShipOnTheMapIsAttackedForARudder()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Accounts.NewAccountTutorialStep = 9999;
+                PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 2\nclick MaptoolMainPanel/OnBackButtonClick\nwait 2");
+                PlunderTests.Play(run, "bob", "until InPortPanel");
+                Account bob = PlunderTests.Account("bob");
+                bob.UserLevel = 3;
+                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[1]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
+                Assert.Contains("BattleInfoPanel", output);
+                Assert.Equal(PlunderTests.Account("alice").UserNo, bob.WorldPvPPlaying);
+                Assert.Equal(Accounts.RudderMax - 1, bob.Currency.Rudder);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
             }
         }
 

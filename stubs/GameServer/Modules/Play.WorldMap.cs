@@ -1,5 +1,5 @@
 // Game-server stand-in: the play module's battles the world map starts besides its regions' enemies:
-// the extension battles that open the next region, and the golden region.
+// the extension battles that open the next region, the golden region and another player's ship.
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -94,6 +94,29 @@ namespace GameServer.Modules
 			{
 				account.Currency.Cash -= cost;
 				account.RegionPlaying = msg.Id;
+			}
+			reply.Currency = account.Currency;
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// Another player's ship on the map, one with a deck, costs the PVP key's rudders.
+		/// </summary>
+		protected override void OnWorldPvPStart(Notifier notifier, WorldPvPStart msg)
+		{
+			Account account = ((Connection)notifier.Sender).Account;
+			account.Refill();
+			Account target = Accounts.ByNo(msg.Idx);
+			int cost = Tables.Config("Key", "PVP");
+			WorldPvPStart reply = new WorldPvPStart() { Idx = msg.Idx, Region = msg.Region };
+			if (target == null || target == account || WorldMap.Ship(target) == null || msg.Region > WorldMap.OpenRegion(account) || account.Currency.Rudder < cost)
+			{
+				reply.Result = WorldPvPStart.ErrorCode.ResourceException;
+			}
+			else
+			{
+				account.Currency.Rudder -= cost;
+				account.WorldPvPPlaying = msg.Idx;
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);

@@ -1,5 +1,6 @@
-// Game-server stand-in: the world map module (the enemies a region shows and the search for new
-// ones) and the achievements the map reads (the stars won in each region and in all).
+// Game-server stand-in: the world map module (the enemies a region shows, the other players' ships
+// and the search for new ones) and the achievements the map reads (the stars won in each region and
+// in all).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -110,6 +111,29 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
+		/// The other players' ships sailing the map (at most three): the deck each has chosen, with
+		/// its crew's cards.
+		/// </summary>
+		public static Schema.Data.WorldPvP Rivals(Account account)
+		{
+			Schema.Data.WorldPvP pvp = new Schema.Data.WorldPvP();
+			foreach (Account other in Accounts.All)
+			{
+				Schema.Data.Preset ship = Ship(other);
+				if (other == account || ship == null || pvp.Infos.Count == 3)
+					continue;
+				ship.AllCharacters = other.Cards.FindAll(card => ship.Characters.Exists(c => c.uid == card.UID) || ship.Floors.Exists(f => f.Characters.Exists(c => c.uid == card.UID)));
+				pvp.Infos.Add(new Schema.Data.WorldPvP.Info() { Idx = other.UserNo, Name = other.Name, Level = other.UserLevel, Wanted = other.WantedPoint, Preset = ship });
+			}
+			return pvp;
+		}
+
+		public static Schema.Data.Preset Ship(Account account)
+		{
+			return account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
+		}
+
+		/// <summary>
 		/// A region the account has opened shows its enemies (after the achievements it reads); one
 		/// beyond comes back without them, with the region the account extends and how far.
 		/// </summary>
@@ -121,7 +145,7 @@ namespace GameServer.Modules
 			{
 				SendAchievements(account, (Connection)notifier.Sender);
 				reply.Info = Region(account, msg.Region, false);
-				reply.WorldPvP = new Schema.Data.WorldPvP();
+				reply.WorldPvP = Rivals(account);
 			}
 			else
 			{
@@ -154,7 +178,7 @@ namespace GameServer.Modules
 				{
 					account.Currency.Cash -= cost;
 					reply.Info = Region(account, msg.Region, true);
-					reply.WorldPvP = new Schema.Data.WorldPvP();
+					reply.WorldPvP = Rivals(account);
 				}
 			}
 			reply.Currency = account.Currency;
