@@ -6,9 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle, a
-    /// stage's start and the
-    /// logbook.
+    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle,
+    /// a stage's start and the logbook.
     /// </summary>
     public class WorldMapTests
     {
