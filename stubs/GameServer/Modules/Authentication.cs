@@ -82,6 +82,8 @@ namespace GameServer.Modules
 			reply.HgihkrudLevel = account.HgihkrudLevel;
 			notifier.Sender.Response(notifier.Handle, reply);
 			Guild.SignIn((Connection)notifier.Sender);
+			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
+			WorldMap.SendWanted(account, (Connection)notifier.Sender);
 			Shop.SignIn((Connection)notifier.Sender);
 		}
 
