@@ -3751,7 +3751,7 @@ namespace Scene
 
         private void PoleFishingStateUpdate()
         {
-            // Ready runs the enter step once, when tInit is still false, and then moves to
+            // Ready runs the enter step once when the state was not entered yet, then moves to
             // Fishing. Fishing ends after fishingTime seconds (60). Fever runs until the gauge is
             // empty and then returns to Fishing. Finish does nothing.
             switch (finshingState)
@@ -3760,8 +3760,8 @@ namespace Scene
                     if (!tInit)
                     {
                         PoleFishingStateEnter();
-                        finshingState = FinshingStateType.Fishing;
                     }
+                    finshingState = FinshingStateType.Fishing;
                     break;
                 case FinshingStateType.Fishing:
                     PoleFishingStateFishingUpdate();
