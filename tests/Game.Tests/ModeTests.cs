@@ -78,4 +78,97 @@ namespace Game.Tests
             }
         }
     }
+
+    /// <summary>
+    /// The modes that run inside a battle scene, in this process on the engine stand-in, and the
+    /// scoring rules they rest on.
+    /// </summary>
+    public class ModeRuleTests
+    {
+        [Fact]
+        public void CoinsPiratesFlyThroughCountOnTheCoinPanel()
+        {
+            Patched.Load();
+            UserDataManager.Instance.OnRefreshShipDeployData();
+            // As the server answers a coin-mode start for the coin region.
+            typeof(Galrolio.Play).GetMethod("OnCoinModeStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(new Galrolio.Play(), new object[] { null, new Message.Module.Play.CoinModeStart() { Id = 14, Currency = new Schema.Data.Currency() { Rudder = 4 } } });
+            Assert.True(UnityEngine.Host.RunUntil(() => Scene.InGameScene.Instance != null && Scene.InGameScene.Instance.LoadComplete, 300));
+            UnityEngine.Host.Frames(30);
+            Assert.Equal(3, MapObjectManager.Instance.mapObjList.Count);
+            Assert.Equal("0", PortTests.Number(UnityEngine.Host.Dump(), "coinModeCount"));
+
+            // Auto play fires the crew across the deck, through the coins.
+            Assert.True(UnityEngine.Host.Click("InGameDeckPanel/OnAutoPlay"));
+            Assert.True(UnityEngine.Host.RunUntil(() => MapObjectManager.Instance.mapObjList.Count == 0, 600));
+            Assert.Equal(30, GlobalSave.Instance.GetCoinModeScore());
+            Assert.Equal("30", PortTests.Number(UnityEngine.Host.Dump(), "coinModeCount"));
+        }
+
+        [Fact]
+        public void APoleFishingCatchScoresItsTimingTimesItsComboRank()
+        {
+            Scene.InGameScene scene = Patched.Replay(new Replay() { Seed = 7, AtkShip = Patched.Ship(1, 3, 1001, 1002), DefShip = Patched.Ship(11, 3, 1004) });
+            scene.ChangeGameState(Scene.InGameScene.GameState.PoleFishing);
+
+            // Perfect (0.27 s into its gauge) on a first catch: 7. A late Good (0.9 s) within the
+            // combo window: 3 at rank 1. The next one at once, still in the window: 3 at rank 2.
+            Catch(scene, 8);
+            Catch(scene, 27);
+            Catch(scene, 0);
+            string panel = UnityEngine.Host.Dump();
+            Assert.Equal("16", PortTests.Number(panel, "scoreImageText"));
+            Assert.Equal("2", PortTests.Number(panel, "comboImageText"));
+        }
+
+        static void Catch(Scene.InGameScene scene, int frames)
+        {
+            Assert.True(UnityEngine.Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<UI.PoleFishingModeUI>() != null, 100));
+            UI.PoleFishingModeUI gauge = UnityEngine.Object.FindObjectOfType<UI.PoleFishingModeUI>();
+            UnityEngine.Host.Frames(frames);
+            Assert.True(scene.OnCharacterSelectCheckEvent(gauge.Character));
+            UnityEngine.Host.Frames(1);
+        }
+
+        [Fact]
+        public void ADanceRoundWithoutTheAnswerIsJudgedBad()
+        {
+            Scene.InGameScene scene = Patched.Replay(new Replay() { Seed = 7, AtkShip = Patched.Ship(1, 3, 1001), DefShip = Patched.Ship(11, 3, 1004) });
+            scene.ChangeGameState(Scene.InGameScene.GameState.Dance);
+            Assert.True(UnityEngine.Host.RunUntil(() => UnityEngine.Host.Find("sound_YourTun(Clone)") != null, 300));
+            Assert.True(UnityEngine.Host.RunUntil(() => UnityEngine.Host.Find("sound_TurnBad(Clone)") != null, 300));
+            Assert.Null(UnityEngine.Host.Find("sound_TurnGood(Clone)"));
+        }
+
+        [Fact]
+        public void ADanceNoteScoresOneTapOfTheRightSideByItsTiming()
+        {
+            DanceNote note = new DanceNote();
+            note.Init(2f, true, Enums.Pirate.Team.Ally);
+            Assert.False(note.TimingCheck(1.5f, true));
+            Assert.True(note.TimingCheck(1.85f, true));
+            Assert.Equal(10, note.Score);
+            Assert.False(note.TimingCheck(2f, true));
+            Assert.True(note.EndCheck(2.01f));
+
+            int[] scores = new int[3];
+            float[] taps = { 2.25f, 2.35f, 2.1f };
+            bool[] sides = { true, true, false };
+            for (int i = 0; i < 3; i++)
+            {
+                note = new DanceNote();
+                note.Init(2f, true, Enums.Pirate.Team.Ally);
+                note.TimingCheck(taps[i], sides[i]);
+                scores[i] = note.Score;
+            }
+            Assert.Equal(new[] { 9, 8, 0 }, scores);
+
+            note = new DanceNote();
+            note.Init(2f, true, Enums.Pirate.Team.Enemy);
+            Assert.False(note.TimingCheck(2f, true));
+            Assert.False(note.StartCheck(2f));
+            Assert.True(note.StartCheck(2.01f));
+            Assert.False(note.StartCheck(2.02f));
+        }
+    }
 }

@@ -23,6 +23,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 50));
             new Galrolio.Synchronize();
             TableDataManager.Load();
+            ResourceManagerNew.Instance.GlobalImage = (ResourceManagerNew.Instance.Load("prefabs.unity3d", "Image") as GameObject).GetComponent<UnityEngine.UI.Image>();
             ResourceManagerNew.Instance.GlobalCharacter = ResourceManagerNew.Instance.Load("prefabs.unity3d", "Character") as GameObject;
             ResourceManagerNew.Instance.GlobalCharacter_Fly = ResourceManagerNew.Instance.Load("prefabs.unity3d", "Character_Fly") as GameObject;
             ResourceManagerNew.Instance.GlobalMapObjGuage = ResourceManagerNew.Instance.Load("prefabs.unity3d", "MapOjbectGuageUI") as GameObject;
