@@ -7,8 +7,9 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// A stage of the world map played as a player plays it: the cannon pulled and let go, a spell,
-    /// the clear paid from the account, and the lose with its gunpowder bought again.
+    /// Stages of the world map and of the logbook played as a player plays them: the cannon pulled
+    /// and let go, a spell, a stage's map objects, the clear paid from the account, and the lose with
+    /// its gunpowder bought again.
     /// </summary>
     public class BattleTests
     {
