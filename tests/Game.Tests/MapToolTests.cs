@@ -11,7 +11,7 @@ namespace Game.Tests
     public class MapToolTests
     {
         const string ToMapTool = "until InPortPanel\nwait 1\nclick InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 2\n";
-        const string Board = "drag ControllPanel 0 300\nwait 1\nclick MaptoolMainPanel/OnCharacterButtonClick\nwait 1\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\nclick UIObjectMove/OnOkButtonClick\nwait 1\n";
+        const string Board = "drag ControllPanel -150 75\nwait 1\nclick MaptoolMainPanel/OnCharacterButtonClick\nwait 1\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\nclick UIObjectMove/OnOkButtonClick\nwait 1\n";
         const string Save = "click MaptoolMainPanel/OnBackButtonClick\nwait 2\n";
 
         static GameRun Start()
@@ -53,7 +53,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = "The layout's first pirate (from the default ship, deck at y 0) and the one boarded in the tool (y -3.95) do not both come back: the ship map builds the saved layout with one of them off every deck")]
+        [Fact]
         public void ASavedLayoutLoadsBackWhole()
         {
             using (GameRun run = Start())

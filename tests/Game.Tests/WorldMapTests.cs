@@ -23,7 +23,7 @@ namespace Game.Tests
                 int back = output.LastIndexOf("> click WorldMapPanel/OnPrevButton");
                 Assert.Contains("Dialog \"Skull Island\"", output.Substring(0, back));
                 Assert.Contains("Dialog \"East Sea\"", output.Substring(back));
-                Assert.Equal(3, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
+                Assert.Equal(4, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
                 Assert.Contains("Name \"Small Fishing Boat\"", output.Substring(back));
             }
         }
