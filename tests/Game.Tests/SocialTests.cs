@@ -177,6 +177,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheColonyPanelRanksTheGuildsOfItsZoneOnceTheMasterDeclares()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                PlunderTests.Account("alice").UserLevel = 3;
+                string output = PlunderTests.Play(run, "alice", Found + "back\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColony\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnPrevButton\nwait 3\nclick WorldMapPanel/ShowColonyPanel\nwait 2\ndump\nclick ColonyPanel/BeginGuildWar\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("ColonyPanel", dumps[1]);
+                Assert.DoesNotContain("GuildInfoSlot", dumps[1]);
+                Assert.Contains("guildNameText \"Sea Wolves\"", dumps[2].Substring(dumps[2].IndexOf("CommunicationPanel")));
+                Assert.Equal(new[] { 1 }, GuildOf("alice").Zones);
+            }
+        }
+
+        [Fact]
         public void OnlyOfficersChangeTheGradesOfMembersBelowThem()
         {
             Assert.True(Guild.MayChangeGrade(Grade.Master, Grade.VipGuildMember, Grade.Employee, 2));
