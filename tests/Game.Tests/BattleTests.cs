@@ -13,7 +13,7 @@ namespace Game.Tests
     /// </summary>
     public class BattleTests
     {
-        const string ToStage = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n"
+        const string ToStage = WorldMapTests.ToWorldMap
             + "click WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
             + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\n";
 
@@ -108,18 +108,23 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Crew(1001);
-                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n"
+                string output = run.Play(WorldMapTests.ToWorldMap
                     + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
                     + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
-                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\nclick LogbookPanel/OnClickNextPage\nwait 2\nclick LogbookPanel/OnClickStart\n"
+                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickNextPage\nwait 2\n"
+                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickStart\n"
                     + "until NarrationPanel\nwait 1\ntap\nwait 0.5\ndump\ntap\nwait 3\ndump\nclick DeckCoinSlot0\nwait 2\nclick ControllPanel\nuntil LogbookPanel\nwait 5\ndump");
                 string[] dumps = output.Split("> dump");
+                // The book opens on its cover and turns its pages both ways.
+                Assert.Contains("Name \"The First Voyage\"", dumps[1]);
+                Assert.Contains("Explain \"The story of Jack's first adventure\"", dumps[1]);
+                Assert.Contains("Name \"The Storm\"", dumps[2]);
                 // The chapter's script tells its story once, then the fight begins.
-                Assert.Contains("DialogText \"Jack set out on his first voyage with a small ship and one friend.", dumps[1]);
-                Assert.DoesNotContain("NarrationPanel", dumps[2]);
-                Assert.Contains("    InGameDeckPanel", dumps[2]);
+                Assert.Contains("DialogText \"Jack set out on his first voyage with a small ship and one friend.", dumps[3]);
+                Assert.DoesNotContain("NarrationPanel", dumps[4]);
+                Assert.Contains("    InGameDeckPanel", dumps[4]);
                 // Back in the book, the chapter won is kept and the page turns to the next.
-                Assert.Contains("Name \"The Storm\"", dumps[3].Substring(dumps[3].IndexOf("    LogbookPanel")));
+                Assert.Contains("Name \"The Storm\"", dumps[5].Substring(dumps[5].IndexOf("    LogbookPanel")));
             }
         }
 
@@ -176,8 +181,8 @@ namespace Game.Tests
         public void EnemiesWhoMeetFightUntilOneFallsAndAShooterShootsOnlyInRange()
         {
             Battlefield.EnemyShip();
-            Character sword = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 0);
-            Character lance = Battlefield.Pirate(1003, Enums.Pirate.Team.Enemy, 0.5f);
+            Character sword = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 0, 0.5f);
+            Character lance = Patched.Pirate(1003, Enums.Pirate.Team.Enemy, 0.5f, 0.5f);
             sword.SetCurAi(Enums.CardMeta.AI.Search);
             lance.SetCurAi(Enums.CardMeta.AI.Search);
             // They fight where they meet until one falls; the one left standing has been hit too.
@@ -186,8 +191,8 @@ namespace Game.Tests
             Assert.True(standing.CurHp < standing.MaxHp);
 
             Battlefield.EnemyShip();
-            Character pistol = Battlefield.Pirate(1002, Enums.Pirate.Team.Ally, -5);
-            Character far = Battlefield.Pirate(1004, Enums.Pirate.Team.Enemy, 5);
+            Character pistol = Patched.Pirate(1002, Enums.Pirate.Team.Ally, -5, 0.5f);
+            Character far = Patched.Pirate(1004, Enums.Pirate.Team.Enemy, 5, 0.5f);
             pistol.SetCurAi(Enums.CardMeta.AI.Stay);
             far.SetCurAi(Enums.CardMeta.AI.Stay);
             Host.Frames(60);
@@ -204,7 +209,7 @@ namespace Game.Tests
             Battlefield.Load();
             Stage(new[] { new Vector3(-6, 0), new Vector3(-1, 0), new Vector3(0, 2), new Vector3(1, 0), new Vector3(6, 0) },
                 new[] { new Vector3(8, 3), new Vector3(14, 3) });
-            Character c = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -5);
+            Character c = Patched.Pirate(1001, Enums.Pirate.Team.Ally, -5, 0.5f);
             Host.Frames(3);
             c.SetDesirePos(new Vector3(5, 0, 0));
             float top = 0;
@@ -262,7 +267,7 @@ namespace Game.Tests
             return scene;
         }
 
-        static bool Shown<T>() where T : MonoBehaviour
+        internal static bool Shown<T>() where T : MonoBehaviour
         {
             T panel;
             return UIManager.Instance.TryGetPanel(out panel) && panel != null;

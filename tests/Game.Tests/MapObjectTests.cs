@@ -51,14 +51,6 @@ namespace Game.Tests
             return scene;
         }
 
-        public static Character Pirate(int card, Enums.Pirate.Team team, float x)
-        {
-            Character c = CharacterManager.Instance.AddCharacter(card, 1);
-            c.SetCurTeam(team);
-            c.SetWorldPos(new Vector2(x, 0.5f));
-            return c;
-        }
-
         public static MapObject Placed(int id)
         {
             return MapObjectManager.Instance.mapObjList.Find(m => m != null && m.Metadata != null && m.Metadata.Id == id);
@@ -77,8 +69,8 @@ namespace Game.Tests
             Battlefield.EnemyShip(Battlefield.Object(302, 2));
             // The boarder walks across the deck and kicks the bomb ahead on the way, toward a guard
             // who stands aside from the fight.
-            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -1);
-            Character guard = Battlefield.Pirate(1004, Enums.Pirate.Team.Enemy, 4.5f);
+            Character boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, -1, 0.5f);
+            Character guard = Patched.Pirate(1004, Enums.Pirate.Team.Enemy, 4.5f, 0.5f);
             guard.AIDisable++;
             guard.EngageDisable++;
             Host.Frames(2);
@@ -95,13 +87,13 @@ namespace Game.Tests
             // The keg gives the gunpowder of the table's second row and is used up.
             Battlefield.EnemyShip(Battlefield.Object(304, 1));
             UserDataManager.Instance.GunpowderCost = 100;
-            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            Character boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 1, 0.5f);
             Assert.True(Host.RunUntil(() => Battlefield.Placed(304) == null, 60));
             Assert.Equal(100 + TableDataManager.GetMetadata<Metadata.Gunpowder>(2).Charge, (int)UserDataManager.Instance.GunpowderCost);
 
             // The pool poisons whoever steps in; the poison keeps biting after the step.
             Battlefield.EnemyShip(Battlefield.Object(312, 1));
-            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 1, 0.5f);
             Host.Frames(10);
             Assert.NotNull(boarder.GetStatusEffect(typeof(StatusEffect.Poison)));
             boarder.SetWorldPos(new Vector2(4, 0));
@@ -110,7 +102,7 @@ namespace Game.Tests
 
             // The spikes strike for their damage and stay.
             Battlefield.EnemyShip(Battlefield.Object(316, 1));
-            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 1, 0.5f);
             Assert.True(Host.RunUntil(() => boarder.CurHp < boarder.MaxHp, 60));
             Assert.Equal(boarder.MaxHp - 10, boarder.CurHp);
             Assert.True(Battlefield.Placed(316).IsLive);
@@ -120,14 +112,14 @@ namespace Game.Tests
         public void AWarpGateSendsABoarderToTheExitOfItsColourAndAJumpPadThrowsHimUp()
         {
             Battlefield.EnemyShip(Battlefield.Object(307, -1, 1), Battlefield.Object(308, 5, 1));
-            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -4);
+            Character boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, -4, 0.5f);
             Host.Frames(2);
             boarder.SetDesirePos(new Vector3(1, 0, 0));
             Assert.True(Host.RunUntil(() => boarder.GetWorldPos().x > 4, 60));
             Assert.True(boarder.GetWorldPos().x < 5.5f);
 
             Battlefield.EnemyShip(Battlefield.Object(310, 1));
-            boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 1);
+            boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 1, 0.5f);
             Assert.True(Host.RunUntil(() => boarder.GetWorldPos().y > 5, 60));
             Assert.Equal(1, boarder.GetWorldPos().x, 1);
         }
@@ -136,8 +128,8 @@ namespace Game.Tests
         public void TheCheerFlagLiftsOnlyTheCrewOfItsOwnShip()
         {
             Battlefield.EnemyShip(Battlefield.Object(311, 1));
-            Character crew = Battlefield.Pirate(1004, Enums.Pirate.Team.Enemy, 2);
-            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, 0);
+            Character crew = Patched.Pirate(1004, Enums.Pirate.Team.Enemy, 2, 0.5f);
+            Character boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 0, 0.5f);
             crew.AIDisable++;
             boarder.AIDisable++;
             Host.Frames(20);
@@ -149,7 +141,7 @@ namespace Game.Tests
         public void ABarricadeHitsAndThrowsBackUntilItsHitsAreSpent()
         {
             Battlefield.EnemyShip(Battlefield.Object(305, 1));
-            Character boarder = Battlefield.Pirate(1001, Enums.Pirate.Team.Ally, -2);
+            Character boarder = Patched.Pirate(1001, Enums.Pirate.Team.Ally, -2, 0.5f);
             Host.Frames(2);
             boarder.SetDesirePos(new Vector3(4, 0, 0));
             Assert.True(Host.RunUntil(() => boarder.CurHp < boarder.MaxHp, 60));

@@ -14,13 +14,6 @@ namespace Game.Tests
         const string Board = "drag ControllPanel -150 75\nwait 1\nclick MaptoolMainPanel/OnCharacterButtonClick\nwait 1\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\nclick UIObjectMove/OnOkButtonClick\nwait 1\n";
         const string Save = "click MaptoolMainPanel/OnBackButtonClick\nwait 2\n";
 
-        static GameRun Start()
-        {
-            GameRun run = new GameRun();
-            Accounts.NewAccountTutorialStep = 9999;
-            return run;
-        }
-
         static int CrewOnShip(string output)
         {
             string dump = output.Substring(output.LastIndexOf("> dump"));
@@ -31,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void TheMapToolShowsTheShipItsCrewAndThePiratesAshore()
         {
-            using (GameRun run = Start())
+            using (GameRun run = PlunderTests.Start())
             {
                 string output = PlunderTests.Play(run, "alice", ToMapTool + "click MaptoolMainPanel/OnCharacterButtonClick\nwait 1\ndump");
                 Assert.Contains("[SceneManager] loaded MapToolScene", output);
@@ -43,26 +36,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APirateBoardedIsSaved()
-        {
-            using (GameRun run = Start())
-            {
-                string placed = PlunderTests.Play(run, "alice", ToMapTool + Board + "dump\n" + Save);
-                Assert.Equal(2, CrewOnShip(placed));
-                Assert.Equal(3, Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1)).Count);
-            }
-        }
-
-        [Fact]
         public void ASavedLayoutLoadsBackWhole()
         {
-            using (GameRun run = Start())
+            using (GameRun run = PlunderTests.Start())
             {
-                PlunderTests.Play(run, "alice", ToMapTool + Board + Save);
-                Schema.Data.Preset saved = PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1);
+                // A pirate boarded is saved with the ship and the one aboard before.
+                string placed = PlunderTests.Play(run, "alice", ToMapTool + Board + "dump\n" + Save);
+                Assert.Equal(2, CrewOnShip(placed));
+                List<string> saved = Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1));
+                Assert.Equal(3, saved.Count);
                 string loaded = PlunderTests.Play(run, "alice", ToMapTool + "dump\n" + Save);
                 Assert.Equal(2, CrewOnShip(loaded));
-                Assert.Equal(Layout(saved), Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1)));
+                Assert.Equal(saved, Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1)));
             }
         }
 
@@ -80,7 +65,7 @@ namespace Game.Tests
         [Fact]
         public void ADeckIsChosenSavedAndTestPlayed()
         {
-            using (GameRun run = Start())
+            using (GameRun run = PlunderTests.Start())
             {
                 PlunderTests.Play(run, "alice", "until InPortPanel");
                 PlunderTests.Account("alice").UserLevel = 5;
@@ -98,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void TheServerDebugHelpersSetTheCurrenciesAndAddACard()
         {
-            using (GameRun run = Start())
+            using (GameRun run = PlunderTests.Start())
             {
                 PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\n"
                     + "add Root _DebugSetCurrency\nset Root _DebugSetCurrency.GoldValue 4321\nset Root _DebugSetCurrency.CashValue 77\nset Root _DebugSetCurrency.BlackRudderValue 2\n"
@@ -118,7 +103,7 @@ namespace Game.Tests
         [Fact]
         public void TheGameDebugHelpersWorkOnTheRunningGame()
         {
-            using (GameRun run = Start())
+            using (GameRun run = PlunderTests.Start())
             {
                 string output = PlunderTests.Play(run, "alice", ToMapTool
                     + "add Root _DebugAddCharacter\nset Root _DebugAddCharacter.tableId 1001\nset Root _DebugAddCharacter.Lv 1\nset Root _DebugAddCharacter.Rank 1\nset Root _DebugAddCharacter.active true\nwait 1\n"

@@ -34,24 +34,14 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// Panels and popups on the opening scene, run in this process on the engine stand-in.
+    /// Panels and popups, run in this process on the engine stand-in.
     /// </summary>
     public class PanelTests
     {
-        static void Open()
-        {
-            Host.Reset();
-            Host.Log = null;
-            OpeningScene.Load();
-            AssetBundleManager.BaseDownloadingURL = "file://" + System.IO.Path.GetFullPath(Application.dataPath) + "/";
-            AssetBundleManager.LoadAssetBundle("ui_prefab.unity3d", false);
-            Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 10));
-        }
-
         [Fact]
         public void APanelIsShownOnceAndHidden()
         {
-            Open();
+            Patched.Load();
             FadePanel first = UIManager.Instance.Show<FadePanel>();
             Assert.Same(first, UIManager.Instance.Show<FadePanel>());
             Assert.Same(UIManager.Instance.CanvasTransform, first.transform.parent);
@@ -66,7 +56,7 @@ namespace Game.Tests
         [Fact]
         public void TheBackButtonClosesTheTopPopup()
         {
-            Open();
+            Patched.Load();
             UIPopup lower = UIManager.Instance.Create<UIPopup>();
             lower.Init(UIPopup.PopupStyle.CommonOk);
             UIPopup upper = UIManager.Instance.Create<UIPopup>();
@@ -82,7 +72,7 @@ namespace Game.Tests
         [Fact]
         public void APopupAnswersTheButtonThatWasClicked()
         {
-            Open();
+            Patched.Load();
             List<string> answers = new List<string>();
             UIPopup popup = UIManager.Instance.Create<UIPopup>();
             var style = popup.Init(UIPopup.PopupStyle.CommonOkCancel);
@@ -106,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void TheUIDictionaryKeepsTheOrderPanelsCameIn()
         {
-            Open();
+            Patched.Load();
             UIManager.UIDictionary dictionary = new UIManager.UIDictionary();
             MonoBehaviour a = new GameObject("a").AddComponent<FadePanel>();
             MonoBehaviour b = new GameObject("b").AddComponent<LoadingTipPanel>();

@@ -41,22 +41,10 @@ namespace Game.Tests
     /// </summary>
     public class TableTests
     {
-        internal static void Load()
-        {
-            Host.Reset();
-            Host.Log = null;
-            OpeningScene.Load();
-            AssetBundleManager.BaseDownloadingURL = "file://" + Path.GetFullPath(Application.dataPath) + "/";
-            AssetBundleManager.LoadAssetBundle("data_tables.unity3d", false);
-            Assert.True(Host.RunUntil(() => AssetBundleManager.IsDownLoadComplete(), 10));
-            new Galrolio.Synchronize();
-            TableDataManager.Load();
-        }
-
         [Fact]
         public void RowsAreFoundByTheirKeysAndLinkedOnceEveryTableIsLoaded()
         {
-            Load();
+            Patched.Load();
             Metadata.Card pirate = TableDataManager.GetMetadata<Metadata.Card>(1001);
             Assert.Null(TableDataManager.GetMetadata<Metadata.Card>("1001"));
             Assert.Equal(1f, pirate.Size);
@@ -75,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void ARowNamingAMissingKeyLeavesThatLinkEmptyAndTheRestLoads()
         {
-            Load();
+            Patched.Load();
             Dictionary<string, object> cache = ((Dictionary<string, Dictionary<string, object>>)typeof(ResourceManagerNew)
                 .GetField("loadedAssetBundle", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ResourceManagerNew.Instance))["data_tables.unity3d"];
             string cards = File.ReadAllText(Path.Combine(Application.dataPath, "data_tables", "Card.xml"));
@@ -99,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void TextsAreFoundByCategoryAndIndexInTheChosenLanguage()
         {
-            Load();
+            Patched.Load();
             Metadata.Text text = TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 100));
             Assert.Null(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 100)));
             Assert.Equal("Your captain level went up!", text.GetText(SystemLanguage.English));
@@ -124,7 +112,7 @@ namespace Game.Tests
         [Fact]
         public void ACardsLevelComesFromItsExperienceAndItsStatsFromLevelRankAndEquipment()
         {
-            Load();
+            Patched.Load();
             Assert.Equal(1, Data.Card.GetLevelByExp(Row<Metadata.Exp>(2).Total - 1));
             Assert.Equal(2, Data.Card.GetLevelByExp(Row<Metadata.Exp>(2).Total));
             Assert.Equal(TableDataManager.GetMetadatas<Metadata.Exp>().Count, Data.Card.GetLevelByExp(int.MaxValue));
@@ -150,7 +138,7 @@ namespace Game.Tests
         [Fact]
         public void AnItemsStatsComeFromItsRankAndLevelRows()
         {
-            Load();
+            Patched.Load();
             Metadata.Card sword = Row<Metadata.Card>(2001);
             Metadata.EquipEvolution rank = Row<Metadata.EquipEvolution>(2);
             Metadata.EquipmentLv level = Row<Metadata.EquipmentLv>(new Metadata.EquipmentLv.Key(Enums.CardMeta.CardType.Weapon, 2));
@@ -173,7 +161,7 @@ namespace Game.Tests
         [Fact]
         public void AShipsStatsAddTheRowOfEachLevelToItsOwn()
         {
-            Load();
+            Patched.Load();
             Metadata.Ship row = Row<Metadata.Ship>(2);
             Data.Ship ship = new Data.Ship();
             Assert.True(ship.Init(new SchemaData.Ship() { Id = 2, PowerLevel = 3, AccuracyLevel = 0, ImpactLevel = 99 }));

@@ -13,7 +13,7 @@ namespace Game.Tests
     public class PlunderTests
     {
         const string ToPlunder = "until InPortPanel\nwait 1\nscene PlunderScene\nuntil PlunderPanel\nwait 2\n";
-        const string SaveShip = "until InPortPanel\nwait 1\nclick InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 2\nclick MaptoolMainPanel/OnBackButtonClick\nwait 2\n";
+        internal const string SaveShip = "until InPortPanel\nwait 1\nclick InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 2\nclick MaptoolMainPanel/OnBackButtonClick\nwait 2\n";
 
         /// <summary>Plays as the player signed in with this id, each with its own data folder.</summary>
         internal static string Play(GameRun run, string id, string commands)
@@ -26,7 +26,7 @@ namespace Game.Tests
             return Accounts.Find(Schema.Enums.Platform.Type.Google, id);
         }
 
-        static GameRun Start()
+        internal static GameRun Start()
         {
             GameRun run = new GameRun();
             Accounts.NewAccountTutorialStep = 9999;

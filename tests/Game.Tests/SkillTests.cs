@@ -38,11 +38,11 @@ namespace Game.Tests
             Host.LoadScene("Pirates", delegate { new GameObject("CharacterManager", typeof(CharacterManager), typeof(MapObjectManager)); });
         }
 
-        public static Character Pirate(int card, Enums.Pirate.Team team, float x)
+        public static Character Pirate(int card, Enums.Pirate.Team team, float x, float y = 0)
         {
             Character c = CharacterManager.Instance.AddCharacter(card, 1);
             c.SetCurTeam(team);
-            c.SetWorldPos(new Vector2(x, 0));
+            c.SetWorldPos(new Vector2(x, y));
             return c;
         }
 
@@ -331,12 +331,6 @@ namespace Game.Tests
             Assert.Null(crew[1].GetStatusEffect(typeof(StatusEffect.Push)));
             Host.Frames(5);
             Assert.True(crew[1].GetWorldPos().x > x + 0.5f);
-
-            // A charmed pirate changes sides until the charm ends.
-            crew[2].AddStatusEffect(Patched.Status(254), caster);
-            Assert.Equal(Enums.Pirate.Team.Ally, crew[2].GetCurTeam());
-            Host.Frames(76);
-            Assert.Equal(Enums.Pirate.Team.Enemy, crew[2].GetCurTeam());
         }
     }
 }

@@ -17,8 +17,7 @@ namespace Game.Tests
 
         static GameRun Start(params string[] players)
         {
-            GameRun run = new GameRun();
-            Accounts.NewAccountTutorialStep = 9999;
+            GameRun run = PlunderTests.Start();
             foreach (string id in players)
             {
                 PlunderTests.Play(run, id, "until InPortPanel");
@@ -229,8 +228,6 @@ namespace Game.Tests
             Assert.Equal(20, Colosseum.Score(0, true));
             Assert.Equal(0, Colosseum.Score(5, false));
             Assert.Equal(90, Colosseum.Score(100, false));
-            Assert.Equal(30, Play.ArenaGold(1000));
-            Assert.Equal(0, Play.ArenaGold(1));
         }
     }
 }

@@ -9,12 +9,6 @@ namespace Game.Tests
     /// </summary>
     public class StageEventTests
     {
-        static bool Shown<T>() where T : MonoBehaviour
-        {
-            T panel;
-            return UIManager.Instance.TryGetPanel(out panel) && panel != null;
-        }
-
         [Fact]
         public void TheFirstBattlesScriptWaitsForEachStepsCondition()
         {
@@ -32,12 +26,12 @@ namespace Game.Tests
             StageEventManager.Instance.LoadEvent("tutorial_battle");
             Host.Frames(1);
             // The fade comes first; the narrator speaks once it is over.
-            Assert.True(Shown<UI.FadePanel>());
-            Assert.False(Shown<UI.NarrationPanel>());
-            Assert.True(Host.RunUntil(() => Shown<UI.NarrationPanel>(), 60));
+            Assert.True(BattleRuleTests.Shown<UI.FadePanel>());
+            Assert.False(BattleRuleTests.Shown<UI.NarrationPanel>());
+            Assert.True(Host.RunUntil(() => BattleRuleTests.Shown<UI.NarrationPanel>(), 60));
 
             // The narrator and then Jack wait to be read; the battle begins only after them.
-            Assert.True(Host.RunUntil(() => { Host.Tap(); return Shown<UI.CharacterTalkPanel>(); }, 120));
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return BattleRuleTests.Shown<UI.CharacterTalkPanel>(); }, 120));
             Assert.Equal(Scene.InGameScene.GameState.Block, scene.GetState());
             Assert.True(Host.RunUntil(() => { Host.Tap(); return scene.GetState() == Scene.InGameScene.GameState.Battle; }, 120));
 
@@ -54,8 +48,8 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => jack.GetIsFiring(), 10));
 
             // The finger goes; Jack speaks only once he has landed.
-            Assert.True(Host.RunUntil(() => !Shown<UI.UITutorialFingerPanel>(), 10));
-            Assert.False(Shown<UI.UISpeechBubble>());
+            Assert.True(Host.RunUntil(() => !BattleRuleTests.Shown<UI.UITutorialFingerPanel>(), 10));
+            Assert.False(BattleRuleTests.Shown<UI.UISpeechBubble>());
             Assert.True(Host.RunUntil(() => !jack.GetIsFiring(), 150));
             Host.Frames(2);
             Assert.True(Host.Find("UISpeechBubble") != null);
@@ -73,8 +67,8 @@ namespace Game.Tests
             Host.Frames(2);
 
             StageEventManager.Instance.LoadEvent("logbook_1_2");
-            Assert.True(Host.RunUntil(() => Shown<UI.NarrationPanel>(), 30));
-            Assert.True(Host.RunUntil(() => { Host.Tap(); return !Shown<UI.NarrationPanel>(); }, 120));
+            Assert.True(Host.RunUntil(() => BattleRuleTests.Shown<UI.NarrationPanel>(), 30));
+            Assert.True(Host.RunUntil(() => { Host.Tap(); return !BattleRuleTests.Shown<UI.NarrationPanel>(); }, 120));
 
             // The camera goes over to the enemy's ship, where the captain comes aboard and speaks;
             // the fight waits until his words are read.

@@ -6,12 +6,12 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle,
-    /// a stage's start and the logbook.
+    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle
+    /// and a stage's start.
     /// </summary>
     public class WorldMapTests
     {
-        const string ToWorldMap = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n";
+        internal const string ToWorldMap = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n";
 
         [Fact]
         public void TheWorldMapOpensOnTheNewestMapAndSailsBack()
@@ -82,10 +82,9 @@ namespace Game.Tests
         [Fact]
         public void AnotherPlayersShipOnTheMapIsAttackedForARudder()
         {
-            using (GameRun run = new GameRun())
+            using (GameRun run = PlunderTests.Start())
             {
-                Accounts.NewAccountTutorialStep = 9999;
-                PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 2\nclick MaptoolMainPanel/OnBackButtonClick\nwait 2");
+                PlunderTests.Play(run, "alice", PlunderTests.SaveShip);
                 PlunderTests.Play(run, "bob", "until InPortPanel");
                 Account bob = PlunderTests.Account("bob");
                 bob.UserLevel = 3;
@@ -189,25 +188,6 @@ namespace Game.Tests
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
             }
         }
-
-        [Fact]
-        public void TheLogbookOpensOnItsCoverAndTurnsToAChapterToStart()
-        {
-            using (GameRun run = new GameRun())
-            {
-                PortTests.Player(3, 1000, 0);
-                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
-                    + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
-                    + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickNextPage\nwait 2\n"
-                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickStart\nuntil InGameDeckPanel\nwait 1\ndump");
-                string[] dumps = output.Split("> dump");
-                Assert.Contains("Name \"The First Voyage\"", dumps[1]);
-                Assert.Contains("Explain \"The story of Jack's first adventure\"", dumps[1]);
-                Assert.Contains("Name \"The Storm\"", dumps[2]);
-                Assert.DoesNotContain("    LogbookPanel", dumps[3]);
-                Assert.Contains("    InGameDeckPanel", dumps[3]);
-            }
-        }
     }
 }
 
@@ -229,19 +209,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ARegionsStarsAreTheStarsWonAgainstEachEnemy()
-        {
-            Patched.Load();
-            UI.ExtensionShip ship = new UnityEngine.GameObject("ship").AddComponent<UI.ExtensionShip>();
-            int cur = 0, need = 0;
-            Stars(11, 4, 12, 2, 13, 0, 21, 4);
-            ship.CheckStarCnt(1000, ref cur, ref need);
-            Assert.Equal(3 + 1, cur);
-            ship.CheckStarCnt(1001, ref cur, ref need);
-            Assert.Equal(3, cur);
-        }
-
-        [Fact]
         public void AnExtensionOpensOnceTheRegionBeforeHasItsStars()
         {
             Patched.Load();
@@ -252,9 +219,12 @@ namespace Game.Tests
             Assert.Equal(0, need);
             Assert.False(ship.CheckStarCnt(1000, ref cur, ref need));
             Assert.Equal(Config.BossStar.Region1, need);
-            Stars(11, 3, 12, 2);
+            // A region's stars are the stars won against each of its enemies.
+            Stars(11, 4, 12, 2, 13, 0, 21, 3);
             Assert.True(ship.CheckStarCnt(1000, ref cur, ref need));
+            Assert.Equal(3 + 1, cur);
             Assert.False(ship.CheckStarCnt(1001, ref cur, ref need));
+            Assert.Equal(2, cur);
         }
 
         [Fact]
