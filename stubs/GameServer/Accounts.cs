@@ -179,6 +179,14 @@ namespace GameServer
 			return ((long)score << 32) | ((long)(ushort)win << 16) | (long)(65535 - (ushort)lose);
 		}
 
+		/// <summary>
+		/// The account signed in on the connection that sent the request.
+		/// </summary>
+		public static Account Of(Engine.Framework.Notifier notifier)
+		{
+			return ((Connection)notifier.Sender).Account;
+		}
+
 		public static Account ByNo(int userNo)
 		{
 			return userNo > 0 && userNo <= All.Count ? All[userNo - 1] : null;

@@ -47,7 +47,15 @@ namespace GameServer
 		/// </summary>
 		public static XElement Row(string table, int id)
 		{
-			return Rows(table).Find(row => Int(row, "Id") == id);
+			return Row(table, "Id", id);
+		}
+
+		/// <summary>
+		/// The first row whose column holds value, or null.
+		/// </summary>
+		public static XElement Row(string table, string column, int value)
+		{
+			return Rows(table).Find(row => Int(row, column) == value);
 		}
 
 		public static int Int(XElement row, string column)

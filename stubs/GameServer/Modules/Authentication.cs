@@ -54,7 +54,7 @@ namespace GameServer.Modules
 
 		protected override void OnUserInfo(Notifier notifier, UserInfo msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 
 			UserInfo reply = new UserInfo();

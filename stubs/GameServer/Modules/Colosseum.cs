@@ -16,20 +16,12 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPersnalInfo(Notifier notifier, PersnalInfo msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			PersnalInfo reply = new PersnalInfo();
 			reply.Total = account.ColosseumTotal();
-			reply.Rank = 1;
-			foreach (Account other in Accounts.All)
-			{
-				if (other.ColosseumTotal() > reply.Total)
-				{
-					reply.Rank++;
-				}
-			}
+			reply.Rank = Rank(account);
 			reply.Rate = reply.Rank * 100 / Accounts.All.Count;
-			DateTime today = DateTime.UtcNow.Date;
-			reply.EndSeason = today.AddDays(7 - ((int)today.DayOfWeek + 6) % 7).Ticks;
+			reply.EndSeason = Guild.WarsTime().PlunderEnd;
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
 
@@ -88,7 +80,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSearch(Notifier notifier, Search msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			Account opponent = null;
 			foreach (Account other in Accounts.All)
@@ -120,7 +112,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnClear(Notifier notifier, Clear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Clear reply = new Clear() { Win = msg.Win };
 			if (account.ColosseumOpponent == 0)
 			{
@@ -175,7 +167,7 @@ namespace GameServer.Modules
 				int rank = ranked.FindIndex(g => Score(g) == Score(guild)) + 1;
 				reply.Infos.Add(new Schema.Data.GuildRankingItem() { GuildNo = guild.No, GuildName = guild.Name, Level = guild.Level, MasterIdx = guild.Master.Account.UserNo, MasterName = guild.Master.Account.Name, Rank = rank, Total = Accounts.Total(Score(guild), 0, 0) });
 			}
-			Guild.Record own = Guild.Of(((Connection)notifier.Sender).Account);
+			Guild.Record own = Guild.Of(Accounts.Of(notifier));
 			if (own != null)
 			{
 				reply.MyGuildLevel = own.Level;

@@ -81,11 +81,6 @@ namespace GameServer.Modules
 
 		static long chatNo = 0;
 
-		static Account Me(Notifier notifier)
-		{
-			return ((Connection)notifier.Sender).Account;
-		}
-
 		public static Record Of(Account account)
 		{
 			return account.GuildNo != 0 ? Accounts.Guilds.Find(g => g.No == account.GuildNo) : null;
@@ -196,7 +191,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCreateGuild(Notifier notifier, CreateGuild msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			CreateGuild reply = new CreateGuild();
 			int cost = Tables.Config("Guild", "CreateGold");
 			Grade grade = GradeOf(account);
@@ -248,7 +243,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRequestJoin(Notifier notifier, RequestJoin msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Accounts.Guilds.Find(g => g.No == msg.GuildNo);
 			RequestJoin reply = new RequestJoin() { GuildNo = msg.GuildNo };
 			Grade grade = GradeOf(account);
@@ -276,7 +271,7 @@ namespace GameServer.Modules
 
 		protected override void OnCancelJoinGuild(Notifier notifier, CancelJoinGuild msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			CancelJoinGuild reply = new CancelJoinGuild();
 			if (GradeOf(account) == Grade.Request && account.GuildNo == msg.GuildNo)
 			{
@@ -289,7 +284,7 @@ namespace GameServer.Modules
 
 		protected override void OnRequestJoinList(Notifier notifier, RequestJoinList msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			RequestJoinList reply = new RequestJoinList();
 			Record guild = Of(account);
 			if (guild != null && GradeOf(account) == Grade.Request)
@@ -301,7 +296,7 @@ namespace GameServer.Modules
 
 		protected override void OnWaitAcceptInviteList(Notifier notifier, WaitAcceptInviteList msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			WaitAcceptInviteList reply = new WaitAcceptInviteList();
 			foreach (Record guild in Accounts.Guilds)
 			{
@@ -318,7 +313,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRequestInvite(Notifier notifier, RequestInvite msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Account target = Accounts.ByNo(msg.Target);
 			Grade grade = GradeOf(account);
@@ -344,7 +339,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnAcceptInvite(Notifier notifier, AcceptInvite msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Accounts.Guilds.Find(g => g.No == msg.GuildNo);
 			Invite invite = guild != null ? guild.Invites.Find(i => i.Target == account) : null;
 			Grade grade = GradeOf(account);
@@ -370,7 +365,7 @@ namespace GameServer.Modules
 
 		protected override void OnRejectInvite(Notifier notifier, RejectInvite msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Accounts.Guilds.Find(g => g.No == msg.GuildNo);
 			if (guild != null)
 				guild.Invites.RemoveAll(i => i.Target == account);
@@ -382,7 +377,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGuildMembers(Notifier notifier, GuildMembers msg)
 		{
-			Record guild = Of(Me(notifier));
+			Record guild = Of(Accounts.Of(notifier));
 			GuildMembers reply = new GuildMembers();
 			if (guild != null)
 			{
@@ -412,7 +407,7 @@ namespace GameServer.Modules
 
 		protected override void OnUpdateMemberGrade(Notifier notifier, UpdateMemberGrade msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Member target = guild != null ? guild.Members.Find(m => m.Account.UserNo == msg.Target) : null;
 			UpdateMemberGrade reply = new UpdateMemberGrade() { Target = msg.Target, Type = msg.Type };
@@ -436,7 +431,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnDropMember(Notifier notifier, DropMember msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Grade grade = GradeOf(account);
 			Member target = guild != null ? guild.Members.Find(m => m.Account.UserNo == msg.DropMemberIdx) : null;
@@ -460,7 +455,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnMandate(Notifier notifier, Mandate msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Member target = guild != null ? guild.Members.Find(m => m.Account.UserNo == msg.MemberIdx) : null;
 			Mandate reply = new Mandate() { MemberIdx = msg.MemberIdx };
@@ -484,7 +479,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnLeaveGuild(Notifier notifier, LeaveGuild msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			LeaveGuild reply = new LeaveGuild();
 			if (guild != null && GradeOf(account) == Grade.Master && guild.Members.Count > 1)
@@ -500,7 +495,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnChangeGuildSetting(Notifier notifier, ChangeGuildSetting msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Grade grade = GradeOf(account);
 			ChangeGuildSetting reply = new ChangeGuildSetting();
@@ -525,7 +520,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnNameChange(Notifier notifier, NameChange msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			int cost = Tables.Config("NameChange", "Guild");
 			NameChange reply = new NameChange();
@@ -578,7 +573,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnChat(Notifier notifier, Chat msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Grade grade = GradeOf(account);
 			if (guild == null || grade == Grade.Request || string.IsNullOrEmpty(msg.Message))
@@ -610,7 +605,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegistGuildWars(Notifier notifier, RegistGuildWars msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			RegistGuildWars reply = new RegistGuildWars() { Zone = msg.Zone };
 			if (guild == null || GradeOf(account) != Grade.Master || !IsZone(msg.Zone) || (!guild.Zones.Contains(msg.Zone) && guild.Zones.Count >= Tables.Config("Colony", "Zone")))
@@ -630,7 +625,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGetGuildWarsGuildList(Notifier notifier, GetGuildWarsGuildList msg)
 		{
-			Record own = Of(Me(notifier));
+			Record own = Of(Accounts.Of(notifier));
 			GetGuildWarsGuildList reply = new GetGuildWarsGuildList() { Zone = msg.Zone };
 			List<Record> guilds = Accounts.Guilds.FindAll(g => g.Zones.Contains(msg.Zone));
 			int total = 0;
@@ -671,7 +666,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnToggleGuildWarMember(Notifier notifier, ToggleGuildWarMember msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record guild = Of(account);
 			Member target = guild != null ? guild.Members.Find(m => m.Account.UserNo == msg.Idx && m.Grade != Grade.Request) : null;
 			ToggleGuildWarMember reply = new ToggleGuildWarMember() { Idx = msg.Idx, OnOff = msg.OnOff };
@@ -688,7 +683,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGuildWarsAttackBegin(Notifier notifier, GuildWarsAttackBegin msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record own = Of(account);
 			Record guild = Accounts.Guilds.Find(g => g.No == msg.GuildNo);
 			Member attacker = own != null ? own.Find(account) : null;
@@ -705,7 +700,7 @@ namespace GameServer.Modules
 			{
 				own.Attacks[msg.GuildNo] = attacks + 1;
 				attacker.Attacks++;
-				reply.Preset = target.Account.Presets.Find(p => p.Slot == target.Account.SelectedPresetSlot) ?? new Schema.Data.Preset();
+				reply.Preset = WorldMap.Ship(target.Account) ?? new Schema.Data.Preset();
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
@@ -716,7 +711,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGuildWarsAttackClear(Notifier notifier, GuildWarsAttackClear msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			Record own = Of(account);
 			Record guild = Accounts.Guilds.Find(g => g.No == msg.GuildNo);
 			Member attacker = own != null ? own.Find(account) : null;

@@ -10,7 +10,7 @@ namespace GameServer.Modules
 	{
 		protected override void OnArenaStart(Notifier notifier, ArenaStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			int cost = Tables.Config("Ground", "StartRudder");
 			ArenaStart reply = new ArenaStart();
@@ -39,7 +39,7 @@ namespace GameServer.Modules
 
 		protected override void OnArenaClear(Notifier notifier, ArenaClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			ArenaClear reply = new ArenaClear() { Score = msg.Score };
 			if (!account.InArena)
 			{

@@ -15,10 +15,10 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionStart(Notifier notifier, RegionStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			RegionStart reply = new RegionStart() { Id = msg.Id };
-			if (Row("RegionEnemy", "Id", msg.Id) == null || account.Currency.Rudder < 1)
+			if (Tables.Row("RegionEnemy", msg.Id) == null || account.Currency.Rudder < 1)
 			{
 				reply.Result = RegionStart.ErrorCode.ResourceException;
 			}
@@ -38,8 +38,8 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionClear(Notifier notifier, RegionClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement region = Row("RegionEnemy", "Id", account.RegionPlaying);
+			Account account = Accounts.Of(notifier);
+			XElement region = Tables.Row("RegionEnemy", account.RegionPlaying);
 			RegionClear reply = new RegionClear() { Id = account.RegionPlaying, Stars = msg.Stars };
 			if (region == null)
 			{
@@ -56,12 +56,12 @@ namespace GameServer.Modules
 				account.RegionStars.TryGetValue(reply.Id, out best);
 				account.RegionStars[reply.Id] = Math.Max(best, msg.Stars);
 				WorldMap.Cleared(account, reply.Id);
-				account.Currency.Gold += Int(region, "Gold");
-				if (Int(region, "Reward") != 0)
-					reply.Rewards.Add(Reward(account, Int(region, "Reward"), 1));
+				account.Currency.Gold += Tables.Int(region, "Gold");
+				if (Tables.Int(region, "Reward") != 0)
+					reply.Rewards.Add(Reward(account, Tables.Int(region, "Reward"), 1));
 				foreach (Schema.Data.Character card in Crew(account))
 				{
-					card.Exp += Int(region, "EXP");
+					card.Exp += Tables.Int(region, "EXP");
 					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
 				}
 			}
@@ -75,7 +75,7 @@ namespace GameServer.Modules
 		static List<Schema.Data.Character> Crew(Account account)
 		{
 			List<Schema.Data.Character> crew = new List<Schema.Data.Character>();
-			Schema.Data.Preset preset = account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
+			Schema.Data.Preset preset = WorldMap.Ship(account);
 			if (preset == null)
 				return crew;
 			List<Schema.Data.Preset.ShipChracter> placed = new List<Schema.Data.Preset.ShipChracter>(preset.Characters);
@@ -100,9 +100,9 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGunpowerRecharge(Notifier notifier, GunpowerRecharge msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement level = Row("UserLevel", "Lv", account.UserLevel);
-			int cost = level == null ? 0 : Int(level, "GunpowderRecharge");
+			Account account = Accounts.Of(notifier);
+			XElement level = Tables.Row("UserLevel", "Lv", account.UserLevel);
+			int cost = level == null ? 0 : Tables.Int(level, "GunpowderRecharge");
 			GunpowerRecharge reply = new GunpowerRecharge() { Id = msg.Id };
 			if (account.Currency.Cash < cost)
 			{
@@ -121,7 +121,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnTutorialStep(Notifier notifier, TutorialStep msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.TutorialStep = Math.Max(account.TutorialStep, msg.Step);
 			notifier.Sender.Response(notifier.Handle, new TutorialStep() { Step = account.TutorialStep });
 		}
@@ -132,7 +132,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnTutorialNickName(Notifier notifier, TutorialNickName msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			TutorialNickName reply = new TutorialNickName() { Name = name };
 			int cost = account.TutorialStep > 1 ? Tables.Config("NameChange", "User") : 0;

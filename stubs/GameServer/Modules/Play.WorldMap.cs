@@ -16,8 +16,8 @@ namespace GameServer.Modules
 		static List<XElement> Extensions(Account account)
 		{
 			int region = WorldMap.OpenRegion(account);
-			List<XElement> rows = Rows("Extension").FindAll(row => Int(row, "Region") == region);
-			rows.Sort((a, b) => Int(a, "Num").CompareTo(Int(b, "Num")));
+			List<XElement> rows = Tables.Rows("Extension").FindAll(row => Tables.Int(row, "Region") == region);
+			rows.Sort((a, b) => Tables.Int(a, "Num").CompareTo(Tables.Int(b, "Num")));
 			return rows;
 		}
 
@@ -26,7 +26,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionExtensionStart(Notifier notifier, RegionExtensionStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			RegionExtensionStart reply = new RegionExtensionStart() { Count = msg.Count };
 			if (msg.Count != account.ExtensionCount + 1 || msg.Count > Extensions(account).Count || account.Currency.Rudder < 1)
@@ -49,7 +49,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionExtensionClear(Notifier notifier, RegionExtensionClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			List<XElement> extensions = Extensions(account);
 			RegionExtensionClear reply = new RegionExtensionClear() { ExtensionRegion = WorldMap.OpenRegion(account) };
 			if (account.ExtensionPlaying != 0 && account.ExtensionPlaying <= extensions.Count)
@@ -57,15 +57,15 @@ namespace GameServer.Modules
 				XElement extension = extensions[account.ExtensionPlaying - 1];
 				account.ExtensionPlaying = 0;
 				account.ExtensionCount++;
-				account.Currency.Gold += Int(extension, "Gold");
-				if (Int(extension, "Reward") != 0)
-					reply.Rewards.Add(Reward(account, Int(extension, "Reward"), 1));
+				account.Currency.Gold += Tables.Int(extension, "Gold");
+				if (Tables.Int(extension, "Reward") != 0)
+					reply.Rewards.Add(Reward(account, Tables.Int(extension, "Reward"), 1));
 				foreach (Schema.Data.Character card in Crew(account))
 				{
-					card.Exp += Int(extension, "EXP");
+					card.Exp += Tables.Int(extension, "EXP");
 					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
 				}
-				if (account.ExtensionCount >= extensions.Count && Row("WorldMap", "Num", account.UserLevel + 1) != null)
+				if (account.ExtensionCount >= extensions.Count && Tables.Row("WorldMap", "Num", account.UserLevel + 1) != null)
 				{
 					account.UserLevel++;
 					account.ExtensionCount = 0;
@@ -82,11 +82,11 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnGoldenRegionStart(Notifier notifier, GoldenRegionStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement enemy = Row("RegionEnemy", "Id", msg.Id);
+			Account account = Accounts.Of(notifier);
+			XElement enemy = Tables.Row("RegionEnemy", msg.Id);
 			int cost = Tables.Config("WorldMap", "GoldenCash");
 			GoldenRegionStart reply = new GoldenRegionStart() { Id = msg.Id };
-			if (enemy == null || (string)enemy.Attribute("Figure") != "Golden" || Int(enemy, "Region") > WorldMap.OpenRegion(account) || account.Currency.Cash < cost)
+			if (enemy == null || (string)enemy.Attribute("Figure") != "Golden" || Tables.Int(enemy, "Region") > WorldMap.OpenRegion(account) || account.Currency.Cash < cost)
 			{
 				reply.Result = GoldenRegionStart.ErrorCode.ResourceException;
 			}
@@ -104,7 +104,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnWorldPvPStart(Notifier notifier, WorldPvPStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			Account target = Accounts.ByNo(msg.Idx);
 			int cost = Tables.Config("Key", "PVP");

@@ -1,7 +1,6 @@
 // Game-server stand-in: the play module (for now the coin mode and the challenge levels).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml.Linq;
 using Engine.Framework;
 using Message.Module.Play;
@@ -15,9 +14,9 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCoinModeStart(Notifier notifier, CoinModeStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
-			XElement region = Row("RegionEnemy", "Id", msg.Id);
+			XElement region = Tables.Row("RegionEnemy", msg.Id);
 			CoinModeStart reply = new CoinModeStart() { Id = msg.Id, Currency = account.Currency };
 			if (region == null || (string)region.Attribute("Figure") != "Coin" || account.Currency.Rudder < 1)
 			{
@@ -37,12 +36,12 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCoinModeClear(Notifier notifier, CoinModeClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement region = Row("RegionEnemy", "Id", account.CoinModeRegion);
+			Account account = Accounts.Of(notifier);
+			XElement region = Tables.Row("RegionEnemy", account.CoinModeRegion);
 			CoinModeClear reply = new CoinModeClear() { Id = account.CoinModeRegion };
 			if (region != null)
 			{
-				reply.Score = Math.Max(0, Math.Min(msg.Score, Int(region, "Gold")));
+				reply.Score = Math.Max(0, Math.Min(msg.Score, Tables.Int(region, "Gold")));
 				account.Currency.Gold += (int)reply.Score;
 			}
 			account.CoinModeRegion = 0;
@@ -56,10 +55,10 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnHgihkurdStart(Notifier notifier, HgihkurdStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement level = Row("HgihkurdLevel", "StageLv", msg.Id);
+			Account account = Accounts.Of(notifier);
+			XElement level = Tables.Row("HgihkurdLevel", "StageLv", msg.Id);
 			HgihkurdStart reply = new HgihkurdStart() { Id = msg.Id, LvPlus = msg.LvPlus, Currency = account.Currency };
-			int cost = level == null ? 0 : Int(level, msg.LvPlus ? "HardGold" : "NormalGold");
+			int cost = level == null ? 0 : Tables.Int(level, msg.LvPlus ? "HardGold" : "NormalGold");
 			if (level == null || msg.Id > account.HgihkrudLevel + 1)
 			{
 				reply.Result = HgihkurdStart.ErrorCode.Error;
@@ -71,15 +70,15 @@ namespace GameServer.Modules
 			else
 			{
 				account.Currency.Gold -= cost;
-				List<XElement> stages = Rows("HgihkurdStage").FindAll(row => Int(row, "Group") == Int(level, "StageGroup"));
+				List<XElement> stages = Tables.Rows("HgihkurdStage").FindAll(row => Tables.Int(row, "Group") == Tables.Int(level, "StageGroup"));
 				int total = 0;
 				foreach (XElement stage in stages)
-					total += Int(stage, "Per");
-				for (int i = 0; i < Int(level, "StageCount") && total > 0; i++)
+					total += Tables.Int(stage, "Per");
+				for (int i = 0; i < Tables.Int(level, "StageCount") && total > 0; i++)
 				{
 					int roll = random.Next(total);
-					XElement pick = stages.Find(stage => (roll -= Int(stage, "Per")) < 0);
-					reply.Stages.Add(Int(pick, "Id"));
+					XElement pick = stages.Find(stage => (roll -= Tables.Int(stage, "Per")) < 0);
+					reply.Stages.Add(Tables.Int(pick, "Id"));
 				}
 				account.HgihkurdPlaying = msg.Id;
 				account.HgihkurdLvPlus = msg.LvPlus;
@@ -93,8 +92,8 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnHgihkurdClear(Notifier notifier, HgihkurdClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
-			XElement level = Row("HgihkurdLevel", "StageLv", msg.Id);
+			Account account = Accounts.Of(notifier);
+			XElement level = Tables.Row("HgihkurdLevel", "StageLv", msg.Id);
 			HgihkurdClear reply = new HgihkurdClear() { Id = msg.Id };
 			if (level == null || account.HgihkurdPlaying != msg.Id)
 			{
@@ -104,9 +103,9 @@ namespace GameServer.Modules
 			{
 				account.HgihkurdPlaying = 0;
 				account.HgihkrudLevel = Math.Max(account.HgihkrudLevel, msg.Id);
-				reply.Character.Add(Reward(account, Int(level, "MainReward"), 2 * Int(level, account.HgihkurdLvPlus ? "HardGold" : "NormalGold")));
-				for (int i = 0; i < Int(level, "SubRewardCount"); i++)
-					reply.Character.Add(Reward(account, Int(level, "SubReward"), 1));
+				reply.Character.Add(Reward(account, Tables.Int(level, "MainReward"), 2 * Tables.Int(level, account.HgihkurdLvPlus ? "HardGold" : "NormalGold")));
+				for (int i = 0; i < Tables.Int(level, "SubRewardCount"); i++)
+					reply.Character.Add(Reward(account, Tables.Int(level, "SubReward"), 1));
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
@@ -118,9 +117,9 @@ namespace GameServer.Modules
 		/// A gold or cash card adds count to the currency and is shown only; any other card joins the
 		/// account.
 		/// </summary>
-		static Schema.Data.Character Reward(Account account, int id, int count)
+		public static Schema.Data.Character Reward(Account account, int id, int count)
 		{
-			XElement card = Row("Card", "Id", id);
+			XElement card = Tables.Row("Card", id);
 			string type = card != null ? (string)card.Attribute("CharType") : null;
 			if (type == "Gold")
 				account.Currency.Gold += count;
@@ -129,42 +128,6 @@ namespace GameServer.Modules
 			else
 				return account.AddCard(id);
 			return new Schema.Data.Character() { Id = id, Level = 1, Count = count };
-		}
-
-		static readonly Dictionary<string, List<XElement>> tables = new Dictionary<string, List<XElement>>();
-
-		/// <summary>
-		/// The rows of a data table of the client's assets, as the server holds its own copy.
-		/// </summary>
-		static List<XElement> Rows(string table)
-		{
-			lock (tables)
-			{
-				List<XElement> rows;
-				if (!tables.TryGetValue(table, out rows))
-				{
-					string folder = Environment.GetEnvironmentVariable("GAME_ASSETS");
-					for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); string.IsNullOrEmpty(folder) && dir != null; dir = dir.Parent)
-					{
-						if (Directory.Exists(Path.Combine(dir.FullName, "assets", "data_tables")))
-							folder = Path.Combine(dir.FullName, "assets");
-					}
-					rows = new List<XElement>(XDocument.Load(Path.Combine(folder, "data_tables", table + ".xml")).Root.Elements("Row"));
-					tables[table] = rows;
-				}
-				return rows;
-			}
-		}
-
-		static XElement Row(string table, string key, int value)
-		{
-			return Rows(table).Find(row => Int(row, key) == value);
-		}
-
-		static int Int(XElement row, string column)
-		{
-			XAttribute value = row.Attribute(column);
-			return value != null ? int.Parse(value.Value) : 0;
 		}
 	}
 }

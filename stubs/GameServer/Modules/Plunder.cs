@@ -19,7 +19,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPersnalInfo(Notifier notifier, PersnalInfo msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			PersnalInfo reply = new PersnalInfo();
 			reply.Total = account.PlunderTotal();
 			reply.Rank = Rank(account);
@@ -63,7 +63,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnTakeTreasure(Notifier notifier, TakeTreasure msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			XElement island = Tables.Row("Plunder", msg.Id);
 			TakeTreasure reply = new TakeTreasure() { Id = msg.Id };
 			if (island == null || Tables.Int(island, "UserLv") != account.UserLevel || account.Treasure > 0)
@@ -84,21 +84,13 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The ship a player sails: the deck of its selected preset, none until one is saved.
-		/// </summary>
-		static Schema.Data.Preset Ship(Account account)
-		{
-			return account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
-		}
-
-		/// <summary>
 		/// Players with a ship carrying more than their floor of treasure home (at most SearchCount,
 		/// the richest first) and the computer ships of the player's level. The search costs the refresh gold,
 		/// taken only when something is found; the currency goes back either way.
 		/// </summary>
 		protected override void OnSearch(Notifier notifier, Search msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Search reply = new Search();
 			int cost = Tables.Config("Plunder", "RefreshGold");
 			if (account.Currency.Gold < cost)
@@ -107,11 +99,11 @@ namespace GameServer.Modules
 			}
 			else
 			{
-				List<Account> targets = Accounts.All.FindAll(other => other != account && other.Treasure > other.MinTreasure && Ship(other) != null);
+				List<Account> targets = Accounts.All.FindAll(other => other != account && other.Treasure > other.MinTreasure && WorldMap.Ship(other) != null);
 				targets.Sort((a, b) => b.Treasure.CompareTo(a.Treasure));
 				foreach (Account target in targets.GetRange(0, Math.Min(SearchCount, targets.Count)))
 				{
-					reply.Infos.Add(new Search.Info() { Idx = target.UserNo, Name = target.Name, UserLevel = target.UserLevel, Treasure = target.Treasure, Preset = Ship(target) });
+					reply.Infos.Add(new Search.Info() { Idx = target.UserNo, Name = target.Name, UserLevel = target.UserLevel, Treasure = target.Treasure, Preset = WorldMap.Ship(target) });
 				}
 				foreach (XElement npc in Tables.Rows("PlunderNpc"))
 				{
@@ -137,13 +129,13 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPlunderStart(Notifier notifier, PlunderStart msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			PlunderStart reply = new PlunderStart() { Idx = msg.Idx, NPC = msg.NPC };
 			Account target = Accounts.ByNo(msg.Idx);
 			XElement npc = Tables.Row("PlunderNpc", msg.NPC);
 			bool found = msg.NPC != 0 ? npc != null && Tables.Int(npc, "UserLv") == account.UserLevel
-				: target != null && target != account && target.Treasure > target.MinTreasure && Ship(target) != null;
+				: target != null && target != account && target.Treasure > target.MinTreasure && WorldMap.Ship(target) != null;
 			if (!found)
 			{
 				reply.Result = PlunderStart.ErrorCode.NOT_FOUND;
@@ -193,7 +185,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPlunderClear(Notifier notifier, PlunderClear msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			PlunderClear reply = new PlunderClear();
 			Account target = Accounts.ByNo(account.PlunderTarget);
 			XElement npc = Tables.Row("PlunderNpc", account.PlunderNpc);
@@ -217,7 +209,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPlunderArrive(Notifier notifier, PlunderArrive msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			if (account.Treasure > 0 && account.PlunderEnd <= DateTime.UtcNow.Ticks)
 			{
 				account.AddMail(Schema.Enums.Mail.Type.General, "1|", GoldCard, account.Treasure);

@@ -13,11 +13,6 @@ namespace GameServer.Modules
 	{
 		static readonly Random random = new Random();
 
-		static Account Of(Notifier notifier)
-		{
-			return ((Connection)notifier.Sender).Account;
-		}
-
 		static Schema.Data.Character Find(Account account, int uid)
 		{
 			return uid == 0 ? null : account.Cards.Find(card => card.UID == uid);
@@ -65,7 +60,7 @@ namespace GameServer.Modules
 
 		protected override void OnToggleFavorite(Notifier notifier, ToggleFavorite msg)
 		{
-			Schema.Data.Character card = Find(Of(notifier), msg.CharacterUID);
+			Schema.Data.Character card = Find(Accounts.Of(notifier), msg.CharacterUID);
 			if (card != null && Type(card) == "Pirate")
 			{
 				card.Favorite = msg.Favorite;
@@ -103,7 +98,7 @@ namespace GameServer.Modules
 		/// </summary>
 		static int Equip(Notifier notifier, int characterUid, int itemUid, string part)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character pirate = Find(account, characterUid);
 			Schema.Data.Character item = Find(account, itemUid);
 			if (item == null || Type(item) != part)
@@ -143,7 +138,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnEquipSkin(Notifier notifier, EquipSkin msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character pirate = Find(account, msg.TargetUID);
 			Schema.Data.Character skin = Find(account, msg.SkinUID);
 			EquipSkin reply = new EquipSkin() { TargetUID = msg.TargetUID };
@@ -166,7 +161,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnFirePirates(Notifier notifier, FirePirates msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			FirePirates reply = new FirePirates();
 			List<Schema.Data.Character> cards = new List<Schema.Data.Character>();
 			foreach (int uid in msg.UIDs)
@@ -200,10 +195,10 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnEvolutionEx(Notifier notifier, EvolutionEx msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character pirate = Find(account, msg.UID);
 			EvolutionEx reply = new EvolutionEx() { UID = msg.UID, Type = msg.Type, Currency = account.Currency };
-			XElement row = pirate != null ? Tables.Rows("Evolution").Find(r => Tables.Int(r, "Rank") == Grade(pirate)) : null;
+			XElement row = pirate != null ? Tables.Row("Evolution", "Rank", Grade(pirate)) : null;
 			List<Schema.Data.Character> materials = Materials(account, pirate, msg.Materials, false);
 			if (pirate == null || Type(pirate) != "Pirate")
 				reply.Result = EvolutionEx.ErrorCode.InvalidCharacter;
@@ -250,11 +245,11 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCombineEx(Notifier notifier, CombineEx msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			CombineEx reply = new CombineEx() { Rank = msg.Rank, Currency = account.Currency };
 			Schema.Data.Character first = msg.Materials.Count == 2 ? Find(account, msg.Materials[0]) : null;
 			List<Schema.Data.Character> materials = first != null && Material(account, first) ? Materials(account, first, msg.Materials.GetRange(1, 1), true) : null;
-			XElement row = first != null ? Tables.Rows("Combine").Find(r => Tables.Int(r, "Rank") == Grade(first)) : null;
+			XElement row = first != null ? Tables.Row("Combine", "Rank", Grade(first)) : null;
 			if (materials == null || row == null)
 				reply.Result = CombineEx.ErrorCode.InvalidMaterial;
 			else if (account.Currency.Gold < Tables.Int(row, "Gold"))
@@ -279,7 +274,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnAssembleCard(Notifier notifier, AssembleCard msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			AssembleCard reply = new AssembleCard() { Id = msg.Id };
 			Schema.Data.Character piece = account.Cards.Find(card => card.Id == msg.Id);
 			if (Type(piece) != "Piece" || piece.Count < Column(piece, "Cost"))
@@ -304,7 +299,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnAwake(Notifier notifier, Awake msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character pirate = Find(account, msg.UID);
 			Awake reply = new Awake() { UID = msg.UID, Currency = account.Currency };
 			List<int> skills = new List<int>();
@@ -333,7 +328,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRollbackAwake(Notifier notifier, RollbackAwake msg)
 		{
-			Schema.Data.Character pirate = Find(Of(notifier), msg.UID);
+			Schema.Data.Character pirate = Find(Accounts.Of(notifier), msg.UID);
 			RollbackAwake reply = new RollbackAwake() { UID = msg.UID };
 			if (pirate == null || pirate.PreAwake == 0)
 			{
@@ -359,7 +354,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnEnhanceItem(Notifier notifier, EnhanceItem msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			EnhanceItem reply = new EnhanceItem() { TargetUID = msg.TargetUID, Type = msg.Type, Premium = msg.Premium, ScrollUID = msg.ScrollUID, Currency = account.Currency };
 			Schema.Data.Character target = Find(account, msg.TargetUID);
 			Schema.Data.Character scroll = Find(account, msg.ScrollUID);
@@ -409,7 +404,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnEquipEvolution(Notifier notifier, EquipEvolution msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			EquipEvolution reply = new EquipEvolution() { SourceUID = msg.SourceUID, MaterialUID = msg.MaterialUID, Currency = account.Currency };
 			Schema.Data.Character source = Find(account, msg.SourceUID);
 			Schema.Data.Character material = Find(account, msg.MaterialUID);
@@ -420,7 +415,7 @@ namespace GameServer.Modules
 			if (rank == 0 && id != 0)
 				rank = Tables.Int(Tables.Row("Card", id), "Rank");
 			int materialRank = material == null ? 0 : Math.Max(part == "Weapon" ? material.WeaponRank : material.ArmorRank, Column(material, "Rank"));
-			XElement row = Tables.Rows("EquipEvolution").Find(r => Tables.Int(r, "Rank") == rank);
+			XElement row = Tables.Row("EquipEvolution", "Rank", rank);
 			if (source == null || material == null || material == source || (part != "Weapon" && part != "Armor") || material.Id != id || materialRank != rank
 				|| row == null || Tables.Int(row, "Evolution") != 1)
 				reply.Result = EquipEvolution.ErrorCode.InvalidMaterial;
@@ -444,7 +439,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUseExpItem(Notifier notifier, UseExpItem msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character item = Find(account, msg.UID);
 			Schema.Data.Character pirate = Find(account, msg.TargetUID);
 			UseExpItem reply = new UseExpItem() { UID = msg.UID, TargetUID = msg.TargetUID };
@@ -474,7 +469,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUseSkillBook(Notifier notifier, UseSkillBook msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Character book = Find(account, msg.UID);
 			Schema.Data.Character pirate = Find(account, msg.TargetUID);
 			UseSkillBook reply = new UseSkillBook() { UID = msg.UID, TargetUID = msg.TargetUID };
@@ -503,12 +498,12 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnAddTrainingSlot(Notifier notifier, AddTrainingSlot msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			AddTrainingSlot reply = new AddTrainingSlot() { Currency = account.Currency };
 			XElement row = Tables.Row("TrainingSlotOpen", account.TrainingSlots.Count + 1);
 			if (row == null)
 				reply.Result = AddTrainingSlot.ErrorCode.MaxSlot;
-			else if (!Pay(account, (string)row.Attribute("Currency"), Tables.Int(row, "Price")))
+			else if (!Shop.Pay(account, (string)row.Attribute("Currency"), Tables.Int(row, "Price")))
 				reply.Result = AddTrainingSlot.ErrorCode.Short_Cost;
 			else
 			{
@@ -525,7 +520,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUpgradeTrainingSlot(Notifier notifier, UpgradeTrainingSlot msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.TrainingSlot slot = account.TrainingSlots.Find(s => s.SlotUID == msg.UID);
 			UpgradeTrainingSlot reply = new UpgradeTrainingSlot() { UID = msg.UID, Currency = account.Currency };
 			XElement next = slot != null ? Tables.Row("Training", slot.Metadata + 1) : null;
@@ -535,27 +530,12 @@ namespace GameServer.Modules
 				reply.Result = UpgradeTrainingSlot.ErrorCode.TrainedPirate;
 			else if (next == null)
 				reply.Result = UpgradeTrainingSlot.ErrorCode.Short_Metadata;
-			else if (!Pay(account, (string)next.Attribute("Currency"), Tables.Int(next, "Price")))
+			else if (!Shop.Pay(account, (string)next.Attribute("Currency"), Tables.Int(next, "Price")))
 				reply.Result = UpgradeTrainingSlot.ErrorCode.Short_Cost;
 			else
 				slot.Metadata++;
 			reply.Metadata = slot != null ? slot.Metadata : 0;
 			notifier.Sender.Response(notifier.Handle, reply);
-		}
-
-		static bool Pay(Account account, string currency, int price)
-		{
-			if (currency == "Cash")
-			{
-				if (account.Currency.Cash < price)
-					return false;
-				account.Currency.Cash -= price;
-				return true;
-			}
-			if (account.Currency.Gold < price)
-				return false;
-			account.Currency.Gold -= price;
-			return true;
 		}
 
 		/// <summary>
@@ -564,7 +544,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnTrainingPirate(Notifier notifier, TrainingPirate msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.TrainingSlot slot = account.TrainingSlots.Find(s => s.SlotUID == msg.SlotUID);
 			Schema.Data.Character pirate = Find(account, msg.CharacterUID);
 			TrainingPirate reply = new TrainingPirate() { SlotUID = msg.SlotUID, CharacterUID = msg.CharacterUID };
@@ -603,7 +583,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCompleteTrainingPirate(Notifier notifier, CompleteTrainingPirate msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.TrainingSlot slot = account.TrainingSlots.Find(s => s.SlotUID == msg.SlotUID);
 			Schema.Data.Character pirate = slot != null ? Find(account, slot.CharacterUID) : null;
 			CompleteTrainingPirate reply = new CompleteTrainingPirate() { SlotUID = msg.SlotUID, Character = pirate };
@@ -625,7 +605,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnCancelTrainingPirate(Notifier notifier, CancelTrainingPirate msg)
 		{
-			Account account = Of(notifier);
+			Account account = Accounts.Of(notifier);
 			Schema.Data.TrainingSlot slot = account.TrainingSlots.Find(s => s.SlotUID == msg.SlotUID);
 			Schema.Data.Character pirate = slot != null ? Find(account, slot.CharacterUID) : null;
 			CancelTrainingPirate reply = new CancelTrainingPirate() { SlotUID = msg.SlotUID, Character = pirate };

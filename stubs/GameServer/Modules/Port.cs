@@ -15,7 +15,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSelectPreset(Notifier notifier, SelectPreset msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			if (account.Presets.Exists(preset => preset.Slot == msg.SelectSlot))
 			{
 				account.SelectedPresetSlot = msg.SelectSlot;
@@ -29,7 +29,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnLoadWorldPvPReplay(Notifier notifier, LoadWorldPvPReplay msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			bool held = msg.UID > 0 && msg.UID <= Accounts.Replays.Count && account.Mails.Exists(mail => mail.Replay == msg.UID);
 			notifier.Sender.Response(notifier.Handle, new LoadWorldPvPReplay() { UID = held ? msg.UID : 0 });
 		}
@@ -40,7 +40,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSaveShips(Notifier notifier, SaveShips msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			foreach (Schema.Data.Preset preset in msg.Presets)
 			{
 				Store(account, preset);
@@ -51,7 +51,7 @@ namespace GameServer.Modules
 
 		protected override void OnSaveShip(Notifier notifier, SaveShip msg)
 		{
-			Store(((Connection)notifier.Sender).Account, msg.Preset);
+			Store(Accounts.Of(notifier), msg.Preset);
 			notifier.Sender.Response(notifier.Handle, new SaveShip() { SelectSlot = msg.SelectSlot, Preset = msg.Preset });
 		}
 
@@ -67,9 +67,9 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUpgradeCannon(Notifier notifier, UpgradeCannon msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			UpgradeCannon reply = new UpgradeCannon() { Accuracy = account.CannonAccuracy, Impact = account.CannonImpact, Power = account.CannonPower, Currency = account.Currency };
-			XElement userLevel = Tables.Rows("UserLevel").Find(row => Tables.Int(row, "Lv") == account.UserLevel);
+			XElement userLevel = Tables.Row("UserLevel", "Lv", account.UserLevel);
 			int max = userLevel != null ? Tables.Int(userLevel, "CannonLv") : 0;
 			int cost = CannonCost(account.CannonAccuracy, msg.Accuracy, max, "AccuracyPrice") + CannonCost(account.CannonImpact, msg.Impact, max, "ImpactPrice") + CannonCost(account.CannonPower, msg.Power, max, "PowerPrice");
 			if (cost < 0)
@@ -101,7 +101,7 @@ namespace GameServer.Modules
 			int cost = 0;
 			for (int lv = cur; lv < target; lv++)
 			{
-				XElement row = Tables.Rows("ShipStat").Find(r => Tables.Int(r, "LV") == lv);
+				XElement row = Tables.Row("ShipStat", "LV", lv);
 				if (row == null)
 					return -1;
 				cost += Tables.Int(row, column);
@@ -116,7 +116,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUpgradeSpell(Notifier notifier, UpgradeSpell msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Spell spell = account.Spells.Find(s => s.Id == msg.Id);
 			if (spell == null)
 			{
@@ -140,7 +140,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnUpgradeTrap(Notifier notifier, UpgradeTrap msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Trap trap = account.Traps.Find(t => t.Id == msg.Id);
 			if (trap == null)
 			{
@@ -181,7 +181,7 @@ namespace GameServer.Modules
 
 		protected override void OnSpellCoolDownDecrease(Notifier notifier, SpellCoolDownDecrease msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Spell spell = account.Spells.Find(s => s.Id == msg.Id);
 			SpellCoolDownDecrease reply = new SpellCoolDownDecrease() { Id = msg.Id, Currency = account.Currency };
 			reply.Result = spell != null ? ResetCoolDown(account, ref spell.CoolDown) : Schema.Enums.ErrorCode.Type.Invalid_MetaData;
@@ -190,7 +190,7 @@ namespace GameServer.Modules
 
 		protected override void OnTrapCoolDownDecrease(Notifier notifier, TrapCoolDownDecrease msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Trap trap = account.Traps.Find(t => t.Id == msg.Id);
 			TrapCoolDownDecrease reply = new TrapCoolDownDecrease() { Id = msg.Id, Currency = account.Currency };
 			reply.Result = trap != null ? ResetCoolDown(account, ref trap.CoolDown) : Schema.Enums.ErrorCode.Type.Invalid_MetaData;

@@ -15,7 +15,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnOpenMail(Notifier notifier, OpenMail msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Schema.Data.Mail mail = account.Mails.Find(m => m.UID == msg.UID);
 			OpenMail reply = new OpenMail() { UID = msg.UID };
 			if (mail == null || (mail.Expire && mail.Timestamp < DateTime.UtcNow.Ticks))
@@ -26,17 +26,13 @@ namespace GameServer.Modules
 			{
 				account.Mails.Remove(mail);
 				XElement card = mail.Attach > 0 ? Tables.Row("Card", mail.Attach) : null;
-				string type = card != null ? (string)card.Attribute("CharType") : null;
 				int count = Math.Max(1, mail.Count);
-				if (type == "Gold")
-					account.Currency.Gold += count;
-				else if (type == "Cash")
-					account.Currency.Cash += count;
-				else if (card != null)
+				Schema.Data.Character reward = card != null ? Play.Reward(account, mail.Attach, count) : null;
+				if (reward != null && reward.UID != 0)
 				{
-					reply.Reward = account.AddCard(mail.Attach);
-					reply.Reward.Rank = Tables.Int(card, "Rank");
-					reply.Reward.Count = count;
+					reward.Rank = Tables.Int(card, "Rank");
+					reward.Count = count;
+					reply.Reward = reward;
 				}
 			}
 			reply.Currency = account.Currency;

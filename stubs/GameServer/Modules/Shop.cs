@@ -63,7 +63,7 @@ namespace GameServer.Modules
 			DateTime today = DateTime.UtcNow.Date;
 			DateTime from = DateTime.MinValue;
 			if ((string)list.Attribute("LimitType") == "Season")
-				from = today.AddDays(-(((int)today.DayOfWeek + 6) % 7));
+				from = new DateTime(Guild.WarsTime().PlunderStart);
 			else if ((string)list.Attribute("LimitType") == "Month")
 				from = new DateTime(today.Year, today.Month, 1);
 			List<long> times;
@@ -137,7 +137,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnBuyDecoration(Notifier notifier, BuyDecoration msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			BuyDecoration reply = new BuyDecoration() { Id = msg.Id, Currency = account.Currency };
 			XElement deco = Tables.Row("ShipDeco", msg.Id);
 			if (deco == null || !Pay(account, (string)deco.Attribute("Currency"), Tables.Int(deco, "Price")))
@@ -161,7 +161,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnBoost(Notifier notifier, Boost msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Boost reply = new Boost() { Id = msg.Id, Currency = account.Currency };
 			XElement boost = Tables.Row("Boost", msg.Id);
 			bool premium = boost != null && Tables.Int(boost, "Gold") == 0;
@@ -193,7 +193,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRetryBoost(Notifier notifier, RetryBoost msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			RetryBoost reply = new RetryBoost() { Currency = account.Currency, RetryBoosts = account.RetryBoosts };
 			List<Schema.Data.RetryBoost> open = account.RetryBoosts.FindAll(r => r.UID == 0);
 			if (open.Count == 0 || account.Cards.Count == 0 || !Pay(account, "Cash", Tables.Config("Boost", "Retry")))
@@ -215,7 +215,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnPurchaseItem(Notifier notifier, PurchaseItem msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			PurchaseItem reply = new PurchaseItem() { Result = PurchaseItem.ErrorCode.Fail, Market = msg.Market, Infos = msg.Infos, Currency = account.Currency };
 			notifier.Sender.Response(notifier.Handle, reply);
 		}

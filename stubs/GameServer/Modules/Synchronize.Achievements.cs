@@ -14,7 +14,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRewardAchievement(Notifier notifier, RewardAchievement msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			string type = ((Schema.Enums.Achievement.Type)msg.Type).ToString();
 			XElement step = Tables.Rows("Achievement").Find(row => (string)row.Attribute("Type") == type);
 			while (step != null && account.Achieved.Contains(Tables.Int(step, "Id")))

@@ -14,7 +14,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnLinkAccount(Notifier notifier, LinkAccount msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			Account owner = Accounts.Find(msg.Platform, msg.Id);
 			if (owner == null && !string.IsNullOrEmpty(msg.Id))
 			{
@@ -31,21 +31,21 @@ namespace GameServer.Modules
 
 		protected override void OnRefreshRudder(Notifier notifier, RefreshRudder msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			notifier.Sender.Response(notifier.Handle, new RefreshRudder() { Rudder = account.Currency.Rudder, RefreshKeyTime = account.Currency.RefreshRudder });
 		}
 
 		protected override void OnRefreshTicket(Notifier notifier, RefreshTicket msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			notifier.Sender.Response(notifier.Handle, new RefreshTicket() { Ticket = account.Currency.Ticket, RefreshTicketTime = account.Currency.RefreshTicket });
 		}
 
 		protected override void OnRefreshBlackRudder(Notifier notifier, RefreshBlackRudder msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			account.Refill();
 			notifier.Sender.Response(notifier.Handle, new RefreshBlackRudder() { BlackRudder = account.Currency.BlackRudder, RefreshBlackRudderTime = account.Currency.RefreshBlackRudder });
 		}
@@ -79,7 +79,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnLoadReplay(Notifier notifier, LoadReplay msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			LoadReplay reply = new LoadReplay() { No = msg.No };
 			if (msg.No > 0 && msg.No <= Accounts.Replays.Count && account.Mails.Exists(mail => mail.Replay == msg.No))
 			{
@@ -123,13 +123,7 @@ namespace GameServer.Modules
 			}
 			List<System.Xml.Linq.XElement> rewards = Tables.Rows("AdReward");
 			System.Xml.Linq.XElement reward = rewards[DateTime.UtcNow.DayOfYear % rewards.Count];
-			int amount = Tables.Int(reward, "Amount");
-			string type = (string)Tables.Row("Card", Tables.Int(reward, "Reward")).Attribute("CharType");
-			if (type == "Gold")
-				account.Currency.Gold += amount;
-			else if (type == "Cash")
-				account.Currency.Cash += amount;
-			reply.Reward = new Schema.Data.Character() { Id = Tables.Int(reward, "Reward"), Count = amount };
+			reply.Reward = Play.Reward(account, Tables.Int(reward, "Reward"), Tables.Int(reward, "Amount"));
 			account.NextAds[Schema.Enums.Ads.Type.InstantStep] = DateTime.UtcNow.Date.AddDays(1).Ticks;
 			connection.Response(notifier.Handle, reply);
 			TellAds(connection);
@@ -141,7 +135,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnAreanaRanking(Notifier notifier, AreanaRanking msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			List<Account> ranked = new List<Account>(Accounts.All);
 			ranked.Sort((a, b) => b.ArenaScore.CompareTo(a.ArenaScore));
 			AreanaRanking reply = new AreanaRanking();

@@ -8,33 +8,28 @@ namespace GameServer.Modules
 {
 	public class Tool : Schema.Module.Tool
 	{
-		static Account Me(Notifier notifier)
-		{
-			return ((Connection)notifier.Sender).Account;
-		}
-
 		protected override void OnSetGold(Notifier notifier, SetGold msg)
 		{
-			Me(notifier).Currency.Gold = Math.Max(0, msg.Gold);
-			notifier.Sender.Response(notifier.Handle, new SetGold() { Gold = Me(notifier).Currency.Gold });
+			Accounts.Of(notifier).Currency.Gold = Math.Max(0, msg.Gold);
+			notifier.Sender.Response(notifier.Handle, new SetGold() { Gold = Accounts.Of(notifier).Currency.Gold });
 		}
 
 		protected override void OnSetCash(Notifier notifier, SetCash msg)
 		{
-			Me(notifier).Currency.Cash = Math.Max(0, msg.Cash);
-			notifier.Sender.Response(notifier.Handle, new SetCash() { Cash = Me(notifier).Currency.Cash });
+			Accounts.Of(notifier).Currency.Cash = Math.Max(0, msg.Cash);
+			notifier.Sender.Response(notifier.Handle, new SetCash() { Cash = Accounts.Of(notifier).Currency.Cash });
 		}
 
 		protected override void OnSetHonor(Notifier notifier, SetHonor msg)
 		{
-			Me(notifier).Currency.Honor = Math.Max(0, msg.Honor);
-			notifier.Sender.Response(notifier.Handle, new SetHonor() { Honor = Me(notifier).Currency.Honor });
+			Accounts.Of(notifier).Currency.Honor = Math.Max(0, msg.Honor);
+			notifier.Sender.Response(notifier.Handle, new SetHonor() { Honor = Accounts.Of(notifier).Currency.Honor });
 		}
 
 		protected override void OnSetMagicBeer(Notifier notifier, SetMagicBeer msg)
 		{
-			Me(notifier).Currency.MagicBeer = Math.Max(0, msg.MagicBeer);
-			notifier.Sender.Response(notifier.Handle, new SetMagicBeer() { MagicBeer = Me(notifier).Currency.MagicBeer });
+			Accounts.Of(notifier).Currency.MagicBeer = Math.Max(0, msg.MagicBeer);
+			notifier.Sender.Response(notifier.Handle, new SetMagicBeer() { MagicBeer = Accounts.Of(notifier).Currency.MagicBeer });
 		}
 
 		/// <summary>
@@ -42,7 +37,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSetRudder(Notifier notifier, SetRudder msg)
 		{
-			Schema.Data.Currency currency = Me(notifier).Currency;
+			Schema.Data.Currency currency = Accounts.Of(notifier).Currency;
 			currency.Rudder = Math.Max(0, msg.Rudder);
 			currency.RefreshRudder = msg.RefreshTime;
 			notifier.Sender.Response(notifier.Handle, new SetRudder() { Rudder = currency.Rudder, RefreshTime = currency.RefreshRudder });
@@ -50,7 +45,7 @@ namespace GameServer.Modules
 
 		protected override void OnSetTicket(Notifier notifier, SetTicket msg)
 		{
-			Schema.Data.Currency currency = Me(notifier).Currency;
+			Schema.Data.Currency currency = Accounts.Of(notifier).Currency;
 			currency.Ticket = Math.Max(0, msg.Ticket);
 			currency.RefreshTicket = msg.RefreshTime;
 			notifier.Sender.Response(notifier.Handle, new SetTicket() { Ticket = currency.Ticket, RefreshTime = currency.RefreshTicket });
@@ -58,7 +53,7 @@ namespace GameServer.Modules
 
 		protected override void OnSetBlackRudder(Notifier notifier, SetBlackRudder msg)
 		{
-			Schema.Data.Currency currency = Me(notifier).Currency;
+			Schema.Data.Currency currency = Accounts.Of(notifier).Currency;
 			currency.BlackRudder = Math.Max(0, msg.BlackRudder);
 			currency.RefreshBlackRudder = msg.RefreshTime;
 			notifier.Sender.Response(notifier.Handle, new SetBlackRudder() { BlackRudder = currency.BlackRudder, RefreshTime = currency.RefreshBlackRudder });
@@ -69,8 +64,8 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSetUserLevelToMax(Notifier notifier, SetUserLevelToMax msg)
 		{
-			Me(notifier).UserLevel = Tables.Rows("UserLevel").Count;
-			notifier.Sender.Response(notifier.Handle, new SetUserLevelToMax() { UserLevel = Me(notifier).UserLevel });
+			Accounts.Of(notifier).UserLevel = Tables.Rows("UserLevel").Count;
+			notifier.Sender.Response(notifier.Handle, new SetUserLevelToMax() { UserLevel = Accounts.Of(notifier).UserLevel });
 		}
 
 		/// <summary>
@@ -85,7 +80,7 @@ namespace GameServer.Modules
 			}
 			else
 			{
-				Schema.Data.Character card = Me(notifier).AddCard(msg.Id);
+				Schema.Data.Character card = Accounts.Of(notifier).AddCard(msg.Id);
 				card.Rank = Tables.Int(Tables.Row("Card", msg.Id), "Rank");
 				card.Weapon = msg.Weapon;
 				card.Exp = msg.Exp;
@@ -99,7 +94,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnDeleteAccount(Notifier notifier, DeleteAccount msg)
 		{
-			Account account = Me(notifier);
+			Account account = Accounts.Of(notifier);
 			if (Guild.Of(account) != null && (Guild.GradeOf(account) != Schema.Enums.GuildGrade.Type.Master || Guild.Of(account).Members.Count == 1))
 				Guild.Leave(account);
 			Accounts.Unlink(account);

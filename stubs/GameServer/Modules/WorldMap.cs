@@ -18,7 +18,7 @@ namespace GameServer.Modules
 		/// </summary>
 		public static int OpenRegion(Account account)
 		{
-			XElement map = Tables.Rows("WorldMap").Find(row => Tables.Int(row, "Num") == account.UserLevel);
+			XElement map = Tables.Row("WorldMap", "Num", account.UserLevel);
 			return map != null ? Tables.Int(map, "Region") : 0;
 		}
 
@@ -98,8 +98,7 @@ namespace GameServer.Modules
 		/// </summary>
 		public static void SendWanted(Account account, Connection connection)
 		{
-			DateTime today = DateTime.UtcNow.Date;
-			connection.Notify(new Message.Module.Synchronize.WantedPoint() { Point = (long)account.WantedPoint << 32, EndSeason = today.AddDays(7 - ((int)today.DayOfWeek + 6) % 7).Ticks });
+			connection.Notify(new Message.Module.Synchronize.WantedPoint() { Point = (long)account.WantedPoint << 32, EndSeason = Guild.WarsTime().PlunderEnd });
 		}
 
 		public static int TotalStars(Account account)
@@ -128,6 +127,9 @@ namespace GameServer.Modules
 			return pvp;
 		}
 
+		/// <summary>
+		/// The ship a player sails: the deck of its selected preset, none until one is saved.
+		/// </summary>
 		public static Schema.Data.Preset Ship(Account account)
 		{
 			return account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
@@ -139,7 +141,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionInfo(Notifier notifier, RegionInfo msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			RegionInfo reply = new RegionInfo() { Region = msg.Region };
 			if (msg.Region >= 1 && msg.Region <= OpenRegion(account))
 			{
@@ -161,7 +163,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnRegionRefresh(Notifier notifier, RegionRefresh msg)
 		{
-			Account account = ((Connection)notifier.Sender).Account;
+			Account account = Accounts.Of(notifier);
 			RegionRefresh reply = new RegionRefresh() { Region = msg.Region };
 			if (msg.Region < 1 || msg.Region > OpenRegion(account))
 			{
