@@ -1,4 +1,4 @@
-// Stands in for the Android Native plug-in's Google Play billing: it connects, but has no product details and every purchase fails unpaid, unless a test's own SetPaid call marked that product paid.
+// Stands in for the Android Native plug-in's Google Play billing: it connects, but has no product details or purchases, and every purchase fails unpaid.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,9 +16,8 @@ public class GooglePurchaseTemplate
 	public string SKU;
 	public string State;
 	public long Time;
-	public string Token;
 	public string OriginalJson;
-	public string Signature = string.Empty;
+	public string Signature;
 }
 
 public class BillingResult
@@ -65,24 +64,10 @@ public class AndroidInAppPurchaseManager
 	public static event Action<BillingResult> ActionProductConsumed = delegate {};
 	public static event Action<BillingResult> ActionRetrieveProducsFinished = delegate {};
 
-	private static HashSet<string> paid = new HashSet<string>();
-	private static int orders;
-
 	public AndroidInventory Inventory = new AndroidInventory();
-	private List<string> products = new List<string>();
-
-	/// <summary>
-	/// For tests only: the next purchase of sku is paid.
-	/// </summary>
-	public static void SetPaid(string sku)
-	{
-		paid.Add(sku);
-	}
 
 	public void AddProduct(string sku)
 	{
-		if (!products.Contains(sku))
-			products.Add(sku);
 	}
 
 	public void Connect()
@@ -97,24 +82,8 @@ public class AndroidInAppPurchaseManager
 
 	public void Purchase(string sku)
 	{
-		if (!products.Contains(sku) || !paid.Remove(sku))
-		{
-			Debug.Log("[Billing] " + sku + " not paid");
-			ActionProductPurchased(new BillingResult(false));
-			return;
-		}
-
-		GooglePurchaseTemplate purchase = new GooglePurchaseTemplate();
-		purchase.OrderId = "local." + (++orders);
-		purchase.PackageName = Application.identifier;
-		purchase.SKU = sku;
-		purchase.State = "PURCHASED";
-		purchase.Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-		purchase.Token = Guid.NewGuid().ToString("N");
-		purchase.OriginalJson = string.Format("{{\"orderId\":\"{0}\",\"packageName\":\"{1}\",\"productId\":\"{2}\",\"purchaseTime\":{3},\"purchaseState\":0,\"purchaseToken\":\"{4}\"}}",
-			purchase.OrderId, purchase.PackageName, sku, purchase.Time, purchase.Token);
-		Inventory.Purchases[sku] = purchase;
-		ActionProductPurchased(new BillingResult(true, purchase));
+		Debug.Log("[Billing] " + sku + " not paid");
+		ActionProductPurchased(new BillingResult(false));
 	}
 
 	public void Consume(string sku)

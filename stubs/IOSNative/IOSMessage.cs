@@ -7,15 +7,11 @@ public class IOSMessage
 {
 	public static List<IOSMessage> Open = new List<IOSMessage>();
 
-	public string title;
-	public string message;
 	public event Action OnComplete = delegate {};
 
 	public static IOSMessage Create(string title, string message)
 	{
 		IOSMessage popup = new IOSMessage();
-		popup.title = title;
-		popup.message = message;
 		Open.Add(popup);
 		Debug.Log("[Dialog] " + title + ": " + message + " [Ok]");
 		return popup;

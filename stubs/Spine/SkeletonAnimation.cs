@@ -5,18 +5,12 @@ namespace Spine.Unity
 {
     public class SkeletonDataAsset : ScriptableObject
     {
-        public TextAsset skeletonJSON;
-        public float scale = 0.01f;
         private SkeletonData skeletonData;
 
-        public SkeletonData GetSkeletonData(bool quiet)
+        public SkeletonData GetSkeletonData()
         {
             if (skeletonData == null)
-            {
-                SkeletonJson json = new SkeletonJson();
-                json.Scale = scale;
-                skeletonData = json.ReadSkeletonData(skeletonJSON == null ? null : skeletonJSON.text, name);
-            }
+                skeletonData = new SkeletonData();
             return skeletonData;
         }
     }
@@ -73,9 +67,8 @@ namespace Spine.Unity
             state = null;
             if (skeletonDataAsset == null)
                 return;
-            SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
-            skeleton = new Skeleton(data);
-            state = new AnimationState(data);
+            skeleton = new Skeleton(skeletonDataAsset.GetSkeletonData());
+            state = new AnimationState();
             valid = true;
             if (!string.IsNullOrEmpty(_animationName))
                 state.SetAnimation(0, _animationName, loop);
@@ -91,7 +84,6 @@ namespace Spine.Unity
             if (!valid)
                 return;
             state.Update(deltaTime * timeScale);
-            skeleton.UpdateWorldTransform();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity Standard Assets' camera image effects (UnityStandardAssets.ImageEffects): a component on a camera that holds its shader; nothing is drawn.
+// Stands in for Unity Standard Assets' camera image effects (UnityStandardAssets.ImageEffects): a component on a camera; nothing is drawn.
 using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects
@@ -6,6 +6,5 @@ namespace UnityStandardAssets.ImageEffects
     [RequireComponent(typeof(Camera))]
     public class ImageEffectBase : MonoBehaviour
     {
-        public Shader shader;
     }
 }
