@@ -328,7 +328,6 @@ namespace Enums
 		{
 			Battle,
 			Coin,
-			Plunder,
 		}
 
 

@@ -5,7 +5,6 @@ namespace Enums.Region
 		Normal,
 		Special,
 		Boss,
-		Region,
 		Extension,
 	}
 

@@ -413,7 +413,5 @@ namespace Message.Module.Guild
 			[ProtoMember(6)] public int ColosseumScore;
 			[ProtoMember(7)] public long Online;
 		}
-
-		[ProtoMember(1)] public List<WaitAcceptJoinList.Info> Infos = new List<WaitAcceptJoinList.Info>();
 	}
 }

@@ -22,7 +22,6 @@ namespace Message.Module.Plunder
 		[ProtoMember(3)] public int MyGuildRank;
 		[ProtoMember(4)] public int MyGuildRate;
 		[ProtoMember(5)] public long MyGuildTotal;
-		[ProtoMember(6)] public List<Schema.Data.GuildRankingItem> Infos = new List<Schema.Data.GuildRankingItem>();
 	}
 
 	[ProtoContract]

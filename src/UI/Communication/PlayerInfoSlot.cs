@@ -6,7 +6,7 @@ using UnityEngine.UI;
 namespace UI.Communication
 {
     /// <summary>
-    /// List row for one player: ranking entries, friends, guild members and join applicants.
+    /// List row for one player: ranking entries, friends and guild members.
     /// Clicking the row opens the player's info panel linked to this slot.
     /// </summary>
     public class PlayerInfoSlot : UI
@@ -14,7 +14,6 @@ namespace UI.Communication
         public enum SlotType
         {
             GuildMember,        //길드맴버
-            WaitAcceptJoin,     //가입 신청자
             FriendList,         //친구
             ColosseumRanking,   //콜로세움 랭킹
             PlunderRanking,     //약탈전 랭킹
@@ -77,11 +76,6 @@ namespace UI.Communication
                     subNameText.text = string.Empty;
                     warToggle.isOn = UserData.OnOff == Schema.Enums.Toggle.Type.On;
                     warToggle.interactable = UserDataManager.Instance.GuildMemberGrade == Schema.Enums.GuildGrade.Type.Master;
-                    break;
-                case SlotType.WaitAcceptJoin:
-                    leftBordParent.SetActive(false);
-                    subNameText.text = UserData.InviterName;
-                    scoreText.text = UserData.ColoScore.ToString();
                     break;
                 case SlotType.FriendList:
                     leftBordParent.SetActive(false);
