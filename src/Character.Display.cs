@@ -101,7 +101,7 @@ public partial class Character
 			return;
 		forcedAnim = name;
 		forcedLoop = loop;
-		main.timeScale = speed;
+		spineCharcter.SetSpeed(speed);
 		if (name.StartsWith("StayAction") && weaponSkeleton != null)
 			spineCharcter.DisableSubSkeleton(weaponSkeleton);
 		if (restart)
@@ -124,8 +124,8 @@ public partial class Character
 		if (forcedAnim == null || forcedLoop || entry.Animation == null || entry.Animation.Name != forcedAnim)
 			return;
 		forcedAnim = null;
-		if (spineCharcter.MainSkeleton != null && SpineAnimDisable == 0)
-			spineCharcter.MainSkeleton.timeScale = 1f;
+		if (SpineAnimDisable == 0)
+			spineCharcter.SetSpeed(1f);
 	}
 
 	string StanceAnimation(string name)

@@ -107,10 +107,8 @@ public partial class Character
 
 	void ClearMove()
 	{
-		moveOn = false;
 		isMoving = false;
 		IsArrive = true;
-		ClearPath();
 		pushVector = Vector2.zero;
 		isJump = false;
 		isFiring = false;
@@ -148,9 +146,7 @@ public partial class Character
 	/// </summary>
 	public void ResetHomePosForced()
 	{
-		moveOn = false;
 		IsArrive = true;
-		ClearPath();
 		ResetHomePos();
 	}
 
@@ -477,12 +473,6 @@ public partial class Character
 		}
 	}
 
-	void StopMove()
-	{
-		moveOn = false;
-		IsArrive = true;
-	}
-
 	/// <summary>
 	/// Sectors are linked where they share an end point; the cost is the distance between their
 	/// centres. Cross sectors are climbed only when climbable, and never with an unknown move type.
@@ -556,7 +546,7 @@ public partial class Character
 			Vector2 fly = nextDirection + Vector2.up * 1.5f - pos;
 			if (fly.magnitude <= step)
 			{
-				StopMove();
+				IsArrive = true;
 				return;
 			}
 			isMoving = true;
@@ -651,7 +641,7 @@ public partial class Character
 	{
 		if (next == null)
 		{
-			StopMove();
+			IsArrive = true;
 			return;
 		}
 		NaviPoint far = curSector.GetNextPoint(next);
@@ -786,7 +776,7 @@ public partial class Character
 			}
 			else
 			{
-				StopMove();
+				IsArrive = true;
 			}
 			return;
 		}

@@ -154,7 +154,7 @@ public partial class Character
 		if (spineCharcter.MainSkeleton != null)
 		{
 			spineCharcter.MainSkeleton.gameObject.SetActive(DisplayDisable == 0);
-			spineCharcter.MainSkeleton.timeScale = SpineAnimDisable > 0 ? 0 : 1;
+			spineCharcter.SetSpeed(SpineAnimDisable > 0 ? 0 : 1);
 		}
 	}
 

@@ -38,7 +38,6 @@ public partial class Character : ObjInterface
 
 	Enums.Pirate.Team curTeam = Enums.Pirate.Team.Ally;
 	Enums.CardMeta.AI curAi = Enums.CardMeta.AI.Stay;
-	Enums.CardMeta.AI defaultFreeAi = Enums.CardMeta.AI.Stay;
 	bool isFreeModeAi = false;
 	bool cautionState = false;
 	bool isPrision = false;
@@ -138,12 +137,10 @@ public partial class Character : ObjInterface
 	}
 
 	/// <summary>
-	/// Free mode is the port's idle life: the character goes back to its default AI whenever it
-	/// has nothing else to do, until FreemodeAiOff.
+	/// Free mode is the port's idle life: the character keeps the AI until FreemodeAiOff.
 	/// </summary>
 	public void SetdefaultFreeAi(Enums.CardMeta.AI ai)
 	{
-		defaultFreeAi = ai;
 		isFreeModeAi = true;
 		SetCurAi(ai);
 	}
@@ -379,10 +376,7 @@ public partial class Character : ObjInterface
 		playTime += 0.04f;
 
 		UpdateStatusEffect();
-		if (RefreshStatus)
-			CalcStatus();
-		if (RefreshState)
-			CalcState();
+		RefreshStatusAndState();
 		UpdateSkill();
 		if (!IsLive)
 			return;

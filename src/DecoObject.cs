@@ -16,7 +16,7 @@ public class DecoObject : ObjInterface
 		Metadata = metadata;
 		disposeType = metadata.Dispose;
 
-		GameObject prefab = AssetBundleManager.Load("deco_prefab.unity3d", metadata.Prefab, typeof(GameObject)) as GameObject;
+		GameObject prefab = ResourceManagerNew.Instance.Load<GameObject>("deco_prefab.unity3d", metadata.Prefab);
 		model = Instantiate(prefab);
 		model.transform.SetParent(transform, false);
 

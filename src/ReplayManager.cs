@@ -47,7 +47,7 @@ public class ReplayManager : MonoBehaviour
 		case Replay.ActionType.LoadCharacter:
 			foreach (Character c in CharacterManager.Instance.CharacterList)
 			{
-				if (c != null && c.schemaData.UID == action.Value1)
+				if (c != null && c.GetUID() == action.Value1)
 				{
 					cannon.MsgLoadCharacter(c);
 					break;
