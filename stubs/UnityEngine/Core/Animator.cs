@@ -9,52 +9,10 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        internal float m_NormalizedTime;
-        internal float m_Length;
 
         public bool IsName(string name)
         {
             return m_Name == name || (m_Name != null && m_Name.EndsWith("." + name));
-        }
-
-        public bool IsTag(string tag)
-        {
-            return false;
-        }
-
-        public float normalizedTime
-        {
-            get { return m_NormalizedTime; }
-        }
-
-        public float length
-        {
-            get { return m_Length; }
-        }
-
-        public int fullPathHash
-        {
-            get { return Animator.StringToHash(m_Name ?? string.Empty); }
-        }
-
-        public int shortNameHash
-        {
-            get { return Animator.StringToHash(m_Name ?? string.Empty); }
-        }
-
-        public int nameHash
-        {
-            get { return fullPathHash; }
-        }
-
-        public bool loop
-        {
-            get { return false; }
-        }
-
-        public float speed
-        {
-            get { return 1f; }
         }
     }
 
@@ -72,10 +30,6 @@ namespace UnityEngine
         {
         }
 
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
-        {
-        }
-
         public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash)
         {
         }
@@ -88,37 +42,15 @@ namespace UnityEngine
 
         [SerializeField]
         private List<StateMachineBehaviour> m_Behaviours = new List<StateMachineBehaviour>();
-        private readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
         private string m_State = DefaultState;
         private float m_StateTime;
         private bool m_Playing;
-
-        [SerializeField]
-        internal RuntimeAnimatorController m_Controller;
 
         /// <summary>The controller's default state, played each time the animator is enabled.</summary>
         [SerializeField]
         private string m_EntryState;
 
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
-
-        public RuntimeAnimatorController runtimeAnimatorController
-        {
-            get { return m_Controller; }
-            set { m_Controller = value; }
-        }
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                int hash = 23;
-                foreach (char c in name)
-                    hash = hash * 31 + c;
-                return hash;
-            }
-        }
 
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
@@ -150,25 +82,8 @@ namespace UnityEngine
             {
                 AnimatorStateInfo info = new AnimatorStateInfo();
                 info.m_Name = m_State;
-                info.m_Length = StateLength;
-                info.m_NormalizedTime = m_StateTime / StateLength;
                 return info;
             }
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return Info;
-        }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            return Info;
-        }
-
-        public bool IsInTransition(int layerIndex)
-        {
-            return false;
         }
 
         public void Play(string stateName)
@@ -193,29 +108,9 @@ namespace UnityEngine
                 b.OnStateEnter(this, info, 0);
         }
 
-        public void Play(int stateNameHash, int layer, float normalizedTime)
-        {
-            Play(stateNameHash.ToString(), layer, normalizedTime);
-        }
-
         public void PlayInFixedTime(string stateName)
         {
             Play(stateName);
-        }
-
-        public void PlayInFixedTime(string stateName, int layer, float fixedTime)
-        {
-            Play(stateName, layer, fixedTime / StateLength);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            Play(stateName);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer)
-        {
-            Play(stateName, layer);
         }
 
         private void Exit()
@@ -248,79 +143,18 @@ namespace UnityEngine
             }
         }
 
-        public void Update(float deltaTime)
-        {
-            Tick(deltaTime);
-        }
-
         private void OnEnable()
         {
             if (!string.IsNullOrEmpty(m_EntryState))
                 Play(m_EntryState);
         }
-
-        public void Rebind()
-        {
-            m_State = DefaultState;
-            m_StateTime = 0f;
-            m_Playing = false;
-        }
-
-        public void SetTrigger(string name)
-        {
-            m_Parameters[name] = true;
-            Play(name);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            m_Parameters.Remove(name);
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            m_Parameters[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            object value;
-            return m_Parameters.TryGetValue(name, out value) && value is bool && (bool)value;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            m_Parameters[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            object value;
-            return m_Parameters.TryGetValue(name, out value) && value is int ? (int)value : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            m_Parameters[name] = value;
-        }
-
-        public float GetFloat(string name)
-        {
-            object value;
-            return m_Parameters.TryGetValue(name, out value) && value is float ? (float)value : 0f;
-        }
     }
 
     public sealed class AnimationState
     {
-        public string name;
         public float speed = 1f;
         public float time;
-        public float normalizedTime;
         public float length = Animator.StateLength;
-        public bool enabled;
-        public float weight;
-        public WrapMode wrapMode;
         public AnimationClip clip;
     }
 
@@ -332,15 +166,6 @@ namespace UnityEngine
         [SerializeField]
         internal AnimationClip m_Clip;
 
-        public AnimationClip clip
-        {
-            get { return m_Clip; }
-            set { m_Clip = value; }
-        }
-
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
-
         public AnimationState this[string name]
         {
             get
@@ -349,7 +174,6 @@ namespace UnityEngine
                 if (!m_States.TryGetValue(name, out state))
                 {
                     state = new AnimationState();
-                    state.name = name;
                     m_States[name] = state;
                 }
                 return state;
@@ -361,11 +185,6 @@ namespace UnityEngine
             get { return m_Playing != null && m_Playing.time < m_Playing.length; }
         }
 
-        public bool IsPlaying(string name)
-        {
-            return isPlaying && m_Playing.name == name;
-        }
-
         public bool Play()
         {
             return Play(m_Clip != null ? m_Clip.name : "Default");
@@ -375,38 +194,12 @@ namespace UnityEngine
         {
             m_Playing = this[animation];
             m_Playing.time = 0f;
-            m_Playing.enabled = true;
             return true;
         }
 
         public void Stop()
         {
             m_Playing = null;
-        }
-
-        public void Stop(string name)
-        {
-            if (m_Playing != null && m_Playing.name == name)
-                m_Playing = null;
-        }
-
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation);
-        }
-
-        public void Sample()
-        {
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            return null;
         }
 
         public void AddClip(AnimationClip clip, string newName)
@@ -423,40 +216,8 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args)
-        {
-        }
-
         public void Call(string methodName, params object[] args)
         {
-        }
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            return default(T);
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            return default(T);
-        }
-
-        public void Set<T>(string fieldName, T val)
-        {
-        }
-
-        public void CallStatic(string methodName, params object[] args)
-        {
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            return default(T);
-        }
-
-        public T GetStatic<T>(string fieldName)
-        {
-            return default(T);
         }
 
         public void Dispose()
@@ -464,20 +225,10 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaClass : AndroidJavaObject
-    {
-        public AndroidJavaClass(string className) : base(className)
-        {
-        }
-    }
-
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
         public AndroidJavaProxy(string javaInterface)
         {
-            this.javaInterface = javaInterface;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Engine stand-in: UnityEngine.Application, Screen, SystemInfo and the enums they use. The
 // device's answers come from settings: GAME_LANGUAGE, GAME_OS, GAME_DEVICE_ID, GAME_DATA.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -37,17 +36,9 @@ namespace UnityEngine
         Exception
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application
@@ -57,7 +48,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
 
-        internal static readonly List<string> s_OpenedUrls = new List<string>();
         internal static bool s_QuitRequested;
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
@@ -75,27 +65,11 @@ namespace UnityEngine
             logMessageReceived = null;
             logMessageReceivedThreaded = null;
             s_QuitRequested = false;
-            s_OpenedUrls.Clear();
         }
 
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.Android; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return true; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
         }
 
         public static string version
@@ -152,23 +126,10 @@ namespace UnityEngine
             get { return Assets.Root; }
         }
 
-        public static string streamingAssetsPath
-        {
-            get { return Path.Combine(Assets.Root, "StreamingAssets"); }
-        }
-
         public static int targetFrameRate { get; set; }
-
-        public static bool runInBackground { get; set; }
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-        }
 
         public static void OpenURL(string url)
         {
-            s_OpenedUrls.Add(url);
             Debug.Log("[Application] OpenURL " + url);
         }
 
@@ -191,18 +152,7 @@ namespace UnityEngine
             get { return 720; }
         }
 
-        public static float dpi
-        {
-            get { return 320f; }
-        }
-
         public static int sleepTimeout { get; set; }
-
-        public static bool fullScreen { get; set; }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-        }
     }
 
     public static class SystemInfo
@@ -217,24 +167,9 @@ namespace UnityEngine
             get { return Environment.GetEnvironmentVariable("GAME_DEVICE_ID") ?? "stand-in-device"; }
         }
 
-        public static string deviceModel
-        {
-            get { return "stand-in"; }
-        }
-
-        public static string deviceName
-        {
-            get { return "stand-in"; }
-        }
-
         public static string graphicsDeviceVersion
         {
             get { return "OpenGL ES 3.0 (stand-in)"; }
-        }
-
-        public static int systemMemorySize
-        {
-            get { return 4096; }
         }
     }
 
@@ -254,18 +189,6 @@ namespace UnityEngine
         {
             return File.Exists(Marker(url, hash.ToString()));
         }
-
-        public static bool IsVersionCached(string url, int version)
-        {
-            return File.Exists(Marker(url, version.ToString()));
-        }
-
-        public static bool ClearCache()
-        {
-            foreach (string file in Directory.GetFiles(Application.temporaryCachePath))
-                File.Delete(file);
-            return true;
-        }
     }
 
     public static class GUIUtility
@@ -276,6 +199,5 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 }

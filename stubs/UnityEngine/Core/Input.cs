@@ -21,25 +21,6 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
-    public struct Touch
-    {
-        public int fingerId;
-        public Vector2 position;
-        public Vector2 deltaPosition;
-        public float deltaTime;
-        public int tapCount;
-        public TouchPhase phase;
-    }
-
     public static class Input
     {
         private static readonly List<KeyCode> s_QueuedKeys = new List<KeyCode>();
@@ -113,92 +94,14 @@ namespace UnityEngine
             return button == 0 && s_MouseDown;
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && s_MouseDown;
-        }
-
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_Down.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return s_Up.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return s_Down.Contains(key);
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
-        }
-
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
-        private static KeyCode KeyFromName(string name)
-        {
-            switch (name)
-            {
-                case "escape": return KeyCode.Escape;
-                case "return":
-                case "enter": return KeyCode.Return;
-                case "space": return KeyCode.Space;
-                default: return KeyCode.None;
-            }
-        }
-
         public static bool anyKeyDown
         {
             get { return s_Down.Count > 0; }
-        }
-
-        public static bool anyKey
-        {
-            get { return s_Down.Count > 0; }
-        }
-
-        public static int touchCount
-        {
-            get { return s_MouseDown ? 1 : 0; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            Touch touch = new Touch();
-            touch.position = s_MousePosition;
-            touch.phase = TouchPhase.Began;
-            touch.tapCount = 1;
-            return touch;
-        }
-
-        public static Touch[] touches
-        {
-            get { return s_MouseDown ? new Touch[] { GetTouch(0) } : new Touch[0]; }
-        }
-
-        public static bool multiTouchEnabled { get; set; }
-
-        public static bool touchSupported
-        {
-            get { return true; }
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return 0f;
         }
     }
 }

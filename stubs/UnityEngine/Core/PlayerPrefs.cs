@@ -1,6 +1,5 @@
 // Engine stand-in: UnityEngine.PlayerPrefs, kept in a file in the data folder (setting GAME_DATA).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -84,57 +83,6 @@ namespace UnityEngine
         {
             string value;
             return Values.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Set(key, value.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            string value;
-            int result;
-            return Values.TryGetValue(key, out value) && int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            string value;
-            float result;
-            return Values.TryGetValue(key, out value) && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
     }
 }

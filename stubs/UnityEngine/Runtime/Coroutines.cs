@@ -1,8 +1,7 @@
-// Engine stand-in: the coroutine and Invoke scheduler behind MonoBehaviour.StartCoroutine.
+// Engine stand-in: the coroutine scheduler behind MonoBehaviour.StartCoroutine.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,22 +14,12 @@ namespace UnityEngine
             EndOfFrame
         }
 
-        private class InvokeEntry
-        {
-            public MonoBehaviour Owner;
-            public string Method;
-            public float Due;
-            public float Repeat;
-        }
-
         private static readonly List<Coroutine> s_Running = new List<Coroutine>();
-        private static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         private static readonly Dictionary<Coroutine, bool> s_WaitInEnd = new Dictionary<Coroutine, bool>();
 
         internal static void Reset()
         {
             s_Running.Clear();
-            s_Invokes.Clear();
             s_WaitInEnd.Clear();
         }
 
@@ -45,7 +34,6 @@ namespace UnityEngine
             }
             Coroutine co = new Coroutine();
             co.m_Owner = owner;
-            co.m_Routine = routine;
             co.m_MethodName = methodName;
             co.m_Stack.Push(routine);
             s_Running.Add(co);
@@ -145,21 +133,6 @@ namespace UnityEngine
             s_WaitInEnd.Remove(co);
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Running.ToArray())
-            {
-                if (co.m_Owner == owner && co.m_Routine == routine)
-                    Finish(co);
-            }
-        }
-
-        internal static void Stop(MonoBehaviour owner, Coroutine routine)
-        {
-            if (routine != null)
-                Finish(routine);
-        }
-
         internal static void Stop(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine co in s_Running.ToArray())
@@ -175,49 +148,6 @@ namespace UnityEngine
             {
                 if ((object)co.m_Owner == owner)
                     Finish(co);
-            }
-        }
-
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            InvokeEntry entry = new InvokeEntry();
-            entry.Owner = owner;
-            entry.Method = method;
-            entry.Due = Time.time + time;
-            entry.Repeat = repeat;
-            s_Invokes.Add(entry);
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_Invokes.RemoveAll(e => (object)e.Owner == owner && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => (object)e.Owner == owner && (method == null || e.Method == method));
-        }
-
-        internal static void RunInvokes()
-        {
-            foreach (InvokeEntry entry in s_Invokes.ToArray())
-            {
-                if (!Object.IsAlive(entry.Owner))
-                {
-                    s_Invokes.Remove(entry);
-                    continue;
-                }
-                if (entry.Due > Time.time + 0.0001f || !entry.Owner.isActiveAndEnabled)
-                    continue;
-                if (entry.Repeat > 0f)
-                    entry.Due += entry.Repeat;
-                else
-                    s_Invokes.Remove(entry);
-                MethodInfo method = Messages.Find(entry.Owner.GetType(), entry.Method, 0);
-                if (method != null)
-                    Messages.Invoke(entry.Owner, method, null);
-                else
-                    Debug.LogError("Trying to Invoke method: " + entry.Owner.GetType().Name + "." + entry.Method + " couldn't be called.");
             }
         }
     }

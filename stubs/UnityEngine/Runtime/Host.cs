@@ -41,7 +41,6 @@ namespace UnityEngine
         {
             Player.Reset();
             Application.ResetEvents();
-            Debug.s_Errors.Clear();
         }
 
         /// <summary>Loads a scene with the objects that build makes beside its scene class: they get
@@ -59,20 +58,9 @@ namespace UnityEngine
             set { Debug.s_Out = value; }
         }
 
-        /// <summary>The errors and exceptions logged since the last Reset.</summary>
-        public static IList<string> Errors
-        {
-            get { return Debug.s_Errors; }
-        }
-
         public static bool QuitRequested
         {
             get { return Application.s_QuitRequested; }
-        }
-
-        public static IList<string> OpenedUrls
-        {
-            get { return Application.s_OpenedUrls; }
         }
 
         /// <summary>The active object at that path of names (a suffix of its full path is enough).</summary>
@@ -185,7 +173,7 @@ namespace UnityEngine
                 GameObject other = Find(value.Substring(1));
                 if (other == null)
                     return false;
-                v = field.FieldType == typeof(GameObject) ? (object)other : typeof(Transform).IsAssignableFrom(field.FieldType) ? (object)other.m_Transform : other.GetComponent(field.FieldType);
+                v = ViewLoader.Reference(other, field.FieldType);
             }
             else
             {

@@ -344,11 +344,7 @@ namespace UnityEngine
             {
                 b.m_StartQueued = false;
                 if (b.m_Destroyed || b.m_Started || !b.m_EnableCalled)
-                {
-                    if (!b.m_Destroyed && !b.m_Started)
-                        b.m_StartQueued = false;
                     continue;
-                }
                 b.m_Started = true;
                 object result = Messages.Call(b, "Start");
                 IEnumerator routine = result as IEnumerator;
@@ -360,7 +356,6 @@ namespace UnityEngine
             Coroutines.Run(Coroutines.Phase.FixedUpdate);
             Broadcast("Update");
             Coroutines.Run(Coroutines.Phase.Update);
-            Coroutines.RunInvokes();
             foreach (Behaviour b in s_Behaviours.ToArray())
             {
                 Animator animator = b as Animator;
@@ -422,12 +417,12 @@ namespace UnityEngine
             return method;
         }
 
-        internal static object Call(Behaviour b, string name)
+        internal static object Call(Object target, string name)
         {
-            MethodInfo method = Find(b.GetType(), name, 0);
+            MethodInfo method = Find(target.GetType(), name, 0);
             if (method == null)
                 return null;
-            return Invoke(b, method, null);
+            return Invoke(target, method, null);
         }
 
         internal static bool Send(MonoBehaviour mb, string name, object value)

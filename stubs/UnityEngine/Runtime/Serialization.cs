@@ -193,9 +193,7 @@ namespace UnityEngine
             {
                 if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                     return null;
-                Object asset = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
-                asset.name = name;
-                return asset;
+                return Assets.Blank(type, name);
             }
             if (typeof(UnityEventBase).IsAssignableFrom(type) || (type.IsSerializable && !path.Contains(type) && path.Count <= 6 && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
             {
@@ -222,7 +220,7 @@ namespace UnityEngine
     /// references inside the copied tree pointing at the copies.</summary>
     internal static class Cloner
     {
-        internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
         {
             if (!Object.IsAlive(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -244,7 +242,6 @@ namespace UnityEngine
             clone.name = sourceObject.name + "(Clone)";
             foreach (KeyValuePair<Component, Component> pair in pairs)
                 SerializedFields.CopyFields(pair.Key, pair.Value, map, 0);
-            clone.m_Transform.SetParent(parent, worldSpace && position == null);
             if (position != null)
             {
                 clone.m_Transform.position = position.Value;
