@@ -8,9 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -50,26 +47,6 @@ namespace UnityEngine.Events
                 copy.AddPersistentCall(target, call.Method, argument);
             }
             return copy;
-        }
-
-        public int GetPersistentEventCount()
-        {
-            return m_PersistentCalls.Count;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return m_PersistentCalls[index].Method.Name;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return m_PersistentCalls[index].Target;
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_Calls.Clear();
         }
 
         protected void InvokeAll(object[] args)
@@ -133,33 +110,9 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.Remove(call);
-        }
-
         public void Invoke(T0 arg0)
         {
             InvokeAll(new object[] { arg0 });
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            m_Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            m_Calls.Remove(call);
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokeAll(new object[] { arg0, arg1 });
         }
     }
 }

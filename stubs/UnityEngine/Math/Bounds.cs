@@ -22,12 +22,6 @@ namespace UnityEngine
             set { m_Center = value; }
         }
 
-        public Vector3 size
-        {
-            get { return m_Extents * 2.0F; }
-            set { m_Extents = value * 0.5F; }
-        }
-
         public Vector3 extents
         {
             get { return m_Extents; }
@@ -55,40 +49,6 @@ namespace UnityEngine
         public void Encapsulate(Vector3 point)
         {
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= .5f;
-            extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            extents += amount * .5f;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min;
-            Vector3 aMax = max;
-            Vector3 bMin = bounds.min;
-            Vector3 bMax = bounds.max;
-            return (aMin.x <= bMax.x) && (aMax.x >= bMin.x) &&
-                (aMin.y <= bMax.y) && (aMax.y >= bMin.y) &&
-                (aMin.z <= bMax.z) && (aMax.z >= bMin.z);
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
         }
 
         public bool IntersectRay(Ray ray, out float distance)
@@ -155,31 +115,6 @@ namespace UnityEngine
                 point.z >= bMin.z && point.z <= bMax.z;
         }
 
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 bMin = min;
-            Vector3 bMax = max;
-            return new Vector3(
-                Mathf.Clamp(point.x, bMin.x, bMax.x),
-                Mathf.Clamp(point.y, bMin.y, bMax.y),
-                Mathf.Clamp(point.z, bMin.z, bMax.z));
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs)
-        {
-            return lhs.center == rhs.center && lhs.extents == rhs.extents;
-        }
-
-        public static bool operator !=(Bounds lhs, Bounds rhs)
-        {
-            return !(lhs == rhs);
-        }
-
         public override bool Equals(object other)
         {
             if (!(other is Bounds))
@@ -202,11 +137,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return ToString(null, null);
-        }
-
-        public string ToString(string format)
-        {
-            return ToString(format, null);
         }
 
         public string ToString(string format, IFormatProvider formatProvider)

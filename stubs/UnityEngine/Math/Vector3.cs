@@ -8,7 +8,6 @@ namespace UnityEngine
     public struct Vector3 : IEquatable<Vector3>, IFormattable
     {
         public const float kEpsilon = 0.00001F;
-        public const float kEpsilonNormalSqrt = 1e-15F;
 
         public float x;
         public float y;
@@ -17,13 +16,9 @@ namespace UnityEngine
         private static readonly Vector3 zeroVector = new Vector3(0F, 0F, 0F);
         private static readonly Vector3 oneVector = new Vector3(1F, 1F, 1F);
         private static readonly Vector3 upVector = new Vector3(0F, 1F, 0F);
-        private static readonly Vector3 downVector = new Vector3(0F, -1F, 0F);
-        private static readonly Vector3 leftVector = new Vector3(-1F, 0F, 0F);
         private static readonly Vector3 rightVector = new Vector3(1F, 0F, 0F);
         private static readonly Vector3 forwardVector = new Vector3(0F, 0F, 1F);
         private static readonly Vector3 backVector = new Vector3(0F, 0F, -1F);
-        private static readonly Vector3 positiveInfinityVector = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-        private static readonly Vector3 negativeInfinityVector = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 
         public Vector3(float x, float y, float z)
         {
@@ -70,18 +65,7 @@ namespace UnityEngine
         public static Vector3 forward { get { return forwardVector; } }
         public static Vector3 back { get { return backVector; } }
         public static Vector3 up { get { return upVector; } }
-        public static Vector3 down { get { return downVector; } }
-        public static Vector3 left { get { return leftVector; } }
         public static Vector3 right { get { return rightVector; } }
-        public static Vector3 positiveInfinity { get { return positiveInfinityVector; } }
-        public static Vector3 negativeInfinity { get { return negativeInfinityVector; } }
-
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -89,146 +73,9 @@ namespace UnityEngine
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            return SlerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float magA = a.magnitude;
-            float magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon)
-            {
-                return LerpUnclamped(a, b, t);
-            }
-            Vector3 dirA = a / magA;
-            Vector3 dirB = b / magB;
-            float dot = Mathf.Clamp(Dot(dirA, dirB), -1F, 1F);
-            float mag = magA + (magB - magA) * t;
-            if (dot > 1F - kEpsilon)
-            {
-                return LerpUnclamped(a, b, t);
-            }
-            Vector3 relative;
-            if (dot < -1F + kEpsilon)
-            {
-                relative = Cross(dirA, right);
-                if (relative.sqrMagnitude < kEpsilon)
-                {
-                    relative = Cross(dirA, up);
-                }
-                relative.Normalize();
-            }
-            else
-            {
-                relative = Normalize(dirB - dirA * dot);
-            }
-            float theta = (float)Math.Acos(dot) * t;
-            Vector3 dir = dirA * (float)Math.Cos(theta) + relative * (float)Math.Sin(theta);
-            return dir * mag;
-        }
-
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            float toVectorX = target.x - current.x;
-            float toVectorY = target.y - current.y;
-            float toVectorZ = target.z - current.z;
-            float sqdist = toVectorX * toVectorX + toVectorY * toVectorY + toVectorZ * toVectorZ;
-            if (sqdist == 0 || (maxDistanceDelta >= 0 && sqdist <= maxDistanceDelta * maxDistanceDelta))
-            {
-                return target;
-            }
-            float dist = (float)Math.Sqrt(sqdist);
-            return new Vector3(current.x + toVectorX / dist * maxDistanceDelta,
-                current.y + toVectorY / dist * maxDistanceDelta,
-                current.z + toVectorZ / dist * maxDistanceDelta);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001F, smoothTime);
-            float omega = 2F / smoothTime;
-
-            float x = omega * deltaTime;
-            float exp = 1F / (1F + x + 0.48F * x * x + 0.235F * x * x * x);
-
-            float changeX = current.x - target.x;
-            float changeY = current.y - target.y;
-            float changeZ = current.z - target.z;
-            Vector3 originalTo = target;
-
-            float maxChange = maxSpeed * smoothTime;
-            float maxChangeSq = maxChange * maxChange;
-            float sqrmag = changeX * changeX + changeY * changeY + changeZ * changeZ;
-            if (sqrmag > maxChangeSq)
-            {
-                float mag = (float)Math.Sqrt(sqrmag);
-                changeX = changeX / mag * maxChange;
-                changeY = changeY / mag * maxChange;
-                changeZ = changeZ / mag * maxChange;
-            }
-
-            target.x = current.x - changeX;
-            target.y = current.y - changeY;
-            target.z = current.z - changeZ;
-
-            float tempX = (currentVelocity.x + omega * changeX) * deltaTime;
-            float tempY = (currentVelocity.y + omega * changeY) * deltaTime;
-            float tempZ = (currentVelocity.z + omega * changeZ) * deltaTime;
-
-            currentVelocity.x = (currentVelocity.x - omega * tempX) * exp;
-            currentVelocity.y = (currentVelocity.y - omega * tempY) * exp;
-            currentVelocity.z = (currentVelocity.z - omega * tempZ) * exp;
-
-            float outputX = target.x + (changeX + tempX) * exp;
-            float outputY = target.y + (changeY + tempY) * exp;
-            float outputZ = target.z + (changeZ + tempZ) * exp;
-
-            float origMinusCurrentX = originalTo.x - current.x;
-            float origMinusCurrentY = originalTo.y - current.y;
-            float origMinusCurrentZ = originalTo.z - current.z;
-            float outMinusOrigX = outputX - originalTo.x;
-            float outMinusOrigY = outputY - originalTo.y;
-            float outMinusOrigZ = outputZ - originalTo.z;
-
-            if (origMinusCurrentX * outMinusOrigX + origMinusCurrentY * outMinusOrigY + origMinusCurrentZ * outMinusOrigZ > 0)
-            {
-                outputX = originalTo.x;
-                outputY = originalTo.y;
-                outputZ = originalTo.z;
-                currentVelocity.x = (outputX - originalTo.x) / deltaTime;
-                currentVelocity.y = (outputY - originalTo.y) / deltaTime;
-                currentVelocity.z = (outputZ - originalTo.z) / deltaTime;
-            }
-            return new Vector3(outputX, outputY, outputZ);
-        }
-
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
         }
 
         public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
@@ -237,14 +84,6 @@ namespace UnityEngine
                 lhs.y * rhs.z - lhs.z * rhs.y,
                 lhs.z * rhs.x - lhs.x * rhs.z,
                 lhs.x * rhs.y - lhs.y * rhs.x);
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            float factor = -2F * Dot(inNormal, inDirection);
-            return new Vector3(factor * inNormal.x + inDirection.x,
-                factor * inNormal.y + inDirection.y,
-                factor * inNormal.z + inDirection.z);
         }
 
         public static Vector3 Normalize(Vector3 value)
@@ -259,15 +98,7 @@ namespace UnityEngine
 
         public void Normalize()
         {
-            float mag = Magnitude(this);
-            if (mag > kEpsilon)
-            {
-                this = this / mag;
-            }
-            else
-            {
-                this = zero;
-            }
+            this = Normalize(this);
         }
 
         public Vector3 normalized
@@ -280,74 +111,6 @@ namespace UnityEngine
             return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z;
         }
 
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon)
-            {
-                return zero;
-            }
-            float dot = Dot(vector, onNormal);
-            return new Vector3(onNormal.x * dot / sqrMag,
-                onNormal.y * dot / sqrMag,
-                onNormal.z * dot / sqrMag);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon)
-            {
-                return vector;
-            }
-            float dot = Dot(vector, planeNormal);
-            return new Vector3(vector.x - planeNormal.x * dot / sqrMag,
-                vector.y - planeNormal.y * dot / sqrMag,
-                vector.z - planeNormal.z * dot / sqrMag);
-        }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt)
-            {
-                return 0F;
-            }
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1F, 1F);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float unsignedAngle = Angle(from, to);
-            float crossX = from.y * to.z - from.z * to.y;
-            float crossY = from.z * to.x - from.x * to.z;
-            float crossZ = from.x * to.y - from.y * to.x;
-            float sign = Mathf.Sign(axis.x * crossX + axis.y * crossY + axis.z * crossZ);
-            return unsignedAngle * sign;
-        }
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            float diffX = a.x - b.x;
-            float diffY = a.y - b.y;
-            float diffZ = a.z - b.z;
-            return (float)Math.Sqrt(diffX * diffX + diffY * diffY + diffZ * diffZ);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sqrmag = vector.sqrMagnitude;
-            if (sqrmag > maxLength * maxLength)
-            {
-                float mag = (float)Math.Sqrt(sqrmag);
-                return new Vector3(vector.x / mag * maxLength,
-                    vector.y / mag * maxLength,
-                    vector.z / mag * maxLength);
-            }
-            return vector;
-        }
-
         public static float Magnitude(Vector3 vector)
         {
             return (float)Math.Sqrt(vector.x * vector.x + vector.y * vector.y + vector.z * vector.z);
@@ -355,12 +118,7 @@ namespace UnityEngine
 
         public float magnitude
         {
-            get { return (float)Math.Sqrt(x * x + y * y + z * z); }
-        }
-
-        public static float SqrMagnitude(Vector3 vector)
-        {
-            return vector.x * vector.x + vector.y * vector.y + vector.z * vector.z;
+            get { return Magnitude(this); }
         }
 
         public float sqrMagnitude
@@ -444,11 +202,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return ToString(null, null);
-        }
-
-        public string ToString(string format)
-        {
-            return ToString(format, null);
         }
 
         public string ToString(string format, IFormatProvider formatProvider)

@@ -20,31 +20,6 @@ namespace UnityEngine.SceneManagement
         {
             get { return m_Name; }
         }
-
-        public string path
-        {
-            get { return "Assets/Scenes/" + m_Name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return -1; }
-        }
-
-        public bool isLoaded
-        {
-            get { return m_Name != null; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Name != null;
-        }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            return Player.s_Roots.ToArray();
-        }
     }
 
     public static class SceneManager
@@ -61,19 +36,11 @@ namespace UnityEngine.SceneManagement
         private static string s_Active;
         internal static float s_LoadTime;
 
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
         internal static void Reset()
         {
             s_Pending.Clear();
             s_Active = null;
             s_LoadTime = 0f;
-            sceneLoaded = null;
-        }
-
-        public static int sceneCount
-        {
-            get { return s_Active == null ? 0 : 1; }
         }
 
         public static Scene GetActiveScene()
@@ -93,24 +60,9 @@ namespace UnityEngine.SceneManagement
             Queue(sceneName, mode);
         }
 
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded: scenes are loaded by name.");
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             return Queue(sceneName, mode).Operation;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return new AsyncOperation();
         }
 
         private static Pending Queue(string sceneName, LoadSceneMode mode)
@@ -160,9 +112,6 @@ namespace UnityEngine.SceneManagement
                     build();
             });
             Debug.Log("[SceneManager] loaded " + sceneName);
-            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> handler = sceneLoaded;
-            if (handler != null)
-                handler(GetActiveScene(), mode);
         }
     }
 }
