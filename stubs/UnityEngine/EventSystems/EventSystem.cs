@@ -53,35 +53,17 @@ namespace UnityEngine.EventSystems
         public GameObject selectedObject { get; set; }
     }
 
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public Vector2 screenPosition;
-    }
-
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left
-        }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject rawPointerPress { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
         public Vector2 scrollDelta { get; set; }
         public bool dragging { get; set; }
-        public InputButton button { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour

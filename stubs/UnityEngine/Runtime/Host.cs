@@ -87,18 +87,8 @@ namespace UnityEngine
             PointerEventData data = new PointerEventData(EventSystem.current);
             data.position = screen;
             data.pressPosition = screen;
-            data.clickCount = 1;
-            data.button = PointerEventData.InputButton.Left;
-            RaycastResult hit = new RaycastResult();
-            hit.gameObject = go;
-            hit.screenPosition = screen;
-            data.pointerCurrentRaycast = hit;
-            data.pointerPressRaycast = hit;
-            data.pointerEnter = go;
             GameObject down = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             GameObject click = ExecuteEvents.GetEventHandler<IPointerClickHandler>(go);
-            data.pointerPress = down ?? click;
-            data.rawPointerPress = go;
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerUpHandler);
             if (click != null)
                 ExecuteEvents.Execute(click, data, ExecuteEvents.pointerClickHandler);
@@ -121,9 +111,8 @@ namespace UnityEngine
             Vector2 start = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
             data.position = start;
             data.pressPosition = start;
-            data.button = PointerEventData.InputButton.Left;
             Input.MovePointer(start);
-            data.pointerPress = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
+            ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.initializePotentialDrag);
             ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler);
             data.dragging = true;
