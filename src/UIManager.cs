@@ -359,10 +359,7 @@ public class UIManager : MonoBehaviour
         }
         // Destroyed UI compares equal to null in Unity, so this removes dead screens before the
         // top is read.
-        while(UIBackStack.Contains(null))
-        {
-            UIBackStack.Remove(null);
-        }
+        UIBackStack.RemoveAll(ui => ui == null);
         if(UIBackStack.Count > 0)
         {
             // Escape acts only on the top of the back stack, the most recently opened stackable
