@@ -35,7 +35,14 @@ public static class OpeningScene
             new GameObject("IAPManager", typeof(IAPManager));
             new GameObject("IGAWManager", typeof(IGAWManager));
 
-            new GameObject("NLogoPanel", typeof(RectTransform), typeof(NLogoPanel));
+            GameObject logoPanel = new GameObject("NLogoPanel", typeof(RectTransform), typeof(NLogoPanel));
+            foreach (string logo in new string[] { "logo_KR", "logo_EN", "logo_CN", "logo_TW", "logo_JP" })
+            {
+                GameObject child = new GameObject(logo, typeof(RectTransform));
+                child.transform.SetParent(logoPanel.transform, false);
+                Host.Set("NLogoPanel", "NLogoPanel." + logo, "@NLogoPanel/" + logo);
+                child.SetActive(false);
+            }
             new GameObject("Permission", typeof(Permission));
         });
     }
