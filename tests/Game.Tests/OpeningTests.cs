@@ -12,7 +12,8 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                string output = run.Play("until TitleScene\ndump");
+                string output = run.Play("dump\nuntil TitleScene\ndump", new Dictionary<string, string> { { "GAME_LANGUAGE", "Korean" } });
+                Assert.Contains("NLogoPanel\n  logo_KR\nPermission", output);
                 Assert.Contains("[SceneManager] loaded LogoScene", output);
                 Assert.Contains("Permission WRITE_EXTERNAL_STORAGE True", output);
                 Assert.Contains("\nTitleScene", output);
@@ -67,6 +68,10 @@ namespace Game.Tests
 
             Assert.True(upper == null);
             Assert.False(lower == null);
+
+            Host.Key(KeyCode.Escape);
+            Host.Frames(10);
+            Assert.True(lower == null);
         }
 
         [Fact]
