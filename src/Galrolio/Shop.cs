@@ -66,6 +66,20 @@ namespace Galrolio
             Scene.MapToolScene.Instance.Confirm();
         }
 
+        /// <summary>
+        /// The paid rename: the new name and what the jewels came to once the price was taken.
+        /// </summary>
+        protected override void OnChangeName(Notifier notifier, ChangeName msg)
+        {
+            if (msg.Result != ChangeName.ErrorCode.Success)
+            {
+                return;
+            }
+            UserDataManager.Instance.UserName = msg.Name;
+            UserDataManager.Instance.SetCurrency(msg.Currency);
+            UserDataManager.Instance.OnRefreshUserName();
+        }
+
         protected override void OnReviveCollection(Notifier notifier, ReviveCollection msg)
         {
             if (msg.Result != ReviveCollection.ErrorCode.Success)

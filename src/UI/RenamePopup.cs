@@ -138,10 +138,10 @@ namespace UI
             }
             else
             {
-                TutorialNickName name = new TutorialNickName {
+                ChangeName name = new ChangeName {
                     Name = this.nameInfupField.text
                 };
-                Galrolio.Network.Write<TutorialNickName>(name, true);
+                Galrolio.Network.Write<ChangeName>(name, true);
             }
         }
 

@@ -53,18 +53,23 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(3, 1000, 250);
+                Account account = PortTests.Player(3, 1000, 150);
                 Accounts.SignIn(Schema.Enums.Platform.Type.Google, "someone-else").Name = "Redbeard";
-                string rename = "click ResourcePanel/OnClickProfileNameChange\nwait 1\ntype RenamePopup/nameInfupField {0}\nclick RenamePopup/OnClickOK\nwait 1\n";
+                string open = "click ResourcePanel/OnClickProfileNameChange\nwait 1\n";
+                string rename = "type RenamePopup/nameInfupField {0}\nclick RenamePopup/OnClickOK\nwait 1\n";
                 string output = run.Play(ToOptions + "dump\nclick OptionPanel/OnClickClose\nwait 1\n"
-                    + string.Format(rename, "Blackbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\nclick RenamePopup/OnClickClose\nwait 1\n"
-                    + string.Format(rename, "Redbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\nclick RenamePopup/OnClickClose\nwait 1\n"
+                    + open + string.Format(rename, "Redbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\n"
+                    + string.Format(rename, "Blackbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\ndump\n"
+                    + open + string.Format(rename, "Greybeard") + "dump\nclick UIPopup/CommonOk/Ok\nwait 1\n"
                     + string.Format(rename, "") + "dump");
-                Assert.Contains("userID \"" + account.UserNo + "\"", output);
-                Assert.Contains("profileName \"Blackbeard\"", output.Substring(output.LastIndexOf("> dump")));
-                Assert.Contains("Text \"A name has 2 to 12 letters.\"", output);
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("userID \"" + account.UserNo + "\"", dumps[1]);
+                Assert.Contains("profileName \"Blackbeard\"", dumps[2]);
+                Assert.Contains("gemText\n        TransformParent\n          Image(Clone) <5>\n          Image(Clone) <0>\n        fonts", dumps[2]);
+                Assert.Contains("Text \"Not enough gems.\"", dumps[3]);
+                Assert.Contains("Text \"A name has 2 to 12 letters.\"", dumps[4]);
                 Assert.Equal("Blackbeard", account.Name);
-                Assert.Equal(150, account.Currency.Cash);
+                Assert.Equal(50, account.Currency.Cash);
             }
         }
 

@@ -60,6 +60,21 @@ namespace Message.Module.Shop
 	}
 
 	[ProtoContract]
+	public class ChangeName
+	{
+		public enum ErrorCode
+		{
+			Success,
+			AlreadyExist,
+			ResourceException,
+		}
+
+		[ProtoMember(1)] public ErrorCode Result;
+		[ProtoMember(2)] public string Name;
+		[ProtoMember(3)] public Schema.Data.Currency Currency;
+	}
+
+	[ProtoContract]
 	public class PurchaseItem
 	{
 		public enum ErrorCode

@@ -19,6 +19,7 @@ namespace Schema.Module
 		protected virtual void OnBoost(Notifier notifier, Message.Module.Shop.Boost msg) { }
 		protected virtual void OnBuyDecoration(Notifier notifier, Message.Module.Shop.BuyDecoration msg) { }
 		protected virtual void OnBuyShopItem(Notifier notifier, Message.Module.Shop.BuyShopItem msg) { }
+		protected virtual void OnChangeName(Notifier notifier, Message.Module.Shop.ChangeName msg) { }
 		protected virtual void OnPurchaseItem(Notifier notifier, Message.Module.Shop.PurchaseItem msg) { }
 		protected virtual void OnRetryBoost(Notifier notifier, Message.Module.Shop.RetryBoost msg) { }
 		protected virtual void OnReviveCollection(Notifier notifier, Message.Module.Shop.ReviveCollection msg) { }

@@ -127,23 +127,21 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A name no other account holds is taken, free while naming oneself at the port (step 1),
-		/// which ends that step and pushes the next, and for Config NameChange User jewels after it.
+		/// A name no other account holds is taken, free; naming oneself at the port (step 1) ends
+		/// that step and pushes the next.
 		/// </summary>
 		protected override void OnTutorialNickName(Notifier notifier, TutorialNickName msg)
 		{
 			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			TutorialNickName reply = new TutorialNickName() { Name = name };
-			int cost = account.TutorialStep > 1 ? Tables.Config("NameChange", "User") : 0;
-			if (name.Length == 0 || account.Currency.Cash < cost || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+			if (name.Length == 0 || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
 			{
 				reply.Result = TutorialNickName.ErrorCode.AlreadyExist;
 				notifier.Sender.Response(notifier.Handle, reply);
 				return;
 			}
 			account.Name = name;
-			account.Currency.Cash -= cost;
 			notifier.Sender.Response(notifier.Handle, reply);
 			if (account.TutorialStep == 1)
 			{

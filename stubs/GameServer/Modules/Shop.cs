@@ -155,6 +155,24 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
+		/// A rename for Config NameChange User jewels: refused, taking nothing, when the name is empty
+		/// or another account holds it, or the jewels fall short.
+		/// </summary>
+		protected override void OnChangeName(Notifier notifier, ChangeName msg)
+		{
+			Account account = Accounts.Of(notifier);
+			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
+			ChangeName reply = new ChangeName() { Name = name, Currency = account.Currency };
+			if (name.Length == 0 || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+				reply.Result = ChangeName.ErrorCode.AlreadyExist;
+			else if (!Pay(account, "Cash", Tables.Config("NameChange", "User")))
+				reply.Result = ChangeName.ErrorCode.ResourceException;
+			else
+				account.Name = name;
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
 		/// Pirate coins: a Boost row's Amount of pirates drawn at random for its gold, or for its
 		/// jewels when it costs no gold; a coin bought with jewels is premium and may be retried
 		/// once for each premium candidate.
