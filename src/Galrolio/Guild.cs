@@ -148,8 +148,8 @@ namespace Galrolio
 
         protected override void OnRequestJoin(Notifier notifier, RequestJoin msg)
         {
-            // Only Success changes local guild state; every other result returns or only shows
-            // text.
+            // Only Success and SuccessRequestJoinLimit change local guild state; every other
+            // result returns or only shows text.
             if (msg.Result == RequestJoin.ErrorCode.ServerMsgError)
             {
                 // 서버가 주는 자체 메시지 처리가 필요할때 사용합니다.
@@ -167,14 +167,14 @@ namespace Galrolio
                 style.SetText(0, Enums.TextCategory.System, 554);
                 return;
             }
-            else if (msg.Result == RequestJoin.ErrorCode.Success)
+            else if (msg.Result == RequestJoin.ErrorCode.Success || msg.Result == RequestJoin.ErrorCode.SuccessRequestJoinLimit)
             {
                 // Keeps number and name only; the rest of the guild data is not loaded until the
                 // player is accepted.
                 UserDataManager.Instance.GuildData.No = msg.GuildNo;
                 UserDataManager.Instance.GuildData.Name = msg.GuildName;
-                // A pending applicant is stored as Request, not as a member.
-                UserDataManager.Instance.GuildMemberGrade = Schema.Enums.GuildGrade.Type.Request;
+                // A pending applicant is stored as Request; a public guild's joiner is a member.
+                UserDataManager.Instance.GuildMemberGrade = msg.Result == RequestJoin.ErrorCode.Success ? Schema.Enums.GuildGrade.Type.Request : Schema.Enums.GuildGrade.Type.Member;
 
                 UI.Communication.CommunicationPanel.OnReceiveServerMessege(msg);
                 return;

@@ -238,8 +238,8 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A player in no guild, of the guild's join level, asks to join a guild that is not full: a
-		/// public guild takes it as a Member at once, another keeps the request (grade Request) for
-		/// its officers. One request waits at a time.
+		/// public guild takes it as a Member at once (SuccessRequestJoinLimit), another keeps the
+		/// request (grade Request, Success) for its officers. One request waits at a time.
 		/// </summary>
 		protected override void OnRequestJoin(Notifier notifier, RequestJoin msg)
 		{
@@ -263,9 +263,11 @@ namespace GameServer.Modules
 			{
 				Join(guild, account, guild.Public ? Grade.Member : Grade.Request);
 				reply.GuildName = guild.Name;
+				if (guild.Public)
+					reply.Result = RequestJoin.ErrorCode.SuccessRequestJoinLimit;
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
-			if (reply.Result == RequestJoin.ErrorCode.Success)
+			if (reply.Result == RequestJoin.ErrorCode.Success || reply.Result == RequestJoin.ErrorCode.SuccessRequestJoinLimit)
 				Tell(account);
 		}
 
