@@ -13,6 +13,7 @@ namespace Game.Tests
     {
         const string ToGuild = "until InPortPanel\nwait 1\nclick InPortPanel/OnClickCommunication\nwait 1\n";
         const string Found = ToGuild + "click Buttons/478\nclick CreateGuildPanel/OpenType/Next\ntype CreateGuildPanel/Name Sea Wolves\nclick CreateGuildPanel/OnClickConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\n";
+        const string Deck = "wait 1\ndrag PresetOrderPanel/Inventory/List/Slot(Clone) -144 144\nwait 1\nclick PresetOrderPanel/OnClickClose\nwait 1\n";
         const string OwnGuildInfo = "click InfoSlot/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1\n";
 
         static GameRun Start(params string[] players)
@@ -74,8 +75,10 @@ namespace Game.Tests
             using (GameRun run = Start("alice", "bob"))
             {
                 PlunderTests.Play(run, "alice", Found);
-                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                string joined = PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1\ndump");
                 Assert.Equal(Grade.Member, Guild.GradeOf(PlunderTests.Account("bob")));
+                Assert.Contains("\"You joined the guild.\"", joined);
+                Assert.Contains("nameText \"Pirate2\"", joined);
 
                 string output = PlunderTests.Play(run, "alice", ToGuild + "dump\nclick Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickGuildGradeUp\nwait 1\ndump");
                 Assert.Contains("nameText \"Pirate2\"", output);
@@ -157,6 +160,37 @@ namespace Game.Tests
                 Assert.True(list.IndexOf("\"Pirate2\"") < list.IndexOf("\"Pirate1\""));
                 Assert.Contains("scoreText \"120\"", list);
                 Assert.Contains("Reward(Clone)", output);
+            }
+        }
+
+        [Fact]
+        public void AColosseumMatchIsFoughtToItsEndAndItsPointsShown()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
+                alice.UserLevel = 8;
+                bob.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = bob.Cards[0].UID } } });
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickStart\n" + Deck + "click ColosseumInfoPanel/OnClickStart\nuntil ColoClearPanel\nwait 3\ndump");
+                Assert.Contains("scoreText \"20\"", output.Substring(output.LastIndexOf("ColoClearPanel")));
+                Assert.Equal(20, alice.ColosseumScore);
+                Assert.Equal(1, alice.ColosseumWin);
+                Assert.Equal(Accounts.TicketMax - 1, alice.Currency.Ticket);
+            }
+        }
+
+        [Fact]
+        public void AnArenaRunIsFoughtToItsEndAndPaysItsGold()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                Account alice = PlunderTests.Account("alice");
+                alice.UserLevel = 5;
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickPlunder\nwait 2\nclick ArenaInfoPanel/OnClickStart\n" + Deck + "click ArenaInfoPanel/OnClickStart\nuntil ClearPanel\ndump");
+                Assert.Contains("ArenaPanel", output);
+                Assert.Equal(100, alice.ArenaScore);
+                Assert.Equal(60000 + Play.ArenaGold(100), alice.Currency.Gold);
+                Assert.Equal(Accounts.RudderMax - 1, alice.Currency.Rudder);
             }
         }
 
