@@ -419,16 +419,16 @@ namespace Enums
 	/// </summary>
 	public enum SystemString
 	{
-		NoReplay,
-		BuyConfirm,
-		CouponDuplicated,
-		AlreadUseCoupon,
-		CouponExpired,
-		ExceedCouponAcceptCount,
-		NotAchievement,
-		RecievReward,
-		SomeProblem,
-		InvalidRefresh,
+		NoReplay = 1211,
+		BuyConfirm = 1212,
+		CouponDuplicated = 1213,
+		AlreadUseCoupon = 1214,
+		CouponExpired = 1215,
+		ExceedCouponAcceptCount = 1216,
+		NotAchievement = 6,
+		RecievReward = 7,
+		SomeProblem = 8,
+		InvalidRefresh = 1217,
 	}
 
 	public enum ShopType

@@ -90,16 +90,38 @@ namespace Game.Tests
             Patched.Load();
             Metadata.Text text = TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 100));
             Assert.Null(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 100)));
-            Assert.Equal("Your captain level went up!", text.GetText(SystemLanguage.English));
-            Assert.Equal("선장 레벨이 올랐습니다!", text.GetText(SystemLanguage.Korean));
-            Assert.Equal("船长等级提升了！", text.GetText(SystemLanguage.Chinese));
-            Assert.Equal("船长等级提升了！", text.GetText(SystemLanguage.ChineseSimplified));
-            Assert.Equal("船長等級提升了！", text.GetText(SystemLanguage.ChineseTraditional));
+            Assert.Equal("Are you sure? This cannot be undone.", text.GetText(SystemLanguage.English));
+            Assert.Equal("정말 하시겠습니까? 되돌릴 수 없습니다.", text.GetText(SystemLanguage.Korean));
+            Assert.Equal("确定吗？此操作无法撤销。", text.GetText(SystemLanguage.Chinese));
+            Assert.Equal("确定吗？此操作无法撤销。", text.GetText(SystemLanguage.ChineseSimplified));
+            Assert.Equal("確定嗎？此操作無法撤銷。", text.GetText(SystemLanguage.ChineseTraditional));
             Assert.Equal(string.Empty, text.GetText(SystemLanguage.French));
 
             ClientOption.Instance.Language = SystemLanguage.Japanese;
-            Assert.Equal("船長レベルが上がりました！", text.GetText());
+            Assert.Equal("本当によろしいですか？元に戻せません。", text.GetText());
             Assert.Same(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.Card, 1001)), TableDataManager.GetMetadata<Metadata.Card>(1001).Name);
+        }
+
+        [Fact]
+        public void EveryTextTheCodeAndTheTablesNameHasARow()
+        {
+            Patched.Load();
+            List<string> missing = new List<string>();
+            System.Func<Enums.TextCategory, int, bool> has = (category, id) => TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(category, id)) != null;
+            foreach (string file in Directory.GetFiles(Path.Combine(Application.dataPath, "..", "src"), "*.cs", SearchOption.AllDirectories))
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(file), @"(?<![A-Za-z])(?:EnumText|Text)?Category\.(\w+)\s*,\s*(0x[0-9a-fA-F]+|\d+)\b(?!\s*[-+*/])"))
+                    if (!has(System.Enum.Parse<Enums.TextCategory>(m.Groups[1].Value), System.Convert.ToInt32(m.Groups[2].Value, m.Groups[2].Value.StartsWith("0x") ? 16 : 10)))
+                        missing.Add(Path.GetFileName(file) + ": " + m.Value);
+            foreach (Enums.SystemString id in System.Enum.GetValues(typeof(Enums.SystemString)))
+                if (!has(Enums.TextCategory.System, (int)id))
+                    missing.Add("SystemString." + id);
+            foreach (System.Type type in typeof(Metadata.Text).Assembly.GetTypes())
+                foreach (FieldInfo field in type.GetFields())
+                    if (field.IsDefined(typeof(Metadata.Text.TextTableAtt)))
+                        foreach (object row in (System.Collections.ArrayList)typeof(TableDataManager).GetMethod("GetMetadatas").MakeGenericMethod(type).Invoke(null, null) ?? new System.Collections.ArrayList())
+                            if (field.GetValue(row) == null)
+                                missing.Add(type.Name + "." + field.Name);
+            Assert.Empty(missing);
         }
 
         static T Row<T>(object key) where T : Metadata.Metadata

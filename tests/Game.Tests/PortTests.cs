@@ -64,7 +64,7 @@ namespace Game.Tests
                 Assert.Equal(3, account.CannonPower);
                 Assert.Equal(50, account.Currency.Gold);
                 Assert.Equal("50", Number(output, "goldText"));
-                Assert.Contains("Text \"That guild name is taken.\"", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Contains("Text \"That could not be done: the cost is not met, the limit is reached or the name is taken.\"", output.Substring(output.LastIndexOf("> dump")));
             }
         }
 
@@ -84,7 +84,7 @@ namespace Game.Tests
                 Assert.True(account.Spells.Find(s => s.Id == 1).CoolDown > DateTime.UtcNow.AddMinutes(59).Ticks);
                 Assert.Null(account.Spells.Find(s => s.Id == 2));
                 Assert.Equal(100, account.Currency.Gold);
-                Assert.Contains("Text \"Not enough gold.\"", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Contains("Text \"That could not be done. Check that you have the gold or jewels it costs.\"", output.Substring(output.LastIndexOf("> dump")));
             }
         }
 
@@ -104,7 +104,7 @@ namespace Game.Tests
                 Assert.NotEqual(0, trap.CoolDown);
                 Assert.Equal(50, account.Currency.Gold);
                 Assert.Equal(100, account.Currency.Cash);
-                Assert.Contains("Text \"That guild name is taken.\"", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Contains("Text \"That could not be done: the cost is not met, the limit is reached or the name is taken.\"", output.Substring(output.LastIndexOf("> dump")));
             }
         }
 
