@@ -68,9 +68,22 @@ namespace GameServer
 
 		public Connection Connection;
 
-		public Schema.Data.Character AddCard(int id)
+		static readonly string[] Stackable = new string[] { "Scroll", "Piece", "Exp", "RandomBox", "SkillBook" };
+
+		/// <summary>
+		/// A new card of that kind; a stackable one (a scroll, piece, exp item, random box or skill
+		/// book, as the client keeps them) joins the stack of its kind the account holds.
+		/// </summary>
+		public Schema.Data.Character AddCard(int id, int count = 1)
 		{
-			Schema.Data.Character card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
+			System.Xml.Linq.XElement row = Tables.Row("Card", id);
+			Schema.Data.Character card = row != null && Array.IndexOf(Stackable, (string)row.Attribute("CharType")) >= 0 ? Cards.Find(c => c.Id == id) : null;
+			if (card != null)
+			{
+				card.Count += count;
+				return card;
+			}
+			card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = count };
 			Cards.Add(card);
 			if (!Collected.Contains(id))
 				Collected.Add(id);

@@ -115,7 +115,7 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A gold or cash card adds count to the currency and is shown only; any other card joins the
-		/// account.
+		/// account (count of it, on the stack of its kind for a stackable one).
 		/// </summary>
 		public static Schema.Data.Character Reward(Account account, int id, int count)
 		{
@@ -126,7 +126,7 @@ namespace GameServer.Modules
 			else if (type == "Cash")
 				account.Currency.Cash += count;
 			else
-				return account.AddCard(id);
+				return account.AddCard(id, count);
 			return new Schema.Data.Character() { Id = id, Level = 1, Count = count };
 		}
 	}

@@ -31,7 +31,6 @@ namespace GameServer.Modules
 				if (reward != null && reward.UID != 0)
 				{
 					reward.Rank = Tables.Int(card, "Rank");
-					reward.Count = count;
 					reply.Reward = reward;
 				}
 			}
