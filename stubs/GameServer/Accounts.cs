@@ -65,6 +65,9 @@ namespace GameServer
 		public Dictionary<int, List<long>> Bought = new Dictionary<int, List<long>>();
 		public List<RetryBoost> RetryBoosts = new List<RetryBoost>();
 		public Dictionary<Schema.Enums.Ads.Type, long> NextAds = new Dictionary<Schema.Enums.Ads.Type, long>();
+		public long BoonExpire = 0;
+		public long DailyDate = 0;
+		public int DailyCount = 0;
 
 		public Connection Connection;
 

@@ -85,6 +85,7 @@ namespace GameServer.Modules
 			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 			WorldMap.SendWanted(account, (Connection)notifier.Sender);
 			Shop.SignIn((Connection)notifier.Sender);
+			Synchronize.RewardDaily((Connection)notifier.Sender);
 		}
 
 		/// <summary>

@@ -130,6 +130,29 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
+		/// The account's week of daily rewards at each sign-in: the RewardDailyNormal row of the week
+		/// (the rows in turn) and the days received. The first sign-in of a UTC day receives the
+		/// next day, one of its card.
+		/// </summary>
+		public static void RewardDaily(Connection connection)
+		{
+			Account account = connection.Account;
+			bool received = account.DailyDate >= DateTime.UtcNow.Date.Ticks;
+			if (!received)
+			{
+				account.DailyDate = DateTime.UtcNow.Date.Ticks;
+				account.DailyCount++;
+			}
+			List<System.Xml.Linq.XElement> rows = Tables.Rows("RewardDailyNormal");
+			System.Xml.Linq.XElement row = rows[(account.DailyCount - 1) / 7 % rows.Count];
+			RewardDaily daily = new RewardDaily() { Type = Schema.Enums.RewardDaily.Type.Daily, Id = Tables.Int(row, "Id"), Day = (account.DailyCount - 1) % 7 + 1 };
+			if (!received)
+				daily.Rewards.Add(Play.Reward(account, Tables.Int(row, "Reward" + daily.Day), 1));
+			daily.Currency = account.Currency;
+			connection.Notify(daily);
+		}
+
+		/// <summary>
 		/// Players by their best arena score, with the asker's own rank and the season's end (the
 		/// coming Monday 00:00 UTC).
 		/// </summary>
