@@ -89,7 +89,13 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// When each ad may next be watched, and the ad reward on offer today (its AdReward row).
+		/// How long the boon of a boon ad lasts.
+		/// </summary>
+		public static readonly TimeSpan BoonTime = TimeSpan.FromMinutes(30);
+
+		/// <summary>
+		/// When each ad may next be watched, the ad reward on offer today (its AdReward row) and the
+		/// boon a boon ad granted, while it lasts.
 		/// </summary>
 		public static void TellAds(Connection connection)
 		{
@@ -102,29 +108,45 @@ namespace GameServer.Modules
 				ads.Infos.Add(new Schema.Data.Ads() { Type = type, Timestamp = next, Value1 = Tables.Int(rewards[DateTime.UtcNow.DayOfYear % rewards.Count], "Id") });
 			}
 			connection.Notify(ads);
+			if (connection.Account.BoonExpire > DateTime.UtcNow.Ticks)
+			{
+				Boon boon = new Boon();
+				boon.Boons.Add(new Schema.Data.Boon() { Type = Schema.Enums.Boon.Type.Region2X, Expire = connection.Account.BoonExpire });
+				connection.Notify(boon);
+			}
 		}
 
 		/// <summary>
 		/// A watched instant-step ad pays today's AdReward card, Amount of it, once a day: the next
-		/// one waits for 00:00 UTC.
+		/// one waits for 00:00 UTC. A watched boon ad grants the Region2X boon for BoonTime, and the
+		/// next boon ad waits for its end.
 		/// </summary>
 		protected override void OnRewardAds(Notifier notifier, RewardAds msg)
 		{
 			Connection connection = (Connection)notifier.Sender;
 			Account account = connection.Account;
 			RewardAds reply = new RewardAds() { Type = msg.Type, Currency = account.Currency };
+			Schema.Enums.Ads.Type step = msg.Type == Schema.Enums.Ads.Type.Boon ? Schema.Enums.Ads.Type.BoonStep : msg.Type;
 			long next;
-			account.NextAds.TryGetValue(Schema.Enums.Ads.Type.InstantStep, out next);
-			if (msg.Type != Schema.Enums.Ads.Type.InstantStep || next > DateTime.UtcNow.Ticks)
+			account.NextAds.TryGetValue(step, out next);
+			if ((step != Schema.Enums.Ads.Type.InstantStep && step != Schema.Enums.Ads.Type.BoonStep) || next > DateTime.UtcNow.Ticks)
 			{
 				reply.Result = RewardAds.ErrorCode.Fail;
 				connection.Response(notifier.Handle, reply);
 				return;
 			}
-			List<System.Xml.Linq.XElement> rewards = Tables.Rows("AdReward");
-			System.Xml.Linq.XElement reward = rewards[DateTime.UtcNow.DayOfYear % rewards.Count];
-			reply.Reward = Play.Reward(account, Tables.Int(reward, "Reward"), Tables.Int(reward, "Amount"));
-			account.NextAds[Schema.Enums.Ads.Type.InstantStep] = DateTime.UtcNow.Date.AddDays(1).Ticks;
+			if (step == Schema.Enums.Ads.Type.BoonStep)
+			{
+				account.BoonExpire = DateTime.UtcNow.Add(BoonTime).Ticks;
+				account.NextAds[step] = account.BoonExpire;
+			}
+			else
+			{
+				List<System.Xml.Linq.XElement> rewards = Tables.Rows("AdReward");
+				System.Xml.Linq.XElement reward = rewards[DateTime.UtcNow.DayOfYear % rewards.Count];
+				reply.Reward = Play.Reward(account, Tables.Int(reward, "Reward"), Tables.Int(reward, "Amount"));
+				account.NextAds[step] = DateTime.UtcNow.Date.AddDays(1).Ticks;
+			}
 			connection.Response(notifier.Handle, reply);
 			TellAds(connection);
 		}
