@@ -63,6 +63,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADecorationIsBoughtPlacedAndSavedAndTheNextRefusedWhenGoldIsShort()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 700, 0);
+                const string ok = "click UIObjectMove/OnOkButtonClick\nwait 1\n";
+                string output = run.Play(ToMapTool + "drag ControllPanel -150 75\nwait 1\nclick MaptoolMainPanel/OnDecoButtonClick\nwait 1\nclick MapToolDecoListPanel/List/prefap(Clone)\nwait 1\n"
+                    + ok + ok + "click UIObjectMove/OnCancelButtonClick\nwait 1\n" + Save);
+                Assert.DoesNotContain("Exception", output);
+                Assert.Equal(200, account.Currency.Gold);
+                Assert.Equal(1, account.Decorations.Find(d => d.Id == 1).Total);
+                Assert.Single(account.Presets.Find(p => p.Slot == account.SelectedPresetSlot).ShipDecos);
+            }
+        }
+
+        [Fact]
         public void ADeckIsChosenSavedAndTestPlayed()
         {
             using (GameRun run = PlunderTests.Start())

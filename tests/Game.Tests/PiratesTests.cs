@@ -245,7 +245,8 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Player(2001);
-                account.AddCard(7003).Count = 12;
+                for (int i = 0; i < 12; i++)
+                    account.AddCard(7003);
                 const string toItems = PortTests.ToPort + "click InPortPanel/OnItemButtonClick\nwait 2\n";
                 string output = run.Play(toItems + "click ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickPieceAssembleButton\nwait 1\ndump");
                 Assert.Equal(2, Card(account, 4).Count);

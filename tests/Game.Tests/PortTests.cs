@@ -15,11 +15,14 @@ namespace Game.Tests
         const string ToDockyard = ToPort + "click InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 1\n";
         const string ToUpgrades = ToDockyard + "click MaptoolMainPanel/OnUpgradeButtonClick\nwait 1\n";
 
-        /// <summary>The account the start signs in with, made before it signs in.</summary>
+        /// <summary>The account the start signs in with, made before it signs in (today's daily
+        /// reward received).</summary>
         internal static Account Player(int level, int gold, int cash)
         {
             Accounts.NewAccountTutorialStep = 9999;
             Account account = Accounts.SignIn(Schema.Enums.Platform.Type.Google, "local-google-player");
+            account.DailyDate = DateTime.UtcNow.Date.Ticks;
+            account.DailyCount = 1;
             account.UserLevel = level;
             account.Currency.Gold = gold;
             account.Currency.Cash = cash;
@@ -132,13 +135,31 @@ namespace Game.Tests
                 Account account = Player(5, 1000, 0);
                 account.Ships.Add(2);
                 string output = run.Play(ToPort + "click InPortPanel/OnShipUpgradeButtonClick\nwait 1\nclick ShipUpgradePopup/OnPowerClick\ndump\nclick ShipUpgradePopup/OnCloseClick\nwait 1\n"
-                    + "click InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 1\nclick MaptoolMainPanel/OnShipBuyClick\nwait 1\nclick MapToolShipPanel/List/prefap(Clone)[1]\nwait 1\nclick MapToolShipInfoPanel/OnClickUse\nwait 1\n"
+                    + "click InPortPanel/OnMapToolButtonClick\nuntil MaptoolMainPanel\nwait 1\nclick MaptoolMainPanel/OnShipBuyClick\nwait 1\n"
+                    + "click MapToolShipPanel/List/prefap(Clone)[0]\nwait 1\nclick MapToolShipInfoPanel/OnClickUse\nclick MapToolShipInfoPanel/OnClickBack\nwait 1\nclick MapToolShipPanel/List/prefap(Clone)[1]\nwait 1\nclick MapToolShipInfoPanel/OnClickUse\nwait 1\n"
                     + "click MapToolShipPanel/OnClickBack\nclick MaptoolMainPanel/OnBackButtonClick\nuntil InPortPanel\nwait 1\ndump");
                 Assert.Contains("CurrentPowerText \"2\"", output);
                 Assert.Contains("PowerCostText \"200\"", output);
                 Assert.Equal("900", Number(output.Substring(0, output.IndexOf("click ShipUpgradePopup/OnCloseClick")), "goldText"));
+                Assert.Contains("! nothing to click at MapToolShipInfoPanel/OnClickUse", output);
                 Assert.Contains("ship_2(Clone)", output.Substring(output.LastIndexOf("> dump")));
                 Assert.Equal(2, account.Presets.Find(p => p.Slot == account.SelectedPresetSlot).Id);
+            }
+        }
+
+        [Fact]
+        public void TheDaysFirstSignInPaysTheNextDailyRewardOnce()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(3, 1000, 0);
+                account.DailyDate = DateTime.UtcNow.Date.AddDays(-1).Ticks;
+                string first = run.Play(ToPort + "dump");
+                string again = run.Play(ToPort + "dump");
+                Assert.Equal(2, Regex.Matches(first.Substring(first.IndexOf("    TodayReward")), "\n +Received").Count);
+                Assert.DoesNotContain("TodayReward", again);
+                Assert.Equal(1, account.Currency.Cash);
+                Assert.Equal(2, account.DailyCount);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using GameServer;
 using Xunit;
 
@@ -80,12 +81,12 @@ namespace Game.Tests
             {
                 Account account = PortTests.Player(3, 1000, 100);
                 string watch = "click FreeAwardPanel/OnClickInstantStep\nwait 2\n";
-                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnFreeAwardPanel\nwait 1\n" + watch + watch + "dump");
-                Assert.Contains("[Ads] rewardedVideo", output);
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnFreeAwardPanel\nwait 1\n" + watch + watch + "click FreeAwardPanel/OnClickBoon\nwait 2\ndump");
+                Assert.Equal(2, Regex.Matches(output, "\\[Ads\\] rewardedVideo").Count);
                 Assert.Equal(DateTime.UtcNow.Date.AddDays(1).Ticks, account.NextAds[Schema.Enums.Ads.Type.InstantStep]);
                 Assert.True(account.Currency.Gold == 1100 ^ account.Currency.Cash == 110);
-                Assert.Contains("Text \"No ad to watch yet.\"", output);
-                Assert.Contains("instantStepButton [disabled]", output);
+                Assert.Matches("OnClickBoon <m_Sprite> \\[disabled\\] \\[button\\]\n +Time \"29:5\\d\"", output);
+                Assert.Matches("OnClickInstantStep <m_Sprite> \\[disabled\\] \\[button\\]\n +Time \"\\d+:\\d\\d\"", output);
             }
         }
 

@@ -14,6 +14,22 @@ namespace Game.Tests
         internal const string ToWorldMap = PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 3\n";
 
         [Fact]
+        public void TheSpeedUpAdGrantsItsBoonAndNoMoreUntilItEnds()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                const string ad = "click WorldMapPanel/OnSpeedUp\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\n";
+                string output = run.Play(ToWorldMap + ad + "dump\n" + ad + "dump");
+                Assert.Equal("29", PortTests.Number(output, "SpeedUp_Min"));
+                Assert.Contains("SpeedUp_On", output);
+                Assert.Contains("Text \"No ad to watch yet.\"", output);
+                Assert.Single(Regex.Matches(output, "\\[Ads\\] rewardedVideo"));
+                Assert.Equal(account.BoonExpire, account.NextAds[Schema.Enums.Ads.Type.BoonStep]);
+            }
+        }
+
+        [Fact]
         public void TheWorldMapOpensOnTheNewestMapAndSailsBack()
         {
             using (GameRun run = new GameRun())
