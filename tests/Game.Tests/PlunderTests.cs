@@ -122,9 +122,10 @@ namespace Game.Tests
                 Play(run, "alice", ToPlunder);
                 Assert.Equal(0, Account("alice").Treasure);
 
+                int gold = Account("alice").Currency.Gold;
                 string output = Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1");
                 Assert.Contains("infoText \"Gold X 700\"", output);
-                Assert.Equal(1700, Account("alice").Currency.Gold);
+                Assert.Equal(gold + 700, Account("alice").Currency.Gold);
             }
         }
 
