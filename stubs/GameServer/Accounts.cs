@@ -65,12 +65,28 @@ namespace GameServer
 		public Dictionary<int, List<long>> Bought = new Dictionary<int, List<long>>();
 		public List<RetryBoost> RetryBoosts = new List<RetryBoost>();
 		public Dictionary<Schema.Enums.Ads.Type, long> NextAds = new Dictionary<Schema.Enums.Ads.Type, long>();
+		public long BoonExpire = 0;
+		public long DailyDate = 0;
+		public int DailyCount = 0;
 
 		public Connection Connection;
 
-		public Schema.Data.Character AddCard(int id)
+		static readonly string[] Stackable = new string[] { "Scroll", "Piece", "Exp", "RandomBox", "SkillBook" };
+
+		/// <summary>
+		/// A new card of that kind; a stackable one (a scroll, piece, exp item, random box or skill
+		/// book, as the client keeps them) joins the stack of its kind the account holds.
+		/// </summary>
+		public Schema.Data.Character AddCard(int id, int count = 1)
 		{
-			Schema.Data.Character card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = 1 };
+			System.Xml.Linq.XElement row = Tables.Row("Card", id);
+			Schema.Data.Character card = row != null && Array.IndexOf(Stackable, (string)row.Attribute("CharType")) >= 0 ? Cards.Find(c => c.Id == id) : null;
+			if (card != null)
+			{
+				card.Count += count;
+				return card;
+			}
+			card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = count };
 			Cards.Add(card);
 			if (!Collected.Contains(id))
 				Collected.Add(id);
