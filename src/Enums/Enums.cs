@@ -420,12 +420,12 @@ namespace Enums
 	public enum SystemString
 	{
 		NoReplay,
-		BuyConfirm,
+		BuyConfirm = 1001,
 		CouponDuplicated,
 		AlreadUseCoupon,
 		CouponExpired,
 		ExceedCouponAcceptCount,
-		NotAchievement,
+		NotAchievement = 6,
 		RecievReward,
 		SomeProblem,
 		InvalidRefresh,

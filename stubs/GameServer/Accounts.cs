@@ -65,6 +65,8 @@ namespace GameServer
 		public Dictionary<int, List<long>> Bought = new Dictionary<int, List<long>>();
 		public List<RetryBoost> RetryBoosts = new List<RetryBoost>();
 		public Dictionary<Schema.Enums.Ads.Type, long> NextAds = new Dictionary<Schema.Enums.Ads.Type, long>();
+		public List<string> Coupons = new List<string>();
+		public long WithdrawUntil = 0;
 
 		public Connection Connection;
 
@@ -145,8 +147,15 @@ namespace GameServer
 		/// a player past the tutorial.
 		/// </summary>
 		public static int NewAccountTutorialStep = 0;
+
+		/// <summary>
+		/// How long a withdrawn account waits, still signed in to by its ids, before it is forgotten;
+		/// zero forgets it at once.
+		/// </summary>
+		public static TimeSpan WithdrawGrace = TimeSpan.Zero;
 		public static readonly List<Account> All = new List<Account>();
 		public static readonly List<Modules.Guild.Record> Guilds = new List<Modules.Guild.Record>();
+		public static readonly Dictionary<string, Modules.Synchronize.Coupon> Coupons = new Dictionary<string, Modules.Synchronize.Coupon>();
 
 		/// <summary>
 		/// Kept battles (compressed as the client sends them); a mail's Replay is an index here plus one.
@@ -166,7 +175,9 @@ namespace GameServer
 				Guilds.Clear();
 				Replays.Clear();
 				bySignIn.Clear();
+				Coupons.Clear();
 				NewAccountTutorialStep = 0;
+				WithdrawGrace = TimeSpan.Zero;
 			}
 		}
 

@@ -6,7 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The option panel and the player's account, from the port: sound, music, push and language,
-    /// linked sign-ins, the community page, the player's name, quitting and starting over.
+    /// linked sign-ins, the community page, the player's name, coupons, quitting and starting over
+    /// (or keeping an account withdrawn within its grace time).
     /// </summary>
     public class OptionTests
     {
@@ -69,6 +70,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACouponIsTakenOnceAndItsRewardComesByMail()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 100);
+                GameServer.Modules.Synchronize.AddCoupons("WELCOME=5002:50,OLDSALT=5001:500@2020-01-01");
+                string coupon = "click OnCouponClick\ntype CouponInput {0}\nclick OnCouponConfirmClick\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\n";
+                string[] dumps = run.Play(ToOptions + string.Format(coupon, "NOSUCH") + string.Format(coupon, "WELCOME") + string.Format(coupon, "WELCOME") + string.Format(coupon, "OLDSALT")).Split("> dump");
+                Assert.Contains("Text \"This coupon is not valid or has expired.\"", dumps[1]);
+                Assert.Contains("Text \"Received! Look in your storage or your mailbox.\"", dumps[2]);
+                Assert.Contains("Text \"You have already used this coupon.\"", dumps[3]);
+                Assert.Contains("Text \"This coupon is not valid or has expired.\"", dumps[4]);
+
+                run.Play(PortTests.ToPort + "click InPortPanel/OnClickMail\nwait 1\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1");
+                Assert.Equal(150, account.Currency.Cash);
+            }
+        }
+
+        [Fact]
         public void TheGameQuitsAndAnAccountStartsOver()
         {
             using (GameRun run = new GameRun())
@@ -82,6 +102,11 @@ namespace Game.Tests
                 Assert.Contains("[SceneManager] loaded AuthenticationScene", restart);
                 Assert.Contains("profileName \"Pirate2\"", restart);
                 Assert.NotSame(account, Accounts.Find(Schema.Enums.Platform.Type.Google, "local-google-player"));
+
+                Accounts.WithdrawGrace = System.TimeSpan.FromHours(1);
+                string kept = run.Play(ToOptions + "click OnRestart\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nuntil PatchScene\nuntil UIPopup/CommonOk\ndump\nclick UIPopup/CommonOk/Ok\nuntil PatchScene\nuntil InPortPanel\nwait 1\ndump");
+                Assert.Contains("Text \"This account is set to be deleted. Tap OK to keep it.\"", kept);
+                Assert.Contains("profileName \"Pirate2\"", kept.Substring(kept.LastIndexOf("> dump")));
             }
         }
     }

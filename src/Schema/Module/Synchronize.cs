@@ -21,6 +21,7 @@ namespace Schema.Module
 		protected virtual void OnAreanaRanking(Notifier notifier, Message.Module.Synchronize.AreanaRanking msg) { }
 		protected virtual void OnBoon(Notifier notifier, Message.Module.Synchronize.Boon msg) { }
 		protected virtual void OnBoostCandidate(Notifier notifier, Message.Module.Synchronize.BoostCandidate msg) { }
+		protected virtual void OnErrorLog(Notifier notifier, Message.Module.Synchronize.ErrorLog msg) { }
 		protected virtual void OnGetUserInfo(Notifier notifier, Message.Module.Synchronize.GetUserInfo msg) { }
 		protected virtual void OnGuildChat(Notifier notifier, Message.Module.Synchronize.GuildChat msg) { }
 		protected virtual void OnLinkAccount(Notifier notifier, Message.Module.Synchronize.LinkAccount msg) { }

@@ -1,5 +1,6 @@
 // Game-server stand-in: the authentication module (sign-in, handshake, the account snapshot,
-// giving an account up).
+// giving an account up and taking it back).
+using System;
 using Engine.Framework;
 using Message.Module.Authentication;
 
@@ -9,7 +10,9 @@ namespace GameServer.Modules
 	{
 		/// <summary>
 		/// Signs the connection in to the account of the platform and id (a new one for an unknown id).
-		/// An older connection still holding the account is told by a Logout push and loses it.
+		/// An older connection still holding the account is told by a Logout push and loses it. An
+		/// account withdrawn within the grace time answers withdrawal and waits for a cancel; one
+		/// past it is forgotten.
 		/// </summary>
 		protected override void OnLogin(Notifier notifier, Login msg)
 		{
@@ -24,6 +27,19 @@ namespace GameServer.Modules
 				reply.Result = Login.ErrorCode.InvalidAccount;
 				connection.Response(notifier.Handle, reply);
 				return;
+			}
+
+			Account withdrawn = Accounts.Find(msg.Platform, msg.Id);
+			if (withdrawn != null && withdrawn.WithdrawUntil > DateTime.UtcNow.Ticks)
+			{
+				connection.Account = withdrawn;
+				reply.Result = Login.ErrorCode.ErrorCode_Withdrawal;
+				connection.Response(notifier.Handle, reply);
+				return;
+			}
+			if (withdrawn != null && withdrawn.WithdrawUntil != 0)
+			{
+				Accounts.Unlink(withdrawn);
 			}
 
 			Account account = Accounts.SignIn(msg.Platform, msg.Id);
@@ -89,14 +105,28 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// The account is given up: no sign-in leads to it any more, so the next sign-in with the
-		/// same id starts a new account.
+		/// same id starts a new account; with a grace time, only once it has passed.
 		/// </summary>
 		protected override void OnWithdraw(Notifier notifier, Withdraw msg)
 		{
 			Connection connection = (Connection)notifier.Sender;
-			Accounts.Unlink(connection.Account);
+			if (Accounts.WithdrawGrace > TimeSpan.Zero)
+				connection.Account.WithdrawUntil = DateTime.UtcNow.Add(Accounts.WithdrawGrace).Ticks;
+			else
+				Accounts.Unlink(connection.Account);
 			connection.Account.Connection = null;
 			connection.Response(notifier.Handle, new Withdraw() { Result = Schema.Enums.ErrorCode.Type.Success });
+		}
+
+		/// <summary>
+		/// An account still within its grace time is kept: its next sign-in goes on as before.
+		/// </summary>
+		protected override void OnCancelWithdraw(Notifier notifier, CancelWithdraw msg)
+		{
+			Account account = Accounts.Of(notifier);
+			if (account.WithdrawUntil > DateTime.UtcNow.Ticks)
+				account.WithdrawUntil = 0;
+			notifier.Sender.Response(notifier.Handle, new CancelWithdraw());
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills).
+// Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills,
+// coupons, the client's error reports).
 using System;
 using System.Collections.Generic;
 using Engine.Framework;
@@ -27,6 +28,66 @@ namespace GameServer.Modules
 			reply.Id = msg.Id;
 			reply.Idx = owner != null ? owner.UserNo : 0;
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A coupon the server takes: the card it gives, how many, and when it expires (UTC ticks, 0
+		/// never).
+		/// </summary>
+		public class Coupon
+		{
+			public int Card;
+			public int Count;
+			public long Expire;
+		}
+
+		/// <summary>
+		/// Coupons written CODE=CARD:COUNT, or CODE=CARD:COUNT@YYYY-MM-DD for one that expires as
+		/// that day begins (UTC), separated by commas.
+		/// </summary>
+		public static void AddCoupons(string setting)
+		{
+			foreach (string entry in setting.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				string[] parts = entry.Trim().Split('=', ':', '@');
+				Coupon coupon = new Coupon() { Card = int.Parse(parts[1]), Count = int.Parse(parts[2]) };
+				if (parts.Length > 3)
+					coupon.Expire = DateTime.ParseExact(parts[3], "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture).Ticks;
+				Accounts.Coupons[parts[0]] = coupon;
+			}
+		}
+
+		/// <summary>
+		/// A known code the account has not used sends its reward to the mail box, once; an unknown
+		/// or expired code answers expired, one used before AlreadyUsed.
+		/// </summary>
+		protected override void OnRewardCoupon(Notifier notifier, RewardCoupon msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Coupon coupon = null;
+			RewardCoupon reply = new RewardCoupon() { Code = msg.Code };
+			if (msg.Code == null || !Accounts.Coupons.TryGetValue(msg.Code, out coupon) || (coupon.Expire != 0 && coupon.Expire <= DateTime.UtcNow.Ticks))
+			{
+				reply.Result = RewardCoupon.ErrorCode.expired;
+			}
+			else if (account.Coupons.Contains(msg.Code))
+			{
+				reply.Result = RewardCoupon.ErrorCode.AlreadyUsed;
+			}
+			else
+			{
+				account.Coupons.Add(msg.Code);
+				account.AddMail(Schema.Enums.Mail.Type.General, "1|", coupon.Card, coupon.Count);
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A client's report of an exception is printed; nothing answers it.
+		/// </summary>
+		protected override void OnErrorLog(Notifier notifier, ErrorLog msg)
+		{
+			Console.WriteLine("[GameServer] {0} error log {1}: {2}\n{3}", notifier.Sender, msg.Type, msg.Text, msg.Stack);
 		}
 
 		protected override void OnRefreshRudder(Notifier notifier, RefreshRudder msg)
