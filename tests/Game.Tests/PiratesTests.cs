@@ -7,7 +7,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// Pirates management from the port, past the tutorial: the list and a pirate's info, favorites,
-    /// equipment and its enhancing, evolution, combination, awakening, training and selling.
+    /// equipment and its enhancing, evolution, combination, awakening, training, selling and opening
+    /// coins and boxes.
     /// </summary>
     public class PiratesTests
     {
@@ -255,6 +256,28 @@ namespace Game.Tests
                 run.Play(toItems + "click ItemSlot(Clone)/Slot[1]\nwait 1\nclick SimpleCardInfoPanel/OnClickSellButton\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
                 Assert.Null(Card(account, 3));
                 Assert.Equal(100000 + 100, account.Currency.Gold);
+            }
+        }
+
+        [Fact]
+        public void APirateCoinABoxAndAMysteryChestAreOpenedFromTheItemList()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player();
+                Schema.Data.Character chest = account.AddCard(9201);
+                chest.Count = 2;
+                account.AddCard(9001);
+                Schema.Data.Character coin = account.AddCard(9101);
+                const string use = "click ItemSlot(Clone)/Slot{0}\nwait 1\nclick SimpleCardInfoPanel/OnClickUserItemUseButton\nwait 3\nclick CoinBord/One/Coin0\nwait 1\ndump\nclick PirateCoinOpenPanel/OpenBtn\nwait 1\nclick PirateCoinOpenPanel/OpenBtn\nwait 1\n";
+                string[] dumps = run.Play(PortTests.ToPort + "click InPortPanel/OnItemButtonClick\nwait 2\n" + string.Format(use, "") + string.Format(use, "") + string.Format(use, "[1]")).Split("> dump");
+                Schema.Data.Character drawn = account.Cards.Find(card => card.UID == coin.UID + 1);
+                Assert.Contains("characterImage <" + (string)Tables.Row("Card", drawn.Id).Attribute("Skeleton") + ">", dumps[1]);
+                Assert.Contains("itemTypeImage <type_gold>", dumps[2]);
+                Assert.Contains("itemTypeImage <class_sword>", dumps[2]);
+                Assert.Null(account.Cards.Find(card => card.Id == 9101 || card.Id == 9001));
+                Assert.Equal(1, chest.Count);
+                Assert.Equal(100000 + 100 + 3 + 1, account.Currency.Gold + account.Currency.Cash + account.Cards.FindAll(card => card.Id == 2001).Count);
             }
         }
 

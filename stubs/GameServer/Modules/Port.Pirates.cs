@@ -490,6 +490,85 @@ namespace GameServer.Modules
 			reply.Count = book != null ? book.Count : 0;
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
+
+		/// <summary>
+		/// A pirate coin item (Pack) opens as the coin of the Boost row its Cost names, for nothing:
+		/// the item goes, and the coin's pirates come after the reply as the shop's Boost.
+		/// </summary>
+		protected override void OnUseBoostItem(Notifier notifier, UseBoostItem msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Schema.Data.Character item = Find(account, msg.UID);
+			XElement boost = Type(item) == "Pack" ? Tables.Row("Boost", Column(item, "Cost")) : null;
+			UseBoostItem reply = new UseBoostItem() { UID = msg.UID };
+			if (boost == null)
+			{
+				reply.Result = UseBoostItem.ErrorCode.MetadataNotExist;
+				notifier.Sender.Response(notifier.Handle, reply);
+				return;
+			}
+			account.Cards.Remove(item);
+			account.RetryBoosts.Clear();
+			Message.Module.Shop.Boost coin = new Message.Module.Shop.Boost() { Id = Tables.Int(boost, "Id"), RetryBoosts = account.RetryBoosts, Currency = account.Currency };
+			Shop.Draw(account, boost, coin.Characters);
+			notifier.Sender.Response(notifier.Handle, reply);
+			((Connection)notifier.Sender).Notify(coin);
+		}
+
+		/// <summary>
+		/// A box item opens whole: every reward of the BoxItem row its Cost names, one of each.
+		/// </summary>
+		protected override void OnUseBoxItem(Notifier notifier, UseBoxItem msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Schema.Data.Character item = Find(account, msg.UID);
+			XElement box = Type(item) == "Box" ? Tables.Row("BoxItem", Column(item, "Cost")) : null;
+			UseBoxItem reply = new UseBoxItem() { UID = msg.UID, Currency = account.Currency };
+			if (box == null)
+			{
+				reply.Result = UseBoxItem.ErrorCode.MetadataNotExist;
+			}
+			else
+			{
+				account.Cards.Remove(item);
+				for (int i = 0; i < 10; i++)
+				{
+					if (Tables.Int(box, "Reward_" + i) != 0)
+						reply.Characters.Add(Play.Reward(account, Tables.Int(box, "Reward_" + i), 1));
+				}
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A random box gives one reward of the BoxItem row its Cost names, drawn at random, and one
+		/// box of the stack goes; Count is what is left.
+		/// </summary>
+		protected override void OnUseRandomBoxItem(Notifier notifier, UseRandomBoxItem msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Schema.Data.Character item = Find(account, msg.UID);
+			XElement box = Type(item) == "RandomBox" ? Tables.Row("BoxItem", Column(item, "Cost")) : null;
+			UseRandomBoxItem reply = new UseRandomBoxItem() { UID = msg.UID, Currency = account.Currency };
+			List<int> rewards = new List<int>();
+			for (int i = 0; box != null && i < 10; i++)
+			{
+				if (Tables.Int(box, "Reward_" + i) != 0)
+					rewards.Add(Tables.Int(box, "Reward_" + i));
+			}
+			if (rewards.Count == 0)
+			{
+				reply.Result = UseRandomBoxItem.ErrorCode.MetadataNotExist;
+			}
+			else
+			{
+				reply.Characters.Add(Play.Reward(account, rewards[random.Next(rewards.Count)], 1));
+				if (--item.Count <= 0)
+					account.Cards.Remove(item);
+			}
+			reply.Count = item != null ? item.Count : 0;
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
 		#endregion
 
 		#region Training

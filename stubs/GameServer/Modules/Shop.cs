@@ -171,12 +171,7 @@ namespace GameServer.Modules
 				notifier.Sender.Response(notifier.Handle, reply);
 				return;
 			}
-			List<XElement> pirates = Tables.Rows("Card").FindAll(row => (string)row.Attribute("CharType") == "Pirate");
-			for (int i = 0; i < Tables.Int(boost, "Amount"); i++)
-			{
-				reply.Characters.Add(account.AddCard(Tables.Int(pirates[random.Next(pirates.Count)], "Id")));
-			}
-			account.Currency.Honor += Tables.Int(boost, "Honor");
+			Draw(account, boost, reply.Characters);
 			account.RetryBoosts.Clear();
 			if (premium)
 			{
@@ -185,6 +180,19 @@ namespace GameServer.Modules
 			}
 			reply.RetryBoosts = account.RetryBoosts;
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A Boost row's Amount pirates drawn at random join the account, and its Honor.
+		/// </summary>
+		public static void Draw(Account account, XElement boost, List<Schema.Data.Character> drawn)
+		{
+			List<XElement> pirates = Tables.Rows("Card").FindAll(row => (string)row.Attribute("CharType") == "Pirate");
+			for (int i = 0; i < Tables.Int(boost, "Amount"); i++)
+			{
+				drawn.Add(account.AddCard(Tables.Int(pirates[random.Next(pirates.Count)], "Id")));
+			}
+			account.Currency.Honor += Tables.Int(boost, "Honor");
 		}
 
 		/// <summary>
