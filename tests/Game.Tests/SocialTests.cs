@@ -55,6 +55,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADefenceMailsRevengeSailsOnceAgainstTheAttackersShip()
+        {
+            using (GameRun run = Start("bob"))
+            {
+                PlunderTests.Play(run, "alice", PlunderTests.SaveShip);
+                Account alice = PlunderTests.Account("alice");
+                Schema.Data.Mail mail = PlunderTests.Account("bob").AddMail(Schema.Enums.Mail.Type.PVP, "L||Defence|" + alice.Name + "|3|0|40|100", alice.UserNo, 0);
+                string output = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPDefenceMailTap\nwait 1\ndump\nclick Mail(Clone)/Receive\nwait 3");
+                Assert.Contains("Receive <m_Sprite> [button]", output);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+                Assert.Equal(-alice.UserNo, mail.Attach);
+                Assert.Equal(alice.UserNo, PlunderTests.Account("bob").WorldPvPPlaying);
+            }
+        }
+
+        [Fact]
+        public void AGuildWarAttackLeftBeforeItsBattleIsGivenBack()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                PlunderTests.Account("alice").UserLevel = 3;
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", PlunderTests.SaveShip);
+                Account bob = PlunderTests.Account("bob");
+                Guild.Record sharks = new Guild.Record() { No = 2, Name = "Sharks", Zones = { 1 } };
+                sharks.Members.Add(new Guild.Member() { Account = bob, Grade = Grade.Master, OnOff = Schema.Enums.Toggle.Type.On });
+                Accounts.Guilds.Add(sharks);
+                bob.GuildNo = 2;
+                GuildOf("alice").Zones.Add(1);
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColony\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnPrevButton\nwait 3\nclick WorldMapPanel/ShowColonyPanel\nwait 2\n"
+                    + "click Content/GuildInfoSlot(Clone)[1]\nwait 1\nclick Member(Clone)/Attack\nwait 3\ndump\nclick InGameDeckPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil WorldMapPanel");
+                Assert.Contains("PvpTipText \"The battle begins with your first spell. Leave before it and the attack is not spent.\"", output);
+                Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.IndexOf("[SceneManager] loaded InGameScene")));
+                Assert.Equal(0, GuildOf("alice").Attacks[2]);
+                Assert.Equal(0, GuildOf("alice").Find(PlunderTests.Account("alice")).Attacks);
+            }
+        }
+
+        [Fact]
         public void AGuildNeedsANameAndIsFoundedForItsGold()
         {
             using (GameRun run = Start("alice"))

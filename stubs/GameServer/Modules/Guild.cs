@@ -21,6 +21,7 @@ namespace GameServer.Modules
 			public int Score;
 			public int Attacks;
 			public int Defences;
+			public int Attacking;
 		}
 
 		public class Invite
@@ -700,9 +701,27 @@ namespace GameServer.Modules
 			{
 				own.Attacks[msg.GuildNo] = attacks + 1;
 				attacker.Attacks++;
+				attacker.Attacking = msg.Target;
 				reply.Preset = WorldMap.Ship(target.Account) ?? new Schema.Data.Preset();
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// An attack left before its battle begins is given back to the attacker and its guild.
+		/// </summary>
+		protected override void OnGuildWarsAttackCancel(Notifier notifier, GuildWarsAttackCancel msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Record own = Of(account);
+			Member attacker = own != null ? own.Find(account) : null;
+			if (attacker != null && attacker.Attacking != 0 && attacker.Attacking == msg.Target && own.Attacks.ContainsKey(msg.GuildNo))
+			{
+				own.Attacks[msg.GuildNo]--;
+				attacker.Attacks--;
+				attacker.Attacking = 0;
+			}
+			notifier.Sender.Response(notifier.Handle, new GuildWarsAttackCancel() { GuildNo = msg.GuildNo, Zone = msg.Zone, Target = msg.Target });
 		}
 
 		/// <summary>
@@ -724,6 +743,7 @@ namespace GameServer.Modules
 			else
 			{
 				int score = Math.Max(0, Math.Min(3, msg.Score));
+				attacker.Attacking = 0;
 				attacker.Score += score;
 				if (score > 0)
 					target.Defences++;

@@ -111,6 +111,26 @@ namespace GameServer.Modules
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
 
+		/// <summary>
+		/// A defence mail whose Attach names the attacker starts a revenge on the attacker's ship, once:
+		/// the mail's Attach turns negative. Any other mail, or an attacker without a ship, answers no
+		/// preset.
+		/// </summary>
+		protected override void OnWorldPvPRevengeStart(Notifier notifier, WorldPvPRevengeStart msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Schema.Data.Mail mail = account.Mails.Find(m => m.UID == msg.UID && m.Type == Schema.Enums.Mail.Type.PVP);
+			Account attacker = mail != null ? Accounts.ByNo(mail.Attach) : null;
+			WorldPvPRevengeStart reply = new WorldPvPRevengeStart() { UID = msg.UID };
+			if (attacker != null && attacker != account && WorldMap.Ship(attacker) != null)
+			{
+				reply.Preset = WorldMap.Ship(attacker);
+				mail.Attach = -mail.Attach;
+				account.WorldPvPPlaying = attacker.UserNo;
+			}
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
 		static readonly Random random = new Random();
 
 		/// <summary>
