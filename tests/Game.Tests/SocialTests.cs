@@ -55,7 +55,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADefenceMailsRevengeSailsOnceAgainstTheAttackersShip()
+        public void ADefenceMailsRevengeSailsAgainstTheAttackersShip()
         {
             using (GameRun run = Start("bob"))
             {
