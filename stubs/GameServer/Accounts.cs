@@ -68,6 +68,8 @@ namespace GameServer
 		public long BoonExpire = 0;
 		public long DailyDate = 0;
 		public int DailyCount = 0;
+		public List<string> Coupons = new List<string>();
+		public long WithdrawUntil = 0;
 
 		public Connection Connection;
 
@@ -161,8 +163,15 @@ namespace GameServer
 		/// a player past the tutorial.
 		/// </summary>
 		public static int NewAccountTutorialStep = 0;
+
+		/// <summary>
+		/// How long a withdrawn account waits, still signed in to by its ids, before it is forgotten;
+		/// zero forgets it at once.
+		/// </summary>
+		public static TimeSpan WithdrawGrace = TimeSpan.Zero;
 		public static readonly List<Account> All = new List<Account>();
 		public static readonly List<Modules.Guild.Record> Guilds = new List<Modules.Guild.Record>();
+		public static readonly Dictionary<string, Modules.Synchronize.Coupon> Coupons = new Dictionary<string, Modules.Synchronize.Coupon>();
 
 		/// <summary>
 		/// Kept battles (compressed as the client sends them); a mail's Replay is an index here plus one.
@@ -182,7 +191,9 @@ namespace GameServer
 				Guilds.Clear();
 				Replays.Clear();
 				bySignIn.Clear();
+				Coupons.Clear();
 				NewAccountTutorialStep = 0;
+				WithdrawGrace = TimeSpan.Zero;
 			}
 		}
 
