@@ -377,7 +377,8 @@ public partial class Character : ObjInterface
 
 		UpdateStatusEffect();
 		RefreshStatusAndState();
-		UpdateSkill();
+		if (Scene.InGameScene.Instance != null)
+			UpdateSkill();
 		if (!IsLive)
 			return;
 
@@ -385,7 +386,8 @@ public partial class Character : ObjInterface
 		UpdateJump();
 		UpdateAI();
 		UpdateMove();
-		UpdateBattle();
+		if (Scene.InGameScene.Instance != null)
+			UpdateBattle();
 		UpdateAnimation();
 		UpdateGuage();
 	}

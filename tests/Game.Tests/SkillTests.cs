@@ -30,12 +30,13 @@ namespace Game.Tests
             ResourceManagerNew.Instance.PrepareMapObjectGauge();
         }
 
-        /// <summary>Loads the tables, then a scene of its own that holds the battle's character
-        /// manager (the logo scene would go on to the title).</summary>
+        /// <summary>Loads the tables, then a scene of its own that holds the battle scene and its
+        /// character manager, as pirates fight only in a battle (the logo scene would go on to the
+        /// title).</summary>
         public static void Pirates()
         {
             Load();
-            Host.LoadScene("Pirates", delegate { new GameObject("CharacterManager", typeof(CharacterManager), typeof(MapObjectManager)); });
+            Host.LoadScene("Pirates", delegate { new GameObject("CharacterManager", typeof(CharacterManager), typeof(MapObjectManager), typeof(Scene.InGameScene)); });
         }
 
         public static Character Pirate(int card, Enums.Pirate.Team team, float x, float y = 0)
