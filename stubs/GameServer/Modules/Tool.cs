@@ -1,6 +1,7 @@
 // Game-server stand-in: the tool module (the developer's commands: set a currency, the level, add a
 // card, delete the account).
 using System;
+using System.Linq;
 using Engine.Framework;
 using Message.Module.Tool;
 
@@ -64,7 +65,7 @@ namespace GameServer.Modules
 		/// </summary>
 		protected override void OnSetUserLevelToMax(Notifier notifier, SetUserLevelToMax msg)
 		{
-			Accounts.Of(notifier).UserLevel = Tables.Rows("UserLevel").Count;
+			Accounts.Of(notifier).UserLevel = Tables.Rows("UserLevel").Max(row => Tables.Int(row, "Lv"));
 			notifier.Sender.Response(notifier.Handle, new SetUserLevelToMax() { UserLevel = Accounts.Of(notifier).UserLevel });
 		}
 
