@@ -232,6 +232,7 @@ namespace Scene
 
         public override void PreSceneExit(Type nextScene, Base.Option nextSceneOption)
         {
+            prepareObj.gameObject.SetActive(false);
             this.myShip.Terminate();
             MapObjectManager.Instance.TerminateAllMapObject();
             CharacterManager.Instance.TerminateAllCharacter();
