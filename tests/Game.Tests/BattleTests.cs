@@ -54,6 +54,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACrewsSkillsFireInAStageAndNotOnTheWayThere()
+        {
+            using (GameRun run = new GameRun())
+            {
+                // A meteor caller stays aboard while a hooking shooter is fired onto the enemy's deck.
+                Crew(1106, 1104);
+                string output = run.Play(ToStage + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil FX_Skill_Bullet(Clone)\nuntil FX_Skill_Meteor(Clone)");
+                Assert.DoesNotContain("did not appear", output);
+                Assert.DoesNotContain("Exception", output);
+            }
+        }
+
+        [Fact]
         public void ASpellIsCastWhereThePlayerTapsForItsMana()
         {
             using (GameRun run = new GameRun())
@@ -99,6 +112,14 @@ namespace Game.Tests
                 Assert.Contains("    UILose", refused);
                 Assert.Equal(2, account.Currency.Cash);
                 Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.LastIndexOf("> click UILose/OnClose")));
+            }
+            using (GameRun run = new GameRun())
+            {
+                // At level 1 the fourth pirate lost at sea too leaves nobody: the stage is lost with
+                // a stronger pirate to hire.
+                Crew(1001, 1002, 1003, 1004).UserLevel = 1;
+                string output = run.Play(lost + "click InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\n" + weak + "until UILose\nwait 1\ndump");
+                Assert.Contains("TipText \"Hire a stronger pirate.\"", output.Substring(output.LastIndexOf("> dump")));
             }
         }
 

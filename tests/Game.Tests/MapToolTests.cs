@@ -22,16 +22,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheMapToolShowsTheShipItsCrewAndThePiratesAshore()
+        public void TheMapToolShowsTheShipItsCrewAndThePiratesAshoreAndIsLeftWithOnePicked()
         {
             using (GameRun run = PlunderTests.Start())
             {
-                string output = PlunderTests.Play(run, "alice", ToMapTool + "click MaptoolMainPanel/OnCharacterButtonClick\nwait 1\ndump");
+                string output = PlunderTests.Play(run, "alice", ToMapTool + "click MaptoolMainPanel/OnCharacterButtonClick\nwait 1\ndump\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\n" + Save);
                 Assert.Contains("[SceneManager] loaded MapToolScene", output);
                 Assert.Contains("OnBattleMySelf", output);
                 Assert.Equal(1, CrewOnShip(output));
                 Assert.Contains("Slot(Clone)", output);
                 Assert.Contains("characterImage <char_1002>", output);
+                // Left with a pirate picked but not placed, the tool closes to the port.
+                Assert.Contains("[SceneManager] loaded PortScene", output);
+                Assert.DoesNotContain("Exception", output);
             }
         }
 
