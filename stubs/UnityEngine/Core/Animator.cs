@@ -1,6 +1,6 @@
 // Engine stand-in: UnityEngine.Animator and Animation with a blank controller: a state that is
 // played runs for a fixed length, telling its state behaviours when it is entered and left, and
-// then returns to the default state.
+// then returns to the default state; a state's clip may show the animated object's children.
 using System;
 using System.Collections.Generic;
 
@@ -49,6 +49,10 @@ namespace UnityEngine
         /// <summary>The controller's default state, played each time the animator is enabled.</summary>
         [SerializeField]
         private string m_EntryState;
+
+        /// <summary>The states whose clip shows the animated object's children; any other state played hides them.</summary>
+        [SerializeField]
+        private List<string> m_ChildrenShownIn = new List<string>();
 
         public float speed { get; set; } = 1f;
 
@@ -103,6 +107,11 @@ namespace UnityEngine
             m_State = stateName;
             m_StateTime = normalizedTime * StateLength;
             m_Playing = true;
+            if (m_ChildrenShownIn.Count > 0)
+            {
+                foreach (Transform child in transform)
+                    child.gameObject.SetActive(m_ChildrenShownIn.Contains(stateName));
+            }
             AnimatorStateInfo info = Info;
             foreach (StateMachineBehaviour b in m_Behaviours.ToArray())
                 b.OnStateEnter(this, info, 0);
