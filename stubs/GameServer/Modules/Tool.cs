@@ -1,6 +1,7 @@
 // Game-server stand-in: the tool module (the developer's commands: set a currency, the level, add a
 // card, delete the account).
 using System;
+using System.Collections.Generic;
 using Engine.Framework;
 using Message.Module.Tool;
 
@@ -60,11 +61,12 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The highest level of the user level table.
+		/// The highest level of the user level table, its last row.
 		/// </summary>
 		protected override void OnSetUserLevelToMax(Notifier notifier, SetUserLevelToMax msg)
 		{
-			Accounts.Of(notifier).UserLevel = Tables.Rows("UserLevel").Count;
+			List<System.Xml.Linq.XElement> levels = Tables.Rows("UserLevel");
+			Accounts.Of(notifier).UserLevel = Tables.Int(levels[levels.Count - 1], "Lv");
 			notifier.Sender.Response(notifier.Handle, new SetUserLevelToMax() { UserLevel = Accounts.Of(notifier).UserLevel });
 		}
 
