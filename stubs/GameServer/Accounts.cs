@@ -43,6 +43,8 @@ namespace GameServer
 		public List<int> Achieved = new List<int>();
 		public List<int> Collected = new List<int>();
 		public int WantedPoint = 0;
+		public ushort WantedWin = 0;
+		public ushort WantedLose = 0;
 		public int GuildNo = 0;
 		public int ColosseumScore = 0;
 		public ushort ColosseumWin = 0;
@@ -116,6 +118,11 @@ namespace GameServer
 			return Accounts.Total(PlunderScore, PlunderWin, PlunderLose);
 		}
 
+		public long WantedTotal()
+		{
+			return Accounts.Total(WantedPoint, WantedWin, WantedLose);
+		}
+
 		/// <summary>
 		/// A mail in the account's box; the UID comes from the same count as the cards'.
 		/// </summary>
@@ -152,6 +159,17 @@ namespace GameServer
 		/// Kept battles (compressed as the client sends them); a mail's Replay is an index here plus one.
 		/// </summary>
 		public static readonly List<string> Replays = new List<string>();
+
+		/// <summary>
+		/// Keeps a battle the client sent and returns its number for a mail's Replay (0 when none came).
+		/// </summary>
+		public static int KeepReplay(string replay)
+		{
+			if (string.IsNullOrEmpty(replay))
+				return 0;
+			Replays.Add(replay);
+			return Replays.Count;
+		}
 
 		static readonly Dictionary<string, Account> bySignIn = new Dictionary<string, Account>();
 

@@ -1,5 +1,6 @@
 // Game-server stand-in: the play module's battles the world map starts besides its regions' enemies:
-// the extension battles that open the next region, the golden region and another player's ship.
+// the extension battles that open the next region, the golden region and another player's ship
+// (its wanted points and the attacked player's defence mail).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -97,6 +98,85 @@ namespace GameServer.Modules
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// The golden enemy started pays its Gold, its Reward card and its EXP to the crew as a region's
+		/// enemy does; it wins no stars, so the stars shown are those kept for it.
+		/// </summary>
+		protected override void OnGoldenRegionClear(Notifier notifier, GoldenRegionClear msg)
+		{
+			Account account = Accounts.Of(notifier);
+			XElement enemy = Tables.Row("RegionEnemy", msg.Id);
+			GoldenRegionClear reply = new GoldenRegionClear() { Id = msg.Id };
+			if (enemy == null || (string)enemy.Attribute("Figure") != "Golden" || account.RegionPlaying != msg.Id)
+			{
+				reply.Result = GoldenRegionClear.ErrorCode.ClearFailException;
+			}
+			else
+			{
+				account.RegionPlaying = 0;
+				int stars;
+				account.RegionStars.TryGetValue(msg.Id, out stars);
+				reply.Stars = Math.Max(1, stars);
+				account.Currency.Gold += Tables.Int(enemy, "Gold");
+				if (Tables.Int(enemy, "Reward") != 0)
+					reply.Rewards.Add(Reward(account, Tables.Int(enemy, "Reward"), 1));
+				foreach (Schema.Data.Character card in Crew(account))
+				{
+					card.Exp += Tables.Int(enemy, "EXP");
+					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
+				}
+			}
+			reply.Currency = account.Currency;
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// The first shot of the world PvP battle started; the client reads nothing from the answer.
+		/// </summary>
+		protected override void OnWorldPvPActive(Notifier notifier, WorldPvPActive msg)
+		{
+			notifier.Sender.Response(notifier.Handle, new WorldPvPActive());
+		}
+
+		/// <summary>
+		/// The end of the world PvP battle started: more than half of the attacked ship beaten (Stars is
+		/// the percentage) wins. The winner gains that percentage (of a loss, the rest) times the
+		/// attacker's wanted rank Rate in percent as wanted points and the loser loses as many (down
+		/// to 0). The battle is kept, and the attacked player finds it in a defence mail. Any other
+		/// clear is refused.
+		/// </summary>
+		protected override void OnWorldPvPClearEx(Notifier notifier, WorldPvPClearEx msg)
+		{
+			Account account = Accounts.Of(notifier);
+			Account target = Accounts.ByNo(account.WorldPvPPlaying);
+			WorldPvPClearEx reply = new WorldPvPClearEx() { Idx = msg.Idx, Region = msg.Region };
+			if (target == null || msg.Idx != account.WorldPvPPlaying)
+			{
+				reply.Result = (WorldPvPClearEx.ErrorCode)1;
+				notifier.Sender.Response(notifier.Handle, reply);
+				return;
+			}
+			account.WorldPvPPlaying = 0;
+			reply.Stars = Math.Max(0, Math.Min(100, msg.Stars));
+			reply.Win = msg.Win && reply.Stars > 50;
+			XElement rank = Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint);
+			int points = (reply.Win ? reply.Stars : 100 - reply.Stars) * Tables.Int(rank, "Rate") / 100;
+			Account winner = reply.Win ? account : target;
+			Account loser = reply.Win ? target : account;
+			winner.WantedPoint += points;
+			winner.WantedWin++;
+			loser.WantedPoint -= Math.Min(points, loser.WantedPoint);
+			loser.WantedLose++;
+			target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Defence|{1}|{2}|0|{3}|100", reply.Win ? "L" : "W", account.Name, account.UserLevel, reply.Stars), 0, 0).Replay = Accounts.KeepReplay(msg.Replay);
+			reply.IntervalPoint = reply.Win ? points : 0;
+			reply.WantedPoint = account.WantedTotal();
+			reply.Currency = account.Currency;
+			notifier.Sender.Response(notifier.Handle, reply);
+			WorldMap.SendWanted(account, (Connection)notifier.Sender);
+			if (target.Connection != null)
+				WorldMap.SendWanted(target, target.Connection);
 		}
 
 		/// <summary>

@@ -158,9 +158,10 @@ namespace GameServer.Modules
 		/// The attack's share in percent (at most 100) of what the target carries above its floor
 		/// goes to the attacker, up to the attacker's ceiling while it carries treasure home; a
 		/// computer ship gives that share of its treasure. The attacked player is told by a defence
-		/// mail and, when on line, an UnderAttack. Returns the treasure taken.
+		/// mail that replays the battle kept and, when on line, an UnderAttack. Returns the treasure
+		/// taken.
 		/// </summary>
-		public static int Raid(Account account, Account target, XElement npc, int share)
+		public static int Raid(Account account, Account target, XElement npc, int share, string replay = null)
 		{
 			share = Math.Max(0, Math.Min(100, share));
 			int loot = (target != null ? Math.Max(0, target.Treasure - target.MinTreasure) : Tables.Int(npc, "Treasure")) * share / 100;
@@ -170,7 +171,7 @@ namespace GameServer.Modules
 			{
 				target.Treasure -= loot;
 				target.PlunderLose++;
-				target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("L|Plunder|Defence|{0}|{1}|0|{2}|100", account.Name, account.UserLevel, share), 0, 0);
+				target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("L|Plunder|Defence|{0}|{1}|0|{2}|100", account.Name, account.UserLevel, share), 0, 0).Replay = Accounts.KeepReplay(replay);
 				if (target.Connection != null)
 					target.Connection.Notify(new UnderAttack());
 			}
@@ -195,7 +196,7 @@ namespace GameServer.Modules
 			}
 			else
 			{
-				reply.PlunderTreasure = Raid(account, target, npc, msg.PlunderTreasure);
+				reply.PlunderTreasure = Raid(account, target, npc, msg.PlunderTreasure, msg.Replay);
 				reply.Replay = msg.Replay;
 				account.PlunderTarget = 0;
 				account.PlunderNpc = 0;

@@ -1,4 +1,5 @@
-// Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills).
+// Game-server stand-in: the synchronize module (linking a sign-in platform, rudder and ticket refills,
+// the rankings).
 using System;
 using System.Collections.Generic;
 using Engine.Framework;
@@ -127,6 +128,29 @@ namespace GameServer.Modules
 			account.NextAds[Schema.Enums.Ads.Type.InstantStep] = DateTime.UtcNow.Date.AddDays(1).Ticks;
 			connection.Response(notifier.Handle, reply);
 			TellAds(connection);
+		}
+
+		/// <summary>
+		/// Players by their wanted points (with their world PvP wins and losses), with the asker's own
+		/// rank and that rank as a percentage of the players.
+		/// </summary>
+		protected override void OnPersnalWantedRanking(Notifier notifier, PersnalWantedRanking msg)
+		{
+			Account account = Accounts.Of(notifier);
+			List<Account> ranked = new List<Account>(Accounts.All);
+			ranked.Sort((a, b) => b.WantedPoint.CompareTo(a.WantedPoint));
+			PersnalWantedRanking reply = new PersnalWantedRanking();
+			foreach (Account other in ranked)
+			{
+				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
+				item.Rank = ranked.FindIndex(a => a.WantedPoint == other.WantedPoint) + 1;
+				item.Total = other.WantedTotal();
+				reply.Infos.Add(item);
+			}
+			reply.MyRank = ranked.FindIndex(a => a.WantedPoint == account.WantedPoint) + 1;
+			reply.MyRate = reply.MyRank * 100 / ranked.Count;
+			reply.MyTotal = account.WantedTotal();
+			notifier.Sender.Response(notifier.Handle, reply);
 		}
 
 		/// <summary>

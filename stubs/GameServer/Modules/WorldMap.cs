@@ -93,12 +93,14 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The account's wanted points (the score part of the packed value) and the end of the
-		/// season, the coming Monday 00:00 UTC.
+		/// The account's wanted points with its world PvP wins and losses (packed as a ranking total)
+		/// and the end of the season, the coming Monday 00:00 UTC.
 		/// </summary>
 		public static void SendWanted(Account account, Connection connection)
 		{
-			connection.Notify(new Message.Module.Synchronize.WantedPoint() { Point = (long)account.WantedPoint << 32, EndSeason = Guild.WarsTime().PlunderEnd });
+			long end = Guild.WarsTime().PlunderEnd;
+			connection.Notify(new Message.Module.Synchronize.WantedPoint() { Point = account.WantedTotal(), EndSeason = end });
+			connection.Notify(new Message.Module.Synchronize.UpdateWantedPoint() { Timestamp = end, Win = account.WantedWin, Lose = account.WantedLose, Score = account.WantedPoint });
 		}
 
 		public static int TotalStars(Account account)
