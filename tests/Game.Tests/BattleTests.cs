@@ -112,13 +112,16 @@ namespace Game.Tests
                     + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 2\n"
                     + "add Root _DebugAddUserLogbook\nset Root _DebugAddUserLogbook.id 1\nset Root _DebugAddUserLogbook.AddData true\nwait 1\n"
                     + "click InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickNextPage\nwait 2\n"
-                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickStart\n"
+                    + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick Normal/OnClickStart\nwait 1\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick Normal/OnClickStart\n"
                     + "until NarrationPanel\nwait 1\ntap\nwait 0.5\ndump\ntap\nwait 3\ndump\nclick DeckCoinSlot0\nwait 2\nclick ControllPanel\nuntil LogbookPanel\nwait 5\ndump");
                 string[] dumps = output.Split("> dump");
                 // The book opens on its cover and turns its pages both ways.
                 Assert.Contains("Name \"The First Voyage\"", dumps[1]);
                 Assert.Contains("Explain \"The story of Jack's first adventure\"", dumps[1]);
                 Assert.Contains("Name \"The Storm\"", dumps[2]);
+                // The locked chapter shows no start button, only the lock.
+                Assert.Contains("Unable\n          Locked", dumps[2]);
+                Assert.Contains("! nothing to click at Normal/OnClickStart", dumps[2]);
                 // The chapter's script tells its story once, then the fight begins.
                 Assert.Contains("DialogText \"Jack set out on his first voyage with a small ship and one friend.", dumps[3]);
                 Assert.DoesNotContain("NarrationPanel", dumps[4]);

@@ -5,8 +5,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The game modes, played from the start past the tutorial: the free mode, a challenge level and
-    /// a kept battle watched from its mail.
+    /// The game modes, played from the start past the tutorial: the free mode and its logbook, a
+    /// challenge level opened at the top level and a kept battle watched from its mail.
     /// </summary>
     public class ModeTests
     {
@@ -19,12 +19,15 @@ namespace Game.Tests
             {
                 PortTests.Player(1, 1000, 0);
                 string output = run.Play(ToStartSelect + "click StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnFreeMode\n"
-                    + "until InGameFreeModePanel\nwait 2\ndump\nclick InGameFreeModePanel/OnOpenLocalMapButtonClick\nuntil WorldMapPanel\nwait 1\n"
+                    + "until InGameFreeModePanel\nwait 2\ndump\nclick InGameFreeModePanel/OnLogbookButtonClick\nuntil LogbookPanel\nwait 3\ndump\nclick LogbookPanel/OnClickExit\nwait 4\n"
+                    + "click InGameFreeModePanel/OnOpenLocalMapButtonClick\nuntil WorldMapPanel\nwait 1\n"
                     + "click WorldMapPanel/OnFreeMode\nuntil InGameFreeModePanel\nwait 1\nclick InGameFreeModePanel/OnPortButtonClick\nuntil InPortPanel");
                 string sail = output.Split("> dump")[1];
                 Assert.Contains("InGameFreeModePanel\n      OnOpenLocalMapButtonClick", sail);
                 Assert.Contains("myShip", sail);
                 Assert.Contains("Character(Clone)", sail);
+                // The logbook the account signs in with opens on its cover.
+                Assert.Contains("Name \"The Captain's Log\"", output.Split("> dump")[2]);
                 Assert.Equal(2, output.Split("[SceneManager] loaded WorldmapScene").Length - 1);
                 Assert.True(output.LastIndexOf("[SceneManager] loaded PortScene") > output.LastIndexOf("[SceneManager] loaded InGameScene"));
             }
@@ -35,10 +38,13 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(12, 5000, 0);
-                string output = run.Play(ToStartSelect + "click StartSelectPanel/OnClickHgihkurd\nwait 2\ndump\nclick HgihkurdInfoPanel/LevelUp\nwait 1\ndump\n"
+                Account account = PortTests.Player(1, 5000, 0);
+                string output = run.Play("until InPortPanel\nwait 1\nclick InPortPanel/OnUserLevelUp\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\n"
+                    + "click StartSelectPanel/OnClickHgihkurd\nwait 2\ndump\nclick HgihkurdInfoPanel/LevelUp\nwait 1\ndump\n"
                     + "click HgihkurdInfoPanel/LevelDown\nwait 1\nclick HgihkurdInfoPanel/startBtn/OnClickNormalHgihkurdStart\nuntil InGameHgihkurdPaner\nwait 3\ndump");
                 string[] dumps = output.Split("> dump");
+                // The port's level button raises the captain to the top level, which opens the challenge.
+                Assert.Equal(12, account.UserLevel);
 
                 // Level 1: three stages, pirates at level 1, 100 gold; level 2 is locked until 1 is cleared.
                 Assert.Equal("1", PortTests.Number(dumps[1], "hgihkurdLevelImageText"));

@@ -291,8 +291,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The rules pirates management rests on, on the tables the patch loads: the list's sort orders,
-    /// the materials evolution, combination and awakening ask for, the enhance levels, and the
-    /// experience a training slot gives by the time it has run.
+    /// the materials evolution, combination and awakening ask for, the enhance levels, the
+    /// experience a training slot gives by the time it has run, and the levels up to the top cap.
     /// </summary>
     public class PiratesRuleTests
     {
@@ -314,6 +314,16 @@ namespace Game.Tests
             cards.Sort(Data.Card.LevelCompare);
             Assert.Equal(new[] { 1, 3, 2 }, cards.ConvertAll(card => card.schemadata.UID));
             Assert.Equal(new[] { 1, 2, 3 }, cards.ConvertAll(card => card.Level));
+        }
+
+        [Fact]
+        public void APirateGainsLevelsUpToTheTopCaptainLevelsCap()
+        {
+            Patched.Load();
+            System.Collections.ArrayList levels = TableDataManager.GetMetadatas<Metadata.UserLevel>();
+            int cap = ((Metadata.UserLevel)levels[levels.Count - 1]).PiratesLv;
+            Assert.Equal(cap, Data.Card.GetLevelByExp(Data.Card.GetMinExpByLevel(cap)));
+            Assert.True(Data.Card.GetMaxExpByLevel(cap) > Data.Card.GetMinExpByLevel(cap));
         }
 
         [Fact]

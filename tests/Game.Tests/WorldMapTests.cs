@@ -6,8 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, a golden enemy, another player's ship, the search, an extension battle
-    /// and a stage's start.
+    /// stars, the star reward, a golden enemy, another player's ship and its defence mail, the search,
+    /// an extension battle and a stage's start.
     /// </summary>
     public class WorldMapTests
     {
@@ -68,10 +68,13 @@ namespace Game.Tests
                 Account account = PortTests.Player(3, 1000, 60);
                 account.RegionStars[21] = 1;
                 const string golden = ToWorldMap + "click WorldMapPanel/OnInformation\nwait 1\nclick OnStartGodlenCash\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 3";
-                string output = run.Play(golden);
+                string output = run.Play(golden + "\nuntil InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel");
                 Assert.Equal(10, account.Currency.Cash);
-                Assert.Equal(21, account.RegionPlaying);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
+                // Won, it pays its 1000 gold and its reward (one gold more).
+                Assert.DoesNotContain("! ClearPanel did not appear", output);
+                Assert.Equal(1000 + 1000 + 1, account.Currency.Gold);
+                Assert.Equal(0, account.RegionPlaying);
 
                 output = run.Play(golden + "\ndump");
                 Assert.Equal(10, account.Currency.Cash);
@@ -80,7 +83,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnotherPlayersShipOnTheMapIsAttackedForARudder()
+        public void AnotherPlayersShipOnTheMapIsBeatenForWantedPointsAndTheBattleIsWatchedFromItsDefenceMail()
         {
             using (GameRun run = PlunderTests.Start())
             {
@@ -88,12 +91,21 @@ namespace Game.Tests
                 PlunderTests.Play(run, "bob", "until InPortPanel");
                 Account bob = PlunderTests.Account("bob");
                 bob.UserLevel = 3;
-                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[1]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[1]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+                    + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
-                Assert.Equal(PlunderTests.Account("alice").UserNo, bob.WorldPvPPlaying);
                 Assert.Equal(Accounts.RudderMax - 1, bob.Currency.Rudder);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
+                // The whole ship beaten: 100 wanted points at the first rank's rate, counted up on the clear.
+                Assert.Equal(100, bob.WantedPoint);
+                Assert.Equal("100", PortTests.Number(output, "FameCurNum"));
+
+                output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPDefenceMailTap\nwait 1\ndump\n"
+                    + "click Mail(Clone)/Replay\nuntil UIReplayPanel\nwait 1\ndump");
+                Assert.Contains("nameText \"" + bob.Name + "\"", output);
+                Assert.Contains("loseInfoText \"Damage 100/100\"", output);
+                Assert.Contains("enemyShip", output.Substring(output.LastIndexOf("> dump")));
             }
         }
 
@@ -122,9 +134,11 @@ namespace Game.Tests
                 Account account = PortTests.Player(3, 1000, 50);
                 run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4");
                 long seed = account.Regions[1000].Pos;
-                run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick WorldMapPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2\ndump");
                 Assert.Equal(40, account.Currency.Cash);
                 Assert.NotEqual(seed, account.Regions[1000].Pos);
+                // The old ships fade out and are gone; only the new placements stay.
+                Assert.Equal(4, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
             }
         }
 
@@ -165,6 +179,8 @@ namespace Game.Tests
             {
                 Account account = PortTests.Player(10, 1000, 0);
                 account.WantedPoint = 250;
+                account.WantedWin = 3;
+                Accounts.SignIn(Schema.Enums.Platform.Type.Google, "rival").WantedPoint = 400;
                 string output = run.Play(PortTests.ToPort + "click ResourcePanel/OnClickWantedPointInfoButton\nwait 1\nclick WantedPointInfoPanel/OnClickSeasonReward\nwait 1\ndump");
                 Assert.Equal("250", PortTests.Number(output, "wantedPointHaveText"));
                 Assert.Equal("300", PortTests.Number(output, "wantedPointNextText"));
@@ -172,6 +188,9 @@ namespace Game.Tests
                 Assert.Equal(9, Regex.Matches(output, "Rank\\(Clone\\) <wanted_bord_").Count);
                 Assert.Contains("Name \"Pirate Emperor\"", output);
                 Assert.Contains("characterImage <char_1003>", output.Substring(output.LastIndexOf("    WantedRewardPanel")));
+                // The ranking lists the players by their points; the board counts this player's wins.
+                Assert.Matches("nameText \"Pirate2\"\n(?:.*\n)*? *scoreText \"400\"\n(?:.*\n)*? *nameText \"Pirate1\"\n(?:.*\n)*? *scoreText \"250\"", output);
+                Assert.Contains("Win \"3 times\"", output);
             }
         }
 
