@@ -87,7 +87,7 @@ namespace Game.Tests
                 GuildOf("alice").Zones.Add(1);
                 string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColony\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnPrevButton\nwait 3\nclick WorldMapPanel/ShowColonyPanel\nwait 2\n"
                     + "click Content/GuildInfoSlot(Clone)[1]\nwait 1\nclick Member(Clone)/Attack\nwait 3\ndump\nclick InGameDeckPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil WorldMapPanel");
-                Assert.Contains("PvpTipText \"The battle begins with your first spell. Leave before it and the attack is not spent.\"", output);
+                Assert.Contains("PvpTipText \"The battle begins with your first shot or spell. Leave before it and the attack is not spent.\"", output);
                 Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.IndexOf("[SceneManager] loaded InGameScene")));
                 Assert.Equal(0, GuildOf("alice").Attacks[2]);
                 Assert.Equal(0, GuildOf("alice").Find(PlunderTests.Account("alice")).Attacks);

@@ -61,7 +61,7 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// The highest level of the user level table.
+		/// The highest level of the user level table, its last row.
 		/// </summary>
 		protected override void OnSetUserLevelToMax(Notifier notifier, SetUserLevelToMax msg)
 		{
