@@ -445,7 +445,7 @@ public partial class Character
 			}
 		}
 		SetCurAi(Enums.CardMeta.AI.Search);
-		cautionState = true;
+		cautionState = curStage == homeStage;
 	}
 	#endregion
 

@@ -27,7 +27,7 @@ public class GlobalSave : MonoBehaviour
 	public int RegionEnemyLvPlus = 0;
 	public int RegionEnemyRankPlus = 0;
 
-	public Schema.Data.Preset pvpShipData;
+	public Schema.Data.Preset pvpShipData = new Schema.Data.Preset();
 	public List<Schema.Data.Character> listPvpCharacter;
 	public int pvpIdx;
 	public int pvpRegion;

@@ -58,8 +58,8 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                // A meteor caller stays aboard while a hooking shooter is fired onto the enemy's deck.
-                Crew(1106, 1104);
+                // A meteor caller stays aboard while a shooter is fired onto the enemy's deck.
+                Crew(1106, 1102);
                 string output = run.Play(ToStage + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil FX_Skill_Bullet(Clone)\nuntil FX_Skill_Meteor(Clone)");
                 Assert.DoesNotContain("did not appear", output);
                 Assert.DoesNotContain("Exception", output);
