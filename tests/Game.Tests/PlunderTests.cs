@@ -95,6 +95,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AComputerShipFoundByTheSearchIsAttacked()
+        {
+            using (GameRun run = Start())
+            {
+                Play(run, "bob", "until InPortPanel");
+                Carry(Account("bob"), 300, 10);
+                Account("bob").Currency.Gold = 5000;
+
+                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+                Assert.DoesNotContain("Exception", output);
+                Assert.Equal(2, Account("bob").PlunderNpc);
+            }
+        }
+
+        [Fact]
         public void AnAttackedPlayerFindsTheAttackInTheDefenceMail()
         {
             using (GameRun run = Start())
