@@ -60,6 +60,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASoldPirateIsBroughtBackFromTheCollectionForItsRanksPrice()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 1000, 0);
+                string output = run.Play(PiratesTests.ToManage + "click PirateCoin0\nwait 2\nclick OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nback\nwait 1\nback\nwait 1\nclick InPortPanel/OnClickCollectionButton\nwait 2\nclick Card(Clone)[1]\nwait 1\nclick SimpleCardInfoPanel/OnClickCollectionRevive\nwait 1\ndump\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
+                Assert.Contains("Text \"Bring this pirate back for 1000 gold?\"", output);
+                Assert.Contains(account.Cards, card => card.Id == 1002);
+                Assert.Equal(1100 - 1000, account.Currency.Gold);
+            }
+        }
+
+        [Fact]
         public void APurchaseWithMoneyIsLeftUnpaidAndGrantsNothing()
         {
             using (GameRun run = new GameRun())

@@ -219,6 +219,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMemberIsFoughtInAFriendlyMatchThatCountsNowhere()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
+                foreach (Account account in new[] { alice, bob })
+                    account.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = account.Cards[0].UID } } });
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickAmity\nclick FriendlyPanel/OnClickPvc\nuntil InGameDeckPanel\nwait 1\ndump\nuntil ClearPanel\nclick ClearPanel/OnClickNext\nuntil ColosseumInfoPanel");
+                Assert.Contains("EnemyNick \"Pirate2\"", output);
+                Assert.Contains("ClearPanel", output.Substring(output.LastIndexOf("> until ClearPanel")));
+                Assert.Equal(0, alice.ColosseumScore + alice.ColosseumWin + alice.ColosseumLose);
+                Assert.Equal(Accounts.TicketMax, alice.Currency.Ticket);
+            }
+        }
+
+        [Fact]
         public void AnArenaRunIsFoughtToItsEndAndPaysItsGold()
         {
             using (GameRun run = Start("alice"))

@@ -59,7 +59,7 @@ namespace GameServer.Modules
 			return win ? score + Tables.Int(grade, "Winpoint") : Math.Max(0, score - Tables.Int(grade, "Losepoint"));
 		}
 
-		static List<Schema.Data.Character> Deck(Account account)
+		public static List<Schema.Data.Character> Deck(Account account)
 		{
 			List<Schema.Data.Character> deck = new List<Schema.Data.Character>();
 			Schema.Data.Preset preset = account.Presets.Find(p => p.Slot == Enums.PresetType.ColosseumAutoBattle);

@@ -149,5 +149,19 @@ namespace GameServer.Modules
 				return account.AddCard(id, count);
 			return new Schema.Data.Character() { Id = id, Level = 1, Count = count };
 		}
+
+		/// <summary>
+		/// A friendly colosseum match against another player (the only kind the client asks for)
+		/// costs nothing and counts nowhere: the crew is the other player's colosseum deck, none for
+		/// a player unknown or without one.
+		/// </summary>
+		protected override void OnExhibitionMatchStart(Notifier notifier, ExhibitionMatchStart msg)
+		{
+			Account target = Accounts.ByNo(msg.Target);
+			ExhibitionMatchStart reply = new ExhibitionMatchStart() { Type = msg.Type, Target = msg.Target, Preset = new Schema.Data.Preset() };
+			if (target != null)
+				reply.Preset.AllCharacters = Colosseum.Deck(target);
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
 	}
 }

@@ -236,6 +236,26 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
+		/// A pirate of the collection the account no longer holds joins it again for the Config
+		/// Revival price of its rank (Ranks: CURRENCY:PRICE for rank 1, 2, ... separated by ';').
+		/// </summary>
+		protected override void OnReviveCollection(Notifier notifier, ReviveCollection msg)
+		{
+			Account account = Accounts.Of(notifier);
+			ReviveCollection reply = new ReviveCollection() { Id = msg.Id, Currency = account.Currency };
+			XElement card = Tables.Row("Card", msg.Id);
+			XElement ranks = Tables.Rows("Config").Find(r => (string)r.Attribute("Group") == "Revival" && (string)r.Attribute("Name") == "Ranks");
+			string[] prices = ranks != null ? ((string)ranks.Attribute("Value")).Split(';') : new string[0];
+			int rank = card != null ? Tables.Int(card, "Rank") : 0;
+			string[] price = rank >= 1 && rank <= prices.Length ? prices[rank - 1].Split(':') : null;
+			if (price == null || !account.Collected.Contains(msg.Id) || account.Cards.Exists(c => c.Id == msg.Id) || !Pay(account, price[0], int.Parse(price[1])))
+				reply.Result = (ReviveCollection.ErrorCode)1;
+			else
+				reply.Character = account.AddCard(msg.Id);
+			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
 		/// A purchase with money counts only with the store's signature on its receipt, which no
 		/// purchase made here carries: it is refused and nothing is granted.
 		/// </summary>
