@@ -42,6 +42,8 @@ namespace GameServer
 		public int WorldPvPPlaying = 0;
 		public List<int> Achieved = new List<int>();
 		public List<int> Collected = new List<int>();
+		public List<Mission> Missions = new List<Mission>();
+		public Dictionary<int, long> MissionsBegun = new Dictionary<int, long>();
 		public int WantedPoint = 0;
 		public ushort WantedWin = 0;
 		public ushort WantedLose = 0;

@@ -203,15 +203,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AColosseumMatchIsFoughtToItsEndAndItsPointsShown()
+        public void AColosseumMatchIsFoughtToItsEndAndItsPointsShownAndTheDaysMissionPaid()
         {
             using (GameRun run = Start("alice", "bob"))
             {
                 Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
                 alice.UserLevel = 8;
                 bob.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = bob.Cards[0].UID } } });
-                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickStart\n" + Deck + "click ColosseumInfoPanel/OnClickStart\nuntil ColoClearPanel\nwait 3\ndump");
-                Assert.Contains("scoreText \"20\"", output.Substring(output.LastIndexOf("ColoClearPanel")));
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickStart\n" + Deck + "click ColosseumInfoPanel/OnClickStart\nuntil ColoClearPanel\nwait 3\ndump\nclick ColoClearPanel/OnClickNext\nuntil ColosseumInfoPanel\nback\nwait 1\nclick InPortPanel/OnAchievement\nwait 1\nclick Slot(Clone)/OnClickReward\nwait 1\ndump");
+                Assert.Contains("scoreText \"20\"", output.Substring(output.IndexOf("ColoClearPanel")));
+                Assert.Contains("Progress \"1 / 1\"", output);
+                Assert.Contains("Text \"You received the reward.\"", output);
+                Assert.Equal(100 + 1, alice.Currency.Cash);
                 Assert.Equal(20, alice.ColosseumScore);
                 Assert.Equal(1, alice.ColosseumWin);
                 Assert.Equal(Accounts.TicketMax - 1, alice.Currency.Ticket);

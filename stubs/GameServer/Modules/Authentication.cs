@@ -102,6 +102,7 @@ namespace GameServer.Modules
 			WorldMap.SendWanted(account, (Connection)notifier.Sender);
 			Shop.SignIn((Connection)notifier.Sender);
 			Synchronize.RewardDaily((Connection)notifier.Sender);
+			Synchronize.SendMissions(account, (Connection)notifier.Sender);
 		}
 
 		/// <summary>

@@ -122,7 +122,10 @@ namespace GameServer.Modules
 			{
 				account.ColosseumScore = Score(account.ColosseumScore, msg.Win);
 				if (msg.Win)
+				{
 					account.ColosseumWin++;
+					Synchronize.Count(account, "Colosseum", 1);
+				}
 				else
 					account.ColosseumLose++;
 				account.ColosseumOpponent = 0;

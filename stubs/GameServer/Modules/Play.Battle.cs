@@ -56,6 +56,7 @@ namespace GameServer.Modules
 				account.RegionStars.TryGetValue(reply.Id, out best);
 				account.RegionStars[reply.Id] = Math.Max(best, msg.Stars);
 				WorldMap.Cleared(account, reply.Id);
+				Synchronize.Count(account, "Region", 1);
 				account.Currency.Gold += Tables.Int(region, "Gold");
 				if (Tables.Int(region, "Reward") != 0)
 					reply.Rewards.Add(Reward(account, Tables.Int(region, "Reward"), 1));

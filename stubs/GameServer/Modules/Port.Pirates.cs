@@ -265,6 +265,7 @@ namespace GameServer.Modules
 				if (grade < Tables.Rows("Rank").Count && random.Next(100) < Tables.Int(row, "NextRankPER"))
 					grade++;
 				reply.Character = NewCard(account, first.Id, grade);
+				Synchronize.Count(account, "Compose", 1);
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
