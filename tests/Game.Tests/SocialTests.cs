@@ -203,18 +203,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AColosseumMatchIsFoughtToItsEndAndItsPointsShown()
+        public void AColosseumMatchIsFoughtToItsEndAndItsPointsShownAndTheDaysMissionPaid()
         {
             using (GameRun run = Start("alice", "bob"))
             {
                 Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
                 alice.UserLevel = 8;
                 bob.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = bob.Cards[0].UID } } });
-                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickStart\n" + Deck + "click ColosseumInfoPanel/OnClickStart\nuntil ColoClearPanel\nwait 3\ndump");
-                Assert.Contains("scoreText \"20\"", output.Substring(output.LastIndexOf("ColoClearPanel")));
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickStart\n" + Deck + "click ColosseumInfoPanel/OnClickStart\nuntil ColoClearPanel\nwait 3\ndump\nclick ColoClearPanel/OnClickNext\nuntil ColosseumInfoPanel\nback\nwait 1\nclick InPortPanel/OnAchievement\nwait 1\nclick Slot(Clone)/OnClickReward\nwait 1\ndump");
+                Assert.Contains("scoreText \"20\"", output.Substring(output.IndexOf("ColoClearPanel")));
+                Assert.Contains("Progress \"1 / 1\"", output);
+                Assert.Contains("Text \"You received the reward.\"", output);
+                Assert.Equal(100 + 1, alice.Currency.Cash);
                 Assert.Equal(20, alice.ColosseumScore);
                 Assert.Equal(1, alice.ColosseumWin);
                 Assert.Equal(Accounts.TicketMax - 1, alice.Currency.Ticket);
+            }
+        }
+
+        [Fact]
+        public void AMemberIsFoughtInAFriendlyMatchThatCountsNowhere()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
+                Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
+                foreach (Account account in new[] { alice, bob })
+                    account.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = account.Cards[0].UID } } });
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickAmity\nclick FriendlyPanel/OnClickPvc\nuntil InGameDeckPanel\nwait 1\ndump\nuntil ClearPanel\nclick ClearPanel/OnClickNext\nuntil ColosseumInfoPanel");
+                Assert.Contains("EnemyNick \"Pirate2\"", output);
+                Assert.Contains("ClearPanel", output.Substring(output.LastIndexOf("> until ClearPanel")));
+                Assert.Equal(0, alice.ColosseumScore + alice.ColosseumWin + alice.ColosseumLose);
+                Assert.Equal(Accounts.TicketMax, alice.Currency.Ticket);
             }
         }
 
