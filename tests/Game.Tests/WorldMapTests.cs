@@ -60,6 +60,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopLevelsMapHasItsEnemiesAndExtensionAndAStageStartsThere()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(12, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnNextButton\nwait 4\ndump\nclick worldmap_12/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("Dialog \"Dragon Sea\"", output);
+                Assert.Contains("map_ext_3", output);
+                Assert.Equal(121, account.RegionPlaying);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
         public void ARegionsStagesShowTheirStars()
         {
             using (GameRun run = new GameRun())
