@@ -121,7 +121,7 @@ namespace Game.Tests
                 PlunderTests.Play(run, "bob", "until InPortPanel");
                 Account bob = PlunderTests.Account("bob");
                 bob.UserLevel = 3;
-                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[1]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[2]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
                     + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
