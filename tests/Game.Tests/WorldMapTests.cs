@@ -60,6 +60,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheTopLevelsMapHasItsEnemiesAndExtensionAndAStageStartsThere()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(12, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnNextButton\nwait 4\ndump\nclick worldmap_12/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                Assert.Contains("Dialog \"Dragon Sea\"", output);
+                Assert.Contains("map_ext_3", output);
+                Assert.Equal(121, account.RegionPlaying);
+                Assert.Contains("[SceneManager] loaded InGameScene", output);
+            }
+        }
+
+        [Fact]
         public void ARegionsStagesShowTheirStars()
         {
             using (GameRun run = new GameRun())
@@ -107,7 +121,7 @@ namespace Game.Tests
                 PlunderTests.Play(run, "bob", "until InPortPanel");
                 Account bob = PlunderTests.Account("bob");
                 bob.UserLevel = 3;
-                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[1]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[2]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
                     + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
