@@ -433,13 +433,13 @@ namespace Enums
 
 	public enum ShopType
 	{
-		Rudder,
-		Ticket,
+		Rudder = 3,
+		Ticket = 4,
 	}
 
 	public enum BuyType
 	{
-		Ticket,
+		Ticket = 1,
 	}
 
 	/// <summary>
