@@ -119,7 +119,7 @@ namespace Game.Tests
                 Assert.Contains("\"You joined the guild.\"", joined);
                 Assert.Contains("nameText \"Pirate2\"", joined);
 
-                string output = PlunderTests.Play(run, "alice", ToGuild + "dump\nclick Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickGuildGradeUp\nwait 1\ndump");
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click OnClickArenaTap\nwait 1\nclick OnClickGuildTap\nwait 1\ndump\nclick Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickGuildGradeUp\nwait 1\ndump");
                 Assert.Contains("nameText \"Pirate2\"", output);
                 Assert.Contains("Grade \"Member\"", output);
                 Assert.Contains("\"The grade was changed.\"", output);
