@@ -26,12 +26,14 @@ namespace Game.Tests
         {
             using (GameRun run = PlunderTests.Start())
             {
-                string output = PlunderTests.Play(run, "alice", ToMapTool + "click MaptoolMainPanel/OnCharacterButtonClick\nwait 1\ndump\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\n" + Save);
+                string output = PlunderTests.Play(run, "alice", ToMapTool + "click MaptoolMainPanel/OnCharacterButtonClick\nwait 1\ndump\nclick OnToggleLance\nclick OnToggleAll\nclick OnToggleLance\ndump\nclick OnToggleAll\nclick MapToolCharacterListPanel/List/Slot(Clone)\nwait 1\n" + Save);
                 Assert.Contains("[SceneManager] loaded MapToolScene", output);
                 Assert.Contains("OnBattleMySelf", output);
                 Assert.Equal(1, CrewOnShip(output));
                 Assert.Contains("Slot(Clone)", output);
                 Assert.Contains("characterImage <char_1002>", output);
+                Assert.Contains("OnToggleLance <m_Sprite> [on]", output);
+                Assert.DoesNotContain(" Slot <m_Sprite>", output);
                 // Left with a pirate picked but not placed, the tool closes to the port.
                 Assert.Contains("[SceneManager] loaded PortScene", output);
                 Assert.DoesNotContain("Exception", output);
