@@ -51,8 +51,9 @@ namespace Game.Tests
             {
                 Account account = PortTests.Player(3, 1000, 0);
                 string output = run.Play(ToWorldMap + "click WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\ndump\n"
-                    + "click BattleInfoPanel/OnClickStart\nwait 3");
+                    + "click BattleInfoPanel/OnClickRewardList\nwait 1\nclick RewardListPanel/OnClickClose\nclick BattleInfoPanel/OnClickStart\nwait 3");
                 Assert.Contains("BattleInfoPanel", output);
+                Assert.DoesNotContain("[Exception]", output);
                 Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
                 Assert.InRange(account.RegionPlaying, 11, 13);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
