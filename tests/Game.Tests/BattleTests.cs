@@ -38,7 +38,9 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = Crew(1001, 1002);
-                string output = run.Play(ToStage + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel");
+                string output = run.Play(ToStage + "click InGameDeckPanel/OnAskBtn\nwait 1\ndump\nclick StarShipInfoPanel/OnClickClose\nwait 1\n"
+                    + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel");
+                Assert.Contains("Time \"3 shots or fewer\"", output);
                 // One shot wins all three stars (sent as 4); the stage pays its 100 gold, its reward
                 // (one gold more) and its experience to both pirates aboard.
                 KeyValuePair<int, int> stars = Assert.Single(account.RegionStars);
