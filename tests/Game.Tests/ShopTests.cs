@@ -65,7 +65,9 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = PortTests.Player(3, 1000, 100);
-                string output = run.Play(ToShop + "click Tabs/Tab1\nwait 1\ndump\nclick BuyButtons/Buy2\nwait 2");
+                string output = run.Play(ToShop + "click Tabs/Tab1\nwait 1\ndump\nclick BuyButtons/Buy2\nwait 2\nclick Tabs/Tab2\nwait 1\nclick ResourcePanel/RudderPlusClick\nwait 1\ndump");
+                Assert.DoesNotContain("[Exception]", output);
+                Assert.Contains("NameTapTitle_Shop \"Rudders\"", output.Substring(output.LastIndexOf("> dump")));
                 Assert.Contains("priceText \"T-$0.99\"", output);
                 Assert.Contains("[Billing] cash_100_g not paid", output);
                 Assert.Contains("[PURCHASE] Fail", output);
@@ -96,8 +98,9 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = PortTests.Player(3, 1000, 200);
-                string output = run.Play(ToCoins + "click Packs/Pack1\nclick BuyButtons/Buy0\n" + Buy + "wait 2\nclick CoinBord/Premium/Coin0\nwait 1\n"
+                string output = run.Play(ToCoins + "click Packs/Pack1\nclick PirateCoinShopPanel/OnPremiumPackList\nwait 1\ndump\nclick RetryBoostPanel/OnClickClose\nwait 1\nclick BuyButtons/Buy0\n" + Buy + "wait 2\nclick CoinBord/Premium/Coin0\nwait 1\n"
                     + "click RefreshBtn\nwait 1\ndump\nclick PremiumRetryBoostPanel/OnRetryBoost\nwait 2\ndump");
+                Assert.Contains("Text \"Pirates a premium coin may hold\"", output);
                 Assert.Contains("text \"2 draws left\"", output);
                 Assert.Contains("priceText \"30\"", output);
                 Assert.Contains("text \"1 draws left\"", output);
