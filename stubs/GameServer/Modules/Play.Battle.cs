@@ -57,17 +57,26 @@ namespace GameServer.Modules
 				account.RegionStars[reply.Id] = Math.Max(best, msg.Stars);
 				WorldMap.Cleared(account, reply.Id);
 				Synchronize.Count(account, "Region", 1);
-				account.Currency.Gold += Tables.Int(region, "Gold");
-				if (Tables.Int(region, "Reward") != 0)
-					reply.Rewards.Add(Reward(account, Tables.Int(region, "Reward"), 1));
-				foreach (Schema.Data.Character card in Crew(account))
-				{
-					card.Exp += Tables.Int(region, "EXP");
-					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
-				}
+				Pay(account, region, reply.Rewards, reply.SyncExps);
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// A won battle's row pays its gold and its reward card to the account and its experience to
+		/// each pirate of the crew.
+		/// </summary>
+		static void Pay(Account account, XElement row, List<Schema.Data.Character> rewards, List<Schema.Data.SyncExp> exps)
+		{
+			account.Currency.Gold += Tables.Int(row, "Gold");
+			if (Tables.Int(row, "Reward") != 0)
+				rewards.Add(Reward(account, Tables.Int(row, "Reward"), 1));
+			foreach (Schema.Data.Character card in Crew(account))
+			{
+				card.Exp += Tables.Int(row, "EXP");
+				exps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
+			}
 		}
 
 		/// <summary>

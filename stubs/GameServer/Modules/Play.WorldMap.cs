@@ -58,14 +58,7 @@ namespace GameServer.Modules
 				XElement extension = extensions[account.ExtensionPlaying - 1];
 				account.ExtensionPlaying = 0;
 				account.ExtensionCount++;
-				account.Currency.Gold += Tables.Int(extension, "Gold");
-				if (Tables.Int(extension, "Reward") != 0)
-					reply.Rewards.Add(Reward(account, Tables.Int(extension, "Reward"), 1));
-				foreach (Schema.Data.Character card in Crew(account))
-				{
-					card.Exp += Tables.Int(extension, "EXP");
-					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
-				}
+				Pay(account, extension, reply.Rewards, reply.SyncExps);
 				if (account.ExtensionCount >= extensions.Count && Tables.Row("WorldMap", "Num", account.UserLevel + 1) != null)
 				{
 					account.UserLevel++;
@@ -119,14 +112,7 @@ namespace GameServer.Modules
 				int stars;
 				account.RegionStars.TryGetValue(msg.Id, out stars);
 				reply.Stars = Math.Max(1, stars);
-				account.Currency.Gold += Tables.Int(enemy, "Gold");
-				if (Tables.Int(enemy, "Reward") != 0)
-					reply.Rewards.Add(Reward(account, Tables.Int(enemy, "Reward"), 1));
-				foreach (Schema.Data.Character card in Crew(account))
-				{
-					card.Exp += Tables.Int(enemy, "EXP");
-					reply.SyncExps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
-				}
+				Pay(account, enemy, reply.Rewards, reply.SyncExps);
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
