@@ -173,6 +173,11 @@ public class AssetBundleManager : MonoBehaviour
 			download = WWW.LoadFromCacheOrDownload(url, hash);
 		}
 		m_DownloadingWWWs.Add(assetBundleName, download);
+		if (!isLoadingAssetBundleManifest && m_AssetBundleManifest != null)
+		{
+			foreach (string dependency in m_AssetBundleManifest.GetAllDependencies(assetBundleName))
+				LoadAssetBundle(dependency, false);
+		}
 	}
 
 	public static object Load(string assetBundleName, string assetName)

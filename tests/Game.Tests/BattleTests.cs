@@ -66,6 +66,13 @@ namespace Game.Tests
                 Assert.DoesNotContain("did not appear", output);
                 Assert.DoesNotContain("Exception", output);
             }
+            using (GameRun run = new GameRun())
+            {
+                // A pirate whose skill moves him plays its animation from the skill bundles.
+                Crew(1118);
+                string output = run.Play(ToStage + "click DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nwait 10");
+                Assert.DoesNotContain("[Error]", output);
+            }
         }
 
         [Fact]
