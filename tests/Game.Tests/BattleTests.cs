@@ -81,13 +81,15 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Crew(1001, 1002);
-                string output = run.Play(ToStage + "click InGameDeckPanel/OnSpell0\nclick ControllPanel\nwait 0.5\ndump\nclick ControllPanel\nclick ControllPanel\nclick ControllPanel\nwait 1\ndump");
+                string output = run.Play(ToStage + "click InGameDeckPanel/OnSpell0\nclick ControllPanel\nwait 0.5\ndump\nclick ControllPanel\nclick ControllPanel\nclick ControllPanel\nwait 1\ndump\nclick InGameDeckPanel/OnSpell1\nclick ControllPanel\nwait 1");
                 string[] dumps = output.Split("> dump");
                 // The chosen heal is cast at each tap for 3 of the ship's 10 mana, until less than
                 // that is left.
                 Assert.Contains("FX_Spell_Heal(Clone)", dumps[1]);
                 Assert.Equal("7", PortTests.Number(dumps[1], "SpellMana"));
                 Assert.Equal("1", PortTests.Number(dumps[2], "SpellMana"));
+                // The ship holds no second spell to choose.
+                Assert.DoesNotContain("[Exception]", output);
             }
         }
 
