@@ -142,8 +142,8 @@ public class AssetBundleManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Starts the download of a bundle unless it is loaded or on its way. A bundle that is not in
-	/// the cache yet is counted in m_NonCached until its download ends.
+	/// Starts the download of a bundle and of the bundles it depends on unless loaded or on their
+	/// way. A bundle that is not in the cache yet is counted in m_NonCached until its download ends.
 	/// </summary>
 	public static void LoadAssetBundle(string assetBundleName, bool isLoadingAssetBundleManifest)
 	{
@@ -173,6 +173,9 @@ public class AssetBundleManager : MonoBehaviour
 			download = WWW.LoadFromCacheOrDownload(url, hash);
 		}
 		m_DownloadingWWWs.Add(assetBundleName, download);
+		if (!isLoadingAssetBundleManifest && m_AssetBundleManifest != null)
+			foreach (string dependency in m_AssetBundleManifest.GetAllDependencies(assetBundleName))
+				LoadAssetBundle(dependency, false);
 	}
 
 	public static object Load(string assetBundleName, string assetName)

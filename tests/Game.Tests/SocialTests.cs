@@ -103,6 +103,7 @@ namespace Game.Tests
                 Assert.Contains("\"A guild name has 2 to 12 letters.\"", output);
                 Assert.Contains("guildNameText \"Sea Wolves\"", output);
                 Assert.Contains("Grade \"Master\"", output);
+                Assert.DoesNotContain("[Error]", output);
                 Assert.Equal("Sea Wolves", GuildOf("alice").Name);
                 Assert.Equal(10000, PlunderTests.Account("alice").Currency.Gold);
             }

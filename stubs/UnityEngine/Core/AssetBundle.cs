@@ -47,6 +47,7 @@ namespace UnityEngine
     public class AssetBundleManifest : Object
     {
         internal Dictionary<string, string> m_Hashes = new Dictionary<string, string>();
+        internal Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>();
 
         internal static AssetBundleManifest Parse(string text)
         {
@@ -57,6 +58,7 @@ namespace UnityEngine
                 if (parts.Length == 0 || parts[0].StartsWith("#"))
                     continue;
                 manifest.m_Hashes[parts[0]] = parts.Length > 1 ? parts[1] : "0";
+                manifest.m_Dependencies[parts[0]] = parts.Length > 2 ? parts[2..] : new string[0];
             }
             return manifest;
         }
@@ -65,6 +67,12 @@ namespace UnityEngine
         {
             string hash;
             return Hash128.Parse(m_Hashes.TryGetValue(assetBundleName, out hash) ? hash : "0");
+        }
+
+        public string[] GetAllDependencies(string assetBundleName)
+        {
+            string[] dependencies;
+            return m_Dependencies.TryGetValue(assetBundleName, out dependencies) ? dependencies : new string[0];
         }
     }
 
