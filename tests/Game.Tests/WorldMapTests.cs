@@ -136,6 +136,8 @@ namespace Game.Tests
                     + "click Mail(Clone)/Replay\nuntil UIReplayPanel\nwait 1\ndump");
                 Assert.Contains("nameText \"" + bob.Name + "\"", output);
                 Assert.Contains("loseInfoText \"Damage 100/100\"", output);
+                Assert.DoesNotContain("winText", output);
+                Assert.Contains("Receive <m_Sprite> [button]", output);
                 Assert.Contains("enemyShip", output.Substring(output.LastIndexOf("> dump")));
             }
         }

@@ -144,8 +144,8 @@ namespace GameServer.Modules
 		/// The end of the world PvP battle started: more than half of the attacked ship beaten (Stars is
 		/// the percentage) wins. The winner gains that percentage (of a loss, the rest) times the
 		/// attacker's wanted rank Rate in percent as wanted points and the loser loses as many (down
-		/// to 0). The battle is kept, and the attacked player finds it in a defence mail. Any other
-		/// clear is refused.
+		/// to 0). The battle is kept, and the attacked player finds it in a defence mail that offers the
+		/// revenge. Any other clear is refused.
 		/// </summary>
 		protected override void OnWorldPvPClearEx(Notifier notifier, WorldPvPClearEx msg)
 		{
@@ -169,7 +169,7 @@ namespace GameServer.Modules
 			winner.WantedWin++;
 			loser.WantedPoint -= Math.Min(points, loser.WantedPoint);
 			loser.WantedLose++;
-			target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Defence|{1}|{2}|0|{3}|100", reply.Win ? "L" : "W", account.Name, account.UserLevel, reply.Stars), 0, 0).Replay = Accounts.KeepReplay(msg.Replay);
+			target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Defence|{1}|{2}|0|{3}|100", reply.Win ? "L" : "W", account.Name, account.UserLevel, reply.Stars), account.UserNo, 0).Replay = Accounts.KeepReplay(msg.Replay);
 			reply.IntervalPoint = reply.Win ? points : 0;
 			reply.WantedPoint = account.WantedTotal();
 			reply.Currency = account.Currency;
