@@ -63,11 +63,13 @@ namespace Game.Tests
                 PlunderTests.Play(run, "alice", PlunderTests.SaveShip);
                 Account alice = PlunderTests.Account("alice");
                 Schema.Data.Mail mail = PlunderTests.Account("bob").AddMail(Schema.Enums.Mail.Type.PVP, "L||Defence|" + alice.Name + "|3|0|40|100", alice.UserNo, 0);
-                string output = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPDefenceMailTap\nwait 1\ndump\nclick Mail(Clone)/Receive\nwait 3");
+                string output = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPDefenceMailTap\nwait 1\ndump\nclick Mail(Clone)/Receive\nuntil InGameDeckPanel\nwait 3\n"
+                    + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel");
                 Assert.Contains("Receive <m_Sprite> [button]", output);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
+                Assert.DoesNotContain("ClearPanel did not appear", output);
                 Assert.Equal(-alice.UserNo, mail.Attach);
-                Assert.Equal(alice.UserNo, PlunderTests.Account("bob").WorldPvPPlaying);
+                Assert.Equal(100, PlunderTests.Account("bob").WantedPoint);
             }
         }
 

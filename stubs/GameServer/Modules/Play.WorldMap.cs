@@ -145,14 +145,14 @@ namespace GameServer.Modules
 		/// the percentage) wins. The winner gains that percentage (of a loss, the rest) times the
 		/// attacker's wanted rank Rate in percent as wanted points and the loser loses as many (down
 		/// to 0). The battle is kept, and the attacked player finds it in a defence mail that offers the
-		/// revenge. Any other clear is refused.
+		/// revenge. A clear with no battle under way (a revenge sends no Idx) is refused.
 		/// </summary>
 		protected override void OnWorldPvPClearEx(Notifier notifier, WorldPvPClearEx msg)
 		{
 			Account account = Accounts.Of(notifier);
 			Account target = Accounts.ByNo(account.WorldPvPPlaying);
 			WorldPvPClearEx reply = new WorldPvPClearEx() { Idx = msg.Idx, Region = msg.Region };
-			if (target == null || msg.Idx != account.WorldPvPPlaying)
+			if (target == null)
 			{
 				reply.Result = (WorldPvPClearEx.ErrorCode)1;
 				notifier.Sender.Response(notifier.Handle, reply);
