@@ -21,8 +21,8 @@ namespace Game.Tests
                 Accounts.NewAccountTutorialStep = 9999;
                 const string patch = "until PatchScene\nwatch PatchScene/Progress\nuntil PortScene";
                 string first = run.Play(patch);
-                Assert.Contains("~ PatchScene/Progress \"D o w n l o a d i n g.       0 /    16\"", first);
-                Assert.Contains("16 /    16\"", first);
+                Assert.Contains("~ PatchScene/Progress \"D o w n l o a d i n g.       0 /    17\"", first);
+                Assert.Contains("17 /    17\"", first);
                 Assert.Contains("~ PatchScene/Progress \"Loading Metadata", first);
                 Assert.Contains("~ PatchScene/Progress \"Welcome!\"", first);
                 Assert.Contains("loaded PortScene", first);
