@@ -1110,6 +1110,7 @@ namespace Scene
         /// </summary>
         public override void PreSceneExit(Type nextScene, Base.Option nextSceneOption)
         {
+            StageEventManager.Instance.TerminateEvent();
             switch (state)
             {
                 case GameState.Battle:
