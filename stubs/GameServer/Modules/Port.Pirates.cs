@@ -532,13 +532,24 @@ namespace GameServer.Modules
 			else
 			{
 				account.Cards.Remove(item);
-				for (int i = 0; i < 10; i++)
-				{
-					if (Tables.Int(box, "Reward_" + i) != 0)
-						reply.Characters.Add(Play.Reward(account, Tables.Int(box, "Reward_" + i), 1));
-				}
+				foreach (int reward in BoxRewards(box))
+					reply.Characters.Add(Play.Reward(account, reward, 1));
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
+		}
+
+		/// <summary>
+		/// The reward cards a BoxItem row names (Reward_0 to Reward_9).
+		/// </summary>
+		static List<int> BoxRewards(XElement box)
+		{
+			List<int> rewards = new List<int>();
+			for (int i = 0; i < 10; i++)
+			{
+				if (Tables.Int(box, "Reward_" + i) != 0)
+					rewards.Add(Tables.Int(box, "Reward_" + i));
+			}
+			return rewards;
 		}
 
 		/// <summary>
@@ -551,12 +562,7 @@ namespace GameServer.Modules
 			Schema.Data.Character item = Find(account, msg.UID);
 			XElement box = Type(item) == "RandomBox" ? Tables.Row("BoxItem", Column(item, "Cost")) : null;
 			UseRandomBoxItem reply = new UseRandomBoxItem() { UID = msg.UID, Currency = account.Currency };
-			List<int> rewards = new List<int>();
-			for (int i = 0; box != null && i < 10; i++)
-			{
-				if (Tables.Int(box, "Reward_" + i) != 0)
-					rewards.Add(Tables.Int(box, "Reward_" + i));
-			}
+			List<int> rewards = box != null ? BoxRewards(box) : new List<int>();
 			if (rewards.Count == 0)
 			{
 				reply.Result = UseRandomBoxItem.ErrorCode.MetadataNotExist;

@@ -236,24 +236,33 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
+		/// The players by their total, highest first (equal totals share a rank), into infos; returns
+		/// the account's own rank.
+		/// </summary>
+		static int Ranking(Account account, Func<Account, long> total, List<Schema.Data.PersanlRankingItem> infos)
+		{
+			List<Account> ranked = new List<Account>(Accounts.All);
+			ranked.Sort((a, b) => total(b).CompareTo(total(a)));
+			foreach (Account other in ranked)
+			{
+				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
+				item.Rank = ranked.FindIndex(a => total(a) == total(other)) + 1;
+				item.Total = total(other);
+				infos.Add(item);
+			}
+			return ranked.FindIndex(a => total(a) == total(account)) + 1;
+		}
+
+		/// <summary>
 		/// Players by their wanted points (with their world PvP wins and losses), with the asker's own
 		/// rank and that rank as a percentage of the players.
 		/// </summary>
 		protected override void OnPersnalWantedRanking(Notifier notifier, PersnalWantedRanking msg)
 		{
 			Account account = Accounts.Of(notifier);
-			List<Account> ranked = new List<Account>(Accounts.All);
-			ranked.Sort((a, b) => b.WantedPoint.CompareTo(a.WantedPoint));
 			PersnalWantedRanking reply = new PersnalWantedRanking();
-			foreach (Account other in ranked)
-			{
-				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
-				item.Rank = ranked.FindIndex(a => a.WantedPoint == other.WantedPoint) + 1;
-				item.Total = other.WantedTotal();
-				reply.Infos.Add(item);
-			}
-			reply.MyRank = ranked.FindIndex(a => a.WantedPoint == account.WantedPoint) + 1;
-			reply.MyRate = reply.MyRank * 100 / ranked.Count;
+			reply.MyRank = Ranking(account, other => other.WantedTotal(), reply.Infos);
+			reply.MyRate = reply.MyRank * 100 / Accounts.All.Count;
 			reply.MyTotal = account.WantedTotal();
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
@@ -265,17 +274,8 @@ namespace GameServer.Modules
 		protected override void OnAreanaRanking(Notifier notifier, AreanaRanking msg)
 		{
 			Account account = Accounts.Of(notifier);
-			List<Account> ranked = new List<Account>(Accounts.All);
-			ranked.Sort((a, b) => b.ArenaScore.CompareTo(a.ArenaScore));
 			AreanaRanking reply = new AreanaRanking();
-			foreach (Account other in ranked)
-			{
-				Schema.Data.PersanlRankingItem item = Guild.RankingItem(other);
-				item.Rank = ranked.FindIndex(a => a.ArenaScore == other.ArenaScore) + 1;
-				item.Total = Accounts.Total(other.ArenaScore, 0, 0);
-				reply.Infos.Add(item);
-			}
-			reply.MyRank = ranked.FindIndex(a => a.ArenaScore == account.ArenaScore) + 1;
+			reply.MyRank = Ranking(account, other => Accounts.Total(other.ArenaScore, 0, 0), reply.Infos);
 			reply.MyTotal = Accounts.Total(account.ArenaScore, 0, 0);
 			reply.EndSeason = Guild.WarsTime().PlunderEnd;
 			notifier.Sender.Response(notifier.Handle, reply);
