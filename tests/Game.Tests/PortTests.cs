@@ -108,6 +108,25 @@ namespace Game.Tests
                 Assert.Equal(50, account.Currency.Gold);
                 Assert.Equal(100, account.Currency.Cash);
                 Assert.Contains("Text \"That could not be done: the cost is not met, the limit is reached or the name is taken.\"", output.Substring(output.LastIndexOf("> dump")));
+
+                // The Bomb goes up twice, its cool-down reset between, and the Rock to the level-5 cap.
+                account.UserLevel = 5;
+                account.Currency.Gold = 1000;
+                account.Currency.Cash = 500;
+                trap.Level = 4;
+                trap.CoolDown = 0;
+                string upgrade = "click ObjUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick UIPopup/CommonOk/Ok\n";
+                output = run.Play(ToDockyard + "click MaptoolMainPanel/OnMapObjButtonClick\nwait 1\nclick MapToolMapObjectPanel/OnToggleUpgrade\nclick MapToolMapObjectPanel/List/prefap(Clone)[1]\nwait 1\ndump\n"
+                    + upgrade + "click ObjUpgradePanel/OnConfirmPremium\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick UIPopup/CommonOk/Ok\n" + upgrade + "dump\nclick ObjUpgradePanel/OnBackBtn\nwait 1\n"
+                    + "click MapToolMapObjectPanel/List/prefap(Clone)[0]\nwait 1\n" + upgrade + "dump");
+                Assert.Contains("mapObjName \"Bomb\"", output);
+                Assert.Contains("Cost \"200\"", output);
+                Assert.Equal("3", Number(output.Remove(output.LastIndexOf("> dump")), "mapObjectCurLevel"));
+                Assert.Equal(3, account.Traps.Find(t => t.Id == 302).Level);
+                Assert.Equal(5, trap.Level);
+                Assert.Equal("5", Number(output, "mapObjectCurLevel"));
+                Assert.Contains("Capped", output.Substring(output.LastIndexOf("> dump")));
+                Assert.Equal(0, account.Currency.Gold);
             }
         }
 
