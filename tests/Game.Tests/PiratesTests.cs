@@ -159,6 +159,16 @@ namespace Game.Tests
                 Assert.Equal(100000 - 20000, account.Currency.Gold);
                 Assert.Equal(0, pirate.PreAwake);
                 Assert.InRange(pirate.Awake, 1, 2);
+
+                // Bart, at grade 3 too, awakens twice to his own skills; the first shows as the old one.
+                Schema.Data.Character bart = account.AddCard(1003);
+                bart.Rank = 3;
+                account.Currency.Gold = 100000;
+                account.Currency.MagicBeer = 20;
+                string output = run.Play(ToInfo + "click OnClickPirateAwake\nwait 1\n" + awaken + awaken + "dump");
+                Assert.Equal(3, bart.Awake + bart.PreAwake);
+                Assert.Contains("Name \"" + (bart.PreAwake == 1 ? "Lunge" : "Stunning Blow") + "\"", output);
+                Assert.Equal(0, account.Currency.MagicBeer);
             }
         }
 
