@@ -311,8 +311,8 @@ namespace Galrolio
 			UserDataManager.Instance.SetCurrency(msg.Currency);
 			UserDataManager.Instance.SetUserLevel(msg.UserLevel);
 			
-			// The selected level index is zero-based, one below UserLevel.
-			UserDataManager.Instance.SetCurSelecetLevel(msg.UserLevel - 1);
+			// The selected region is one below UserLevel, and the first at level 1.
+			UserDataManager.Instance.SetCurSelecetLevel(Mathf.Max(1, msg.UserLevel - 1));
 			UserDataManager.Instance.ExtensionCount = msg.ExtensionCount;
 			// Region stays 0 when the world map table has no row for the user level.
 			UserDataManager.Instance.ExtensionRegion = 0;

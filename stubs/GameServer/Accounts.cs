@@ -174,6 +174,11 @@ namespace GameServer
 		public static int NewAccountTutorialStep = 0;
 
 		/// <summary>
+		/// Level of a new account.
+		/// </summary>
+		public static int NewAccountUserLevel = 1;
+
+		/// <summary>
 		/// How long a withdrawn account waits, still signed in to by its ids, before it is forgotten;
 		/// zero forgets it at once.
 		/// </summary>
@@ -213,6 +218,7 @@ namespace GameServer
 				bySignIn.Clear();
 				Coupons.Clear();
 				NewAccountTutorialStep = 0;
+				NewAccountUserLevel = 1;
 				WithdrawGrace = TimeSpan.Zero;
 			}
 		}
@@ -264,7 +270,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A known id signs its account in; a new id makes a new account at level 1 with the first
+		/// A known id signs its account in; a new id makes a new account at NewAccountUserLevel with the first
 		/// tutorial step ahead, ship 1, mast theme 1, the starting pirates and full rudders and tickets.
 		/// It has no name until it picks one in the tutorial (one started past it has a name).
 		/// </summary>
@@ -279,6 +285,7 @@ namespace GameServer
 				account.GUID = Guid.NewGuid().ToString();
 				account.Name = NewAccountTutorialStep < 2 ? string.Empty : "Pirate" + account.UserNo;
 				account.TutorialStep = NewAccountTutorialStep;
+				account.UserLevel = NewAccountUserLevel;
 				foreach (int pirate in StartPirates)
 				{
 					account.AddCard(pirate);

@@ -23,6 +23,7 @@ namespace GameServer
 		public static void Main(string[] args)
 		{
 			Accounts.NewAccountTutorialStep = int.Parse(Setting("GAME_TUTORIAL_STEP", "0"));
+			Accounts.NewAccountUserLevel = int.Parse(Setting("GAME_USER_LEVEL", "1"));
 			Accounts.WithdrawGrace = TimeSpan.FromMinutes(double.Parse(Setting("GAME_WITHDRAW_GRACE", "0"), System.Globalization.CultureInfo.InvariantCulture));
 			Modules.Synchronize.AddCoupons(Setting("GAME_COUPONS", string.Empty));
 			Listen(int.Parse(args.Length > 0 ? args[0] : Setting("GAME_SERVER_PORT", "7882")));

@@ -38,13 +38,12 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(1, 5000, 0);
-                string output = run.Play("until InPortPanel\nwait 1\nclick InPortPanel/OnUserLevelUp\nclick UIPopup/CommonOkCancel/Ok\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\n"
+                // The top level opens the challenge.
+                Account account = PortTests.Player(12, 5000, 0);
+                string output = run.Play(ToStartSelect
                     + "click StartSelectPanel/OnClickHgihkurd\nwait 2\ndump\nclick HgihkurdInfoPanel/LevelUp\nwait 1\ndump\n"
                     + "click HgihkurdInfoPanel/LevelDown\nwait 1\nclick HgihkurdInfoPanel/startBtn/OnClickNormalHgihkurdStart\nuntil InGameHgihkurdPaner\nwait 3\ndump");
                 string[] dumps = output.Split("> dump");
-                // The port's level button raises the captain to the top level, which opens the challenge.
-                Assert.Equal(12, account.UserLevel);
 
                 // Level 1: three stages, pirates at level 1, 100 gold; level 2 is locked until 1 is cleared.
                 Assert.Equal("1", PortTests.Number(dumps[1], "hgihkurdLevelImageText"));

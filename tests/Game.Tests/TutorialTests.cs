@@ -33,10 +33,34 @@ type RenamePopup/nameInfupField Blackbeard
 click RenamePopup/OnClickOK
 until MapToolScene
 wait 2
+dump
+tap
+wait 1
+drag ControllPanel -150 75
+wait 1
+click MaptoolMainPanel/OnCharacterButtonClick
+wait 1
+click MapToolCharacterListPanel/List/Slot(Clone)
+wait 1
+click UIObjectMove/OnOkButtonClick
+wait 2
+tap
+wait 1
+click MaptoolMainPanel/OnBackButtonClick
+until InPortPanel
+wait 1
+click InPortPanel/OnBackButtonClick
+wait 1
+click StartSelectPanel/OnClickWorldMap
+until WorldMapPanel
+wait 3
+tap
+until HardFingerPanel
+wait 1
 dump";
 
         [Fact]
-        public void TheFirstBattleLeadsANewAccountToThePortWhereItNamesItself()
+        public void TheFirstBattleLeadsANewAccountToThePortWhereItNamesItselfAndOnToTheFirstSea()
         {
             using (GameRun run = new GameRun())
             {
@@ -52,10 +76,13 @@ dump";
                 Assert.Contains("Tell your crew the name of their captain.", dumps[3]);
                 Assert.Contains("profileName \"Blackbeard\"", dumps[4]);
                 Assert.Contains("Put two pirates aboard your ship.", dumps[4]);
+                // With the ship crewed, the world map opens on the first sea; past the narrator the finger points at one of its ships.
+                Assert.Contains("Dialog \"East Sea\"", dumps[5]);
+                Assert.Matches("\n    WorldMapShip\n(      .*\n)*      HardFingerPanel\n", dumps[5]);
 
                 GameServer.Account account = GameServer.Accounts.All[0];
                 Assert.Equal("Blackbeard", account.Name);
-                Assert.Equal(2, account.TutorialStep);
+                Assert.Equal(4, account.TutorialStep);
             }
         }
 
