@@ -102,7 +102,7 @@ public class WorldmapSector : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the hint on the last uncleared ship in the list, not the first.
+    /// Shows the hint on the first uncleared ship in the list.
     /// </summary>
     public void HardFinger()
     {
@@ -112,6 +112,7 @@ public class WorldmapSector : MonoBehaviour
             if (!listShip[i].GetIsClear())
             {
                 beginShip = listShip[i];
+                break;
             }
         }
 

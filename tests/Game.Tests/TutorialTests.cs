@@ -76,9 +76,9 @@ dump";
                 Assert.Contains("Tell your crew the name of their captain.", dumps[3]);
                 Assert.Contains("profileName \"Blackbeard\"", dumps[4]);
                 Assert.Contains("Put two pirates aboard your ship.", dumps[4]);
-                // With the ship crewed, the world map opens on the first sea; past the narrator the finger points at one of its ships.
+                // With the ship crewed, the world map opens on the first sea; past the narrator the finger points at its first ship.
                 Assert.Contains("Dialog \"East Sea\"", dumps[5]);
-                Assert.Matches("\n    WorldMapShip\n(      .*\n)*      HardFingerPanel\n", dumps[5]);
+                Assert.Matches("\n    WorldMapShip\n      Name \"Small Fishing Boat\"\n(      .*\n)*      HardFingerPanel\n", dumps[5]);
 
                 GameServer.Account account = GameServer.Accounts.All[0];
                 Assert.Equal("Blackbeard", account.Name);
