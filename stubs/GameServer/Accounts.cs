@@ -40,6 +40,7 @@ namespace GameServer
 		public Dictionary<int, Region> Regions = new Dictionary<int, Region>();
 		public int ExtensionPlaying = 0;
 		public int WorldPvPPlaying = 0;
+		public bool WorldPvPRevenge = false;
 		public List<int> Achieved = new List<int>();
 		public List<int> Collected = new List<int>();
 		public List<Mission> Missions = new List<Mission>();

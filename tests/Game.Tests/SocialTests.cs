@@ -70,6 +70,11 @@ namespace Game.Tests
                 Assert.DoesNotContain("ClearPanel did not appear", output);
                 Assert.Equal(-alice.UserNo, mail.Attach);
                 Assert.Equal(100, PlunderTests.Account("bob").WantedPoint);
+
+                output = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\nwait 1\ndump");
+                Assert.Contains("nameText \"" + alice.Name + "\"", output);
+                Assert.Contains("perfectText \"Damage 100/100\"", output);
+                Assert.Contains(alice.Mails, m => m.Message == "L|WorldPvP|DefenceR|" + PlunderTests.Account("bob").Name + "|1|0|100|100" && m.Attach == 0 && m.Replay != 0);
             }
         }
 
@@ -231,11 +236,15 @@ namespace Game.Tests
             {
                 PlunderTests.Play(run, "alice", Found);
                 PlunderTests.Play(run, "bob", ToGuild + "click Content/GuildInfoSlot(Clone)/OneButton/Button1\nwait 1");
-                Account alice = PlunderTests.Account("alice"), bob = PlunderTests.Account("bob");
-                foreach (Account account in new[] { alice, bob })
-                    account.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = account.Cards[0].UID } } });
-                string output = PlunderTests.Play(run, "alice", ToGuild + "click Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickAmity\nclick FriendlyPanel/OnClickPvc\nuntil InGameDeckPanel\nwait 1\ndump\nuntil ClearPanel\nclick ClearPanel/OnClickNext\nuntil ColosseumInfoPanel");
+                Account alice = PlunderTests.Account("alice");
+                PlunderTests.Play(run, "bob", PlunderTests.SaveShip);
+                alice.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = alice.Cards[0].UID } } });
+                string output = PlunderTests.Play(run, "alice", ToGuild + "click Content/PlayerInfoSlot(Clone)[1]\nwait 1\nclick PlayerInfoPanel/OnClickAmity\nclick FriendlyPanel/OnClickPvc\nuntil InGameDeckPanel\nwait 1\ndump\nwait 4\ndump\nuntil ClearPanel\nclick ClearPanel/OnClickNext\nuntil ColosseumInfoPanel");
                 Assert.Contains("EnemyNick \"Pirate2\"", output);
+                // Bob has no colosseum deck: the pirates of his ship come out against Alice's.
+                string fight = output.Substring(output.LastIndexOf("> dump"), output.LastIndexOf("> until ClearPanel") - output.LastIndexOf("> dump"));
+                Assert.Contains("Character(Clone)\n        AddedCollider\n        Spine\n        MapOjbectGuageUI(Clone)\n          Red", fight);
+                Assert.DoesNotContain("ClearPanel", fight);
                 Assert.Contains("ClearPanel", output.Substring(output.LastIndexOf("> until ClearPanel")));
                 Assert.Equal(0, alice.ColosseumScore + alice.ColosseumWin + alice.ColosseumLose);
                 Assert.Equal(Accounts.TicketMax, alice.Currency.Ticket);

@@ -6,8 +6,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The world map from the port, past the tutorial: sailing between maps, a region's stages and
-    /// stars, the star reward, a golden enemy, another player's ship and its defence mail, the search,
-    /// an extension battle and a stage's start.
+    /// stars, the star reward, a golden enemy, another player's ship and its attack and defence
+    /// mails, the search, an extension battle and a stage's start.
     /// </summary>
     public class WorldMapTests
     {
@@ -20,12 +20,18 @@ namespace Game.Tests
             {
                 Account account = PortTests.Player(3, 1000, 0);
                 const string ad = "click WorldMapPanel/OnSpeedUp\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\n";
-                string output = run.Play(ToWorldMap + ad + "dump\n" + ad + "dump");
+                string output = run.Play(PlunderTests.SaveShip + ToWorldMap + ad + "dump\n" + ad + "dump\nclick UIPopup/CommonOk/Ok\nclick WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\n"
+                    + "until InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel\nwait 6\ndump");
                 Assert.Equal("29", PortTests.Number(output, "SpeedUp_Min"));
                 Assert.Contains("SpeedUp_On", output);
                 Assert.Contains("Text \"No ad to watch yet.\"", output);
                 Assert.Single(Regex.Matches(output, "\\[Ads\\] rewardedVideo"));
                 Assert.Equal(account.BoonExpire, account.NextAds[Schema.Enums.Ads.Type.BoonStep]);
+                // While the boon lasts a region's 100 gold and 50 experience are paid twice (the reward card is one gold).
+                Assert.Equal("201", PortTests.Number(output, "gold"));
+                Assert.Contains("\n      SpeedUp\n", output);
+                Assert.Equal(1000 + 201, account.Currency.Gold);
+                Assert.Contains(account.Cards, card => card.Exp == 2 * 50);
             }
         }
 
@@ -138,6 +144,13 @@ namespace Game.Tests
                 Assert.Contains("loseInfoText \"Damage 100/100\"", output);
                 Assert.DoesNotContain("winText", output);
                 Assert.Contains("Receive <m_Sprite> [button]", output);
+                Assert.Contains("enemyShip", output.Substring(output.LastIndexOf("> dump")));
+
+                output = PlunderTests.Play(run, "bob", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\nwait 1\ndump\n"
+                    + "click Mail(Clone)/Replay\nuntil UIReplayPanel\nwait 1\ndump");
+                Assert.Contains("nameText \"" + PlunderTests.Account("alice").Name + "\"", output);
+                Assert.Contains("perfectText \"Damage 100/100\"", output);
+                Assert.Contains("Replay <m_Sprite> [button]", output);
                 Assert.Contains("enemyShip", output.Substring(output.LastIndexOf("> dump")));
             }
         }

@@ -65,16 +65,18 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A won battle's row pays its gold and its reward card to the account and its experience to
-		/// each pirate of the crew.
+		/// each pirate of the crew; while the Region2X boon lasts, a region enemy's row (one with a
+		/// Figure: coins are paid by the coin mode) pays its gold and experience twice.
 		/// </summary>
 		static void Pay(Account account, XElement row, List<Schema.Data.Character> rewards, List<Schema.Data.SyncExp> exps)
 		{
-			account.Currency.Gold += Tables.Int(row, "Gold");
+			int times = row.Attribute("Figure") != null && account.BoonExpire > DateTime.UtcNow.Ticks ? 2 : 1;
+			account.Currency.Gold += times * Tables.Int(row, "Gold");
 			if (Tables.Int(row, "Reward") != 0)
 				rewards.Add(Reward(account, Tables.Int(row, "Reward"), 1));
 			foreach (Schema.Data.Character card in Crew(account))
 			{
-				card.Exp += Tables.Int(row, "EXP");
+				card.Exp += times * Tables.Int(row, "EXP");
 				exps.Add(new Schema.Data.SyncExp() { CharacterUID = card.UID, CharacterExp = card.Exp });
 			}
 		}

@@ -1,6 +1,6 @@
 // Game-server stand-in: the play module's battles the world map starts besides its regions' enemies:
 // the extension battles that open the next region, the golden region and another player's ship
-// (its wanted points and the attacked player's defence mail).
+// (its wanted points and the attack and defence mails).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -130,8 +130,10 @@ namespace GameServer.Modules
 		/// The end of the world PvP battle started: more than half of the attacked ship beaten (Stars is
 		/// the percentage) wins. The winner gains that percentage (of a loss, the rest) times the
 		/// attacker's wanted rank Rate in percent as wanted points and the loser loses as many (down
-		/// to 0). The battle is kept, and the attacked player finds it in a defence mail that offers the
-		/// revenge. A clear with no battle under way (a revenge sends no Idx) is refused.
+		/// to 0). The battle is kept: the attacker finds it in an attack mail with the attacked ship's
+		/// name and level, the attacked player in a defence mail that offers the revenge; a revenge's
+		/// mails are AttackR and DefenceR, and the latter offers none. A clear with no battle under way
+		/// (a revenge sends no Idx) is refused.
 		/// </summary>
 		protected override void OnWorldPvPClearEx(Notifier notifier, WorldPvPClearEx msg)
 		{
@@ -155,7 +157,10 @@ namespace GameServer.Modules
 			winner.WantedWin++;
 			loser.WantedPoint -= Math.Min(points, loser.WantedPoint);
 			loser.WantedLose++;
-			target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Defence|{1}|{2}|0|{3}|100", reply.Win ? "L" : "W", account.Name, account.UserLevel, reply.Stars), account.UserNo, 0).Replay = Accounts.KeepReplay(msg.Replay);
+			int replay = Accounts.KeepReplay(msg.Replay);
+			string revenge = account.WorldPvPRevenge ? "R" : "";
+			target.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Defence{4}|{1}|{2}|0|{3}|100", reply.Win ? "L" : "W", account.Name, account.UserLevel, reply.Stars, revenge), account.WorldPvPRevenge ? 0 : account.UserNo, 0).Replay = replay;
+			account.AddMail(Schema.Enums.Mail.Type.PVP, string.Format("{0}|WorldPvP|Attack{4}|{1}|{2}|0|{3}|100", reply.Win ? "W" : "L", target.Name, target.UserLevel, reply.Stars, revenge), 0, 0).Replay = replay;
 			reply.IntervalPoint = reply.Win ? points : 0;
 			reply.WantedPoint = account.WantedTotal();
 			reply.Currency = account.Currency;
@@ -183,6 +188,7 @@ namespace GameServer.Modules
 			{
 				account.Currency.Rudder -= cost;
 				account.WorldPvPPlaying = msg.Idx;
+				account.WorldPvPRevenge = false;
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);

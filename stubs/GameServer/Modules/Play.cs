@@ -127,6 +127,7 @@ namespace GameServer.Modules
 				reply.Preset = WorldMap.Ship(attacker);
 				mail.Attach = -mail.Attach;
 				account.WorldPvPPlaying = attacker.UserNo;
+				account.WorldPvPRevenge = true;
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
@@ -152,15 +153,15 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A friendly colosseum match against another player (the only kind the client asks for)
-		/// costs nothing and counts nowhere: the crew is the other player's colosseum deck, none for
-		/// a player unknown or without one.
+		/// costs nothing and counts nowhere: the crew is the other player's colosseum deck, else the
+		/// pirates of the ship he sails; none for a player unknown.
 		/// </summary>
 		protected override void OnExhibitionMatchStart(Notifier notifier, ExhibitionMatchStart msg)
 		{
 			Account target = Accounts.ByNo(msg.Target);
 			ExhibitionMatchStart reply = new ExhibitionMatchStart() { Type = msg.Type, Target = msg.Target, Preset = new Schema.Data.Preset() };
 			if (target != null)
-				reply.Preset.AllCharacters = Colosseum.Deck(target);
+				reply.Preset.AllCharacters = Colosseum.Deck(target).Count > 0 ? Colosseum.Deck(target) : Crew(target);
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
 	}
