@@ -91,8 +91,12 @@ namespace UI
 
 			RefreshWantedPointInfoUI();
 
-			// Only the list is cleared here; member slots already created are removed when the
-			// next member list arrives.
+			// Member slots of an earlier list are removed with their coins.
+			for (int i = 0; i < listGuildMember.Count; i++)
+			{
+				listGuildMember[i].OnDestory();
+				GameObject.Destroy(listGuildMember[i].gameObject);
+			}
 			listGuildMember.Clear();
 			RefreshUI();
 

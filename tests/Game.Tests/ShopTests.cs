@@ -126,7 +126,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ALimitedItemIsSoldOncePerAccountEvenAfterARestart()
+        public void ALimitedItemIsSoldOncePerAccountEvenAfterARestartAndAWantedItemFromItsRank()
         {
             using (GameRun run = new GameRun())
             {
@@ -139,6 +139,17 @@ namespace Game.Tests
                 Assert.Contains("bord2_Pack \"1 / 1\"", again);
                 Assert.Equal(150, account.Currency.Cash);
                 Assert.Single(account.Cards.FindAll(c => c.Id == 9001));
+
+                // The Flintlock needs the second wanted rank (200 points): a rookie is refused.
+                string wanted = ToShop + "click Tabs/Tab2\nwait 1\nclick BuyButtonsWanted/Buy2\n" + Buy + "wait 1\ndump";
+                string rookie = run.Play(wanted);
+                account.WantedPoint = 200;
+                string ranked = run.Play(wanted);
+                Assert.Contains("WantedName \"Rookie Pirate\"", rookie);
+                Assert.DoesNotContain("PirateCoinOpenPanel", rookie);
+                Assert.Contains("PirateCoinOpenPanel", ranked);
+                Assert.Equal(110, account.Currency.Cash);
+                Assert.Single(account.Cards.FindAll(c => c.Id == 2002));
             }
         }
     }

@@ -74,12 +74,23 @@ click OnClickProfileNameChange
 type RenamePopup/nameInfupField blackbeard
 click RenamePopup/OnClickOK
 wait 3
-dump");
+dump
+type RenamePopup/nameInfupField Q
+click RenamePopup/OnClickOK
+wait 3
+dump
+type RenamePopup/nameInfupField Quinn
+click RenamePopup/OnClickOK
+until MapToolScene");
+                string[] dumps = output.Split("> dump");
                 GameServer.Account account = GameServer.Accounts.All[1];
-                Assert.Equal(string.Empty, account.Name);
-                Assert.Equal(1, account.TutorialStep);
-                Assert.DoesNotContain("loaded MapToolScene", output);
-                Assert.Contains("RenamePopup", output.Split("> dump")[1]);
+                Assert.DoesNotContain("loaded MapToolScene", output.Remove(output.IndexOf("Quinn")));
+                Assert.Contains("RenamePopup", dumps[1]);
+                // A name shorter than Config MinUserName is refused as well; one of its length is kept.
+                Assert.Contains("RenamePopup", dumps[2]);
+                Assert.DoesNotContain("profileName \"Q\"", output);
+                Assert.Equal("Quinn", account.Name);
+                Assert.Equal(2, account.TutorialStep);
             }
             using (GameRun run = new GameRun())
             {

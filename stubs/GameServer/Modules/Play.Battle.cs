@@ -137,15 +137,15 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A name no other account holds is taken, free; naming oneself at the port (step 1) ends
-		/// that step and pushes the next.
+		/// A name of the allowed length no other account holds is taken, free; naming oneself at the
+		/// port (step 1) ends that step and pushes the next.
 		/// </summary>
 		protected override void OnTutorialNickName(Notifier notifier, TutorialNickName msg)
 		{
 			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			TutorialNickName reply = new TutorialNickName() { Name = name };
-			if (name.Length == 0 || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+			if (name.Length < Tables.Config("StringLength", "MinUserName") || name.Length > Tables.Config("StringLength", "MaxUserName") || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
 			{
 				reply.Result = TutorialNickName.ErrorCode.AlreadyExist;
 				notifier.Sender.Response(notifier.Handle, reply);

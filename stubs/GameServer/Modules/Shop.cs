@@ -92,8 +92,9 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A shop item listed for in-game currency: refused when it is sold for money, its list's
-		/// limit is reached or the price cannot be paid; otherwise the Amount goes to the currency,
-		/// storage or cards its Type names.
+		/// limit is reached, its list's WantedRank is above the rank the account's wanted points give
+		/// or the price cannot be paid; otherwise the Amount goes to the currency, storage or cards
+		/// its Type names.
 		/// </summary>
 		protected override void OnBuyShopItem(Notifier notifier, BuyShopItem msg)
 		{
@@ -102,7 +103,8 @@ namespace GameServer.Modules
 			BuyShopItem reply = new BuyShopItem() { Id = msg.Id, Currency = account.Currency };
 			XElement shop = Tables.Row("Shop", msg.Id);
 			XElement list = Tables.Rows("ShopList").Find(row => (string)row.Attribute("IsBilling") != "True" && Array.Exists(new string[] { "1", "2", "3", "4", "5", "6" }, n => Tables.Int(row, "ShopID" + n) == msg.Id));
-			if (shop == null || list == null || (Tables.Int(list, "Limit") > 0 && Bought(account, list) >= Tables.Int(list, "Limit")) || !Pay(account, (string)shop.Attribute("Currency"), Tables.Int(shop, "Price")))
+			if (shop == null || list == null || (Tables.Int(list, "Limit") > 0 && Bought(account, list) >= Tables.Int(list, "Limit"))
+				|| Tables.Int(list, "WantedRank") > Tables.Int(Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint), "Id") || !Pay(account, (string)shop.Attribute("Currency"), Tables.Int(shop, "Price")))
 			{
 				reply.Result = BuyShopItem.ErrorCode.Fail;
 				connection.Response(notifier.Handle, reply);
