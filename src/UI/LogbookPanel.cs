@@ -375,6 +375,8 @@ namespace UI
                 // counts as cleared.
                 if (isClearedEvent && !IsClear)
                     logbookData.Clear(CurrentDifficult, currentPagne);
+                // The opened page shows its chapter's name and, once kept, its clear mark.
+                RefreshUI();
             }
             else if (stateInfo.IsName("3DLogBook_NextPage") || stateInfo.IsName("3DLogBook_PreviousPage"))
             {

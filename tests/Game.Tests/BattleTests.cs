@@ -147,7 +147,7 @@ namespace Game.Tests
                     + "click LogbookPanel/OnClickNextPage\nwait 2\ndump\nclick Normal/OnClickStart\nwait 1\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick Normal/OnClickStart\n"
                     + "until NarrationPanel\nwait 1\ntap\nwait 0.5\ndump\ntap\nwait 3\ndump\nclick DeckCoinSlot0\nwait 2\nclick ControllPanel\nuntil LogbookPanel\nwait 5\ndump\n"
                     + "click Normal/OnClickStart\nuntil NarrationPanel\nwait 1\ntap\nwait 0.5\ntap\nwait 3\nclick DeckCoinSlot0\nwait 2\nclick ControllPanel\nuntil LogbookPanel\nwait 5\n"
-                    + "click Normal/OnClickStart\nuntil NarrationPanel\nwait 1\ntap\nwait 0.5\ntap\nclick InGameDeckPanel/OnAutoPlay\nwait 20\nuntil LogbookPanel\nwait 5\n"
+                    + "click Normal/OnClickStart\nuntil NarrationPanel\nwait 1\ntap\nwait 0.5\ntap\nclick InGameDeckPanel/OnAutoPlay\nwait 20\nuntil LogbookPanel\nwait 5\ndump\n"
                     + "click LogbookPanel/OnClickHardButton\nclick LogbookPanel/OnClickPreviousPage\nwait 2\nclick LogbookPanel/OnClickPreviousPage\nwait 2\ndump");
                 string[] dumps = output.Split("> dump");
                 // The book opens on its cover and turns its pages both ways.
@@ -164,10 +164,12 @@ namespace Game.Tests
                 // Back in the book, the chapter won is kept and the page turns to the next.
                 Assert.Contains("Name \"The Storm\"", dumps[5].Substring(dumps[5].IndexOf("    LogbookPanel")));
                 // The last chapter, won by auto play while its captain still speaks, ends in the book
-                // without the battle's panels, and hard mode opens at the first chapter.
+                // on its own page, named and marked cleared, without the battle's panels; hard mode
+                // opens at the first chapter.
                 Assert.DoesNotContain("InGameDeckPanel", dumps[6]);
-                Assert.Contains("Name \"Setting Sail\"", dumps[6]);
-                Assert.Contains("Hard\n          OnClickStart", dumps[6]);
+                Assert.Contains("Name \"The Treasure\"\n          Text\n        NormalClear", dumps[6]);
+                Assert.Contains("Name \"Setting Sail\"", dumps[7]);
+                Assert.Contains("Hard\n          OnClickStart", dumps[7]);
             }
         }
 

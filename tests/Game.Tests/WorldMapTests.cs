@@ -152,10 +152,13 @@ namespace Game.Tests
                 Assert.DoesNotContain("OnRewardBtn", output.Substring(output.LastIndexOf("StarTotalPanel")));
 
                 account.RegionStars[11] = 2;
-                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump");
+                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump\nclick Reward/OnRewardBtn");
                 Assert.Contains(16, account.Achieved);
                 Assert.Single(account.Cards, card => card.Id == 6001);
                 Assert.Contains("\"You received the reward.\"", output);
+                // The chain's last reward taken, no button is left to tap again.
+                Assert.Contains("! nothing to click at Reward/OnRewardBtn", output);
+                Assert.DoesNotContain("[Exception]", output);
             }
         }
 
