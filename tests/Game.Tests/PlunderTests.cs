@@ -66,8 +66,9 @@ namespace Game.Tests
                 Carry(Account("bob"), 300, 10);
                 Account("bob").Currency.Gold = 5000;
 
-                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\ndump\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\nclick BattleInfoPanel/OnClickStart\nwait 2");
+                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\ndump\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nwait 2");
                 Assert.Contains("\"Search again for 1000 gold?\"", output);
+                Assert.Contains("titleText \"Rival Pirate Ship\"", output);
                 Assert.Contains("Jewelry \"800\"", output);
                 Assert.Contains("Jewelry \"300\"", output);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
@@ -103,7 +104,10 @@ namespace Game.Tests
                 Carry(Account("bob"), 300, 10);
                 Account("bob").Currency.Gold = 5000;
 
-                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                // The computer ship goes by its own name, not the treasure island's.
+                Assert.Contains("name \"Treasure Ship\"", output);
+                Assert.Contains("idText \"Treasure Ship\"", output);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
                 Assert.DoesNotContain("Exception", output);
                 Assert.Equal(2, Account("bob").PlunderNpc);

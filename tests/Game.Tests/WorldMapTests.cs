@@ -126,6 +126,7 @@ namespace Game.Tests
                     + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
+                Assert.Contains("titleText \"Rival Pirate Ship\"", output);
                 Assert.Equal(Accounts.RudderMax - 1, bob.Currency.Rudder);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
                 // The whole ship beaten: 100 wanted points at the first rank's rate, counted up on the clear.
