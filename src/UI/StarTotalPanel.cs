@@ -110,9 +110,9 @@ namespace UI
 				new Metadata.Text.Key(Enums.TextCategory.System, 516)).
 				GetSubstituteText(count, max);
 
-			// The button is hidden while stars are missing and is never shown again here; it keeps
-			// whatever active state the prefab gave it.
-			if(count < max)
+			// The button is hidden while stars are missing or no reward is left, and is never shown
+			// again here; it keeps whatever active state the prefab gave it.
+			if(count < max || Override.Achievements.TotalStars.Instance.Metadata == null)
 			{
 				rewardBtn.SetActive(false);
             }

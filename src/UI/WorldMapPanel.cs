@@ -252,7 +252,7 @@ namespace UI
             int curStar = Override.Achievements.TotalStars.Instance.GetSmartScore();
             int curMax = Override.Achievements.TotalStars.Instance.GetSmartMaxScore();
 
-            if(curStar >= curMax)
+            if(curStar >= curMax && Override.Achievements.TotalStars.Instance.Metadata != null)
             {
                 Star_new.SetActive(true);
             }

@@ -2,7 +2,7 @@ namespace Override.Achievements
 {
 	/// <summary>
 	/// Record 0 is the number of stars won over all regions; each step of the chain asks for
-	/// Value0 of them; past the last step the max stays one above the count, so no reward is offered.
+	/// Value0 of them.
 	/// </summary>
 	public class TotalStars : Achievement
 	{
@@ -20,7 +20,7 @@ namespace Override.Achievements
 
 		public int GetSmartMaxScore()
 		{
-			return Metadata == null ? GetRecord(0) + 1 : Metadata.Value0;
+			return Metadata == null ? GetRecord(0) : Metadata.Value0;
 		}
 	}
 }
