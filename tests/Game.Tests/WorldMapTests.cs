@@ -132,6 +132,7 @@ namespace Game.Tests
                     + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
+                Assert.Contains("titleText \"Rival Pirate Ship\"", output);
                 Assert.Equal(Accounts.RudderMax - 1, bob.Currency.Rudder);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
                 // The whole ship beaten: 100 wanted points at the first rank's rate, counted up on the clear.
@@ -165,10 +166,13 @@ namespace Game.Tests
                 Assert.DoesNotContain("OnRewardBtn", output.Substring(output.LastIndexOf("StarTotalPanel")));
 
                 account.RegionStars[11] = 2;
-                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump");
+                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump\nclick Reward/OnRewardBtn");
                 Assert.Contains(16, account.Achieved);
                 Assert.Single(account.Cards, card => card.Id == 6001);
                 Assert.Contains("\"You received the reward.\"", output);
+                // The chain's last reward taken, no button is left to tap again.
+                Assert.Contains("! nothing to click at Reward/OnRewardBtn", output);
+                Assert.DoesNotContain("[Exception]", output);
             }
         }
 
