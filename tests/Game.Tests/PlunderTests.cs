@@ -51,7 +51,7 @@ namespace Game.Tests
                 Assert.Contains("Island(Clone)", output);
                 Assert.Contains("name \"Treasure Island\"", output);
                 Assert.Contains("Jewelry \"500\"", output);
-                Assert.Contains("titleText \"Treasure island\"", output);
+                Assert.Contains("titleText \"Special Battle\"", output);
             }
         }
 
