@@ -605,7 +605,7 @@ namespace UI
             UIManager.Instance.Get<global::UI.PiratesManage.PiratesManagePanel>().leftCurrentCharacterInfoTap.SetSpineActive(true);
             PiratesManage.PiratesManagePanel mainPanel;
             if (UIManager.Instance.TryGetPanel<PiratesManage.PiratesManagePanel>(out mainPanel))
-                mainPanel.ChangeState(typeof(PiratesManage.PirateInfoState), this.curData);
+                mainPanel.ChangeState(typeof(PiratesManage.PirateInfoState), this.curData, false);
 
             UIManager.Instance.Hide<PirateAwakePanel_New>();
         }

@@ -160,14 +160,16 @@ namespace Game.Tests
                 Assert.Equal(0, pirate.PreAwake);
                 Assert.InRange(pirate.Awake, 1, 2);
 
-                // Bart, at grade 3 too, awakens twice to his own skills; the first shows as the old one.
+                // Bart, at grade 3 too, awakens twice to his own skills; the first shows as the old one,
+                // and once the panel closes his info shows the last one.
                 Schema.Data.Character bart = account.AddCard(1003);
                 bart.Rank = 3;
                 account.Currency.Gold = 100000;
                 account.Currency.MagicBeer = 20;
-                string output = run.Play(ToInfo + "click OnClickPirateAwake\nwait 1\n" + awaken + awaken + "dump");
+                string output = run.Play(ToInfo + "click OnClickPirateAwake\nwait 1\n" + awaken + awaken + "dump\nclick PirateAwakePanel_New/OnClickClose\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump");
                 Assert.Equal(3, bart.Awake + bart.PreAwake);
                 Assert.Contains("Name \"" + (bart.PreAwake == 1 ? "Lunge" : "Stunning Blow") + "\"", output);
+                Assert.Contains("skillName \"" + (bart.Awake == 1 ? "Lunge" : "Stunning Blow") + "\"", output.Substring(output.LastIndexOf("> dump")));
                 Assert.Equal(0, account.Currency.MagicBeer);
             }
         }
