@@ -246,11 +246,17 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Account account = PortTests.Player(1, 1000, 0);
-                string output = run.Play(ToWorldMap + "dump\nclick map_ext_1/OnStartMission\nwait 1\nclick BattleInfoPanel/OnClickStart\nwait 3");
+                const string won = "click BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel\nwait 6\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel\nwait 3\n";
+                string output = run.Play(ToWorldMap + "click worldmap_1/Ship(Clone)\nwait 2\n" + won + "click map_ext_1/OnStartMission\nwait 1\n" + won
+                    + "click map_ext_2/OnStartMission\nwait 1\n" + won + "click WorldMapPanel/OnNextButton\nwait 4\ndump\nclick map_ext_3/OnStartMission\nwait 1\n" + won);
                 Assert.Contains("map_ext_2", output);
-                Assert.Equal(1, account.ExtensionPlaying);
-                Assert.Equal(Accounts.RudderMax - 1, account.Currency.Rudder);
-                Assert.Contains("[SceneManager] loaded InGameScene", output);
+                Assert.Equal(Accounts.RudderMax - 4, account.Currency.Rudder);
+                // The second extension won opens the second sea, its enemies and its extension, won in turn.
+                Assert.Equal(3, account.UserLevel);
+                string sea = output.Substring(output.LastIndexOf("> dump"), output.IndexOf("> click map_ext_3") - output.LastIndexOf("> dump"));
+                Assert.Contains("Dialog \"Skull Island\"", sea);
+                Assert.Contains("map_ext_3", sea);
+                Assert.Contains("\n  Ship(Clone) [button]", Regex.Match(sea, "\nworldmap_2\n(  .*\n)*").Value);
             }
         }
     }
