@@ -60,6 +60,7 @@ namespace Game.Tests
                 string rename = "type RenamePopup/nameInfupField {0}\nclick RenamePopup/OnClickOK\nwait 1\n";
                 string output = run.Play(ToOptions + "dump\nclick OptionPanel/OnClickClose\nwait 1\n"
                     + open + string.Format(rename, "Redbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\n"
+                    + string.Format(rename, "   Q") + "click UIPopup/CommonOkCancel/Ok\nwait 1\n"
                     + string.Format(rename, "Blackbeard") + "click UIPopup/CommonOkCancel/Ok\nwait 1\ndump\n"
                     + open + string.Format(rename, "Greybeard") + "dump\nclick UIPopup/CommonOk/Ok\nwait 1\n"
                     + string.Format(rename, "") + "dump");
@@ -69,6 +70,8 @@ namespace Game.Tests
                 Assert.Contains("gemText\n        TransformParent\n          Image(Clone) <5>\n          Image(Clone) <0>\n        fonts", dumps[2]);
                 Assert.Contains("Text \"Not enough gems.\"", dumps[3]);
                 Assert.Contains("Text \"A name has 2 to 12 letters.\"", dumps[4]);
+                // A name of one letter once its spaces are trimmed is refused as one shorter than Config MinUserName.
+                Assert.DoesNotContain("profileName \"Q\"", output);
                 Assert.Equal("Blackbeard", account.Name);
                 Assert.Equal(50, account.Currency.Cash);
             }

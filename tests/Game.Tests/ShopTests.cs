@@ -150,6 +150,11 @@ namespace Game.Tests
                 Assert.Contains("PirateCoinOpenPanel", ranked);
                 Assert.Equal(110, account.Currency.Cash);
                 Assert.Single(account.Cards.FindAll(c => c.Id == 2002));
+
+                // Pirate storage already at Config Inventory PirateMax (200) is not enlarged further.
+                account.Inventory.Pirate = 200;
+                run.Play(ToShop + "click Tabs/Tab1\nwait 1\nclick Shop/shopInfoPrefab(Clone)[5]\nwait 1\nclick BuyButtons/Buy2\n" + Buy + "wait 1");
+                Assert.Equal(200, account.Inventory.Pirate);
             }
         }
     }

@@ -92,8 +92,9 @@ namespace Game.Tests
                 Accounts.Guilds.Add(sharks);
                 bob.GuildNo = 2;
                 GuildOf("alice").Zones.Add(1);
-                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColony\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnPrevButton\nwait 3\nclick WorldMapPanel/ShowColonyPanel\nwait 2\n"
-                    + "click Content/GuildInfoSlot(Clone)[1]\nwait 1\nclick Member(Clone)/Attack\nwait 3\ndump\nclick InGameDeckPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil WorldMapPanel\nwait 2\n"
+                string toAttack = "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColony\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/OnPrevButton\nwait 3\nclick WorldMapPanel/ShowColonyPanel\nwait 2\n"
+                    + "click Content/GuildInfoSlot(Clone)[1]\nwait 1\nclick Member(Clone)/Attack\nwait 3\n";
+                string output = PlunderTests.Play(run, "alice", toAttack + "dump\nclick InGameDeckPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil WorldMapPanel\nwait 2\n"
                     + "click WorldMapPanel/ShowColonyPanel\nwait 2\nclick Content/GuildInfoSlot(Clone)[1]\nwait 1\ndump");
                 Assert.Contains("PvpTipText \"The battle begins with your first shot or spell. Leave before it and the attack is not spent.\"", output);
                 Assert.Contains("[SceneManager] loaded WorldmapScene", output.Substring(output.IndexOf("[SceneManager] loaded InGameScene")));
@@ -101,6 +102,9 @@ namespace Game.Tests
                 Assert.Equal(0, GuildOf("alice").Find(PlunderTests.Account("alice")).Attacks);
                 // The colony panel opened again lists the member once.
                 Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("> dump")), "rankNameText \"Pirate2\""));
+                // A member with no defences left (greyed in the list) is not attacked.
+                sharks.Members[0].Defences = Guild.AttacksPerGuild;
+                Assert.DoesNotContain("[SceneManager] loaded InGameScene", PlunderTests.Play(run, "alice", toAttack));
             }
         }
 

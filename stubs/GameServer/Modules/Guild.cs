@@ -681,8 +681,9 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A fighting member of a guild in the zone attacks a fighting member of another guild there,
-		/// at most AttacksPerGuild times a guild; the reply brings the defender's deck.
+		/// A fighting member of a guild in the zone attacks a fighting member of another guild there
+		/// who has defences left (fewer than AttacksPerGuild), at most AttacksPerGuild times a guild;
+		/// the reply brings the defender's deck.
 		/// </summary>
 		protected override void OnGuildWarsAttackBegin(Notifier notifier, GuildWarsAttackBegin msg)
 		{
@@ -695,7 +696,7 @@ namespace GameServer.Modules
 			if (own != null)
 				own.Attacks.TryGetValue(msg.GuildNo, out attacks);
 			GuildWarsAttackBegin reply = new GuildWarsAttackBegin() { GuildNo = msg.GuildNo, Zone = msg.Zone, Target = msg.Target };
-			if (attacker == null || attacker.Grade == Grade.Request || target == null || own == guild || !own.Zones.Contains(msg.Zone) || !guild.Zones.Contains(msg.Zone) || attacks >= AttacksPerGuild)
+			if (attacker == null || attacker.Grade == Grade.Request || target == null || own == guild || !own.Zones.Contains(msg.Zone) || !guild.Zones.Contains(msg.Zone) || attacks >= AttacksPerGuild || target.Defences >= AttacksPerGuild)
 			{
 				reply.Result = Result.Failure;
 			}

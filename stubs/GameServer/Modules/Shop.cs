@@ -92,9 +92,9 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// A shop item listed for in-game currency: refused when it is sold for money, its list's
-		/// limit is reached, its list's WantedRank is above the rank the account's wanted points give
-		/// or the price cannot be paid; otherwise the Amount goes to the currency, storage or cards
-		/// its Type names.
+		/// limit is reached, its list's WantedRank is above the rank the account's wanted points give,
+		/// it is pirate storage and the storage has reached Config Inventory PirateMax, or the price
+		/// cannot be paid; otherwise the Amount goes to the currency, storage or cards its Type names.
 		/// </summary>
 		protected override void OnBuyShopItem(Notifier notifier, BuyShopItem msg)
 		{
@@ -104,7 +104,8 @@ namespace GameServer.Modules
 			XElement shop = Tables.Row("Shop", msg.Id);
 			XElement list = Tables.Rows("ShopList").Find(row => (string)row.Attribute("IsBilling") != "True" && Array.Exists(new string[] { "1", "2", "3", "4", "5", "6" }, n => Tables.Int(row, "ShopID" + n) == msg.Id));
 			if (shop == null || list == null || (Tables.Int(list, "Limit") > 0 && Bought(account, list) >= Tables.Int(list, "Limit"))
-				|| Tables.Int(list, "WantedRank") > Tables.Int(Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint), "Id") || !Pay(account, (string)shop.Attribute("Currency"), Tables.Int(shop, "Price")))
+				|| Tables.Int(list, "WantedRank") > Tables.Int(Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint), "Id")
+				|| ((string)shop.Attribute("Type") == "PirateInventory" && account.Inventory.Pirate >= Tables.Config("Inventory", "PirateMax")) || !Pay(account, (string)shop.Attribute("Currency"), Tables.Int(shop, "Price")))
 			{
 				reply.Result = BuyShopItem.ErrorCode.Fail;
 				connection.Response(notifier.Handle, reply);
@@ -157,15 +158,15 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A rename for Config NameChange User jewels: refused, taking nothing, when the name is empty
-		/// or another account holds it, or the jewels fall short.
+		/// A rename for Config NameChange User jewels: refused, taking nothing, when the name is not of
+		/// the allowed length or another account holds it, or the jewels fall short.
 		/// </summary>
 		protected override void OnChangeName(Notifier notifier, ChangeName msg)
 		{
 			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			ChangeName reply = new ChangeName() { Name = name, Currency = account.Currency };
-			if (name.Length == 0 || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+			if (name.Length < Tables.Config("StringLength", "MinUserName") || name.Length > Tables.Config("StringLength", "MaxUserName") || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
 				reply.Result = ChangeName.ErrorCode.AlreadyExist;
 			else if (!Pay(account, "Cash", Tables.Config("NameChange", "User")))
 				reply.Result = ChangeName.ErrorCode.ResourceException;
