@@ -126,6 +126,12 @@ namespace Game.Tests
                 Assert.Contains("NeedMaterial", output);
                 Assert.DoesNotContain("PirateEvolutionPanel_New", output);
                 Assert.Equal(2, Card(account, 5).Rank);
+
+                // Four of grade 4 (the Evolution table's last row) make one of the top grade.
+                for (int i = 0; i < 4; i++)
+                    account.AddCard(1001).Rank = 4;
+                run.Play(evolve);
+                Assert.Equal(new[] { 5 }, account.Cards.FindAll(card => card.Rank >= 4).ConvertAll(card => card.Rank));
             }
         }
 
@@ -142,6 +148,12 @@ namespace Game.Tests
                 Assert.Equal(1001, made.Id);
                 Assert.InRange(made.Rank, 1, 2);
                 Assert.Equal(100000 - 1000, account.Currency.Gold);
+
+                // A pair of grade 4 combines for the Combine table's grade-4 gold.
+                account.AddCard(1001).Rank = 4;
+                account.AddCard(1001).Rank = 4;
+                run.Play(ToInfo + "click OnClickPirateCombine\nwait 1\nclick List/PirateSlot(Clone)\nclick PirateCombinePanel_New/OnClickConfirm\nwait 3");
+                Assert.Equal(100000 - 1000 - 4000, account.Currency.Gold);
             }
         }
 
@@ -318,6 +330,11 @@ namespace Game.Tests
                 run.Play(ToInfo + "click OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
                 Assert.Null(Card(account, 3));
                 Assert.Equal(100000 + 100, account.Currency.Gold);
+
+                // A top-grade pirate, asked about twice, sells for its grade's gold.
+                account.AddCard(1001).Rank = 5;
+                run.Play(ToInfo + "click OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
+                Assert.Equal(100000 + 100 + 500, account.Currency.Gold);
             }
         }
     }

@@ -296,6 +296,11 @@ namespace Game.Tests
                 Assert.DoesNotContain("GuildInfoSlot", dumps[1]);
                 Assert.Contains("guildNameText \"Sea Wolves\"", dumps[2].Substring(dumps[2].IndexOf("CommunicationPanel")));
                 Assert.Equal(new[] { 1 }, GuildOf("alice").Zones);
+
+                // At level 4 the world map opens on the third sea, a zone of its own.
+                PlunderTests.Account("alice").UserLevel = 4;
+                PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\nclick WorldMapPanel/ShowColonyPanel\nwait 2\nclick ColonyPanel/BeginGuildWar\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
+                Assert.Equal(new[] { 1, 3 }, GuildOf("alice").Zones);
             }
         }
 
