@@ -174,6 +174,8 @@ namespace Game.Tests
             Data.Item armor = Data.Item.GenerateDataWithSchemaData(3001, 0, 1);
             Assert.Equal(coat.Attack * Row<Metadata.EquipEvolution>(1).ArmorAttack, armor.Attack, 3);
             Assert.Equal(coat.Hp * Row<Metadata.EquipEvolution>(1).ArmorHp, armor.Hp, 3);
+            // The rank rows are percentages: a rank-1 coat keeps its card's attack.
+            Assert.Equal(coat.Attack, armor.Attack, 3);
 
             Enums.CardMeta.Stance stance = Row<Metadata.Card>(4001).Stance;
             Assert.Equal(Row<Metadata.AccessoryLv>(new Metadata.AccessoryLv.Key(stance, 1)).Attack, Data.Item.GenerateDataWithSchemaData(4001, 0).Attack, 3);
