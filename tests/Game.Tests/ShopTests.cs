@@ -151,7 +151,7 @@ namespace Game.Tests
                 Assert.Equal(110, account.Currency.Cash);
                 Assert.Single(account.Cards.FindAll(c => c.Id == 2002));
 
-                // Pirate storage already at Config Inventory PirateMax (200) is not enlarged further.
+                // Pirate storage already at Config Inventory PirateMax (200): the shop offers it no more and it is not enlarged.
                 account.Inventory.Pirate = 200;
                 run.Play(ToShop + "click Tabs/Tab1\nwait 1\nclick Shop/shopInfoPrefab(Clone)[5]\nwait 1\nclick BuyButtons/Buy2\n" + Buy + "wait 1");
                 Assert.Equal(200, account.Inventory.Pirate);
