@@ -47,6 +47,15 @@ namespace Galrolio
                 return;
             }
             UserDataManager.Instance.SetCurrency(msg.Currency);
+            Metadata.Shop shop = TableDataManager.GetMetadata<Metadata.Shop>(msg.Id);
+            if (shop != null && shop.Type == Enums.Common.Shop.PirateInventory)
+            {
+                UserDataManager.Instance.PirateStoageSize += shop.Amount;
+            }
+            else if (shop != null && shop.Type == Enums.Common.Shop.ItemInventory)
+            {
+                UserDataManager.Instance.ItemStoageSize += shop.Amount;
+            }
             if (msg.Characters.Count > 0)
             {
                 UIManager.Instance.Show<PirateCoinOpenPanel>().Init(msg.Characters);

@@ -151,8 +151,13 @@ namespace Game.Tests
                 Assert.Equal(110, account.Currency.Cash);
                 Assert.Single(account.Cards.FindAll(c => c.Id == 2002));
 
+                // Storage bought below the cap grows at once, on the server and in the port.
+                account.Inventory.Pirate = 195;
+                string storage = run.Play(ToShop + "click Tabs/Tab1\nwait 1\nclick Shop/shopInfoPrefab(Clone)[5]\nwait 1\nclick BuyButtons/Buy2\n" + Buy + "wait 1\nback\nwait 1\ndump");
+                Assert.Equal(200, account.Inventory.Pirate);
+                Assert.Equal("200", PortTests.Number(storage, "piratesStorageSizeText"));
+
                 // Pirate storage already at Config Inventory PirateMax (200): the shop offers it no more and it is not enlarged.
-                account.Inventory.Pirate = 200;
                 run.Play(ToShop + "click Tabs/Tab1\nwait 1\nclick Shop/shopInfoPrefab(Clone)[5]\nwait 1\nclick BuyButtons/Buy2\n" + Buy + "wait 1");
                 Assert.Equal(200, account.Inventory.Pirate);
             }
