@@ -233,6 +233,16 @@ namespace Game.Tests
                 Assert.Equal(20, alice.ColosseumScore);
                 Assert.Equal(1, alice.ColosseumWin);
                 Assert.Equal(Accounts.TicketMax - 1, alice.Currency.Ticket);
+                Assert.Equal(0, alice.Currency.Honor);
+                // The honor boosts cost honor: the second (200) is refused with 150, the first (100) gives its pirate.
+                alice.Currency.Honor = 150;
+                int cards = alice.Cards.Count;
+                output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickBoostOpenButton1\nwait 1\ndump\nclick UIPopup/CommonOk/Ok\nclick ColosseumInfoPanel/OnClickBoostOpenButton0\nwait 2\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("Text \"Not enough honor.\"", dumps[1]);
+                Assert.Contains("PirateCoinOpenPanel", dumps[2]);
+                Assert.Equal(50, alice.Currency.Honor);
+                Assert.Equal(cards + 1, alice.Cards.Count);
             }
         }
 

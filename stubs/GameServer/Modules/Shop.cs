@@ -71,12 +71,12 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// Takes the price in gold, jewels, rudders or magic beer; false, taking nothing, when short.
+		/// Takes the price in gold, jewels, rudders, honor or magic beer; false, taking nothing, when short.
 		/// </summary>
 		public static bool Pay(Account account, string currency, int price)
 		{
 			Schema.Data.Currency c = account.Currency;
-			int have = currency == "Gold" ? c.Gold : currency == "Cash" ? c.Cash : currency == "Rudder" ? c.Rudder : currency == "MagicBeer" ? c.MagicBeer : -1;
+			int have = currency == "Gold" ? c.Gold : currency == "Cash" ? c.Cash : currency == "Rudder" ? c.Rudder : currency == "Honor" ? c.Honor : currency == "MagicBeer" ? c.MagicBeer : -1;
 			if (have < price)
 				return false;
 			if (currency == "Gold")
@@ -85,6 +85,8 @@ namespace GameServer.Modules
 				c.Cash -= price;
 			else if (currency == "Rudder")
 				c.Rudder -= price;
+			else if (currency == "Honor")
+				c.Honor -= price;
 			else
 				c.MagicBeer -= price;
 			return true;
@@ -177,16 +179,19 @@ namespace GameServer.Modules
 
 		/// <summary>
 		/// Pirate coins: a Boost row's Amount of pirates drawn at random for its gold, or for its
-		/// jewels when it costs no gold; a coin bought with jewels is premium and may be retried
-		/// once for each premium candidate.
+		/// jewels when it costs no gold, or for its honor (the colosseum's honor boosts) when it costs
+		/// neither; a coin bought with jewels is premium and may be retried once for each premium
+		/// candidate.
 		/// </summary>
 		protected override void OnBoost(Notifier notifier, Boost msg)
 		{
 			Account account = Accounts.Of(notifier);
 			Boost reply = new Boost() { Id = msg.Id, Currency = account.Currency };
 			XElement boost = Tables.Row("Boost", msg.Id);
-			bool premium = boost != null && Tables.Int(boost, "Gold") == 0;
-			if (boost == null || !Pay(account, premium ? "Cash" : "Gold", Tables.Int(boost, premium ? "Cash" : "Gold")))
+			bool honor = boost != null && Tables.Int(boost, "Gold") == 0 && Tables.Int(boost, "Cash") == 0 && Tables.Int(boost, "Honor") > 0;
+			bool premium = boost != null && Tables.Int(boost, "Gold") == 0 && !honor;
+			string currency = honor ? "Honor" : premium ? "Cash" : "Gold";
+			if (boost == null || !Pay(account, currency, Tables.Int(boost, currency)))
 			{
 				reply.Result = Boost.ErrorCode.Fail;
 				notifier.Sender.Response(notifier.Handle, reply);
@@ -204,7 +209,7 @@ namespace GameServer.Modules
 		}
 
 		/// <summary>
-		/// A Boost row's Amount pirates drawn at random join the account, and its Honor.
+		/// A Boost row's Amount pirates drawn at random join the account.
 		/// </summary>
 		public static void Draw(Account account, XElement boost, List<Schema.Data.Character> drawn)
 		{
@@ -213,7 +218,6 @@ namespace GameServer.Modules
 			{
 				drawn.Add(account.AddCard(Tables.Int(pirates[random.Next(pirates.Count)], "Id")));
 			}
-			account.Currency.Honor += Tables.Int(boost, "Honor");
 		}
 
 		/// <summary>
