@@ -74,10 +74,11 @@ dump";
                 // Fired onto the enemy's ship, the pirate wins; the port then asks for a name.
                 Assert.Contains("[SceneManager] loaded PortScene", output);
                 Assert.Contains("Tell your crew the name of their captain.", dumps[3]);
-                // The port shows no cheat buttons, and below the hire level neither hire nor shop.
+                // The port shows no cheat buttons, below the hire level neither hire nor shop, and out of a guild no chat.
                 Assert.Contains("InPortPanel\n", dumps[3]);
                 Assert.DoesNotContain("OnCheckKeyOk", dumps[3]);
                 Assert.DoesNotContain("OnShopButtonClick", dumps[3]);
+                Assert.DoesNotContain("OnChatting", dumps[3]);
                 Assert.Contains("profileName \"Blackbeard\"", dumps[4]);
                 Assert.Contains("Put two pirates aboard your ship.", dumps[4]);
                 // With the ship crewed, the world map opens on the first sea; past the narrator the finger points at its first ship.
