@@ -80,6 +80,8 @@ namespace Game.Tests
                 string output = run.Play(ToUpgrades + "click prefap(Clone)/pivot/UICoinSpell\nwait 1\ndump\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump\n"
                     + "click UIPopup/CommonOk/Ok\nclick SpellUpgradePanel/OnBackBtn\nwait 1\nclick pivot/UICoinSpell[1]\nwait 1\nclick SpellUpgradePanel/OnConfirm\nclick UIPopup/CommonOkCancel/Ok\nwait 1\ndump");
                 Assert.Contains("Cost \"500\"", output);
+                // With no cool-down running there is nothing for jewels to reset.
+                Assert.DoesNotContain("OnConfirmPremium", output.Split("> dump")[1]);
                 Assert.Contains("\"Upgrade done!\"", output);
                 Assert.Contains("Cost \"1000\"", output);
                 Assert.Contains("NeedLvText \"Needs level 3\"", output);
@@ -102,6 +104,8 @@ namespace Game.Tests
                 Assert.Contains("\"Upgrade done!\"", output);
                 Assert.Equal("2", Number(output, "mapObjectCurLevel"));
                 Assert.Contains("PremiumCash \"179\"", output);
+                // While the cool-down runs, only its jewel reset is offered.
+                Assert.DoesNotContain("OnConfirm <", output.Split("> dump")[1]);
                 Schema.Data.Trap trap = account.Traps.Find(t => t.Id == 301);
                 Assert.Equal(2, trap.Level);
                 Assert.NotEqual(0, trap.CoolDown);
@@ -201,10 +205,15 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 Player(1, 1000, 0);
-                string output = run.Play(ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\ndump\nclick WorldMapPanel/OnReturnPort\nuntil InPortPanel");
+                string output = run.Play(ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\ndump\nclick StartSelectPanel/OnClickWorldMap\nuntil WorldMapPanel\nwait 1\ndump\nclick WorldMapPanel/OnReturnPort\nuntil InPortPanel");
+                string[] dumps = output.Split("> dump");
                 int map = output.IndexOf("[SceneManager] loaded WorldmapScene");
                 Assert.True(map > 0);
                 Assert.Contains("worldmap_1", output);
+                // At level 1 the colony is not offered, the world map has no hire button, and the name is changed only in the port.
+                Assert.DoesNotContain("OnClickColony", dumps[1]);
+                Assert.DoesNotContain("OnEmployButtonClick", dumps[2]);
+                Assert.DoesNotContain("OnClickProfileNameChange", dumps[2]);
                 Assert.True(output.IndexOf("[SceneManager] loaded PortScene", map) > map);
             }
         }

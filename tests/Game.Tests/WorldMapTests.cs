@@ -18,9 +18,11 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(3, 1000, 0);
+                // The speed-up opens at Config OpenLevel.SpeedUp: the map opens on the sixth sea, five back from the first.
+                Account account = PortTests.Player(7, 1000, 0);
                 const string ad = "click WorldMapPanel/OnSpeedUp\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\n";
-                string output = run.Play(PlunderTests.SaveShip + ToWorldMap + ad + "dump\n" + ad + "dump\nclick UIPopup/CommonOk/Ok\nclick WorldMapPanel/OnPrevButton\nwait 4\nclick worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\n"
+                const string back = "click WorldMapPanel/OnPrevButton\nwait 4\n";
+                string output = run.Play(PlunderTests.SaveShip + ToWorldMap + ad + "dump\n" + ad + "dump\nclick UIPopup/CommonOk/Ok\n" + back + back + back + back + back + "click worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\n"
                     + "until InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel\nwait 6\ndump");
                 Assert.Equal("29", PortTests.Number(output, "SpeedUp_Min"));
                 Assert.Contains("SpeedUp_On", output);
