@@ -145,6 +145,24 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// The WantedRank row the account's wanted points have reached.
+		/// </summary>
+		public System.Xml.Linq.XElement WantedRank()
+		{
+			return Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= WantedPoint);
+		}
+
+		/// <summary>
+		/// Whether the account may be named so: Config StringLength MinUserName..MaxUserName letters,
+		/// and no other account holds the name.
+		/// </summary>
+		public bool MayTakeName(string name)
+		{
+			return name.Length >= Tables.Config("StringLength", "MinUserName") && name.Length <= Tables.Config("StringLength", "MaxUserName")
+				&& !Accounts.All.Exists(other => other != this && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>
 		/// A mail in the account's box; the UID comes from the same count as the cards'.
 		/// </summary>
 		public Mail AddMail(Schema.Enums.Mail.Type type, string message, int attach, int count)

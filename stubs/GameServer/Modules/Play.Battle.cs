@@ -147,7 +147,7 @@ namespace GameServer.Modules
 			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			TutorialNickName reply = new TutorialNickName() { Name = name };
-			if (name.Length < Tables.Config("StringLength", "MinUserName") || name.Length > Tables.Config("StringLength", "MaxUserName") || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+			if (!account.MayTakeName(name))
 			{
 				reply.Result = TutorialNickName.ErrorCode.AlreadyExist;
 				notifier.Sender.Response(notifier.Handle, reply);

@@ -149,7 +149,7 @@ namespace GameServer.Modules
 			account.WorldPvPPlaying = 0;
 			reply.Stars = Math.Max(0, Math.Min(100, msg.Stars));
 			reply.Win = msg.Win && reply.Stars > 50;
-			XElement rank = Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint);
+			XElement rank = account.WantedRank();
 			int points = (reply.Win ? reply.Stars : 100 - reply.Stars) * Tables.Int(rank, "Rate") / 100;
 			Account winner = reply.Win ? account : target;
 			Account loser = reply.Win ? target : account;

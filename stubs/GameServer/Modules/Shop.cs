@@ -106,7 +106,7 @@ namespace GameServer.Modules
 			XElement shop = Tables.Row("Shop", msg.Id);
 			XElement list = Tables.Rows("ShopList").Find(row => (string)row.Attribute("IsBilling") != "True" && Array.Exists(new string[] { "1", "2", "3", "4", "5", "6" }, n => Tables.Int(row, "ShopID" + n) == msg.Id));
 			if (shop == null || list == null || (Tables.Int(list, "Limit") > 0 && Bought(account, list) >= Tables.Int(list, "Limit"))
-				|| Tables.Int(list, "WantedRank") > Tables.Int(Tables.Rows("WantedRank").FindLast(row => Tables.Int(row, "WantedPoint") <= account.WantedPoint), "Id")
+				|| Tables.Int(list, "WantedRank") > Tables.Int(account.WantedRank(), "Id")
 				|| ((string)shop.Attribute("Type") == "PirateInventory" && account.Inventory.Pirate >= Tables.Config("Inventory", "PirateMax")) || !Pay(account, (string)shop.Attribute("Currency"), Tables.Int(shop, "Price")))
 			{
 				reply.Result = BuyShopItem.ErrorCode.Fail;
@@ -168,7 +168,7 @@ namespace GameServer.Modules
 			Account account = Accounts.Of(notifier);
 			string name = msg.Name == null ? string.Empty : msg.Name.Trim();
 			ChangeName reply = new ChangeName() { Name = name, Currency = account.Currency };
-			if (name.Length < Tables.Config("StringLength", "MinUserName") || name.Length > Tables.Config("StringLength", "MaxUserName") || Accounts.All.Exists(other => other != account && string.Equals(other.Name, name, StringComparison.OrdinalIgnoreCase)))
+			if (!account.MayTakeName(name))
 				reply.Result = ChangeName.ErrorCode.AlreadyExist;
 			else if (!Pay(account, "Cash", Tables.Config("NameChange", "User")))
 				reply.Result = ChangeName.ErrorCode.ResourceException;
