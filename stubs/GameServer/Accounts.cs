@@ -82,7 +82,8 @@ namespace GameServer
 
 		/// <summary>
 		/// A new card of that kind; a stackable one (a scroll, piece, exp item, random box or skill
-		/// book, as the client keeps them) joins the stack of its kind the account holds.
+		/// book, as the client keeps them) joins the stack of its kind the account holds. A kind
+		/// never held before is added to the signed-in client's collection at once.
 		/// </summary>
 		public Schema.Data.Character AddCard(int id, int count = 1)
 		{
@@ -96,7 +97,11 @@ namespace GameServer
 			card = new Schema.Data.Character() { UID = ++LastUID, Id = id, Level = 1, Rank = 1, Count = count };
 			Cards.Add(card);
 			if (!Collected.Contains(id))
+			{
 				Collected.Add(id);
+				if (Connection != null)
+					Modules.WorldMap.SendCollection(this, Connection);
+			}
 			return card;
 		}
 

@@ -52,6 +52,11 @@ namespace Game.Tests
                 Assert.Contains("name \"Treasure Island\"", output);
                 Assert.Contains("Jewelry \"500\"", output);
                 Assert.Contains("titleText \"Special Battle\"", output);
+
+                // Every level has its island: level 8's.
+                Accounts.NewAccountUserLevel = 8;
+                output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\ndump");
+                Assert.Contains("Jewelry \"1375\"", output);
             }
         }
 
@@ -79,23 +84,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASearchWithNobodyToFindShowsNoShipsAndCostsNothing()
-        {
-            using (GameRun run = Start())
-            {
-                Play(run, "bob", "until InPortPanel");
-                Carry(Account("bob"), 300, 10);
-                Account("bob").UserLevel = 2;
-                Account("bob").Currency.Gold = 5000;
-
-                string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\ndump\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump");
-                Assert.Contains("\"Search again for 1000 gold?\"", output);
-                Assert.DoesNotContain("PlunderSearchPanel", output);
-                Assert.Equal(5000, Account("bob").Currency.Gold);
-            }
-        }
-
-        [Fact]
         public void AComputerShipFoundByTheSearchIsAttacked()
         {
             using (GameRun run = Start())
@@ -103,6 +91,8 @@ namespace Game.Tests
                 Play(run, "bob", "until InPortPanel");
                 Carry(Account("bob"), 300, 10);
                 Account("bob").Currency.Gold = 5000;
+                // Every level has its computer ship: level 3's.
+                Account("bob").UserLevel = 3;
 
                 string output = Play(run, "bob", ToPlunder + "click PlunderPanel/OnSearch\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick Ships/Ship(Clone)/UICoin2D\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nwait 3");
                 // The computer ship goes by its own name, not the treasure island's.
@@ -110,7 +100,8 @@ namespace Game.Tests
                 Assert.Contains("idText \"Treasure Ship\"", output);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
                 Assert.DoesNotContain("Exception", output);
-                Assert.Equal(2, Account("bob").PlunderNpc);
+                Assert.Contains("Jewelry \"400\"", output);
+                Assert.Equal(4, Account("bob").PlunderNpc);
             }
         }
 

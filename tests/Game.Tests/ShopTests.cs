@@ -64,11 +64,13 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(3, 1000, 0);
-                string output = run.Play(PiratesTests.ToManage + "click PirateCoin0\nwait 2\nclick OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nback\nwait 1\nback\nwait 1\nclick InPortPanel/OnClickCollectionButton\nwait 2\nclick Card(Clone)[1]\nwait 1\nclick SimpleCardInfoPanel/OnClickCollectionRevive\nwait 1\ndump\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
-                Assert.Contains("Text \"Bring this pirate back for 1000 gold?\"", output);
-                Assert.Contains(account.Cards, card => card.Id == 1002);
-                Assert.Equal(1100 - 1000, account.Currency.Gold);
+                // A pirate first held in this sign-in (Bart, from the mail) is in the collection at once.
+                Account account = PortTests.Player(3, 3000, 0);
+                account.AddMail(Schema.Enums.Mail.Type.General, "1|", 1003, 1);
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnClickMail\nwait 1\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nback\nwait 1\nclick InPortPanel/OnManageButtonClick\nwait 2\nclick PirateCoin0\nwait 2\nclick OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nback\nwait 1\nback\nwait 1\nclick InPortPanel/OnClickCollectionButton\nwait 2\nclick Card(Clone)[2]\nwait 1\nclick SimpleCardInfoPanel/OnClickCollectionRevive\nwait 1\ndump\nclick UIPopup/CommonOkCancelResource/Ok\nwait 2");
+                Assert.Contains("Text \"Bring this pirate back for 3000 gold?\"", output);
+                Assert.Contains(account.Cards, card => card.Id == 1003);
+                Assert.Equal(3200 - 3000, account.Currency.Gold);
             }
         }
 

@@ -163,17 +163,21 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PortTests.Player(3, 1000, 0);
-                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\ndump");
-                Assert.DoesNotContain("OnRewardBtn", output.Substring(output.LastIndexOf("StarTotalPanel")));
-
-                account.RegionStars[11] = 2;
-                output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump\nclick Reward/OnRewardBtn");
+                Account account = PortTests.Player(1, 1000, 0);
+                string output = run.Play(ToWorldMap + "click WorldMapPanel/OnShipInfo\nwait 1\ndump\nclick StarTotalPanel/OnClickBack\nwait 2\n"
+                    + "click worldmap_1/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel\nwait 6\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel\nwait 3\ndump\n"
+                    + "click WorldMapPanel/OnShipInfo\nwait 1\nclick Reward/OnRewardBtn\nwait 2\ndump\nclick UIPopup/CommonOk/Ok\nclick Reward/OnRewardBtn\nclick StarTotalPanel/OnClickBack\nwait 2\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.DoesNotContain("OnRewardBtn", dumps[1].Substring(dumps[1].LastIndexOf("StarTotalPanel")));
+                // The first win's three stars are on the badge as the map comes back, the reward lit.
+                Assert.Matches("\n      Star\n        Count \"3 / 1\"\n(?:        .*\n)*?        New\n", dumps[2]);
                 Assert.Contains(16, account.Achieved);
                 Assert.Single(account.Cards, card => card.Id == 6001);
-                Assert.Contains("\"You received the reward.\"", output);
-                // The chain's last reward taken, no button is left to tap again.
+                Assert.Contains("\"You received the reward.\"", dumps[3]);
+                // The chain's last reward taken, no button is left to tap again, nor lit on the badge.
                 Assert.Contains("! nothing to click at Reward/OnRewardBtn", output);
+                Assert.Contains("Count \"3 / 3\"", dumps[4]);
+                Assert.DoesNotContain("\n        New\n", dumps[4]);
                 Assert.DoesNotContain("[Exception]", output);
             }
         }

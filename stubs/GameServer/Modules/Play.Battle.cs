@@ -34,7 +34,8 @@ namespace GameServer.Modules
 		/// <summary>
 		/// Stars come as the stars won plus one (1 to 4). The region played pays its Gold, its Reward
 		/// card and its EXP to every pirate on the selected ship; the best stars are kept. A clear
-		/// with no region played was counted already.
+		/// with no region played was counted already. The achievements follow the answer, whose clear
+		/// panel still reads the stars kept before, so the world map returned to counts the stars won.
 		/// </summary>
 		protected override void OnRegionClear(Notifier notifier, RegionClear msg)
 		{
@@ -61,6 +62,7 @@ namespace GameServer.Modules
 			}
 			reply.Currency = account.Currency;
 			notifier.Sender.Response(notifier.Handle, reply);
+			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 		}
 
 		/// <summary>

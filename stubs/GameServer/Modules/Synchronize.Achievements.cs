@@ -9,8 +9,8 @@ namespace GameServer.Modules
 	{
 		/// <summary>
 		/// The first step of the type's chain not yet rewarded pays its Reward card once its Value0
-		/// is reached (NotAchieved before); the achievements follow. Only the total of stars
-		/// is counted by the server.
+		/// is reached (NotAchieved before); the achievements go before the answer, which redraws the
+		/// world map's badge. Only the total of stars is counted by the server.
 		/// </summary>
 		protected override void OnRewardAchievement(Notifier notifier, RewardAchievement msg)
 		{
@@ -33,8 +33,8 @@ namespace GameServer.Modules
 					reply.Rewards.Add(account.AddCard(Tables.Int(card, "Id")));
 			}
 			reply.Currency = account.Currency;
-			notifier.Sender.Response(notifier.Handle, reply);
 			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
+			notifier.Sender.Response(notifier.Handle, reply);
 		}
 	}
 }

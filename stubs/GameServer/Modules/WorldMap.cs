@@ -63,10 +63,7 @@ namespace GameServer.Modules
 		/// </summary>
 		public static void SendAchievements(Account account, Connection connection)
 		{
-			Message.Module.Synchronize.UpdateAchievement collection = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.Collection };
-			foreach (int id in account.Collected)
-				collection.Records[id] = 1;
-			connection.Notify(collection);
+			SendCollection(account, connection);
 			Message.Module.Synchronize.UpdateAchievement equip = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.EquipItem };
 			Message.Module.Synchronize.UpdateAchievement evolution = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.Evolution };
 			equip.Records[0] = account.Cards.FindAll(card => card.Weapon != 0 || card.Armor != 0 || card.Accessory != 0).Count;
@@ -90,6 +87,17 @@ namespace GameServer.Modules
 			}
 			connection.Notify(regions);
 			connection.Notify(total);
+		}
+
+		/// <summary>
+		/// Every card the account has held (Collection), sent again as soon as a new one is held.
+		/// </summary>
+		public static void SendCollection(Account account, Connection connection)
+		{
+			Message.Module.Synchronize.UpdateAchievement collection = new Message.Module.Synchronize.UpdateAchievement() { Type = (int)Schema.Enums.Achievement.Type.Collection };
+			foreach (int id in account.Collected)
+				collection.Records[id] = 1;
+			connection.Notify(collection);
 		}
 
 		/// <summary>
