@@ -94,7 +94,7 @@ namespace GameServer.Modules
 		/// The three equip replies share their codes: 1 the item is not of that part, 2 no such
 		/// pirate, 3 the pirate's grade is below the item's, 4 a weapon of another class. The item
 		/// leaves the inventory for the pirate's part; what the part held comes back first, as an
-		/// UnequipItem notice.
+		/// UnequipItem notice, and the achievements follow (the port's guide counts the pirates equipped).
 		/// </summary>
 		static int Equip(Notifier notifier, int characterUid, int itemUid, string part)
 		{
@@ -130,6 +130,7 @@ namespace GameServer.Modules
 				default: pirate.Accessory = item.Id; pirate.AccLv = item.AccLv; pirate.AccRank = item.AccRank; break;
 			}
 			account.Cards.Remove(item);
+			WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 			return 0;
 		}
 
@@ -191,7 +192,8 @@ namespace GameServer.Modules
 		#region Evolution, combination, pieces and awakening
 		/// <summary>
 		/// A pirate goes up one grade for the Evolution row of its grade: that many other pirates of
-		/// the same grade (not favorites, boarded or training) and the row's gold.
+		/// the same grade (not favorites, boarded or training) and the row's gold; the achievements
+		/// follow (the port's guide counts the pirates evolved).
 		/// </summary>
 		protected override void OnEvolutionEx(Notifier notifier, EvolutionEx msg)
 		{
@@ -217,6 +219,7 @@ namespace GameServer.Modules
 					reply.Materials.Add(material.UID);
 				}
 				pirate.Rank = Grade(pirate) + 1;
+				WorldMap.SendAchievements(account, (Connection)notifier.Sender);
 			}
 			notifier.Sender.Response(notifier.Handle, reply);
 		}
