@@ -130,11 +130,13 @@ namespace Game.Tests
                 PlunderTests.Play(run, "bob", "until InPortPanel");
                 Account bob = PlunderTests.Account("bob");
                 bob.UserLevel = 3;
-                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[2]\nwait 2\ndump\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+                string output = PlunderTests.Play(run, "bob", ToWorldMap + "dump\nclick worldmap_2/Ship(Clone)[2]\nwait 2\ndump\nclick BattleInfoPanel/OnClickRewardList\nwait 1\ndump\nclick RewardListPanel/OnClickClose\nwait 1\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
                     + "click InGameDeckPanel/OnCannonModeClick\nclick InGameDeckPanel/OnMoveClick\nwait 1\nclick DeckCoinSlot0\nwait 2\ndrag ControllPanel -215 -215\nuntil ClearPanel\nwait 4\ndump");
                 Assert.Contains("Name \"" + PlunderTests.Account("alice").Name + "\"", output);
                 Assert.Contains("BattleInfoPanel", output);
                 Assert.Contains("titleText \"Rival Pirate Ship\"", output);
+                // The rival's reward list is the one of its level (RewardList 10001).
+                Assert.Contains("image <weapon_2001>", output.Substring(output.IndexOf("    RewardListPanel")));
                 Assert.Equal(Accounts.RudderMax - 1, bob.Currency.Rudder);
                 Assert.Contains("[SceneManager] loaded InGameScene", output);
                 // The whole ship beaten: 100 wanted points at the first rank's rate, counted up on the clear.
