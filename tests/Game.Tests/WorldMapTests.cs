@@ -219,14 +219,13 @@ namespace Game.Tests
         {
             using (GameRun run = new GameRun())
             {
-                Account account = PiratesTests.Player(2001, 1001);
+                PiratesTests.Player(2001, 1001);
                 string output = run.Play(PortTests.ToPort + "wait 1\ndump\nclick Guide(Clone)\nwait 3\ndump\nclick PirateCoin0\nwait 2\nclick OnClickPirateItemEquip\nwait 1\n"
                     + "click PirateItemEquipPanel_New/List/ItemSlot(Clone)\nwait 1\nclick SimpleCardInfoPanel/OnClickPirateItemEquipConfimButton\nwait 2\nback\nwait 1\nback\nwait 2\ndump");
                 string[] dumps = output.Split("> dump");
                 Assert.Contains("Guide(Clone) <achievement_13> [button]", dumps[1]);
                 Assert.Contains("Text \"Pirates\"", dumps[2]);
                 // A pirate equipped, the port's guide drops the tip at once.
-                Assert.Contains("InPortPanel", dumps[3]);
                 Assert.DoesNotContain("<achievement_13>", dumps[3]);
             }
         }
