@@ -84,6 +84,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMastAndAYardArePlacedUpToTheirLimitAndSavedWithTheShip()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = PortTests.Player(3, 0, 0);
+                const string list = "click MaptoolMainPanel/OnYardMastButtonClick\nwait 1\n";
+                const string ok = "click UIObjectMove/OnOkButtonClick\nwait 1\n";
+                // The one mast allowed is placed and the icon then places no other; a yard goes across it, above the deck.
+                string output = run.Play(ToMapTool + list + "click MapToolYardMastListPanel/Mast\nwait 1\n" + ok + "click MapToolYardMastListPanel/Mast\nwait 1\ndump\n"
+                    + "click MapToolYardMastListPanel/OnClickBack\nwait 1\ndrag ControllPanel 0 -60\nwait 1\n" + list + "click MapToolYardMastListPanel/Yard\nwait 1\n" + ok
+                    + "click UIObjectMove/OnCancelButtonClick\nwait 1\nclick MapToolYardMastListPanel/OnClickBack\nwait 1\n" + Save + ToMapTool + list + "dump");
+                Assert.DoesNotContain("Exception", output);
+                Assert.Contains("Mast <m_Sprite> [button]\n        Count \"1 / 1\"", output.Split("> dump")[1]);
+                Schema.Data.Preset preset = account.Presets.Find(p => p.Slot == account.SelectedPresetSlot);
+                Assert.Equal(1, Assert.Single(preset.Masts).talbeID);
+                Assert.Equal(5, Assert.Single(preset.Masts[0].Yards).yardTableID);
+                string loaded = output.Split("> dump")[2];
+                Assert.Contains("Yard <m_Sprite> [button]\n        Count \"1 / 2\"", loaded);
+                Assert.Contains("yard_short(Clone)", loaded);
+            }
+        }
+
+        [Fact]
         public void ADeckIsChosenSavedAndTestPlayed()
         {
             using (GameRun run = PlunderTests.Start())

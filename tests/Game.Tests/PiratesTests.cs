@@ -58,6 +58,13 @@ namespace Game.Tests
                 output = run.Play(ToManage + "click Sorts/Grade\nwait 2\nclick " + slots[0] + "\nwait 2\ndump");
                 Assert.Contains("nameText \"Bart\"", output);
                 Assert.Contains("coinImage <coin_3>", output);
+
+                // A skill tile opens the skill's details; the awakening tile opens its awakening skills, one chosen by a tap.
+                output = run.Play(ToInfo + "click pirateSkill\nwait 1\ndump\nclick UIPopup/SkillInfo/Ok\nwait 1\nclick awakeSkill\nwait 1\nclick UIPopup/SkillInfo/Awake/Slot1\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("Skill\n          Name \"Heavy Blow\"", dumps[1]);
+                Assert.Matches("Slot0 .*\n +Name \"Axe Throw\"", dumps[2]);
+                Assert.Contains("Skill\n          Name \"Rapid Shot\"", dumps[2]);
             }
         }
 
@@ -81,12 +88,14 @@ namespace Game.Tests
                 Account account = Player(2001, 2001, 1001);
                 Card(account, 5).Weapon = 2002;
                 string output = run.Play(ToInfo + "click OnClickPirateItemEquip\nwait 1\nclick PirateItemEquipPanel_New/List/ItemSlot(Clone)\nwait 1\n"
-                    + "click CardComparePanel/OnClickEquipButton\nwait 2\ndump");
+                    + "click CardComparePanel/OnClickEquipButton\nwait 2\ndump\nclick curPirateInfo/equipedWeaphon\nwait 1\ndump");
                 Schema.Data.Character pirate = Card(account, 5);
                 Assert.Equal(2001, pirate.Weapon);
                 Assert.Single(account.Cards, card => card.Id == 2001);
                 Assert.Single(account.Cards, card => card.Id == 2002);
                 Assert.Contains("itemName \"Cutlass\"", output);
+                // The worn item's card opens its card info.
+                Assert.Matches("SimpleCardInfoPanel\n(?:.*\n)*? +image <weapon_2001>\n(?:.*\n)*? +Name \"Cutlass\"", output.Split("> dump")[2]);
             }
         }
 
