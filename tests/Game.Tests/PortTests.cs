@@ -219,6 +219,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBarsLevelShowsWhatTheLevelOpensAndItsArrowsPageTheLevels()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Player(8, 1000, 0);
+                string output = run.Play(ToPort + "click ResourcePanel/OnClickProfileLevel\nwait 1\ndump\nclick UIExtensionClear/mainPopup/Next\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Equal("8", Number(dumps[1], "curLevel"));
+                Assert.Contains("Main0 \"A new sea opens on the world map\"", dumps[1]);
+                Assert.Contains("Sub0 \"The colosseum opens\"", dumps[1]);
+                Assert.Equal("9", Number(dumps[2], "curLevel"));
+                Assert.Contains("Sub0 \"Pirate awakening opens\"", dumps[2]);
+            }
+        }
+
+        [Fact]
         public void TheCaptainsLevelCapsTheCannonAndTheSpellsNextLevel()
         {
             using (GameRun run = new GameRun())

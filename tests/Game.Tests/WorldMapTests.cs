@@ -260,11 +260,15 @@ namespace Game.Tests
                 Account account = PortTests.Player(1, 1000, 0);
                 const string won = "click BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\nclick InGameDeckPanel/OnAutoPlay\nuntil ClearPanel\nwait 6\nclick ClearPanel/OnClickNext\nuntil WorldMapPanel\nwait 3\n";
                 string output = run.Play(ToWorldMap + "click worldmap_1/Ship(Clone)\nwait 2\n" + won + "click map_ext_1/OnStartMission\nwait 1\n" + won
-                    + "click map_ext_2/OnStartMission\nwait 1\n" + won + "click WorldMapPanel/OnNextButton\nwait 4\ndump\nclick map_ext_3/OnStartMission\nwait 1\n" + won);
+                    + "click map_ext_2/OnStartMission\nwait 1\n" + won + "dump\nclick WorldMapPanel/OnNextButton\nwait 4\ndump\nclick map_ext_3/OnStartMission\nwait 1\n" + won);
                 Assert.Contains("map_ext_2", output);
                 Assert.Equal(Accounts.RudderMax - 4, account.Currency.Rudder);
                 // The second extension won opens the second sea, its enemies and its extension, won in turn.
                 Assert.Equal(3, account.UserLevel);
+                // The popup after the win shows the level reached and what it opens.
+                string popup = output.Split("> dump")[1];
+                Assert.Equal("2", PortTests.Number(popup, "curLevel"));
+                Assert.Contains("Sub0 \"Colonies open\"", popup);
                 string sea = output.Substring(output.LastIndexOf("> dump"), output.IndexOf("> click map_ext_3") - output.LastIndexOf("> dump"));
                 Assert.Contains("Dialog \"Skull Island\"", sea);
                 Assert.Contains("map_ext_3", sea);
