@@ -76,6 +76,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheMultiShotSwitchTurnsOnAndOffFromItsOpenLevel()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Crew(1001, 1002).UserLevel = 6;
+                string output = run.Play(WorldMapTests.ToWorldMap + "click worldmap_5/Ship(Clone)\nwait 2\nclick BattleInfoPanel/OnClickStart\nuntil InGameDeckPanel\nwait 3\n"
+                    + "click InGameDeckPanel/OnCannonModeClick\nwait 1\ndump\nclick InGameDeckPanel/SlotChange\nwait 1\ndump\nclick InGameDeckPanel/SlotChange\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("SlotChange <m_Sprite> [button]\n      ", dumps[1]);
+                Assert.DoesNotContain("SlotText", dumps[1]);
+                Assert.Contains("SlotChange <m_Sprite> [button]\n        SlotText", dumps[2]);
+                Assert.DoesNotContain("SlotText", dumps[3]);
+            }
+        }
+
+        [Fact]
         public void ASpellIsCastWhereThePlayerTapsForItsMana()
         {
             using (GameRun run = new GameRun())

@@ -46,12 +46,15 @@ namespace Game.Tests
             using (GameRun run = PlunderTests.Start())
             {
                 // A pirate boarded is saved with the ship and the one aboard before.
-                string placed = PlunderTests.Play(run, "alice", ToMapTool + Board + "dump\n" + Save);
+                string placed = PlunderTests.Play(run, "alice", ToMapTool + Board + "dump\nclick MaptoolMainPanel/DefenceTip\n" + Save);
                 Assert.Equal(2, CrewOnShip(placed));
+                Assert.Contains("DefenceTip <m_Sprite> [button]", placed);
                 List<string> saved = Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1));
                 Assert.Equal(3, saved.Count);
                 string loaded = PlunderTests.Play(run, "alice", ToMapTool + "dump\n" + Save);
                 Assert.Equal(2, CrewOnShip(loaded));
+                // The defence tip, tapped once, stays closed.
+                Assert.DoesNotContain("DefenceTip", loaded);
                 Assert.Equal(saved, Layout(PlunderTests.Account("alice").Presets.Find(p => p.Slot == 1)));
             }
         }

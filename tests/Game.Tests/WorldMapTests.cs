@@ -43,8 +43,11 @@ namespace Game.Tests
             using (GameRun run = new GameRun())
             {
                 PortTests.Player(3, 1000, 0);
-                string output = run.Play(ToWorldMap + "dump\nclick WorldMapPanel/OnPrevButton\nwait 4\ndump");
+                string output = run.Play(ToWorldMap + "dump\nclick WorldMapPanel/AutoTip\nclick WorldMapPanel/OnPrevButton\nwait 4\ndump");
                 int back = output.LastIndexOf("> click WorldMapPanel/OnPrevButton");
+                // The auto-play tip shows until it is tapped, and not on the next visit.
+                Assert.Contains("AutoTip <m_Sprite> [button]", output.Substring(0, back));
+                Assert.DoesNotContain("AutoTip", run.Play(ToWorldMap + "dump").Split("> dump")[1]);
                 Assert.Contains("Dialog \"Skull Island\"", output.Substring(0, back));
                 Assert.Contains("Dialog \"East Sea\"", output.Substring(back));
                 Assert.Equal(4, Regex.Matches(Regex.Match(output.Substring(output.LastIndexOf("\nworldmap_1")), "\nworldmap_1\n(  .*\n)*").Value, "\n  Ship\\(Clone\\) \\[button\\]").Count);
