@@ -74,11 +74,14 @@ namespace Game.Tests
                 account.AddMail(Schema.Enums.Mail.Type.PVP, "W|WMPvP|Attack|0|0|3|Bob", 0, 0).Replay = 1;
 
                 string output = run.Play("until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\nwait 1\n"
-                    + "click Mail(Clone)/Replay\nuntil UIReplayPanel\nwait 1\ndump\nclick UIReplayPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil InPortPanel");
+                    + "click Mail(Clone)/Replay\nuntil UIReplayPanel\nwait 1\ndump\nclick UIReplayPanel/SetTimeScale2\nuntil FX_CannonFire(Clone)\nframes 20\ndump\n"
+                    + "click UIReplayPanel/OnBackButtonClick\nclick UIPopup/CommonOkCancel/Ok\nuntil InPortPanel");
                 string watched = output.Split("> dump")[1];
                 Assert.Contains("UIReplayPanel", watched);
                 Assert.Contains("enemyShip", watched);
                 Assert.Equal(3, watched.Split("Character(Clone)").Length - 1);
+                // At double speed the cannon's flash, a second long at normal speed, is out 20 frames after it shows.
+                Assert.DoesNotContain("FX_CannonFire", output.Split("> dump")[2]);
                 Assert.True(output.LastIndexOf("[SceneManager] loaded PortScene") > output.IndexOf("[SceneManager] loaded InGameScene"));
             }
         }

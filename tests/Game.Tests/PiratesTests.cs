@@ -99,13 +99,19 @@ namespace Game.Tests
                 account.AddCard(6001).Count = 5;
                 string output = run.Play(ToManage + "click OnClickItemTap\nwait 2\nclick LeftItemListOptionTap/Types/Equip\nwait 2\n"
                     + "click ItemSlot(Clone)/Slot\nwait 1\nclick SimpleCardInfoPanel/OnClickEnhanceButton\nwait 1\n"
-                    + "click ItemSelectScrollPanel/List/ScrollSlot(Clone)\nwait 1\nclick Buttons/PremiumEnhance\nwait 1\n"
-                    + "click UIPopup/CommonOkCancelResource/Ok\nwait 4\ndump");
+                    + "click ItemSelectScrollPanel/List/ScrollSlot(Clone)\nwait 1\ndump\nclick ItemEnhancePanel/PreviewUp\nwait 1\ndump\nclick ItemEnhancePanel/PreviewDown\n"
+                    + "click ItemEnhancePanel/PreviewDown\nwait 1\ndump\nclick Buttons/PremiumEnhance\nwait 1\nclick UIPopup/CommonOkCancelResource/Ok\nwait 4\ndump");
                 Assert.Equal(2, Card(account, 3).WeaponLv);
                 Assert.Equal(4, Card(account, 4).Count);
                 Assert.Equal(100000 - 100, account.Currency.Gold);
                 Assert.Equal(100 - 10, account.Currency.Cash);
                 Assert.Equal("4", PortTests.Number(output, "haveScrollImageText"));
+                // The arrows page the preview from the next level, +1, up to +2 and down to the plain item.
+                string[] dumps = output.Split("> dump");
+                Assert.Contains("itemName \"+1 Cutlass\"", dumps[1]);
+                Assert.Contains("itemName \"+2 Cutlass\"", dumps[2]);
+                Assert.DoesNotContain("+1 Cutlass", dumps[2]);
+                Assert.Equal(2, Regex.Matches(dumps[3], "itemName \"Cutlass\"").Count);
             }
         }
 
@@ -281,6 +287,15 @@ namespace Game.Tests
                 run.Play(toItems + "click ItemSlot(Clone)/Slot[1]\nwait 1\nclick SimpleCardInfoPanel/OnClickSellButton\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
                 Assert.Null(Card(account, 3));
                 Assert.Equal(100000 + 100, account.Currency.Gold);
+
+                // In the sale's selection a tap on the filter already on keeps the choice, on another drops it at once.
+                account.AddCard(2001);
+                string[] dumps = run.Play(ToManage + "click OnClickItemTap\nwait 2\nclick ItemManageButtons/OnClickItemSell\nwait 2\nclick ItemSlot(Clone)/Slot\nwait 1\n"
+                    + "click Types/All/Cover\nwait 2\ndump\nclick Types/Equip/Cover\nwait 2\ndump").Split("> dump");
+                Assert.Equal("112", PortTests.Number(dumps[1], "SelectCount"));
+                Assert.Contains("Equip [on]", dumps[2]);
+                Assert.Equal("012", PortTests.Number(dumps[2], "SelectCount"));
+                Assert.DoesNotContain("UIPopup", dumps[2]);
             }
         }
 
@@ -335,6 +350,16 @@ namespace Game.Tests
                 account.AddCard(1001).Rank = 5;
                 run.Play(ToInfo + "click OnClickPirateSell\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\nclick UIPopup/CommonOkCancel/Ok\nwait 2");
                 Assert.Equal(100000 + 100 + 500, account.Currency.Gold);
+
+                // In the sale's selection a change of sort asks first: no keeps the choice, yes drops it.
+                account.AddCard(1001);
+                string[] dumps = run.Play(ToManage + "click PiratesManageButtons/OnClickPirateSell\nwait 2\nclick PirateCoin0\nwait 1\nclick Sorts/Level/Cover\nwait 1\ndump\n"
+                    + "click UIPopup/CommonOkCancel/Cancel\nwait 2\ndump\nclick Sorts/Level/Cover\nwait 1\nclick UIPopup/CommonOkCancel/Ok\nwait 2\ndump").Split("> dump");
+                Assert.Contains("Text \"The cards you chose may be unselected. Change the filter?\"", dumps[1]);
+                Assert.Contains("Acquire [on]", dumps[2]);
+                Assert.Equal("112", PortTests.Number(dumps[2], "SelectCount"));
+                Assert.Contains("Level [on]", dumps[3]);
+                Assert.Equal("012", PortTests.Number(dumps[3], "SelectCount"));
             }
         }
     }
