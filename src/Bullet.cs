@@ -89,6 +89,11 @@ public class Bullet : MonoBehaviour {
         this.imuneT = ImuneTime;
     }
 
+    void OnDestroy()
+    {
+        this.Destroy();
+    }
+
     void Destroy()
     {
         if (BulletManager.Instance != null)
@@ -268,9 +273,9 @@ public class Bullet : MonoBehaviour {
             }
             if (this.callbackFunc != null)
             {
-                // The callback is not cleared here, but ReadyToDie below sees it still set and
-                // calls it again with an empty list.
+                // The callback is cleared here so the one in ReadyToDie does not run it a second time.
                 this.callbackFunc(this, ref charlist);
+                this.callbackFunc = null;
             }
             ReadyToDie();
         }
