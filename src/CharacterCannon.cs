@@ -375,7 +375,7 @@ public class CharacterCannon : MonoBehaviour
         curCarater = character;
         // When the list is full the oldest selection is dropped and sent home, so the list works
         // as a queue of size maxSelectedSize.
-        if (SelectedCharacter.Count >= maxSelectedSize)
+        while (SelectedCharacter.Count >= maxSelectedSize)
         {
             Character TopClass = SelectedCharacter[0];
             SelectedCharacter.RemoveAt(0);
