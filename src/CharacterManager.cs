@@ -129,9 +129,8 @@ public class CharacterManager : MonoBehaviour {
 
 			if( !exist ) {
 				rCharacterList.Add( character );
-				// The break stops after the first orphan, so each call removes at most one
-				// character.
-				break;
+				// Every orphan is collected here and destroyed after the loop.
+				continue;
 			}
 		}
 
