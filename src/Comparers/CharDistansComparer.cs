@@ -15,7 +15,7 @@ namespace Comparers {
 		}
 		
 		public int Compare(Character pA, Character pB) {
-			if(pA == null) return (-1);
+			if(pA == null) return (pB == null) ? 0 : (-1);
 			if(pB == null) return  (1);
 			float distA = (cc - (Vector3)pA.GetWorldPos()).sqrMagnitude;
 			float distB = (cc - (Vector3)pB.GetWorldPos()).sqrMagnitude;
