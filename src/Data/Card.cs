@@ -210,12 +210,13 @@ namespace Data
         }
 
         /// <summary>
-        /// An id of 0 means the slot is empty, and the slot keeps its old Item object in that case.
+        /// An id of 0 means the slot is empty, and the slot is cleared in that case.
         /// </summary>
         private void ItemInfo(ref Item equipData, int id, int level, int rank = -1)
         {
             if (id == 0)
             {
+                equipData = null;
                 return;
             }
 
