@@ -187,11 +187,11 @@ namespace Data
                     UserDataManager.ScoreInfo.Parse(info.Total, out total, out win, out draw);
                     ColoScore = total;
                     break;
-                // The plunder total is written to ColoScore, and PlunderScore stays as it was.
+                // The plunder total is written to PlunderScore.
                 case RankType.Plunder:
                     PlunderRanking = info.Rank;
                     UserDataManager.ScoreInfo.Parse(info.Total, out total, out win, out draw);
-                    ColoScore = total;
+                    PlunderScore = total;
                     break;
             }
         }
