@@ -125,7 +125,7 @@ namespace Data
                 this.TempCharacterData = null;
                 return;
             }
-            else if (this.TempCharacterData == null)
+            else if (this.TempCharacterData == null || this.TempCharacterData.schemadata.UID != this.CharacterData.schemadata.UID)
             {
                 this.InitCharacterData();
                 return;
