@@ -178,6 +178,7 @@ namespace Enums
 				case DataFilter.Red: return IsCulledByFilter(ClassFilter.Red, data.metadata);
 				case DataFilter.Green: return IsCulledByFilter(ClassFilter.Green, data.metadata);
 				case DataFilter.Blue: return IsCulledByFilter(ClassFilter.Blue, data.metadata);
+				case DataFilter.Gray: return IsCulledByFilter(ClassFilter.Gray, data.metadata);
 				case DataFilter.All: return IsCulledByFilter(ClassFilter.All, data.metadata);
 				case DataFilter.Armor: return IsCulledByFilter(ClassFilter.Armor, data.metadata);
 				case DataFilter.Accessory: return IsCulledByFilter(ClassFilter.Accessory, data.metadata);
