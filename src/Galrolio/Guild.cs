@@ -291,8 +291,8 @@ namespace Galrolio
         #region 가입거절
         protected override void OnRejectJoin(Notifier notifier, RejectJoin msg)
         {
-            // A successful reject returns early, so the panel is told only about failed rejects.
-            if (msg.Result == RejectJoin.ErrorCode.Success)
+            // A failed reject returns early, so the panel is told only about successful rejects.
+            if (msg.Result != RejectJoin.ErrorCode.Success)
             {
                 return;
             }
@@ -432,15 +432,15 @@ namespace Galrolio
         #region 길드장 위임
         protected override void OnMandate(Notifier notifier, Mandate msg)
         {
-            // The grade is lowered to Management before Result is checked, so it drops even when
+            // The grade is lowered to Management only after Result is checked, so it stays when
             // the mandate fails.
-            UserDataManager.Instance.GuildMemberGrade = Schema.Enums.GuildGrade.Type.Management;
-
             if (msg.Result != Mandate.ErrorCode.Success)
             {
                 Util.Debug.LogWarning(msg.Result);
                 return;
             }
+
+            UserDataManager.Instance.GuildMemberGrade = Schema.Enums.GuildGrade.Type.Management;
 
             UI.PlayerInfoPanel.OnRecieveMsg(msg);
             UI.Communication.CommunicationPanel.OnReceiveServerMessege(msg);
