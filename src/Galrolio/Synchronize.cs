@@ -262,7 +262,7 @@ namespace Galrolio
             // If the linked account differs from the current user, local data is wiped and the
             // title scene reloads, so the game never runs under a user number that does not match
             // the server.
-            if (AuthenticationManager.Instance.UserNo != msg.Idx)
+            if (msg.Idx != 0 && AuthenticationManager.Instance.UserNo != msg.Idx)
             {
                 AuthenticationManager.Instance.UserNo = 0;
                 UserDataManager.Instance.OnLogin = false;                                                             
