@@ -525,8 +525,13 @@ public class MapObject : ObjInterface
         if (guage != null)
         {
             ResourceManagerNew.Instance.DeallocMapObjectGauge(guage.gameObject, 0f);
+            guage = null;
         }
 
+        if (curSector != null)
+        {
+            curSector.Remove(this);
+        }
         curSector = null;
 
         breakableObj = false;
