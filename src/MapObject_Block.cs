@@ -74,9 +74,9 @@ public class MapObject_Block : MapObject
         }
 
         Character.HPEvent eve = c.DecHP(this, Dmg);
-        var push = vDiff;
-        // Knockback is a fixed 45° up-and-sideways push; the sign of vDiff.x picks the side, and 0
-        // counts as positive.
+        var push = -vDiff;
+        // Knockback is a fixed 45° up-and-sideways push away from the block; the sign of -vDiff.x
+        // picks the side, and 0 counts as positive.
         push.y = 1.0f;
 
         if (push.x >= 0.0f)
