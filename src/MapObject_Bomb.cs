@@ -513,9 +513,10 @@ public class MapObject_Bomb : MapObject
 
         Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(this.Metadata.Effect1Prefab, gameObject, gameObject);
         
-        // Without an effect prefab the bomb returns before Dead, so it stays live.
+        // Without an effect prefab the bomb dies without placing an effect.
         if (effect == null)
         {
+            Dead();
             return;
         }
 
