@@ -70,7 +70,7 @@ public class MapObject_Goblin : MapObject
         // Knockback is always 45 degrees up, away from the trap, and its strength comes from Push.
         diff.y = 1.0f;
 
-        if (diff.x >= 0)
+        if (diff.x <= 0)
         {
             diff.x = 1.0f;
         }
