@@ -193,7 +193,7 @@ public class MapObject_Portal : MapObject
                 }
                 else
                 {
-                    t = (r.y - q1.y) / (q2.x - q1.y);
+                    t = (r.y - q1.y) / (q2.y - q1.y);
                 }
 
                 Portal(c, t);
