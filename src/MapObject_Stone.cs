@@ -227,14 +227,12 @@ public class MapObject_Stone : MapObject
 
                 var effect = Effect.BaseEffect.CreateEffectFromPrefab(Metadata.Effect1Prefab, this.gameObject, this.gameObject);
 
-                if (effect == null)
-                    return;
-
                 Vector3 offset = StoneSpine.MainSkeleton.transform.position;
                 offset.y += 0.3f;
                 offset.z -= 5.0f;
 
-                effect.transform.position = offset;
+                if (effect != null)
+                    effect.transform.position = offset;
 
                 // Damage grows with fall depth: StoneY of -11.2 gives 1 + 1.12 = 2.12 times Dmg.
                 float distanceInv = 1 + (-StoneY) * 0.1f;
