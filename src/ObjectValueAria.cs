@@ -25,7 +25,7 @@ public class ObjectValueAria : MonoBehaviour
         {
             case AriaType.Rdius:
                 float targetDist = (targetPos - myPos).sqrMagnitude;
-                return targetDist <= HalfOfSize.x * HalfOfSize.x + targetRadius * targetRadius;
+                return targetDist <= (HalfOfSize.x + targetRadius) * (HalfOfSize.x + targetRadius);
             // Each box edge is widened by targetRadius, so a target counts as inside when any part
             // of its extent overlaps.
             case AriaType.Rectangle:
@@ -42,9 +42,10 @@ public class ObjectValueAria : MonoBehaviour
     {
         // Without a callback there is nothing to do, so the scan is skipped.
         if (addtiveChracterFielter == null) return;
-        for (int i = 0; i < CharacterManager.Instance.CharacterList.Count; ++i)
+        List<Character> targets = serchTargets ?? CharacterManager.Instance.CharacterList;
+        for (int i = 0; i < targets.Count; ++i)
         {
-            Character target = CharacterManager.Instance.CharacterList[i];
+            Character target = targets[i];
             if (target == null) continue;
             if (!target.gameObject.activeSelf) continue;
             // Tests a point 0.8 above the character's position with radius 1.
