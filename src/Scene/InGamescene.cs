@@ -2604,7 +2604,6 @@ namespace Scene
                     }
                 }
             }
-            minPower = 0;
             if (minPower != -1)
             {
                 Character newChar = SceneOption.colo.Character_Enemy[minPower];
