@@ -499,6 +499,9 @@ namespace Scene
                     }
                 }
 
+                if (null == sj_Char)
+                    continue;
+
                 sj_Char.SetPos(pos);
                 // 배에 부착 가능 여부 확인. 
                 MapToolScene sj_currentScene = MapToolScene.Instance;
