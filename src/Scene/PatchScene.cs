@@ -250,7 +250,7 @@ namespace Scene
 
 			UnityEngine.Debug.Log("[Version] Patch Passed = " + VersionPassed );
 
-            while (VersionPassed == 2)
+            if (VersionPassed == 2)
             {
                 Galrolio.Network.Clear();
                 AndroidMessage popup = AndroidMessage.Create("Older Version", "Update your game at the store", "Ok");
@@ -260,7 +260,7 @@ namespace Scene
                 };
 
                 //버젼이 다르니 리턴합니다. 자동종료 하지 않습니다.
-                yield return new WaitForEndOfFrame();
+                yield break;
             }
 
             if (VersionPassed == 3)
