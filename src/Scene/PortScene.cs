@@ -212,6 +212,10 @@ namespace Scene
                 if (data.Appear_dummy >= 100)
                 {
                     // The slot is not removed, so several NPCs can share one position.
+                    if (this.tempCharPos.Count == 0)
+                    {
+                        continue;
+                    }
                     int index = UnityEngine.Random.Range(0, this.tempCharPos.Count);
 
                     Pos = this.tempCharPos[index].gameObject.transform.position;
@@ -339,7 +343,7 @@ namespace Scene
 
                 if (Player == null)
                 {
-                    CharacterManager.Instance.AddCharacter(ShuffledPirates[i] as Data.Card);
+                    Player = CharacterManager.Instance.AddCharacter(ShuffledPirates[i] as Data.Card);
                 }
 
                 Player.SetWorldPos(rand);
