@@ -141,7 +141,7 @@ namespace Scene
                 time += 3;
             }
 
-            if (time > 3)
+            if (init && time > 3)
             {
                 curState++;
                 time = 0.00f;
