@@ -65,6 +65,11 @@ public class SceneManager : MonoBehaviour
 	#region SceneLoad
 	public void LoadSceneAdditive<TScene>(Scene.Base.Option option = null) where TScene : Scene.Base
 	{ 
+		if (SceneState != SceneStateType.Normal)
+		{
+			Debug.Log("[LoadSceneAdditive] SceneState = " + SceneState);
+			return;
+		}
 		StartCoroutine(coroutine_SceneLoad(typeof(TScene), option, true));
 	}
 
@@ -112,9 +117,18 @@ public class SceneManager : MonoBehaviour
 
 	public void LoadBackScene()
 	{
-		// Pop throws on an empty stack. The popped entry still holds the scene being left if it
-		// was the last one pushed.
-		StatacValue back = SceneStack.Pop();
+		if (SceneState != SceneStateType.Normal)
+		{
+			Debug.Log("[LoadBackScene] SceneState = " + SceneState);
+			return;
+		}
+		// The top entry holds the scene being left if it was the last one pushed, so it is dropped
+		// and the entry beneath it is loaded and kept as the new top.
+		if (SceneStack.Count > 0 && CurrentScene != null && SceneStack.Peek().SceneType == CurrentScene.GetType())
+			SceneStack.Pop();
+		if (SceneStack.Count == 0)
+			return;
+		StatacValue back = SceneStack.Peek();
 		StartCoroutine(coroutine_SceneLoad(back.SceneType, back.Option, false));
 	}
 
