@@ -121,7 +121,7 @@ namespace SerialData
 		//인터랙션, 데코
 		void GetDecosMetaList(List<ShipDeco> decos, ref ArrayList arrayList)
 		{
-			// The only helper that accepts a null list, so decos may be left unset.
+			// Accepts a null list, so decos may be left unset.
 			if (decos == null)
 				return;
 
@@ -204,7 +204,10 @@ namespace SerialData
 
 		void GetDecoDataList(List<ShipDeco> decos, ref ArrayList arrayList)
 		{
-			// Here decos must not be null, unlike in GetDecosMetaList.
+			// Like GetDecosMetaList, a null decos list adds nothing.
+			if (decos == null)
+				return;
+
 			foreach (var deco in decos)
 			{
 				arrayList.Add(deco.tableID);
