@@ -1023,8 +1023,8 @@ public class ShipMap : MonoBehaviour
 
 	/// <summary>
 	/// Recreates the old ship's contents on the new hull at the same world positions. Anything that
-	/// finds no deck is destroyed. If a character cannot be rebuilt, the rest of the copy is cut
-	/// short, including the map objects and decos.
+	/// finds no deck is destroyed. If a character cannot be rebuilt, it is skipped and the copy
+	/// goes on with the rest.
 	/// </summary>
 	void ObjectsToNewShip(ShipObject oldShip, ShipObject newShip)
 	{
@@ -1056,7 +1056,7 @@ public class ShipMap : MonoBehaviour
 
             if (character == null)
             {
-                return;
+                continue;
             }
 
 			character.SetPos(pos);
@@ -1892,8 +1892,8 @@ public class ShipMap : MonoBehaviour
 		}
 	}
 	/// <summary>
-	/// When one yard fails to attach, the method returns, so the remaining yards and their contents
-	/// are not created.
+	/// When one yard fails to attach, it and its contents are skipped, and the remaining yards are
+	/// still created.
 	/// </summary>
 	public void CreateYardTemp(List<SerialData.Ship.ShipYard> yards, bool isSkyYard = false)
     {
@@ -1907,7 +1907,7 @@ public class ShipMap : MonoBehaviour
                     if (AddYard(m) == false)
                     {
                         ShipObjectPool.Instance.Dealloc(m.gameObject, 0.0f);
-                        return;
+                        continue;
                     }
                 }
                 else
@@ -2501,7 +2501,10 @@ public class ShipMap : MonoBehaviour
 			Vector2 pos = c.GetWorldPos();
 			character.posx = pos.x;
 			character.posy = pos.y;
-			character.uid = c.schemaData.UID;
+			if (c.schemaData != null)
+			{
+				character.uid = c.schemaData.UID;
+			}
             character.lv = c.Data.Level;
 			serialDatas.Add(character);
 		}
