@@ -24,11 +24,12 @@ public  class ShipPool : MonoBehaviour
     {
     }
     /// <summary>
-    /// Only deactivates the object; it is not destroyed or reused.
+    /// Deactivates the object and destroys it after delayTime; it is not reused.
     /// </summary>
     public void Dealloc(GameObject Instance, float delayTime = 0)
     {
         Instance.SetActive(false);
+        UnityEngine.Object.Destroy(Instance, delayTime);
     }
     /// <summary>
     /// Builds a new object on every call; the generated name is written back into metadata.Name.
