@@ -924,7 +924,7 @@ namespace Skill
 
 		/// <summary>
 		/// When any effect of this skill finishes, every active pull is released, not only that
-		/// effect's pull. The state lists stay in lastCharactersInAria, keyed, but empty.
+		/// effect's pull. Both keyed lists are then emptied.
 		/// </summary>
 		private void OnEffectFinishedAriaPull(BaseEffect effect)
 		{
@@ -964,6 +964,7 @@ namespace Skill
 			}
 
 			this.eventAriaPullList.Clear();
+			this.lastCharactersInAria.Clear();
 		}
 
 		private void ClearAriaPull()
@@ -1590,7 +1591,10 @@ namespace Skill
 				}
 				break;
 			case DamageType.TargetMaxHP:
-				damageValue = this.Metadata.Damage * this.Owner.MaxHp;
+				if (target != null)
+				{
+					damageValue = this.Metadata.Damage * target.MaxHp;
+				}
 				break;
 			case DamageType.OwnerHP:
 				damageValue = this.Metadata.Damage * this.Owner.CurHp;
