@@ -55,6 +55,9 @@ namespace Skill
                     }
                 }
 
+                if (temp == null)
+                    continue;
+
                 Vector2 Pos = Owner.GetWorldPos();
                 temp.SetWorldPos(Pos);
                 temp.SetCurTeam(Owner.GetCurTeam());
