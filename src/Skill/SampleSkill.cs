@@ -53,6 +53,7 @@ namespace Skill
 
             		base.OnActived();
 
+            timer = 0f;
             isActive = true;
 
         }
