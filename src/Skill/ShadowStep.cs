@@ -64,6 +64,7 @@ namespace Skill
                 if (neighborSector.IntersectPoint(startPos, endPos, ref realPos) == true)
                 {
                     isArrive = true;
+                    break;
                 }
             }
 
@@ -71,7 +72,7 @@ namespace Skill
                 return;
 
             // Stored here and applied later in OnActived, which has no target checks of its own.
-            skillPos = pos;
+            skillPos = realPos;
 
             base.CheckActive(type);
 
