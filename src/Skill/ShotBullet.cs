@@ -155,10 +155,10 @@ namespace Skill
                     {
                             if (Metadata.Values[4] == 0)
                             {
-                                // Points from target to owner, then spreads up to 20 degrees
+                                // Points from owner to target, then spreads up to 20 degrees
                                 // either way; Values[4] other than zero keeps the bullet's own
                                 // direction.
-                                Vector3 dir = (Owner.GetWorldPos() - Owner.Target.GetWorldPos());
+                                Vector3 dir = (Owner.Target.GetWorldPos() - Owner.GetWorldPos());
                                 dir.Normalize();
 
                                 Quaternion rot = Quaternion.Euler(0, 0, Util.Random.IRange(-20, 20));

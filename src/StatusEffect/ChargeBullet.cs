@@ -212,10 +212,10 @@ namespace StatusEffect
                         if (Owner.Target != null)
                         {
                             // The direction is set only when Values[4] is 0; it points from the
-                            // owner's target back to the owner, rotated by up to 20 degrees.
+                            // owner to its target, rotated by up to 20 degrees.
                             if (Metadata.Values[4] == 0)
                             {
-                                var dir = Owner.GetWorldPos() - Owner.Target.GetWorldPos();
+                                var dir = Owner.Target.GetWorldPos() - Owner.GetWorldPos();
                                 dir.Normalize();
                                 Quaternion Euler = Quaternion.Euler(0, 0, Util.Random.IRange(-20, 20));
                                 dir = Euler * dir;
