@@ -208,8 +208,11 @@ public class SpineObject
         {
             return null;
         }
-        // The parent must be non-null here.
-        skeleton.gameObject.layer = parent.gameObject.layer;
+        // The layer is taken from the parent when there is one.
+        if (parent != null)
+        {
+            skeleton.gameObject.layer = parent.gameObject.layer;
+        }
         skeleton.gameObject.transform.parent = parent;
         skeleton.gameObject.transform.localPosition = Vector3.zero;
         skeleton.gameObject.transform.localRotation = Quaternion.identity;
@@ -239,12 +242,10 @@ public class SpineObject
             }
         }
 
-        // When an order in layer was set earlier, the new skeleton gets the same order and is also
-        // tracked in MainSkeletons. For a main skeleton, the caller then adds it a second time.
+        // When an order in layer was set earlier, the new skeleton gets the same order.
         if (OrderInLayer != 0)
         {
             SetOrderInLayer(skeleton, OrderInLayer);
-            MainSkeletons.Add(skeleton);
         }
 
         return skeleton;
@@ -312,6 +313,10 @@ public class SpineObject
         for (int i = subSkeleton.slots.Count - 1; i >= 0; i--)
         {
             Slot slot = subSkeleton.slots.Items[i];
+            if (MainSkeleton.skeleton.drawOrder.Contains(slot))
+            {
+                continue;
+            }
             if (subBone.data.name.Contains("_F") || slot.bone.data.name.Contains("_F"))
             {
                 MainSkeleton.skeleton.drawOrder.Insert(MainSkeleton.skeleton.drawOrder.Count, slot);

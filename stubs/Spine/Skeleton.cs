@@ -22,6 +22,11 @@ namespace Spine
             Count++;
         }
 
+        public bool Contains(T item)
+        {
+            return Array.IndexOf(Items, item, 0, Count) >= 0;
+        }
+
         public bool Remove(T item)
         {
             int index = Array.IndexOf(Items, item, 0, Count);
