@@ -1,5 +1,6 @@
 using UnityEngine;
 using Enums;
+using System.Collections.Generic;
 
 namespace StageEvent
 {
@@ -64,12 +65,12 @@ namespace StageEvent
         }
 
         /// <summary>
-        /// Replaces every character on the team. New characters are added to CharacterList while it
-        /// is being enumerated, so this relies on how AddCharacter and Destroy change that list.
+        /// Replaces every character on the team. A copy of CharacterList is enumerated, since
+        /// AddCharacter and Destroy change that list.
         /// </summary>
         public override void Start()
         {
-            foreach (Character character in CharacterManager.Instance.CharacterList)
+            foreach (Character character in new List<Character>(CharacterManager.Instance.CharacterList))
             {
                 if (character.GetCurTeam() != curTeam)
                     continue;
@@ -101,12 +102,12 @@ namespace StageEvent
         }
 
         /// <summary>
-        /// Replaces every character with the table id, with the same enumeration caveat as
-        /// CharChangeAll.
+        /// Replaces every character with the table id, enumerating a copy of the list as
+        /// CharChangeAll does.
         /// </summary>
         public override void Start()
         {
-            foreach (Character character in CharacterManager.Instance.CharacterList)
+            foreach (Character character in new List<Character>(CharacterManager.Instance.CharacterList))
             {
                 if (character.metadata.Id == tableId)
                 {
