@@ -76,7 +76,7 @@ namespace StatusEffect
                 ownerHPDecEvent.CancleDamage();
 
                 GameObject effectObj = ResourceManagerNew.Instance.Load<GameObject>("effect.unity3d", Metadata.Effect2);
-                if (effectObj != null)
+                if (effectObj != null && Caster != null)
                 {
                     Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(
                                effectObj,
