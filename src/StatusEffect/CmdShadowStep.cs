@@ -15,16 +15,16 @@ namespace StatusEffect
             base.Init(owner, duration, values, caster, castSkill);
 
 
-            // The check is on the caster's target, but the code below reads the owner's Target;
-            // that is fine only when both are the same.
+            // The check is on the caster's target, and the code below reads the caster's Target
+            // as well.
             if (caster != null && caster.Target != null)
             {
                 var newpos = new Vector2();
-                var targetSector = Owner.Target.GetCurSector();
+                var targetSector = caster.Target.GetCurSector();
                 var neighborSector = new List<NaviSector>();
                 NaviSector.GetNeighborSector(targetSector, ref neighborSector);
 
-                Vector2 myPos = Owner.Target.GetPos();
+                Vector2 myPos = caster.Target.GetPos();
 
                 myPos.x += Util.Random.IRange(-1f, 1f);
                 // The landing point is moved up 0.8 and randomly up to 1 sideways, then a ray is
