@@ -54,16 +54,16 @@ namespace StatusEffect
                 // 150 gives 450.
                 bullet.Dmg = Owner.Attack * Metadata.Values[1] * 0.01f;
                 bullet.team = Owner.GetCurTeam(); ;
-                // This replaces the caster's target assigned above with the owner's own.
-                bullet.Target = Owner.Target;
-                if (Owner.Target != null)
+                // This reasserts the caster's target assigned above.
+                bullet.Target = caster.Target;
+                if (caster.Target != null)
                 {
 
                     // When Values[4] is 0 the bullet is aimed with up to 20 degrees of random
                     // spread and moved 1.2 units along that direction.
                     if (Metadata.Values[4] == 0)
                     {
-                        var dir = Owner.GetWorldPos() - Owner.Target.GetWorldPos();
+                        var dir = caster.Target.GetWorldPos() - Owner.GetWorldPos();
                         dir.Normalize();
                         Quaternion Euler = Quaternion.Euler(0, 0, Util.Random.IRange(-20, 20));
                         dir = Euler * dir;
