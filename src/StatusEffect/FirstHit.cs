@@ -14,8 +14,8 @@ namespace StatusEffect
         public override void Init(Character owner, float duration, int[] values, Character caster, Skill.BaseSkill castSkill)
         {
             base.Init(owner, duration, values, caster, castSkill);
-            // This adds values[0]/100 to base speed rather than scaling it.
-            Speed = Owner.Data.Speed + values[0] * 0.01f;
+            // This scales base speed by values[0] percent.
+            Speed = Owner.Data.Speed * values[0] * 0.01f;
             atkRate = values[1] * 0.01f;
             Type = values[2];
         }
