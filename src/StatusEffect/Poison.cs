@@ -44,9 +44,9 @@ namespace StatusEffect
                 // Poison never takes HP to 2 or below; at 2 or less it skips the tick.
                 if (Owner.CurHp <= 2) return;
                 float dealingPoisonDmg = damage;
-                if (Owner.CurHp < dealingPoisonDmg)
+                if (Owner.CurHp - 2 < dealingPoisonDmg)
                 {
-                    // When the tick exceeds current HP it is trimmed to leave 2; CurHp 5.7 gives
+                    // When the tick would leave less than 2 HP it is trimmed to leave 2; CurHp 5.7 gives
                     // 3.
                     dealingPoisonDmg = (int)Owner.CurHp - 2; //최소 hp를 2로 설정
                 }

@@ -165,7 +165,7 @@ namespace Game.Tests
             a.AddStatusEffect(Patched.Status(Poison), caster);
             Host.Frames(80);
             Assert.True(a.IsLive);
-            Assert.Equal(1, a.CurHp);
+            Assert.Equal(2, a.CurHp);
 
             // A burn spreads to allies within 2 units after its first tick.
             a.SetHP(a.MaxHp);
