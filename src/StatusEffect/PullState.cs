@@ -59,6 +59,7 @@ namespace StatusEffect
 
             Vector3 totalDir = Vector3.zero;
             Vector3 totalPos = Vector3.zero;
+            float totalWeight = 0f;
 
             bool xUsed = false, yUsed = false;
 
@@ -86,6 +87,7 @@ namespace StatusEffect
                 }
 
                 totalPos += dir * evt.FloatValus[0];
+                totalWeight += evt.FloatValus[0];
 
                 // Direction to each anchor is normalized and scaled by that weight; totalDir is
                 // the combined velocity.
@@ -108,8 +110,8 @@ namespace StatusEffect
                 totalDir += dir.normalized * evt.FloatValus[0];
             }
 
-            // Divides by totalDir length; if pulls cancel to zero this divides by zero.
-            totalPos /= totalDir.magnitude;
+            // Divides by the sum of weights to get the weighted average anchor position.
+            totalPos /= totalWeight;
             // Unlike the other statuses, this moves by real frame time.
             Vector3 nextMovePosition = Owner.transform.position + totalDir * Time.deltaTime;
 
