@@ -28,8 +28,7 @@ namespace StatusEffect
             LandingImpactToHight = Owner.Data.LandingImpactToHight * values[7] * 0.01f;
             LandingImpactToSame = Owner.Data.LandingImpactToSame * values[8] * 0.01f;
             LandingImpactToLow = Owner.Data.LandingImpactToLow * values[9] * 0.01f;
-            // Size scales with the base size squared, e.g. size 2 at 100 gives 4.
-            Size = Owner.Data.Size * Owner.Data.Size * values[8] * 0.01f;
+            Size = Owner.Data.Size * values[8] * 0.01f;
 
 
 

@@ -32,7 +32,7 @@ namespace StatusEffect
             Weight = Owner.Data.Weight * values[5] * 0.01f;
             RangeAttackPeriod = (float)Owner.metadata.RangeAttackPeriod * values[6] * 0.01f;
             RangeAttackRadius = (float)(int)Owner.metadata.RangeAttackRange * values[7] * 0.01f;
-            Size = Owner.Data.Size * Owner.Data.Size * values[8] * 0.01f;
+            Size = Owner.Data.Size * values[8] * 0.01f;
 
             StatusID = values[9];
             var tmp = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);

@@ -50,8 +50,8 @@ namespace StatusEffect
             Weight = Owner.Data.Weight * values[i] * 0.01f;     i++;
             RangeAttackPeriod = (float)Owner.metadata.RangeAttackPeriod * (float)values[i] * 0.01f;    i++;
             RangeAttackRadius = (int)Owner.metadata.RangeAttackRange * (float)values[i] * 0.01f;       i++;
-            // Size is squared before scaling; size 2 with values[8] = 50 gives 2.
-            Size  = Owner.Data.Size * Owner.Data.Size * values[i] * 0.01f;   i++;
+            // Size is the base size scaled by values[8] percent; size 2 with values[8] = 50 gives 1.
+            Size  = Owner.Data.Size * values[i] * 0.01f;   i++;
             StatusID = values[i];                           i++;
 
             Metadata.StatusEffect meta = TableDataManager.GetMetadata<Metadata.StatusEffect>(StatusID);

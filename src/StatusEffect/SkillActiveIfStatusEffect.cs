@@ -336,9 +336,7 @@ namespace StatusEffect
 			this.Weight = this.Owner.Data.Weight*values[5]*0.01f;
 			this.RangeAttackPeriod = (float)this.Owner.metadata.RangeAttackPeriod*values[6]*0.01f;
 			this.RangeAttackRadius = (float)(int)this.Owner.metadata.RangeAttackRange*values[7]*0.01f;
-			// Size scales with the square of the base size: size 2 with values[8] = 50 gives
-			// 2*2*0.5 = 2.
-			this.Size = this.Owner.Data.Size*this.Owner.Data.Size*values[8]*0.01f;
+			this.Size = this.Owner.Data.Size*values[8]*0.01f;
 			this.StatusID = values[9];
 			// Preloads the on-hit status effect's resources so they are ready on the first shot.
 			var table = TableDataManager.GetMetadata<Metadata.StatusEffect>(this.StatusID);
