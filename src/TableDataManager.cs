@@ -216,6 +216,8 @@ public class TableDataManager : MonoBehaviour
 		System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
 		watch.Start();
         Extension.ClearExtenstion();
+        MapObjectUpgrade.ClearMapObjUpgrade();
+        SpellUpgrade.ClearSpellUpgrade();
         Card.ClearCollectionList();
         Achievement.ClearAchievement();
         Metadata.Spell.Clear();
@@ -304,6 +306,10 @@ public class TableDataManager : MonoBehaviour
 		Load<WantedEvent>();//할로윈 이벤트
 		Load<GroundEnemyGroup>();//할로윈 이벤트
 		Load<CardGroupName>();//할로윈 이벤트
+		Load<MapObjectUpgrade>();
+		Load<SpellUpgrade>();
+		Load<UpgradeCoolTimeReset>();
+		Load<Colony>();
 		watch.Stop();
 
         UnityEngine.Debug.Log("[Load] TableLoad Metadata Elapse = " + watch.ElapsedMilliseconds + "msg");
