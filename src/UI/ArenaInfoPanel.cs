@@ -246,9 +246,9 @@ namespace UI
             }
 
             Schema.Data.Preset preset = new Schema.Data.Preset();
-            // The check here uses the ColosseumAutoBattle preset, while OnClickStart and
-            // OnClickPresetButton use ArenaAutoBattle.
-            if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ColosseumAutoBattle, out preset) == false || preset.Characters.Count < 1)
+            // The check here uses the ArenaAutoBattle preset, the same one OnClickStart and
+            // OnClickPresetButton use.
+            if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ArenaAutoBattle, out preset) == false || preset.Characters.Count < 1)
             {
                 this.AutoPlayOn.SetActive(true);
                 this.AutoPlayOff.SetActive(false);
