@@ -19,8 +19,8 @@ namespace UI
     public class BattleInfoPanel : global::UI.UI
     {
         /// <summary>
-        /// These target fields are never reset in this class. A panel reused for a different target
-        /// keeps the earlier value, and OnClickStart would act on both.
+        /// These target fields are cleared by ClearTargets before each Init stores its target, so a
+        /// panel reused for a different target acts only on the latest one.
         /// </summary>
         Schema.Data.WorldPvP.Info pvpInfo;
         Message.Module.Plunder.Search.Info PlunderInfo;
@@ -122,6 +122,16 @@ namespace UI
         void OnLoad()
         {
 
+        }
+
+        void ClearTargets()
+        {
+            pvpInfo = null;
+            PlunderInfo = null;
+            regionEnemy = null;
+            extension = null;
+            PlunderTreasure = null;
+            PlunderNpc = null;
         }
 
         /// <summary>
@@ -263,6 +273,7 @@ namespace UI
             specailInfoSet.SetActive(false);
             battleInfoSet.SetActive(true);
 
+            ClearTargets();
             this.pvpInfo = pvpInfo;
             playerBattleInfoPanelSlot.transform.SetParent(battlePlayerPos, false);
             playerBattleInfoPanelSlot.InitPlayerData();
@@ -295,6 +306,7 @@ namespace UI
             else
                 KeyCost.SetNum(Config.Key.NPC);
             Util.Debug.Log("Open " + regionEnemy.Id + " region battle info");
+            ClearTargets();
             this.regionEnemy = regionEnemy;
             // Boss and Normal are decided by Type first. Figure is only checked for other types,
             // so a Boss with a Coin figure still gets the Boss title. A figure that matches no
@@ -382,6 +394,7 @@ namespace UI
                 return;
             }
             Util.Debug.Log("Open " + extension.Id + " extension battle info");
+            ClearTargets();
             this.extension = extension;
 
             titleIconImage.sprite = titleIconSprites[7];
@@ -414,6 +427,7 @@ namespace UI
             presetObj.SetActive(false);
 
             Util.Debug.Log("Open " + plunderMeta.Id + " plunderMeta battle info");
+            ClearTargets();
             PlunderTreasure = plunderMeta;
 
             titleIconImage.sprite = titleIconSprites[7];
@@ -443,6 +457,7 @@ namespace UI
             presetObj.SetActive(false);
 
             Util.Debug.Log("Open " + plunderNpcMeta.Id + " plunderMeta battle info");
+            ClearTargets();
             PlunderNpc = plunderNpcMeta;
 
             titleIconImage.sprite = titleIconSprites[7];
@@ -470,6 +485,7 @@ namespace UI
             specailInfoSet.SetActive(false);
             battleInfoSet.SetActive(true);
 
+            ClearTargets();
             PlunderInfo = plunderInfo;
             playerBattleInfoPanelSlot.transform.SetParent(battlePlayerPos, false);
             playerBattleInfoPanelSlot.InitPlayerData();
