@@ -80,6 +80,7 @@ namespace UI
 				return;
 			
 			this.schmadata = schmadata;
+			captainCharacter = null;
 
 			Data.Card card = null;
 
@@ -161,6 +162,7 @@ namespace UI
 
 			levelNum.SetNum(regionEnemy.Level);
 			idText.text = regionEnemy.mName.GetText();
+			captainCharacter = null;
 
 			Data.Card card = null;
 			var chList = data.GetShipChracterList();
@@ -175,8 +177,8 @@ namespace UI
 				tempDef += card.GetDisplayHP();
 
 				// Captain is the card with the highest attack plus HP; ties keep the earlier one.
-				// The field is not reset first, so a captain from an earlier Init on this slot
-				// stays unless beaten.
+				// The field is reset before the loop, so only this fleet's cards are
+				// considered.
 				captainCharacter = (captainCharacter == null || (card.GetDisplayAttack() + card.GetDisplayHP()) > (captainCharacter.GetDisplayAttack() + captainCharacter.GetDisplayHP())) ? card : captainCharacter;
 			}
 
@@ -199,6 +201,7 @@ namespace UI
 
 			levelNum.SetNum(extension.Level);
 			idText.text = extension.mName.GetText();
+			captainCharacter = null;
 
 			Data.Card card = null;
 			var chList = data.GetShipChracterList();
@@ -234,6 +237,7 @@ namespace UI
 
 			levelNum.SetNum(plunderMeta.UserLv);
 			idText.text = plunderMeta.mName.GetText();
+			captainCharacter = null;
 
 			Data.Card card = null;
 			var chList = data.GetShipChracterList();
@@ -268,6 +272,7 @@ namespace UI
 			float tempDef = 0;
 			levelNum.SetNum(plunderNpcMeta.UserLv);
 			idText.text = plunderNpcMeta.mName.GetText();
+			captainCharacter = null;
 
 			Data.Card card = null;
 			var chList = data.GetShipChracterList();
