@@ -199,8 +199,8 @@ namespace UI.Clear
 		}
 		/// <summary>
 		/// Counts rank points up toward targetWantedPoint at wantedPointSpeed per second and plays
-		/// the level-up effect when the rank id changes. The rank.Id read below runs even when rank
-		/// is null.
+		/// the level-up effect when the rank id changes. Below the lowest rank the gauge counts from
+		/// zero and no grade is recorded.
 		/// </summary>
 		void UpdateWantedPoint()
 		{
@@ -228,7 +228,8 @@ namespace UI.Clear
 					FameMaxNum.SetNum(nextRank.WantedPoint);
 					// The gauge shows progress inside the current rank, for example 150 points
 					// between ranks at 100 and 300 gives (150-100)/(300-100) = 0.25.
-					FameGuage.fillAmount = ((float)nowWantedPoint-rank.WantedPoint)/(nextRank.WantedPoint-rank.WantedPoint);
+					float rankPoint = rank!=null ? rank.WantedPoint : 0;
+					FameGuage.fillAmount = ((float)nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
 				}
 				else
 				{
@@ -237,11 +238,12 @@ namespace UI.Clear
 					FameGuage.fillAmount = 1;
 				}
 
-				if (lastWantedPointGrade!=rank.Id)
+				if (rank!=null && lastWantedPointGrade!=rank.Id)
 				{
 					Effect.BaseEffect.CreateEffectFromPrefab("effect.unity3d", "Effect_Level_Up", FameSprite.gameObject, FameSprite.gameObject);
 				}
-				lastWantedPointGrade = rank.Id;
+				if (rank!=null)
+					lastWantedPointGrade = rank.Id;
 			}
 		}
 
@@ -421,11 +423,10 @@ namespace UI.Clear
 				wantedPointSpeed = ((float)targetWantedPoint-(float)nowWantedPoint)*0.6f;
 
 				Metadata.WantedRank rank = Metadata.WantedRank.CurWantedRank((int)nowWantedPoint);
-				// rank.Id is read before the null check, so CurWantedRank has to return a rank for
-				// the starting points.
-				lastWantedPointGrade = rank.Id;
+				// Below the lowest rank no grade is recorded and the gauge counts from zero.
 				if (rank!=null)
 				{
+					lastWantedPointGrade = rank.Id;
 					FameCurNum.SetNum((int)nowWantedPoint);
 					FameText.Init(rank.Name);
 					FameSprite.sprite = rank.IconAsset;
@@ -434,7 +435,8 @@ namespace UI.Clear
 				if (nextRank!=null)
 				{
 					FameMaxNum.SetNum(nextRank.WantedPoint);
-					FameGuage.fillAmount = ((float)nowWantedPoint-rank.WantedPoint)/(nextRank.WantedPoint-rank.WantedPoint);
+					float rankPoint = rank!=null ? rank.WantedPoint : 0;
+					FameGuage.fillAmount = ((float)nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
 				}
 
 				acquireParent.SetActive(true);
