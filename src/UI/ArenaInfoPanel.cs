@@ -250,6 +250,7 @@ namespace UI
             // OnClickPresetButton use.
             if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ArenaAutoBattle, out preset) == false || preset.Characters.Count < 1)
             {
+                GlobalSave.Instance.SuperAutoPlay = false;
                 this.AutoPlayOn.SetActive(true);
                 this.AutoPlayOff.SetActive(false);
                 OnClickPresetButton();

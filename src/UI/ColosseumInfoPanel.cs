@@ -285,6 +285,7 @@ namespace UI
             Schema.Data.Preset preset = new Schema.Data.Preset();
             if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ColosseumAutoBattle, out preset) == false || preset.Characters.Count < 1)
             {
+                GlobalSave.Instance.SuperAutoPlay = false;
                 this.AutoPlayOn.SetActive(true);
                 this.AutoPlayOff.SetActive(false);
                 OnClickPresetButton();
