@@ -49,6 +49,7 @@ namespace UI
         Text contributionText;
 
         int curRankgrade = -1;
+        Vector2[] playerGradeBaseSizes;
 
         public override bool IsStackable()
         {
@@ -63,10 +64,21 @@ namespace UI
         public void Init()
         {
             Metadata.Colosseum curGradeMeta = Metadata.Colosseum.GetGradeByScore(UserDataManager.Instance.ColosseumScore);
-            // Doubles the layout size of the player's own grade marker. The size is multiplied,
-            // not set, so it grows again each time Init runs on the same instance.
-            playerGradeElements[curGradeMeta.Id].minHeight *= 2;
-            playerGradeElements[curGradeMeta.Id].minWidth *= 2;
+            // Doubles the layout size of the player's own grade marker from its original size;
+            // every other marker goes back to its original size.
+            if (playerGradeBaseSizes == null)
+            {
+                playerGradeBaseSizes = new Vector2[playerGradeElements.Length];
+                for (int i = 0; i < playerGradeElements.Length; i++)
+                    playerGradeBaseSizes[i] = new Vector2(playerGradeElements[i].minWidth, playerGradeElements[i].minHeight);
+            }
+            for (int i = 0; i < playerGradeElements.Length; i++)
+            {
+                playerGradeElements[i].minWidth = playerGradeBaseSizes[i].x;
+                playerGradeElements[i].minHeight = playerGradeBaseSizes[i].y;
+            }
+            playerGradeElements[curGradeMeta.Id].minHeight = playerGradeBaseSizes[curGradeMeta.Id].y * 2;
+            playerGradeElements[curGradeMeta.Id].minWidth = playerGradeBaseSizes[curGradeMeta.Id].x * 2;
             playerGradeTextImage.sprite = rankGradeTextSprites[curGradeMeta.Id];
 
             // Opens on the next grade up; SetGrade clamps this to the table, so a player at the
