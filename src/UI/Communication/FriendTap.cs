@@ -49,6 +49,9 @@ namespace UI.Communication
 				mainPanel.SetMessegeCallback<Message.Module.Social.FriendList>(CallbackFriendListMsg);
 			}
 
+			if (friendListState == null)
+				return;
+
 			// Friends already held in UserDataManager are shown at once, keyed by their key in
 			// friendSlots; Add throws on a duplicate key.
 			foreach (var friendData in UserDataManager.Instance.FriendsDatas)
