@@ -98,7 +98,7 @@ namespace UI.Communication
         {
             this.slotType = slotType;
             GuildData = guildData;
-            if (UserDataManager.Instance.GuildData.No == guildData.No)
+            if (UserDataManager.Instance.GuildData != null && UserDataManager.Instance.GuildData.No == guildData.No)
             {
 
             }
@@ -120,7 +120,7 @@ namespace UI.Communication
             // 10. A new flag is drawn on every refresh, so the icon does not follow the guild.
             guildIcon.sprite = ResourceManagerNew.Instance.Load<Sprite>("guild_icon.unity3d","Flags_"+UnityEngine.Random.Range(0,11).ToString());
             //main color
-            if (UserDataManager.Instance.GuildData.No == GuildData.No)
+            if (UserDataManager.Instance.GuildData != null && UserDataManager.Instance.GuildData.No == GuildData.No)
             {
                 mainBorderImage.sprite = onesMainBorderSprite;
                 subBorderImage.sprite = onesSubBorderSprite;
