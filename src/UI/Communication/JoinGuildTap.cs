@@ -208,8 +208,12 @@ namespace UI.Communication
 		{
 			var guildInfoList = msgObject as Message.Module.Guild.WaitAcceptInviteList;
 
-			// Rows are appended to earlier ones; reopening the state can list the same invitation
-			// twice.
+			// Previous rows are destroyed before new ones are added, so each reply replaces the
+			// whole list.
+			for (int i = 0; i < inviteGuildSlots.Count; ++i)
+				GameObject.Destroy(inviteGuildSlots[i].gameObject);
+			inviteGuildSlots.Clear();
+
 			for (int i = 0; i < guildInfoList.Infos.Count; ++i)
 			{
 				var info = guildInfoList.Infos[i];
@@ -348,7 +352,12 @@ namespace UI.Communication
 		{
 			var waitList = msgObject as Message.Module.Guild.RequestJoinList;
 
-			// Rows are appended without clearing, so a second reply adds the same guilds again.
+			// Previous rows are destroyed before new ones are added, so each reply replaces the
+			// whole list.
+			for (int i = 0; i < waitJoinSlots.Count; ++i)
+				GameObject.Destroy(waitJoinSlots[i].gameObject);
+			waitJoinSlots.Clear();
+
 			for (int i = 0; i < waitList.Infos.Count; ++i)
 			{
 				var info = waitList.Infos[i];
