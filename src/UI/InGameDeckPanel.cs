@@ -1411,9 +1411,9 @@ namespace UI
 						cullingImages[(int)CullingType.Favorite].material = null;
 					}
 
-					// Receives slot.Character, which can be null in colosseum slots;
-					// IsCulledPirate dereferences it unless culling is All.
-					if (IsCulledPirate(slot.Character))
+					// Filtered by the slot's card data, since slot.Character can be null in
+					// colosseum slots.
+					if (IsCulledPirate(slot.Data))
 					{
 						slot.gameObject.SetActive(false);
 					}
@@ -1497,7 +1497,7 @@ namespace UI
 			}
 		}
 
-		bool IsCulledPirate(Character pirate)
+		bool IsCulledPirate(Data.Card data)
 		{
 			if (culling == CullingType.All)
 			{
@@ -1506,10 +1506,10 @@ namespace UI
 
 			if (culling == CullingType.Favorite)
 			{
-				return !pirate.schemaData.Favorite;
+				return !data.schemadata.Favorite;
 			}
 
-			if (GetCullingTypeFromData(pirate.Data) != culling)
+			if (GetCullingTypeFromData(data) != culling)
 			{
 				return true;
 			}
