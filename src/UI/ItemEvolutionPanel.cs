@@ -151,8 +151,14 @@ namespace UI
 
             selecter.gameObject.SetActive(false);
 
-            // The list only forgets old slots here. Their objects are destroyed only in
-            // CompleteCoroutine.
+            // Old slot objects are destroyed here before the list is rebuilt.
+            for (int i = 0; i < slotList.Count; i++)
+            {
+                if (null != slotList[i])
+                {
+                    Destroy(slotList[i].gameObject);
+                }
+            }
             slotList.Clear();
             for (int i = 0; i < materialList.Count; i++)
             {
