@@ -207,26 +207,26 @@ namespace UI
             }
 
             // The display stats are cut to int, so a value of 12.9 is shown as 12.
-            if (attackImgText != null)
+            if (attackImgText != null && Data != null)
             {
                 attackImgText.SetNum((int)Data.GetDisplayAttack());
             }
-            if (hpImgText != null)
+            if (hpImgText != null && Data != null)
             {
                 hpImgText.SetNum((int)Data.GetDisplayHP());
             }
-            if (addAttackImgText != null)
+            if (addAttackImgText != null && Data != null)
             {
                 addAttackImgText.SetNum((int)Data.GetDisplayAddAttack());
             }
-            if (addHpImgText != null)
+            if (addHpImgText != null && Data != null)
             {
                 addHpImgText.SetNum((int)Data.GetDisplayAddHP());
             }
 
             if (weaponSkillInfo != null)
             {
-                if (Data.metadata.CharType == CardType.Weapon)
+                if (Data != null && Data.metadata.CharType == CardType.Weapon)
                 {
                     weaponSkillInfo.Init(Data.metadata.Skill, Enums.Skill.SkillSourceType.Weapon, false);
                 }
@@ -273,7 +273,7 @@ namespace UI
 
             if (explainText != null)
             {
-                explainText.text = Data.GetExplane();
+                explainText.text = Data == null ? string.Empty : Data.GetExplane();
             }
         }
 
