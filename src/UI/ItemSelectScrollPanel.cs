@@ -141,7 +141,7 @@ namespace UI
             ScrollData = scrollData;
             // A nonzero Hp on the scroll's metadata overrides the table's per-level ScrollCount;
             // for example, Hp 3 needs 3 scrolls whatever the table says.
-            enhanceNeed = ScrollData.metadata.Hp == 0 ? equipmentLvMeta.ScrollCount : ScrollData.metadata.Hp;
+            enhanceNeed = ScrollData.metadata.Hp == 0 ? (equipmentLvMeta != null ? equipmentLvMeta.ScrollCount : 0) : ScrollData.metadata.Hp;
 
             haveScrollCountText.text = ScrollData.schemadata.Count.ToString();
             needScrollCountText.text = enhanceNeed.ToString();
@@ -168,6 +168,7 @@ namespace UI
 
         public void Onclick()
         {
+            if (equipmentLvMeta == null) return;
             //자원 부족 처리
             if (ScrollData.schemadata.Count < enhanceNeed
             || (int)UserDataManager.Instance.GameMoney < equipmentLvMeta.Gold)
