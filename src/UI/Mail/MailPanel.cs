@@ -64,11 +64,12 @@ namespace UI.Mail
             pvpMailAttackTap.gameObject.SetActive(false);
             pvpMailDefenceTap.gameObject.SetActive(false);
 
-            // Only Normal fills the tabs; WorldMapPvPAttack and WorldMapDefence fall through and
-            // leave every tab unfilled.
+            // Normal and the world-map PvP types fill the normal and PvP tabs.
             switch (openType)
             {
                 case OpenType.Normal:
+                case OpenType.WorldMapPvPAttack:
+                case OpenType.WorldMapDefence:
                     {
                         if (normalMailTap != null)
                             normalMailTap.Init(UserDataManager.Instance.NormalMailDatas);
@@ -86,6 +87,11 @@ namespace UI.Mail
                     }
                     break;
             }
+
+            if (openType == OpenType.WorldMapPvPAttack)
+                OnClickPVPAttackMailTap();
+            else if (openType == OpenType.WorldMapDefence)
+                OnClickPVPDefenceMailTap();
 
             recvAllMail = 0;
         }
@@ -123,9 +129,9 @@ namespace UI.Mail
         //-- 메일 내용 모두 받기 --
         public void OnClickGetAllButton()
         {
-            // When a claim-all is already running and the normal tab has no slot left, the popup
-            // is shown in place of another request.
-            if (recvAllMail == 1 && normalMailTap.GetFirstMailUID() == 0)
+            // When the normal tab has no slot left, the popup is shown in place of a request; a
+            // press while one is awaited is skipped by Network.Write.
+            if (normalMailTap.GetFirstMailUID() == 0)
             {
                 UIPopup uiPopup = UIManager.Instance.Create<UIPopup>();
                 uiPopup.Init(UIPopup.PopupStyle.CommonOk).SetText(0, Enums.TextCategory.System, 647);
