@@ -43,7 +43,7 @@ namespace UI.Mail
         {
             // The message is split on "|" with or without spaces around it; empty fields are kept
             // so that field positions stay fixed.
-            string[] splited = Schemadata.Message.Split(new string[] { "|", "| ", " |", " | " }, StringSplitOptions.None);
+            string[] splited = Schemadata.Message.Split(new string[] { " | ", "| ", " |", "|" }, StringSplitOptions.None);
 
             // Fewer than two fields leaves nothing to pick the layout from, so the slot keeps
             // whatever it showed before.
