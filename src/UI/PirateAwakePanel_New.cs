@@ -200,6 +200,12 @@ namespace UI
             {
                 beerCost.SetNum(Config.Awake.Beer);
             }
+
+            if (needMaterialButton.activeSelf && (int)UserDataManager.Instance.GameMoney >= Config.Awake.Gold && (int)UserDataManager.Instance.MagicBeer >= Config.Awake.Beer)
+            {
+                awakeButtonimage.material = null;
+                needMaterialButton.SetActive(false);
+            }
         }
         
         /// <summary>
@@ -211,13 +217,15 @@ namespace UI
             if (selecter == null)
             {
                 // The selection frame is made once and reused by later Init calls, while pirate
-                // slots are added again on each call.
+                // slots are rebuilt on each call.
                 selecter = Instantiate(selecterPrefap);
                 selecter.transform.SetParent(selecterParent, false);
             }
 
             //해적 리스트 생성
             List<Data.Card> list = GetMaterialList();
+            foreach (PirateAwakePirateSlot_New oldSlot in pirateSlotParent.GetComponentsInChildren<PirateAwakePirateSlot_New>(true))
+                Destroy(oldSlot.gameObject);
             // GetMaterialList returns null when the manage panel or its slot list is missing;
             // list.Count would then throw.
             for (int i = 0; i < list.Count; i++)
@@ -271,9 +279,6 @@ namespace UI
             {
                 OnSelectPirateSlot();
             }
-
-            //선택을 표시할 이미지 이동
-            selecter.Init(curPirateSlot.gameObject, false);
         }
 
         /// <summary>
@@ -282,6 +287,8 @@ namespace UI
         private void OnSelectPirateSlot()
         {
             rollbackButton.SetActive(false);
+            awakeButtonimage.material = null;
+            needMaterialButton.SetActive(false);
 
             DestroyEffect();
 
@@ -308,6 +315,9 @@ namespace UI
 
             //현재 각성된 스킬 정보
             nowAwakedSkillMeta = curPirateSlot.Data.GetAwakeSkill();
+
+            //선택을 표시할 이미지 이동
+            selecter.Init(curPirateSlot.gameObject, false);
 
             // Cleared so a later confirm cannot reapply a stale slot; curPirateSlot is set again
             // on each selection.
