@@ -246,7 +246,7 @@ namespace UI
 					Image[] img = btnlist[center + i].GetComponentsInChildren<Image>(true);
 					foreach(Image temp in img)
 						temp.material = this.Grayscale;
-					Button[] btn = btnlist[center + i].GetComponentsInChildren<Button>();
+					Button[] btn = btnlist[center + i].GetComponentsInChildren<Button>(true);
 					foreach(Button temp in btn)
 						temp.interactable = false;
 				}
@@ -254,7 +254,7 @@ namespace UI
 					Image[] img = btnlist[center + i].GetComponentsInChildren<Image>(true);
 					foreach(Image temp in img)
 						temp.material = null;
-					Button[] btn = btnlist[center + i].GetComponentsInChildren<Button>();
+					Button[] btn = btnlist[center + i].GetComponentsInChildren<Button>(true);
 					foreach(Button temp in btn)
 						temp.interactable = true;
 				}
