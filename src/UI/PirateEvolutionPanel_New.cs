@@ -129,6 +129,9 @@ namespace UI
 
 			slotList.Clear();
 
+			selectedSlotList.Clear();
+			selectCountImgText.SetNum(0);
+
 			for(int i = 0; i < materialList.Count; ++i){
 				Data.Card cardData = materialList[i];
 				if(cardData == null)
