@@ -209,7 +209,7 @@ namespace UI.PiratesManage
                         {
                             foreach (var item in preset.Value.AllCharacters)
                             {
-                                if (item.UID == data.schemadata.UID)
+                                if (item != null && item.UID == data.schemadata.UID)
                                 {
                                     return true;
                                 }
