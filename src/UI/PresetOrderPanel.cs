@@ -122,7 +122,7 @@ namespace UI
                 if (uicoin2dData == null) { continue; }
                 // Cards that share an Id with any preset card are also left out, because the same
                 // card cannot be fielded twice.
-                if (IsIdInPreset(uicoin2dData.schemadata.UID)) { continue; }
+                if (IsIdInPreset(uicoin2dData.schemadata.Id)) { continue; }
                 if (IsUIDInPreset(uicoin2dData.schemadata.UID)) { continue; }
 
                 var uicoin2d = GameObject.Instantiate(slotPrefap) as PresetOrderSlot;
