@@ -24,6 +24,7 @@ namespace UI
         public UICoin2D coin;
         public StateType State;
         public int PresetIndex;
+        private bool duplicateNoticeShown;
         public void Init(PresetOrderPanel presetOrderPanel, Data.Card data, int inventoryIndex, StateType state)
         {
             rectTransform = transform as RectTransform;
@@ -156,7 +157,11 @@ namespace UI
                     {
                         if (presetOrderPanel.IsIdInPreset(coin.Data.schemadata.Id))
                         {
-                            UIManager.Instance.Create<FadeTextPanel>().Init(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 648))); // 같은 카드는 별도로 출전할 수 없습니다.
+                            if (!duplicateNoticeShown)
+                            {
+                                duplicateNoticeShown = true;
+                                UIManager.Instance.Create<FadeTextPanel>().Init(TableDataManager.GetMetadata<Metadata.Text>(new Metadata.Text.Key(Enums.TextCategory.System, 648))); // 같은 카드는 별도로 출전할 수 없습니다.
+                            }
                         }
                         else
                         {
@@ -164,6 +169,10 @@ namespace UI
                             SetState(StateType.Free);
                             return;
                         }
+                    }
+                    else
+                    {
+                        duplicateNoticeShown = false;
                     }
                     break;
                 case StateType.PresetSelf:
@@ -194,6 +203,7 @@ namespace UI
         public void OnInputUp(BaseEventData eventData)
         {
             OnDrag();
+            duplicateNoticeShown = false;
             switch (State)
             {
                 case StateType.Free:
