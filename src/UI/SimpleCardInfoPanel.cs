@@ -530,11 +530,11 @@ namespace UI
 
             #region temporal ak skill meta
 
-            clientPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill0);
-            clientPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill1);
-            clientPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill2);
-            clientPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill3);
-            clientPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill4);
+            schemaPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill0);
+            schemaPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill1);
+            schemaPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill2);
+            schemaPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill3);
+            schemaPirateAwakeSkill.AddAwakeMeta(pirateData.metadata.A_Skill4);
 
             #endregion
 
