@@ -41,6 +41,8 @@ namespace UI
 
         object[] RewardDatas;
 
+        Color[] starTextColors;
+
         public override bool IsStackable()
         {
             return true;
@@ -55,8 +57,10 @@ namespace UI
         {
             lvNum.SetNum(table.Level);
             shipName.Init(table.mName);
-            // Only activation happens here, so a reused panel can keep ship or tab objects lit
-            // from an earlier call.
+            // Ship, tab and icon objects from an earlier call are turned off before activation.
+            foreach (GameObject ship in Ships) ship.SetActive(false);
+            foreach (GameObject tap in nameTap) tap.SetActive(false);
+            foreach (GameObject icon in Special_Icon) icon.SetActive(false);
             switch (table.Figure)
             {
                 case Enums.Region.FigureType.Normal:
@@ -138,6 +142,15 @@ namespace UI
             {
                 Star.SetActive(true);
 
+                if (starTextColors == null)
+                {
+                    starTextColors = new Color[StarTexts.Length];
+                    for (int i = 0; i < StarTexts.Length; i++)
+                    {
+                        starTextColors[i] = StarTexts[i].color;
+                    }
+                }
+
                 // Text slot 0 shows the Star3 time and slot 2 the Star1 time, the reverse of the
                 // star numbering.
                 for (int i = 0; i < 3; i++)
@@ -164,6 +177,7 @@ namespace UI
                     for (int i = 0; i < (Cnt - 1); i++)
                     {
                         StarOnList[i].SetActive(true);
+                        StarTexts[i].color = starTextColors[i];
                     }
                 }
                 else
