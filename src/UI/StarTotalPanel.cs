@@ -28,12 +28,21 @@ namespace UI
 		}
 
 		/// <summary>
-		/// Builds one StarTotalInfo per region, reusing entries already in dicStar, so calling Init
-		/// again adds counts onto existing rows.
+		/// Builds one StarTotalInfo per region; rows from an earlier Init are removed first, so
+		/// calling Init again starts the counts over.
 		/// </summary>
 		public void Init()
 		{
 			infoPrefab.gameObject.SetActive(false);
+
+			foreach (KeyValuePair<int, StarTotalInfo> row in dicStar)
+			{
+				if (row.Value != null)
+				{
+					Destroy(row.Value.gameObject);
+				}
+			}
+			dicStar.Clear();
 
 			var metadatas = TableDataManager.GetMetadatas<Metadata.RegionEnemy>();
 
