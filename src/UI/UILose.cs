@@ -221,8 +221,11 @@ namespace UI
                 (float)(nextGradeData.WantedPoint - targetGradeData.WantedPoint);
             }
 
-            // This reads targetGradeData.Id even when the rank lookup returned null.
-            lastWantedPointGrade = targetGradeData.Id;
+            // This reads targetGradeData.Id only when the rank lookup found a rank.
+            if (targetGradeData != null)
+            {
+                lastWantedPointGrade = targetGradeData.Id;
+            }
         }
 
         /// <summary>
@@ -288,12 +291,15 @@ namespace UI
 
                 // A rank change while the number falls plays the rank-down effect on the rank
                 // icon.
-                if (lastWantedPointGrade != targetGradeData.Id)
+                if (targetGradeData != null && lastWantedPointGrade != targetGradeData.Id)
                 {
                     BaseEffect.CreateEffectFromPrefab("effect.unity3d", "Effect_WantedGrade_Down", wantedPointGradeImage.gameObject, wantedPointGradeImage.gameObject);
                 }
 
-                lastWantedPointGrade = targetGradeData.Id;
+                if (targetGradeData != null)
+                {
+                    lastWantedPointGrade = targetGradeData.Id;
+                }
             }
         }
 
