@@ -183,12 +183,12 @@ namespace UI
             var obj = MapToolScene.Instance.GetPrepareObj();
             Ray ray = CameraManager.GetMainCamera().ScreenPointToRay(Input.mousePosition);
             RaycastHit raycastHit;
-            // If the ray misses, raycastHit keeps its default point, so the move is computed
-            // against the zero vector.
+            // If the ray misses, the object and the tracked position stay as they are for this step.
             if (UnityEngine.Physics.Raycast(ray, out raycastHit))
             {
                 if (raycastHit.collider.gameObject == null) return;
             }
+            else return;
             isDrag = true;
 
             obj.Move(-(lastmousePos - raycastHit.point) );
