@@ -85,8 +85,8 @@ namespace Util
 			        return default(T);
 			    }
 			    
-			    TextAsset textAsset = Resources.Load<TextAsset>(Pathname);
-			    MemoryStream fs = new MemoryStream(textAsset.bytes );
+			    TextAsset textAsset = bAsset ? Resources.Load<TextAsset>(Pathname) : null;
+			    MemoryStream fs = new MemoryStream(bAsset ? textAsset.bytes : File.ReadAllBytes(Pathname) );
 			    BinaryReader reader = new BinaryReader(fs);
 			    T ret = (T)bf.Deserialize(fs);
 			    fs.Close();
