@@ -19,7 +19,7 @@ namespace Util
 
 
 			if (normal.y < 0)
-				fAngle += 180;
+				fAngle = 360 - fAngle;
 
 			return fAngle;
 		}
