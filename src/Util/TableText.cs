@@ -138,25 +138,26 @@ namespace Util {
         TextUnit[] SplitStringUtnis(string textString) {
             DisplayLength = 0;
             TextUnit[] newTextUnits;
-            // Splitting on angle brackets yields alternating text and tag bodies; a segment
-            // starting with "/" is a closing tag whose opener sits two entries earlier.
+            // Splitting on angle brackets yields text and tag bodies; a segment is a tag when it
+            // sits between "<" and ">" in the original string.
             string[] splitString = textString.Split(new string[] { "<", ">" }, StringSplitOptions.RemoveEmptyEntries);
 
             newTextUnits = new TextUnit[splitString.Length];
+            int position = 0;
             for (int i = 0; i < splitString.Length; i++) {
                 newTextUnits[i] = new TextUnit();
-                if (i - 2 < 0 || splitString[i].IndexOf("/") != 0) {
+                position = textString.IndexOf(splitString[i], position, StringComparison.Ordinal);
+                bool isTag = position > 0 && textString[position - 1] == '<'
+                    && position + splitString[i].Length < textString.Length
+                    && textString[position + splitString[i].Length] == '>';
+                position += splitString[i].Length;
+                if (!isTag) {
                     DisplayLength += splitString[i].Length;
                     newTextUnits[i].Text = splitString[i];
                     newTextUnits[i].UnitType = TextUnitType.Normal;
                 } else {
                     newTextUnits[i].UnitType = TextUnitType.Symbol;
                     newTextUnits[i].Text = "<" + splitString[i] + ">";
-                    // Retroactively converts the opening tag, removing its length from nothing
-                    // because it was counted as text; DisplayLength therefore still includes
-                    // opener lengths.
-                    newTextUnits[i - 2].UnitType = TextUnitType.Symbol;
-                    newTextUnits[i - 2].Text = "<" + splitString[i - 2] + ">";
                 }
             }
 
