@@ -204,8 +204,8 @@ namespace Util {
                     continue;
                 }
 
-                if (i < layoutGroup.constraintCount * oldScroll.Min && i > layoutGroup.constraintCount * newScroll.Max) {
-                    elemets[i].SendMessage("OnCulling", !scrollMax);
+                if (i < layoutGroup.constraintCount * oldScroll.Min && i >= layoutGroup.constraintCount * newScroll.Max) {
+                    elemets[i].SendMessage("OnCulling", true);
                 } else if (i < layoutGroup.constraintCount * newScroll.Max) {
                     elemets[i].SendMessage("OnCulling", !scrollMax);
                 } else {
