@@ -134,7 +134,7 @@ public class MapObject_Jaksal : MapObject
         // the actual distance. A character standing exactly level in x is pushed right.
         pushVec.y = 1;
 
-        if (pushVec.x >= 0)
+        if (pushVec.x <= 0)
         {
             pushVec.x = 1;
         }

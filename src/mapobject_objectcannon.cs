@@ -129,7 +129,7 @@ public class MapObject_ObjectCannon : MapObject
 
         pushVec.y = 1;
 
-        if (pushVec.x >= 0)
+        if (pushVec.x <= 0)
         {
             pushVec.x = 1;
         }
