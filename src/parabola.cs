@@ -29,6 +29,9 @@ public class Parabola : MonoBehaviour
     //メッシュの表示状態を描画する変数
     private MeshRenderer meshRender;
 
+    //レンダラーに最後に割り当てたライトの材質
+    private Material appliedMaterial;
+
     public float HorizonHeight = 0;
 
     public Vector3 LastPos;
@@ -43,6 +46,7 @@ public class Parabola : MonoBehaviour
         MeshFilter meshFilter = (MeshFilter)gameObject.AddComponent(typeof(MeshFilter));
         MeshRenderer test = gameObject.AddComponent(typeof(MeshRenderer)) as MeshRenderer;
         test.material = this.lightMaterial;
+        this.appliedMaterial = this.lightMaterial;
         lightMesh = new Mesh();
         meshFilter.mesh = lightMesh;
         lightMesh.name = "Light Mesh";
@@ -300,7 +304,11 @@ public class Parabola : MonoBehaviour
         lightMesh.triangles = triangles;
 
         //色をセットする
-        this.meshRender.material = this.lightMaterial;
+        if (this.appliedMaterial != this.lightMaterial)
+        {
+            this.meshRender.material = this.lightMaterial;
+            this.appliedMaterial = this.lightMaterial;
+        }
         this.meshRender.material.SetColor("_TintColor", color);
     }
 
