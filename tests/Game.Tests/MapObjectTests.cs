@@ -79,6 +79,15 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Battlefield.Placed(302) == null || !Battlefield.Placed(302).IsLive, 150));
             Assert.True(boarder.CurHp <= boarder.MaxHp - 40);
             Assert.Equal(guard.MaxHp, guard.CurHp);
+
+            // The bomb a pirate's skill throws has no blast effect of its own; it still goes once
+            // it has blown.
+            ResourceManagerNew.Instance.Load(TableDataManager.GetMetadata<Metadata.MapObject>(40000), true);
+            MapObject_Bomb thrown = MapObjectManager.AddMapObject(40000) as MapObject_Bomb;
+            thrown.SetWorldPos(new Vector2(-4, 0.5f));
+            thrown.SetSpeed(1);
+            thrown.OnBomb();
+            Assert.True(Host.RunUntil(() => !thrown.IsLive, 90));
         }
 
         [Fact]
