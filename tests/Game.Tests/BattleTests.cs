@@ -265,6 +265,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCannonHoldsOnePirateAgainOnceMultiShotIsTurnedOff()
+        {
+            CharacterCannon cannon = Battlefield.EnemyShip().myShip.CharacterCannon;
+            cannon.SwitchCannonSlot();
+            for (int i = 0; i < 3; i++)
+                cannon.LoadCharacter(Patched.Pirate(1001, Enums.Pirate.Team.Ally, -5 + i, 0.5f));
+            Assert.Equal(3, cannon.GetSelectedCharacterSize());
+            cannon.SwitchCannonSlot();
+            cannon.LoadCharacter(Patched.Pirate(1001, Enums.Pirate.Team.Ally, -1, 0.5f));
+            Assert.Equal(1, cannon.GetSelectedCharacterSize());
+        }
+
+        [Fact]
         public void AWalkCrossesTheSectorsBetweenAndALedgeAboveIsJumpedTo()
         {
             Battlefield.Load();
