@@ -154,6 +154,11 @@ namespace Game.Tests
             Assert.Equal(owned.Weaphon.Attack, owned.EquipAttack, 3);
             Assert.Equal(sword.Attack * 1.08f * owned.Rank.Attack + owned.Weaphon.Attack, owned.Attack, 3);
             Assert.Equal(sword.Hp * 1.08f * owned.Rank.Hp + owned.Weaphon.Hp, owned.Hp, 3);
+            // A weapon taken off empties the slot, so its skills and spine go with it.
+            owned.schemadata.Weapon = 0;
+            Assert.True(owned.Refresh());
+            Assert.Null(owned.Weaphon);
+            Assert.Equal(sword.Attack * 1.08f * owned.Rank.Attack, owned.Attack, 3);
             Assert.False(new Data.Card().Init(new Schema.Data.Character() { Id = 999 }));
         }
 
