@@ -50,6 +50,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnInstagramLinkThatFailsLeavesThePlayerWhereHeIs()
+        {
+            using (GameRun run = new GameRun())
+            {
+                PortTests.Player(3, 1000, 100);
+                string output = run.Play(ToOptions + "click Instagram/OnTogleInstagramPlatformSignIn\nwait 2\ndump",
+                    new System.Collections.Generic.Dictionary<string, string>() { { "GAME_INSTAGRAM_ID", "" } });
+                Assert.DoesNotContain("loaded AuthenticationScene", output.Substring(output.LastIndexOf("> click Instagram")));
+                Assert.Contains("OptionPanel", output.Substring(output.LastIndexOf("> dump")));
+            }
+        }
+
+        [Fact]
         public void ThePlayerReadsTheirNameAndRenamesForJewelsButNotToAnEmptyOrTakenName()
         {
             using (GameRun run = new GameRun())
