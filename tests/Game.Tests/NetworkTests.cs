@@ -78,6 +78,7 @@ namespace Game.Tests
                     GameServer.Program.Version = "1.1.0";
                     string minor = run.Play("until PatchScene\ndialog ok\nwait 1");
                     Assert.Contains("[Dialog] Older Version: Update your game at the store [Ok]", minor);
+                    Assert.Equal(1, System.Text.RegularExpressions.Regex.Matches(minor, "\\[Dialog\\] Older Version").Count);
                     Assert.Contains("[Application] OpenURL https://play.google.com/", minor);
                     Assert.DoesNotContain("[Login] Success", minor);
 
