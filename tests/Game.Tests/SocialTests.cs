@@ -143,6 +143,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnInvitationIsListedOnceWhenItsListIsOpenedAgain()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                GuildOf("alice").Invites.Add(new Guild.Invite() { Target = PlunderTests.Account("bob"), Inviter = PlunderTests.Account("alice"), Grade = Grade.Master });
+                string output = PlunderTests.Play(run, "bob", ToGuild + "click Buttons/365\nwait 1\nclick Buttons/477\nwait 1\nclick Buttons/365\nwait 1\ndump");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("> dump")), "guildNameText \"Sea Wolves\""));
+            }
+        }
+
+        [Fact]
         public void TheMasterChangesTheGuildsOptions()
         {
             using (GameRun run = Start("alice"))
