@@ -296,6 +296,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ArenaAutoPlayRunsOnTheArenaDeck()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                Account alice = PlunderTests.Account("alice");
+                alice.UserLevel = 5;
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickPlunder\nwait 2\nclick ArenaInfoPanel/OnClickStart\n" + Deck + "click ArenaInfoPanel/OnAutoPlay\nuntil ClearPanel");
+                Assert.DoesNotContain("ClearPanel did not appear", output);
+                Assert.Equal(100, alice.ArenaScore);
+            }
+        }
+
+        [Fact]
         public void TheArenaTabRanksThePlayersByTheirBestRun()
         {
             using (GameRun run = Start("alice", "bob"))
