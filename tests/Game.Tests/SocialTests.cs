@@ -42,7 +42,7 @@ namespace Game.Tests
                 alice.AddMail(Schema.Enums.Mail.Type.PVP, "W|WMPvP|Attack|0|0|3|Bob", 0, 0);
                 alice.AddMail(Schema.Enums.Mail.Type.PVP, "L|Plunder|Defence|Carl|4|0|25|100", 0, 0);
 
-                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\ndump\nclick MailPanel/OnClickPVPDefenceMailTap\ndump");
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\ndump\nclick MailPanel/OnClickPVPDefenceMailTap\ndump\nclick MailPanel/OnClickGetAllButton\nwait 1\ndump");
                 string[] tabs = output.Split("> dump");
                 Assert.Contains("nameText \"Your reward has arrived.\"", tabs[1]);
                 Assert.Contains("infoText \"Gold X 300\"", tabs[1]);
@@ -50,6 +50,7 @@ namespace Game.Tests
                 Assert.Contains("winText \"Attack won\"", tabs[2]);
                 Assert.Contains("nameText \"Carl\"", tabs[3]);
                 Assert.DoesNotContain("Bob", tabs[3]);
+                Assert.Contains("No mail to take.", tabs[4]);
                 Assert.Equal(60300, alice.Currency.Gold);
                 Assert.Equal(2, alice.Mails.Count);
             }
