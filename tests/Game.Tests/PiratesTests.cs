@@ -280,6 +280,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APresetPiratesOtherCopyIsNotOfferedForThePreset()
+        {
+            using (GameRun run = new GameRun())
+            {
+                Account account = Player(1001, 1001);
+                account.Presets.Add(new Schema.Data.Preset() { Slot = Enums.PresetType.ColosseumAutoBattle, Characters = { new Schema.Data.Preset.ShipChracter() { uid = 3, tableID = 1001, lv = 1 } } });
+                string output = run.Play(PortTests.ToPort + "click InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickColosseum\nwait 2\nclick ColosseumInfoPanel/OnClickPresetButton\nwait 1\ndump");
+                Assert.Contains("characterImage <char_1001>", output);
+                Assert.DoesNotContain("characterImage <char_1001>", output.Substring(output.IndexOf("      Inventory")));
+            }
+        }
+
+        [Fact]
         public void PiecesMakeTheirPirateAndAnItemIsSold()
         {
             using (GameRun run = new GameRun())
