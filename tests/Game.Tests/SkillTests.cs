@@ -259,6 +259,20 @@ namespace Game.Tests
             farEnemy.SetWorldPos(new Vector2(-1, 0));
             Assert.Equal(new List<Character> { farEnemy }, shot.GetTargerList(healer.GetWorldPos(), shot.GetTargetTeam()));
         }
+
+        [Fact]
+        public void AShooterFiresTowardItsTarget()
+        {
+            Patched.Pirates();
+            Character shooter = Patched.Pirate(1102, Enums.Pirate.Team.Enemy, 0);
+            Character target = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 5);
+            shooter.SetTarget(target);
+
+            Bullet bullet = null;
+            Assert.True(Host.RunUntil(() => (bullet = Object.FindObjectOfType<Bullet>()) != null, 150));
+            Assert.True(bullet.Direction.x > 0);
+            Assert.True(bullet.transform.position.x > shooter.GetWorldPos().x);
+        }
     }
 
     /// <summary>
