@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,28 @@ namespace Game.Tests
             Assert.Equal(Scene.InGameScene.GameState.Block, scene.GetState());
             Assert.True(Host.RunUntil(() => { Host.Tap(); return scene.GetState() == Scene.InGameScene.GameState.Battle; }, 60));
             Assert.Null(Host.Find("UISpeechBubble"));
+        }
+
+        [Fact]
+        public void ACharacterChangeReplacesEveryPirateItNames()
+        {
+            Patched.Pirates();
+            Patched.Pirate(1001, Enums.Pirate.Team.Ally, 0);
+            Patched.Pirate(1001, Enums.Pirate.Team.Ally, 2);
+            Patched.Pirate(1002, Enums.Pirate.Team.Enemy, 5);
+
+            StageEvent.StageEvent change = new StageEvent.CharChangeGRP();
+            change.Init(new[] { "CharChangeGRP", "1001", "1003" });
+            change.Start();
+            change = new StageEvent.CharChangeAll();
+            change.Init(new[] { "CharChangeAll", "Enemy", "1004" });
+            change.Start();
+            Host.Frames(1);
+
+            List<Character> list = CharacterManager.Instance.CharacterList;
+            Assert.Equal(2, list.FindAll(c => c.metadata.Id == 1003 && c.GetCurTeam() == Enums.Pirate.Team.Ally).Count);
+            Assert.Equal(1, list.FindAll(c => c.metadata.Id == 1004 && c.GetCurTeam() == Enums.Pirate.Team.Enemy).Count);
+            Assert.Equal(3, list.Count);
         }
     }
 }
