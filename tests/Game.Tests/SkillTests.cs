@@ -272,6 +272,14 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => (bullet = Object.FindObjectOfType<Bullet>()) != null, 150));
             Assert.True(bullet.Direction.x > 0);
             Assert.True(bullet.transform.position.x > shooter.GetWorldPos().x);
+
+            // A pirate commanded to shoot fires at the commander's target, not at its own.
+            Character commanded = Patched.Pirate(1001, Enums.Pirate.Team.Enemy, -2);
+            commanded.SetTarget(Patched.Pirate(1001, Enums.Pirate.Team.Ally, 8));
+            commanded.AddStatusEffect(Patched.Status(290), shooter);
+            bullet = System.Array.Find(Object.FindObjectsOfType<Bullet>(), b => b.Caster == commanded);
+            Assert.Same(target, bullet.Target);
+            Assert.True(bullet.Direction.x > 0);
         }
     }
 
