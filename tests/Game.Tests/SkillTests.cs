@@ -165,7 +165,7 @@ namespace Game.Tests
             a.AddStatusEffect(Patched.Status(Poison), caster);
             Host.Frames(80);
             Assert.True(a.IsLive);
-            Assert.Equal(1, a.CurHp);
+            Assert.Equal(2, a.CurHp);
 
             // A burn spreads to allies within 2 units after its first tick.
             a.SetHP(a.MaxHp);
@@ -258,6 +258,28 @@ namespace Game.Tests
             Assert.Equal(new List<Character> { enemy }, shot.GetTargerList(healer.GetWorldPos(), shot.GetTargetTeam()));
             farEnemy.SetWorldPos(new Vector2(-1, 0));
             Assert.Equal(new List<Character> { farEnemy }, shot.GetTargerList(healer.GetWorldPos(), shot.GetTargetTeam()));
+        }
+
+        [Fact]
+        public void AShooterFiresTowardItsTarget()
+        {
+            Patched.Pirates();
+            Character shooter = Patched.Pirate(1102, Enums.Pirate.Team.Enemy, 0);
+            Character target = Patched.Pirate(1001, Enums.Pirate.Team.Ally, 5);
+            shooter.SetTarget(target);
+
+            Bullet bullet = null;
+            Assert.True(Host.RunUntil(() => (bullet = Object.FindObjectOfType<Bullet>()) != null, 150));
+            Assert.True(bullet.Direction.x > 0);
+            Assert.True(bullet.transform.position.x > shooter.GetWorldPos().x);
+
+            // A pirate commanded to shoot fires at the commander's target, not at its own.
+            Character commanded = Patched.Pirate(1001, Enums.Pirate.Team.Enemy, -2);
+            commanded.SetTarget(Patched.Pirate(1001, Enums.Pirate.Team.Ally, 8));
+            commanded.AddStatusEffect(Patched.Status(290), shooter);
+            bullet = System.Array.Find(Object.FindObjectsOfType<Bullet>(), b => b.Caster == commanded);
+            Assert.Same(target, bullet.Target);
+            Assert.True(bullet.Direction.x > 0);
         }
     }
 

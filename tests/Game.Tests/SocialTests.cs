@@ -42,7 +42,7 @@ namespace Game.Tests
                 alice.AddMail(Schema.Enums.Mail.Type.PVP, "W|WMPvP|Attack|0|0|3|Bob", 0, 0);
                 alice.AddMail(Schema.Enums.Mail.Type.PVP, "L|Plunder|Defence|Carl|4|0|25|100", 0, 0);
 
-                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\ndump\nclick MailPanel/OnClickPVPDefenceMailTap\ndump");
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnClickMail\nwait 1\ndump\nclick Normal/List/Mail(Clone)/OnClickConfirm\nwait 1\nclick MailPanel/OnClickPVPAttackMailTap\ndump\nclick MailPanel/OnClickPVPDefenceMailTap\ndump\nclick MailPanel/OnClickGetAllButton\nwait 1\ndump");
                 string[] tabs = output.Split("> dump");
                 Assert.Contains("nameText \"Your reward has arrived.\"", tabs[1]);
                 Assert.Contains("infoText \"Gold X 300\"", tabs[1]);
@@ -50,6 +50,7 @@ namespace Game.Tests
                 Assert.Contains("winText \"Attack won\"", tabs[2]);
                 Assert.Contains("nameText \"Carl\"", tabs[3]);
                 Assert.DoesNotContain("Bob", tabs[3]);
+                Assert.Contains("No mail to take.", tabs[4]);
                 Assert.Equal(60300, alice.Currency.Gold);
                 Assert.Equal(2, alice.Mails.Count);
             }
@@ -139,6 +140,18 @@ namespace Game.Tests
                 Assert.Contains("Grade \"Member\"", output);
                 Assert.Contains("\"The grade was changed.\"", output);
                 Assert.Equal(Grade.VipGuildMember, Guild.GradeOf(PlunderTests.Account("bob")));
+            }
+        }
+
+        [Fact]
+        public void AnInvitationIsListedOnceWhenItsListIsOpenedAgain()
+        {
+            using (GameRun run = Start("alice", "bob"))
+            {
+                PlunderTests.Play(run, "alice", Found);
+                GuildOf("alice").Invites.Add(new Guild.Invite() { Target = PlunderTests.Account("bob"), Inviter = PlunderTests.Account("alice"), Grade = Grade.Master });
+                string output = PlunderTests.Play(run, "bob", ToGuild + "click Buttons/365\nwait 1\nclick Buttons/477\nwait 1\nclick Buttons/365\nwait 1\ndump");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("> dump")), "guildNameText \"Sea Wolves\""));
             }
         }
 
@@ -280,6 +293,19 @@ namespace Game.Tests
                 Assert.Equal(100, alice.ArenaScore);
                 Assert.Equal(60000 + Play.ArenaGold(100), alice.Currency.Gold);
                 Assert.Equal(Accounts.RudderMax - 1, alice.Currency.Rudder);
+            }
+        }
+
+        [Fact]
+        public void ArenaAutoPlayRunsOnTheArenaDeck()
+        {
+            using (GameRun run = Start("alice"))
+            {
+                Account alice = PlunderTests.Account("alice");
+                alice.UserLevel = 5;
+                string output = PlunderTests.Play(run, "alice", "until InPortPanel\nwait 1\nclick InPortPanel/OnBackButtonClick\nwait 1\nclick StartSelectPanel/OnClickPlunder\nwait 2\nclick ArenaInfoPanel/OnClickStart\n" + Deck + "click ArenaInfoPanel/OnAutoPlay\nuntil ClearPanel");
+                Assert.DoesNotContain("ClearPanel did not appear", output);
+                Assert.Equal(100, alice.ArenaScore);
             }
         }
 
