@@ -76,7 +76,7 @@ namespace Galrolio
             UserDataManager.Instance.SetPreset(msg.Preset.Slot, msg.Preset);
 
             //선택한 거면
-            if (msg.Preset.Slot != 4 && msg.Preset.Slot != 5)
+            if (msg.Preset.Slot != Enums.PresetType.ColosseumAutoBattle && msg.Preset.Slot != Enums.PresetType.ArenaAutoBattle)
             {
                 //현재 사용중인 배
                 UserDataManager.Instance.ShipDeployData = msg.Preset;

@@ -913,7 +913,7 @@ namespace Scene
             {
                 // Colosseum uses ship preset 4 instead of the boarding crew. If that preset is
                 // missing, the code falls back to the boarding crew below.
-                if (UserDataManager.Instance.ShipPresets.TryGetValue(4, out colosseumPreset))
+                if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ColosseumAutoBattle, out colosseumPreset))
                 {
                     SchemaDataMatch<Schema.Data.Character, Data.Card> schemaDataMatch = null;
                     foreach (Schema.Data.Character schemaCharacter in colosseumPreset.AllCharacters)
@@ -1014,7 +1014,7 @@ namespace Scene
             Schema.Data.Preset colosseumPreset = null;
             if (SceneOption != null && SceneOption.Mode == Enums.Ingame.GameMode.Colosseum)
             {
-                if (UserDataManager.Instance.ShipPresets.TryGetValue(4, out colosseumPreset))
+                if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ColosseumAutoBattle, out colosseumPreset))
                 {
                     SchemaDataMatch<Schema.Data.Character, Data.Card> schemaDataMatch = null;
                     foreach (Schema.Data.Character schemaCharacter in colosseumPreset.AllCharacters)
@@ -4263,7 +4263,7 @@ namespace Scene
                 // and each Id only once.
                 ingameSceneOption.arena.Map = ResourceManagerNew.Instance.Deserailize<SerialData.Ship>("data_map.unity3d", "Colosseum2");
                 Schema.Data.Preset preset = new Schema.Data.Preset();
-                if (UserDataManager.Instance.ShipPresets.TryGetValue(5, out preset))
+                if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ArenaAutoBattle, out preset))
                 {
                     var chars = preset.Characters;
                     for (int i = 0; i < chars.Count; ++i)
@@ -4369,7 +4369,7 @@ namespace Scene
                 SceneOption.arena.EnemyList = new List<int>();
                 SceneOption.arena.EnemyWeapons = new List<int>();
                 Schema.Data.Preset preset = new Schema.Data.Preset();
-                if (UserDataManager.Instance.ShipPresets.TryGetValue(5, out preset))
+                if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ArenaAutoBattle, out preset))
                 {
                     var chars = preset.Characters;
                     for (int i = 0; i < chars.Count; ++i)
@@ -5416,7 +5416,7 @@ namespace Scene
                 }
 
                 Schema.Data.Preset preset = new Schema.Data.Preset();
-                if (UserDataManager.Instance.ShipPresets.TryGetValue(4, out preset))
+                if (UserDataManager.Instance.ShipPresets.TryGetValue(Enums.PresetType.ColosseumAutoBattle, out preset))
                 {
                     var chars = preset.Characters;
                     for (int i = 0; i < chars.Count; ++i)

@@ -32,7 +32,7 @@ namespace UI
         List<Data.Card> datas = new List<Data.Card>();
         SortedList<int, PresetOrderSlot> presetOrderSlotList = new SortedList<int, PresetOrderSlot>();
         PresetOrderSlot previewSlot = null;
-        int presetNum = 4;
+        int presetNum = Enums.PresetType.ColosseumAutoBattle;
         private Enums.CardMeta.DataFilter fileter = Enums.CardMeta.DataFilter.All;
         private Communication.CommunicationPanel communicationPanel;
 
