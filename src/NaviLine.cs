@@ -144,11 +144,11 @@ public class NaviLine
                     Vector2 TestVec = checkPos - previous;
                     TestVec.Normalize();
 
-                    var temqqq = Vector2.Dot(TestVec, vec);
+                    var dot = Vector2.Dot(TestVec, vec);
 
                     // Segments within about 16 degrees of parallel to the probe are skipped, since
                     // their intersection would be ill-defined.
-                    if (Mathf.Abs(temqqq) > 0.96f)
+                    if (Mathf.Abs(dot) > 0.96f)
                     {
                         previous = checkPos;
                         continue;

@@ -170,12 +170,12 @@ public class Permission : MonoBehaviour
         // Takes the three characters after the first '-' in the OS string as the API level, e.g.
         // "... API-23 ..." gives 23. int.Parse throws if those characters are not digits or fewer
         // than three remain.
-        int apilenisssssss = int.Parse(SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.IndexOf("-") + 1, 3));
+        int apiLevel = int.Parse(SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.IndexOf("-") + 1, 3));
 
-        Debug.Log("API Level = " + apilenisssssss);
+        Debug.Log("API Level = " + apiLevel);
 
         // Below API 23 permissions are granted at install time, so no runtime check is needed.
-        if (apilenisssssss < 23)
+        if (apiLevel < 23)
         {
             READ_EXTERNAL_STORAGE = true;
             WRITE_EXTERNAL_STORAGE = true;

@@ -1512,15 +1512,15 @@ namespace Scene
             SceneOption.arena.EnemyList.RemoveAt(0);
             SceneOption.arena.EnemyWeapons.RemoveAt(0);
 
-            Data.Card ddd = Data.Card.GenerateDataWithSchemaData(index, enemyLv, enemyRank);
-            if(ddd == null)
+            Data.Card enemyCard = Data.Card.GenerateDataWithSchemaData(index, enemyLv, enemyRank);
+            if(enemyCard == null)
             {
                 return;
             }
-            ResourceManagerNew.Instance.Load(ddd);
-            ddd.schemadata.Weapon = weapon;
-            ddd.Refresh(0);
-            Character newChar = CharacterManager.Instance.AddCharacter(ddd);
+            ResourceManagerNew.Instance.Load(enemyCard);
+            enemyCard.schemadata.Weapon = weapon;
+            enemyCard.Refresh(0);
+            Character newChar = CharacterManager.Instance.AddCharacter(enemyCard);
             if (newChar == null)
                 return;
             int[] intTemp = new int[] { HitBNSScore, 0, 0, 0 };
@@ -3261,9 +3261,9 @@ namespace Scene
             listTile.Clear();
             for (int i = 0; i < 10; ++i)
             {
-                GameObject nnn = Instantiate(Instance.TilePrefab);
-                nnn.SetActive(true);
-                listTile.Add(nnn);
+                GameObject tile = Instantiate(Instance.TilePrefab);
+                tile.SetActive(true);
+                listTile.Add(tile);
             }
             {
 
@@ -3413,13 +3413,13 @@ namespace Scene
                 pos.x += 20 + i * 2.0f;
                 pos.y = 2.0f;
 
-                Data.Card ddd = Data.Card.GenerateDataWithSchemaData(metaList[groupCnt].Enemies[i], enemyLv, enemyRank);
-                if (ddd == null)
+                Data.Card enemyCard = Data.Card.GenerateDataWithSchemaData(metaList[groupCnt].Enemies[i], enemyLv, enemyRank);
+                if (enemyCard == null)
                 {
                     continue;
                 }
-                ddd.Refresh(0);
-                Character newChar = CharacterManager.Instance.AddCharacter(ddd);
+                enemyCard.Refresh(0);
+                Character newChar = CharacterManager.Instance.AddCharacter(enemyCard);
                 if (newChar == null)
                     continue;
                 newChar.SetWorldPos(pos);

@@ -325,8 +325,8 @@ namespace Scene
             // 캐릭터 위치 검사
             foreach (Character obj in shipObj.childCharcter)
             {
-                Vector2 _gwp = obj.GetWorldPos();
-                float get_distance = (_gwp - outPos).magnitude;
+                Vector2 objPos = obj.GetWorldPos();
+                float get_distance = (objPos - outPos).magnitude;
 
                 if (get_distance < sqrmPos)
                 {
@@ -337,8 +337,8 @@ namespace Scene
             // 라벨 위치 검사
             foreach (MapObject mapobj in shipObj.childMapObj)
             {
-                Vector2 _cwp = mapobj.GetWorldPos();
-                float get_distance = (_cwp - outPos).magnitude;
+                Vector2 mapObjPos = mapobj.GetWorldPos();
+                float get_distance = (mapObjPos - outPos).magnitude;
 
                 if (get_distance < sqrmPos)
                 {
@@ -555,10 +555,10 @@ namespace Scene
             {
                 UIManager.Instance.Show<UI.MiniWaitPanel>();
                 Load = false;
-                Option ruki = new Option();
-                ruki.MapName = SaveMapName;
+                Option option = new Option();
+                option.MapName = SaveMapName;
 
-                StartCoroutine(ChangeMapTool( ruki ));
+                StartCoroutine(ChangeMapTool( option ));
             }
             
             if ( BaseShipChange == true )

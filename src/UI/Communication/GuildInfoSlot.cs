@@ -391,9 +391,9 @@ namespace UI.Communication
             switch (buttonNum)
             {
                 case 1:
-                    CancelJoinGuild wjb = new CancelJoinGuild();
-                    wjb.GuildNo = GuildData.No;
-                    Galrolio.Network.Write(wjb);
+                    CancelJoinGuild cancelJoin = new CancelJoinGuild();
+                    cancelJoin.GuildNo = GuildData.No;
+                    Galrolio.Network.Write(cancelJoin);
                     break;
 
                 case 2:
@@ -445,18 +445,18 @@ namespace UI.Communication
             switch (buttonNum)
             {
                 case 1:
-                    AcceptInvite qwe = new AcceptInvite();
-                    qwe.GuildNo = GuildData.No;
+                    AcceptInvite acceptInvite = new AcceptInvite();
+                    acceptInvite.GuildNo = GuildData.No;
                     // The local guild name is set before the request is sent, so it is changed
                     // whatever the server replies.
                     UserDataManager.Instance.GuildData.Name =  GuildData.Name;
-                    Galrolio.Network.Write(qwe);
+                    Galrolio.Network.Write(acceptInvite);
                     break;
 
                 case 2:
-                    RejectInvite zxc = new RejectInvite();
-                    zxc.GuildNo = GuildData.No;
-                    Galrolio.Network.Write(zxc);
+                    RejectInvite rejectInvite = new RejectInvite();
+                    rejectInvite.GuildNo = GuildData.No;
+                    Galrolio.Network.Write(rejectInvite);
                     break;
             }
 
