@@ -51,9 +51,6 @@ namespace Util
 			return result * 0.001f;
 		}
 		
-		/// <summary>
-		/// Tag: Pirates_1511HF_OldCode_Refactor
-		/// </summary>
 		/// <param name='seed'>
 		/// Seed.
 		/// </param>
@@ -86,7 +83,6 @@ namespace Util
 		public static int ms_rand(ref int seed)
 		{
 			RandCount++;
-			//Pirates_1511HF_OldCode_Refactor 
 			seed = seed * 214013 + 2531011;
 			
 			//   0 ~ 32767 positive only - has a bias towards _upper_ bit

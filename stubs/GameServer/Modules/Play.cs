@@ -1,4 +1,4 @@
-// Game-server stand-in: the play module (for now the coin mode and the challenge levels).
+// Game-server stand-in: the play module (the coin mode, the challenge levels, a world PvP revenge and an exhibition match).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
