@@ -229,7 +229,7 @@ namespace UI.Clear
 					// The gauge shows progress inside the current rank, for example 150 points
 					// between ranks at 100 and 300 gives (150-100)/(300-100) = 0.25.
 					float rankPoint = rank!=null ? rank.WantedPoint : 0;
-					FameGuage.fillAmount = ((float)nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
+					FameGuage.fillAmount = (nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
 				}
 				else
 				{
@@ -436,7 +436,7 @@ namespace UI.Clear
 				{
 					FameMaxNum.SetNum(nextRank.WantedPoint);
 					float rankPoint = rank!=null ? rank.WantedPoint : 0;
-					FameGuage.fillAmount = ((float)nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
+					FameGuage.fillAmount = (nowWantedPoint-rankPoint)/(nextRank.WantedPoint-rankPoint);
 				}
 
 				acquireParent.SetActive(true);
