@@ -274,6 +274,11 @@ public partial class Character
 			statusRegists.Add(type);
 	}
 
+	public void RemoveStatusEffectRegist(Type type)
+	{
+		statusRegists.Remove(type);
+	}
+
 	public void RemoveStatusEffectByStatusEffect(StatusEffect.StatusEffect status)
 	{
 		StatusEffectList.Remove(status);

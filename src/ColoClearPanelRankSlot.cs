@@ -24,8 +24,7 @@ public class ColoClearPanelRankSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies the final look at once, with no animation. grade is the value the list passes in,
-    /// which is the same for every slot.
+    /// Applies the final look at once, with no animation. grade is the slot's own grade.
     /// </summary>
     public void Init(int grade, bool isEnable, float time)
     {
@@ -80,36 +79,37 @@ public class ColoClearPanelRankSlot : MonoBehaviour
                 item.gameObject.SetActive(isRankEnable);
             }
 
-            // Only the effect matching grade plays. A grade with no case here plays no effect.
-            if (grade == (int)Enums.ColosseumRank.Sun)
+            // Only the slot becoming current plays the effect of its own grade. A grade with no
+            // case here plays no effect.
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Sun)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Sun, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Moon)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Moon)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Moon, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Star)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Star)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Star, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Diamond)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Diamond)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Diamond, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Platinum)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Platinum)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Platinum, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Gold)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Gold)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Gold, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Silver)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Silver)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Silver, Vector3.zero);
             }
-            if (grade == (int)Enums.ColosseumRank.Bronze)
+            if (isRankEnable && grade == (int)Enums.ColosseumRank.Bronze)
             {
                 Effect.BaseEffect eff = Effect.BaseEffect.CreateEffectFromPrefab(Scene.InGameScene.Option.ColosseumOption.Effect_Colosseum_Promotion_Bronze, Vector3.zero);
             }

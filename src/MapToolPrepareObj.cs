@@ -447,16 +447,15 @@ public class MapToolPrepareObj : MonoBehaviour
 			Object.GetComponent<Character>().Destroy();
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_CreateCharacter, this.gameObject, this.gameObject);
-			if (effect == null)
-				return true;
+			if (effect != null)
+			{
+				Vector3 spawn_pos = (Vector3)chara.GetWorldPos();
+				spawn_pos.z -= const_MastPosLimmit;
 
-			Vector3 spawn_pos = (Vector3)chara.GetWorldPos();
-			spawn_pos.z -= const_MastPosLimmit;
+				effect.transform.position = spawn_pos;
+			}
 
-			effect.transform.position = spawn_pos;
-
-			// The first character placed on a ship with no captain becomes its captain; this is
-			// reached only when the effect was created.
+			// The first character placed on a ship with no captain becomes its captain.
 			if (Scene.MapToolScene.Instance.GetMyShip().GetCaptainUID() == 0)
 			{
 				Scene.MapToolScene.Instance.GetMyShip().ChangeCaptain(UID, true);
@@ -476,12 +475,12 @@ public class MapToolPrepareObj : MonoBehaviour
 			map.AddMast(Object.GetComponent<ShipObject>());
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_MastBuild, this.gameObject, this.gameObject);
-			if (effect == null)
-				return true;
-
-			Vector3 spawn_pos = Object.transform.position;
-			spawn_pos.z -= const_MastPosLimmit;
-			effect.transform.position = spawn_pos;
+			if (effect != null)
+			{
+				Vector3 spawn_pos = Object.transform.position;
+				spawn_pos.z -= const_MastPosLimmit;
+				effect.transform.position = spawn_pos;
+			}
 			Object = null;
 		}
 		else if (MapToolPrepareObj.MapToolObj.BunddleYard == Type)
@@ -504,12 +503,12 @@ public class MapToolPrepareObj : MonoBehaviour
 			}
 
 			Effect.BaseEffect effect = Effect.BaseEffect.CreateEffectFromPrefab(Scene.MapToolScene.EffectAssetBundles.FX_YardBuild, this.gameObject, this.gameObject);
-			if (effect == null)
-				return true;
-
-			Vector3 spawn_pos = Object.transform.position;
-			spawn_pos.z -= const_MastPosLimmit;
-			effect.transform.position = spawn_pos;
+			if (effect != null)
+			{
+				Vector3 spawn_pos = Object.transform.position;
+				spawn_pos.z -= const_MastPosLimmit;
+				effect.transform.position = spawn_pos;
+			}
 			Object = null;
 		}
 

@@ -3,8 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Gate scene: loads TitleScene only once storage and account permissions are all granted; any
-/// denial ends with a dialog that quits the app.
+/// Gate scene: loads TitleScene only once storage and account permissions are all granted.
+/// Missing ones are asked for after a dialog explains them; any denial ends with a dialog that
+/// quits the app.
 /// </summary>
 public class Permission : MonoBehaviour
 {
@@ -235,12 +236,16 @@ public class Permission : MonoBehaviour
                         if (!ShouldShow)
                         {
                             AndroidNativeUtility.OpenSettingsPage(AN_SettingsPage.APPLICATION_DETAILS_SETTINGS);
+
+                            // The app quits; the user has to relaunch after granting in the settings.
+                            Application.Quit();
                         }
-
-
-                        // The app quits in both branches; the user has to relaunch after granting.
-                        Application.Quit();
-
+                        else
+                        {
+                            // The answer comes to HandleActionPermissionsRequestCompleted.
+                            PermissionsManager.ActionPermissionsRequestCompleted += HandleActionPermissionsRequestCompleted;
+                            PermissionsManager.RequestPermissions(AN_Permission.GET_ACCOUNTS, AN_Permission.READ_EXTERNAL_STORAGE, AN_Permission.WRITE_EXTERNAL_STORAGE);
+                        }
                     };
             }
         }

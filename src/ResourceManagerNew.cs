@@ -403,7 +403,7 @@ public class ResourceManagerNew : MonoBehaviour {
 							if (asset == null) {
 								continue;
 							}
-							if (f.FieldType != asset.GetType()) {
+							if (!f.FieldType.IsAssignableFrom(asset.GetType())) {
 								continue;
 							}
 

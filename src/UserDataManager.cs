@@ -249,6 +249,7 @@ public class UserDataManager : MonoBehaviour
         ListTrap = null;
         AlreadyPopStageEvent.Clear();
         CharacterDatas.Clear();
+        FavoriteCharacterDatas.Clear();
         PirateIDCounter.Clear();
         TutorialCheck.Clear();
 
@@ -432,13 +433,16 @@ public class UserDataManager : MonoBehaviour
             FeverCnt = 0;
 
             // ResetStat
-            List<Character> list = Scene.InGameScene.Instance.enemyShip.naviStage.charactersInNaviStage;
-            for (int i = 0; i < list.Count; ++i)
+            if (Scene.InGameScene.Instance.enemyShip != null)
             {
-                if (list[i].GetCurTeam() != Enums.Pirate.Team.Enemy)
-                    continue;
+                List<Character> list = Scene.InGameScene.Instance.enemyShip.naviStage.charactersInNaviStage;
+                for (int i = 0; i < list.Count; ++i)
+                {
+                    if (list[i].GetCurTeam() != Enums.Pirate.Team.Enemy)
+                        continue;
 
-                list[i].OnFinishFeverInEnemyShip();
+                    list[i].OnFinishFeverInEnemyShip();
+                }
             }
         }
 

@@ -284,9 +284,8 @@ public class MapObject_Jaksal : MapObject
                             continue;
                         }
 
-                        // An exact team match is required, so a damegeTeam of All never equals a
-                        // character's team and finds no target.
-                        if (damegeTeam != character.GetCurTeam())
+                        // A damegeTeam of All takes either team.
+                        if (damegeTeam != Enums.Pirate.Team.All && damegeTeam != character.GetCurTeam())
                         {
                             continue;
                         }

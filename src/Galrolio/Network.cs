@@ -582,7 +582,10 @@ namespace Galrolio
             var stream = Build(handle, msg);
             waitStreams.Add(Id<T>.Value, stream);
             waitIds.Add(handle, stream);
-            if (tcp != null)
+            // While connecting or waiting to sign in, the message stays in waitStreams and
+            // OnAuthComplete sends it.
+            bool signingIn = tcp != null && tcp.Now >= Tcp.State.Connecting && tcp.Now <= Tcp.State.WaitInputAuth;
+            if (tcp != null && !signingIn)
             {
                 return tcp.Write(stream);
             }

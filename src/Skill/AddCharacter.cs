@@ -50,8 +50,7 @@ namespace Skill
             {
                 int RemainCount = 0;
 
-                // The inner count runs once per except group, so with two groups each live
-                // teammate counts twice.
+                // Each live teammate counts once for every listed group it belongs to.
                 for (int i=0;i<Metadata.ExceptGroups.Length;i++)
                 {
                     for (int j=0;j<CharacterManager.Instance.CharacterList.Count;j++)
@@ -64,6 +63,9 @@ namespace Skill
                             continue;
                         
                         if ( CharacterManager.Instance.CharacterList[j].gameObject.activeSelf == false )
+                            continue;
+
+                        if ( System.Array.Find(CharacterManager.Instance.CharacterList[j].metadata.Groups, group => group.Contains(Metadata.ExceptGroups[i])) == null )
                             continue;
 
                         RemainCount ++;

@@ -1442,6 +1442,8 @@ namespace Skill
 					if (target.Contains(this.Owner))
 					{
 						target.Remove(this.Owner);
+						// Without the owner fewer may be left than the number asked for.
+						num = Mathf.Min(num, target.Count);
 					}
 					break;
 				case TargetType.FriendlyWithOwner:

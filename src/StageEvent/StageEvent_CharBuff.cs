@@ -61,8 +61,7 @@ namespace StageEvent
         }
 
         /// <summary>
-        /// Despite the name, this applies a status effect, and the break stops it after the first
-        /// character on the team.
+        /// Despite the name, this applies a status effect, to every character on the team.
         /// </summary>
         public override void Start()
         {
@@ -78,7 +77,6 @@ namespace StageEvent
                         characters.AddStatusEffect(metaInfo);
                     else
                         characters.RemoveStatusEffect(metaInfo);
-                    break;
                 }
             }
         }

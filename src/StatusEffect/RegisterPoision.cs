@@ -14,6 +14,13 @@ namespace StatusEffect
             // Marks the owner as resisting Poison.
             owner.AddStatusEffectRegist(typeof(Poison));
         }
+
+        public override void Destroy()
+        {
+            // The resistance lasts as long as this effect.
+            this.Owner.RemoveStatusEffectRegist(typeof(Poison));
+            base.Destroy();
+        }
     }
 
 }

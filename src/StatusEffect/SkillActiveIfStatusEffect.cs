@@ -83,13 +83,14 @@ namespace StatusEffect
             if (this.isRmoveStatusEffect)
             {
                 // Destroy removes the status from Owner.StatusEffectList while this loop walks it
-                // by index, so the element after each removed one can be skipped.
+                // by index, so the index steps back over each removed one.
                 for (int i = 0; i < this.Owner.StatusEffectList.Count; i++)
                 {
                     StatusEffect status = this.Owner.StatusEffectList[i];
                     if (status.GetType() == this.checkTable.Type)
                     {
                         status.Destroy();
+                        i--;
                         if (this.removeCount != 0)
                         {
                             this.removeCount--;
@@ -318,14 +319,12 @@ namespace StatusEffect
 
 		public override void Init(Character owner, float duration, int[] values, Character caster, Skill.BaseSkill castSkill)
 		{
-			// This runs before base.Init, which overwrites durationTimer, so the zeroing has no
-			// lasting effect.
+			base.Init(owner, duration, values, caster, castSkill);
+			// An owner not in ranged stance loses the effect at its next update.
 			if(owner.curStance != Enums.CardMeta.Stance.Range)
             {
                 durationTimer = 0;
             }
-
-			base.Init(owner, duration, values, caster, castSkill);
 			this.Attack = this.Owner.Data.Attack*values[0]*0.01f;
 			// MinRadius is given in hundredths: 150 means 1.5 units. Inside that distance the
 			// target marker is removed.
@@ -700,7 +699,7 @@ namespace StatusEffect
 			}
 			if (this.AIDisable || this.SkillDisable || this.MoveDisable || !string.IsNullOrEmpty(this.FixSpineAnim)
 			    || this.SpineAnimDisable || this.EngageDisable || this.DiableUpdateFace || this.TeamSearchDisable 
-                || this.DisplayDisable)
+                || this.DisplayDisable || this.SmartRangeAI || this.JumpDisable || this.DiableBeHit || this.DiableDoHit)
 			{
 				this.Owner.RefreshState = true;
 			}

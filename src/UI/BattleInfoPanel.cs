@@ -428,6 +428,8 @@ namespace UI
 
             Util.Debug.Log("Open " + plunderMeta.Id + " plunderMeta battle info");
             ClearTargets();
+            // A plunder spends the plunder rudder, not keys.
+            KeyCost.SetNum(0);
             PlunderTreasure = plunderMeta;
 
             titleIconImage.sprite = titleIconSprites[7];
@@ -458,6 +460,8 @@ namespace UI
 
             Util.Debug.Log("Open " + plunderNpcMeta.Id + " plunderMeta battle info");
             ClearTargets();
+            // A plunder spends the plunder rudder, not keys.
+            KeyCost.SetNum(0);
             PlunderNpc = plunderNpcMeta;
 
             titleIconImage.sprite = titleIconSprites[7];
@@ -486,6 +490,8 @@ namespace UI
             battleInfoSet.SetActive(true);
 
             ClearTargets();
+            // A plunder spends the plunder rudder, not keys.
+            KeyCost.SetNum(0);
             PlunderInfo = plunderInfo;
             playerBattleInfoPanelSlot.transform.SetParent(battlePlayerPos, false);
             playerBattleInfoPanelSlot.InitPlayerData();

@@ -201,7 +201,7 @@ namespace UI
 				ColonyDeclarObj.SetActive(false);
 			}
 
-			else if (UserDataManager.Instance.GuildWarZones.Contains(ZoneNumber))
+			else if (UserDataManager.Instance.GuildWarZones != null && UserDataManager.Instance.GuildWarZones.Contains(ZoneNumber))
 			{
 				ColonyDeclarObj.SetActive(false);
 			}

@@ -127,15 +127,15 @@ namespace UI
                 }
                 else
                 {
-                    // Weapons index classTypeSprites by Class and other items index it by
-                    // CharType, so the array must cover both enum ranges.
+                    // Weapons index classTypeSprites by Class and other items index
+                    // charTypeSprites by CharType.
                     if (metadata.CharType == CardType.Weapon)
                     {
                         typeImage.sprite = classTypeSprites[(int)metadata.Class];
                     }
                     else
                     {
-                        typeImage.sprite = classTypeSprites[(int)metadata.CharType];
+                        typeImage.sprite = charTypeSprites[(int)metadata.CharType];
                     }
                 }
             }

@@ -119,12 +119,16 @@ namespace UI
 				new Metadata.Text.Key(Enums.TextCategory.System, 516)).
 				GetSubstituteText(count, max);
 
-			// The button is hidden while stars are missing or no reward is left, and is never shown
-			// again here; it keeps whatever active state the prefab gave it.
+			// The button is hidden while stars are missing or no reward is left, and shown again
+			// once every star is earned.
 			if(count < max || Override.Achievements.TotalStars.Instance.Metadata == null)
 			{
 				rewardBtn.SetActive(false);
             }
+			else
+			{
+				rewardBtn.SetActive(true);
+			}
 			
 			var metaData = Override.Achievements.TotalStars.Instance.Metadata;
 			

@@ -399,7 +399,7 @@ namespace UI
             if(curColony != null)
             {
                 // 2) 읽어온 ColonyGroup 을 가지고 UserDataManager 내 GuidWarZones 리스트에 포함되는지 체크한다.
-                if(UserDataManager.Instance.GuildWarZones.Contains(curColony.ColonyGroup))
+                if(UserDataManager.Instance.GuildWarZones != null && UserDataManager.Instance.GuildWarZones.Contains(curColony.ColonyGroup))
                 {
                     Colony_Battling.SetActive(true);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using System.Xml.Serialization;
@@ -14,6 +15,8 @@ namespace Util
 			BinaryFormatter bf = new BinaryFormatter();
 			
 			if(bf == null) return default(T);
+			// A file others can write is read back only as the type it was saved as.
+			bf.Binder = new SavedTypeBinder(typeof(T));
 			Debug.Log ("TFile-2" + path);
 			if( !File.Exists(path) ) return default(T);
 			Debug.Log ("TFile-3" + path);
@@ -73,6 +76,28 @@ namespace Util
 		    return result;
 		}
 		
+		/// <summary>
+		/// Lets through only the saved type and the enums of its fields; any other type in the
+		/// stream stops the read.
+		/// </summary>
+		class SavedTypeBinder : SerializationBinder
+		{
+			readonly Type savedType;
+
+			public SavedTypeBinder(Type savedType)
+			{
+				this.savedType = savedType;
+			}
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == savedType || (type != null && type.IsEnum))
+					return type;
+				throw new SerializationException("Unexpected type in saved file: " + typeName);
+			}
+		}
+
 		public static T TempRsourceLoad<T>(string Pathname, bool bAsset = true )
 		{
 			try

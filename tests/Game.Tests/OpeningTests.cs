@@ -21,15 +21,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RefusedPermissionsEndInADialogThatQuits()
+        public void MissingPermissionsAreAskedForAndARefusalQuits()
         {
             using (GameRun run = new GameRun())
             {
-                string output = run.Play("frames 5\ndialog ok\nframes 5\ndump",
-                    new Dictionary<string, string> { { "GAME_PERMISSIONS", "denied" } });
+                string output = run.Play("frames 5\ndialog ok\nframes 5\ndialog ok\nframes 5\ndump",
+                    new Dictionary<string, string> { { "GAME_PERMISSIONS", "denied" }, { "GAME_PERMISSION_REQUEST", "denied" } });
                 Assert.Contains("[Dialog] Permission", output);
                 Assert.Contains("[Application] Quit", output);
                 Assert.DoesNotContain("loaded TitleScene", output);
+
+                // Once the dialog is read the game asks for them, and the player grants them.
+                output = run.Play("frames 5\ndialog ok\nuntil TitleScene",
+                    new Dictionary<string, string> { { "GAME_PERMISSIONS", "denied" } });
+                Assert.Contains("loaded TitleScene", output);
             }
         }
     }

@@ -31,6 +31,11 @@ namespace Game.Tests
                 Assert.Contains("OnTogglPushAlram <m_Sprite> [off]", next);
                 Assert.Contains("OnTogglInfoPublic <m_Sprite> [on]", next);
                 Assert.Contains("langugeButton \"한국어\"", next);
+
+                // A file holding anything but options is not read back as them.
+                string other = Path.Combine(run.DataPath, "other.dt");
+                Util.BinaryFile.Save(other, new System.Collections.Generic.List<string> { "sail" });
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => Util.BinaryFile.TempFileLoad<ClientOption>(other));
             }
         }
 

@@ -402,6 +402,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFavoriteIsListedOnceWhenTheDataIsLoadedAgain()
+        {
+            Patched.Load();
+            Schema.Data.Character favorite = new Schema.Data.Character() { UID = 1, Id = 1001, Rank = 1, Count = 1, Favorite = true };
+            UserDataManager.Instance.AddCharacter(favorite);
+            UserDataManager.Instance.DataClear();
+            UserDataManager.Instance.AddCharacter(favorite);
+            Assert.Equal(1, UserDataManager.Instance.FavoriteCharacterDatas.Count);
+        }
+
+        [Fact]
         public void TheListSortsByGradeThenByLevel()
         {
             Patched.Load();

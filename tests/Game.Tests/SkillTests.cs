@@ -143,6 +143,15 @@ namespace Game.Tests
             Assert.Equal(1, a.AIDisable);
             Host.Frames(2);
             Assert.Equal(0, a.AIDisable);
+
+            // A sniper's aim holds only in ranged stance, and the smart ranged AI ends with its effect.
+            a.AddStatusEffect(Patched.Status(309), enemy);
+            Host.Frames(1);
+            Assert.Null(a.GetStatusEffect(typeof(StatusEffect.Sniper)));
+            a.AddStatusEffect(Patched.Status(308), enemy);
+            Assert.True(a.SmartRangeAI);
+            Host.Frames(76);
+            Assert.False(a.SmartRangeAI);
         }
 
         [Fact]
@@ -166,6 +175,12 @@ namespace Game.Tests
             Host.Frames(80);
             Assert.True(a.IsLive);
             Assert.Equal(2, a.CurHp);
+
+            // A poison resistance holds for its 5 s only.
+            a.AddStatusEffect(Patched.Status(273), caster);
+            Assert.Null(a.AddStatusEffect(Patched.Status(Poison), caster));
+            Host.Frames(126);
+            Assert.NotNull(a.AddStatusEffect(Patched.Status(Poison), caster));
 
             // A burn spreads to allies within 2 units after its first tick.
             a.SetHP(a.MaxHp);

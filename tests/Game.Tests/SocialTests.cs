@@ -150,8 +150,13 @@ namespace Game.Tests
             {
                 PlunderTests.Play(run, "alice", Found);
                 GuildOf("alice").Invites.Add(new Guild.Invite() { Target = PlunderTests.Account("bob"), Inviter = PlunderTests.Account("alice"), Grade = Grade.Master });
-                string output = PlunderTests.Play(run, "bob", ToGuild + "click Buttons/365\nwait 1\nclick Buttons/477\nwait 1\nclick Buttons/365\nwait 1\ndump");
-                Assert.Single(System.Text.RegularExpressions.Regex.Matches(output.Substring(output.LastIndexOf("> dump")), "guildNameText \"Sea Wolves\""));
+                string output = PlunderTests.Play(run, "bob", ToGuild + "click Buttons/365\nwait 1\nclick Buttons/477\nwait 1\nclick Buttons/365\nwait 1\ndump\nclick Content/GuildInfoSlot(Clone)/TwoButtons/Button2\nwait 1\ndump");
+                string[] dumps = output.Split("> dump");
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(dumps[1], "guildNameText \"Sea Wolves\""));
+
+                // Declining the public guild's invitation leaves the player out of it.
+                Assert.Contains("\"The invitation was declined.\"", dumps[2]);
+                Assert.DoesNotContain("\"You joined the guild.\"", dumps[2]);
             }
         }
 

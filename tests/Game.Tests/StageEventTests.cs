@@ -104,5 +104,20 @@ namespace Game.Tests
             Assert.Equal(1, list.FindAll(c => c.metadata.Id == 1004 && c.GetCurTeam() == Enums.Pirate.Team.Enemy).Count);
             Assert.Equal(3, list.Count);
         }
+
+        [Fact]
+        public void ATeamsBuffReachesEveryPirateOnIt()
+        {
+            Patched.Pirates();
+            Character[] allies = { Patched.Pirate(1001, Enums.Pirate.Team.Ally, 0), Patched.Pirate(1001, Enums.Pirate.Team.Ally, 2) };
+            Character enemy = Patched.Pirate(1002, Enums.Pirate.Team.Enemy, 5);
+
+            StageEvent.StageEvent buff = new StageEvent.CharHPAll();
+            buff.Init(new[] { "CharHPAll", "Ally", "250", "true" });
+            buff.Start();
+
+            Assert.All(allies, c => Assert.Equal(1, c.AIDisable));
+            Assert.Equal(0, enemy.AIDisable);
+        }
     }
 }

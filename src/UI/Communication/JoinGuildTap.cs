@@ -314,20 +314,7 @@ namespace UI.Communication
 				return;
 			}
 
-			//IsPublic 이면 바로 가입.
-			if (rejectGuild.GuildData.IsPublic)
-			{
-				UserDataManager.Instance.GuildData = rejectGuild.GuildData;
-				UserDataManager.Instance.GuildMemberGrade = Schema.Enums.GuildGrade.Type.Member;
-
-				mainPanel.RemoveTap<JoinGuildTap>();
-				mainPanel.OnClickGuildTap(true);
-				var popup = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
-				popup.SetText(0, Enums.TextCategory.System, 577);
-				return;
-			}
-
-			// For a guild that is not public, the invitation slot is removed and a popup is shown.
+			// Whether or not the guild is public, the invitation slot is removed and a popup is shown.
 			inviteGuildSlots.Remove(rejectGuild);
 			GameObject.Destroy(rejectGuild.gameObject);
 			var popup2 = UIManager.Instance.Create<UIPopup>().Init(UIPopup.PopupStyle.CommonOk);
