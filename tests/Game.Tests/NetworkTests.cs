@@ -260,6 +260,9 @@ namespace Game.Tests
             Assert.Equal(Network.Tcp.State.Idle, Network.State);
 
             Socket server = Connect();
+            // A request made while the key exchange is awaited leaves the connection up.
+            Assert.False(Network.Write(new UserInfo()));
+            Assert.Equal(Network.Tcp.State.Wait, Network.State);
             Network.SetEncript(key, iv);
             Network.Update(0);
             Assert.Equal(Network.Tcp.State.WaitInputAuth, Network.State);

@@ -409,7 +409,7 @@ namespace Game.Tests
             UserDataManager.Instance.AddCharacter(favorite);
             UserDataManager.Instance.DataClear();
             UserDataManager.Instance.AddCharacter(favorite);
-            Assert.Equal(1, UserDataManager.Instance.FavoriteCharacterDatas.Count);
+            Assert.Single(UserDataManager.Instance.FavoriteCharacterDatas);
         }
 
         [Fact]
