@@ -77,8 +77,8 @@ namespace Util
 		}
 		
 		/// <summary>
-		/// Lets through only the saved type and the enums of its fields; any other type in the
-		/// stream stops the read.
+		/// Lets through only the saved type and enum types, which its fields hold; any other type in
+		/// the stream stops the read.
 		/// </summary>
 		class SavedTypeBinder : SerializationBinder
 		{
