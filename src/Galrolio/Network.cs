@@ -215,7 +215,7 @@ namespace Galrolio
                         }
 
                         int length = 16384;
-                        if (transferred.Position == 0)
+                        if (transferred.Position == 0 || offset >= length)
                         {
                             length = (int)(transferred.Length * 2);
                         }

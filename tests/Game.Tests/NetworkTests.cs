@@ -240,6 +240,19 @@ namespace Game.Tests
                 Assert.Equal(0x7F000000u + (uint)i, probe.Got[i - 1].PID);
                 Assert.Equal(i, probe.Got[i - 1].Stream.Length);
             }
+
+            // a large frame, then one whose unread part outgrows the first receive buffer
+            bytes.Clear();
+            foreach (int size in new[] { 40000, 30000 })
+            {
+                bytes.AddRange(BitConverter.GetBytes((ushort)size));
+                bytes.AddRange(BitConverter.GetBytes(size));
+                bytes.AddRange(BitConverter.GetBytes(0x7F000004u));
+                bytes.AddRange(new byte[size - 10]);
+            }
+            server.Send(bytes.ToArray());
+            Assert.True(Until(() => probe.Got.Count == 5));
+            Assert.Equal(29990, probe.Got[4].Stream.Length);
         }
 
         class Probe : Engine.Framework.Module
